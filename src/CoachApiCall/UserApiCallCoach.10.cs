@@ -1,0 +1,6 @@
+namespace RalriVio.CoachApiCall
+{
+    public partial class UserApiCallCoach
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace RalriVio.Enums
+{
+    /// <summary>
+    /// Implicit values run from Profile 0 to Treaments 6, and inserting a tab renumbers later ones.
+    /// </summary>
+    public enum StudentTabViewType
+    {
+       Profile,
+       Forms,
+        Health,
+        Files,
+        Messages,
+        Injuries,
+        Treaments
+    }
+}

@@ -1,0 +1,19 @@
+using NewRelic.MAUI.Plugin;
+using RalriVio.Resources.Helpers;
+using RalriVio.Resources.LanguageResource;
+using LorvaRel.Objects;
+using RalriVio.ViewModels;
+using Microsoft.Maui.Controls;
+
+namespace RalriVio.Pages.Coach;
+
+public partial class NewInjuryFormUploadPage : ContentPage
+{
+    /// <summary>
+    /// Sets no BindingContext; the XAML bindings resolve only once the caller assigns one.
+    /// </summary>
+    public NewInjuryFormUploadPage()
+    {
+        InitializeComponent();
+    }
+}

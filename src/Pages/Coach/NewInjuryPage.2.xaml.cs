@@ -1,0 +1,4 @@
+namespace RalriVio.Pages.Coach;
+
+public partial class NewInjuryPage : ContentPage {
+}

@@ -1,0 +1,16 @@
+using RalriVio.Controls;
+using RalriVio.Effects;
+using RalriVio.Models.Coach;
+
+namespace RalriVio.Pages.Coach;
+
+public partial class StudentMessagesTabPage : ContentView
+{
+	/// <summary>
+	/// No BindingContext is set here, so the XAML bindings use the parent's.
+	/// </summary>
+	public StudentMessagesTabPage()
+	{
+		InitializeComponent();
+	}
+}
