@@ -9,9 +9,7 @@ using Acr.UserDialogs;
 using Newtonsoft.Json;
 
 using RalriVio.Helpers;
-using RalriVio.Models.RequestModel;
 using RalriVio.Models.APIModel;
-using RalriVio.Views.MyActivity.UpdateMyActivity;
 using RalriVio.CoachApiCall.CoachEndpoints;
 using RalriVio.Models;
 

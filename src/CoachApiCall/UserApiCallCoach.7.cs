@@ -1,14 +1,13 @@
 using Newtonsoft.Json;
 using LorvaRel.Objects;
 using RalriVio.CoachApiCall.CoachEndpoints;
-using RalriVio.CoachAttributes;
 using RalriVio.Helpers;
 using RalriVio.Models;
 using System.Collections.ObjectModel;
 
 namespace RalriVio.CoachApiCall
 {
-    public class UserApiCallCoach
+    public partial class UserApiCallCoach
     {
         /// <summary>
         /// The three ID strings are joined into the path in school/sport/level order, so their

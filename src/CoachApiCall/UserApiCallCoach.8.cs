@@ -9,8 +9,6 @@ using LorvaRel.Objects.Enums;
 using RalriVio.CoachApiCall.CoachEndpoints;
 using RalriVio.Helpers;
 using RalriVio.Models;
-using RalriVio.Services;
-using RalriVio.View.School.Coach;
 using static Mopups.Services.MopupService;
 
 namespace RalriVio.CoachApiCall

@@ -9,18 +9,13 @@ using Newtonsoft.Json;
 using LorvaRel.Objects;
 using LorvaRel.Objects.Enums;
 using RalriVio.CoachApiCall.CoachEndpoints;
-using RalriVio.CoachPopups;
 using RalriVio.Helpers;
 using RalriVio.Models;
 using RalriVio.Models.APIModel;
-using RalriVio.Models.APIModel.Coaches;
-using RalriVio.Models.APIModel.Common;
-using RalriVio.Models.APIModel.FlexAttendanceAPIModels;
-using RalriVio.Resources.Strings;
 
 namespace RalriVio.CoachApiCall;
 
-public class UserApiCallCoach
+public partial class UserApiCallCoach
 {
     public async Task<object> GetUserForComposeMessages(string schoolIDs, string sportIDs, string posIDs)
     {

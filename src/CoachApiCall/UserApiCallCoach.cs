@@ -2,7 +2,6 @@ using MvvmHelpers;
 using Newtonsoft.Json;
 using LorvaRel.Objects;
 using RalriVio.CoachApiCall.CoachEndpoints;
-using RalriVio.CoachObjects;
 using RalriVio.Helpers;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace RalriVio.CoachApiCall
 {
-    public class UserApiCallCoach
+    public partial class UserApiCallCoach
     {
         /// <summary>
         /// One shared instance per process; Get creates it on first call with no locking, so two

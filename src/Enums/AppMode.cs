@@ -7,6 +7,8 @@ namespace RalriVio.Enums
     {
         Coach,
         Parent,
-        Health
+        Health,
+        Full,
+        MessengerVersionOne
     }
 }

@@ -8,7 +8,6 @@ using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
 using RalriVio.Enums;
-using RalriVio.ModelData;
 using RalriVio.PageModels.Coach;
 using RalriVio.Pages.Coach;
 using RalriVio.Pages.Shared;

@@ -23,7 +23,7 @@ namespace RalriVio.Models
         public IDValuePair AttendanceLevelRepeatEntry { get; set; }
         public string? Duration { get; set; }
         public List<StudentMini> StudentList { get; set; }
-        public int ModeType { get; set; }
+        public uint ModeType { get; set; }
         public int UserID { get; set; }
         public ObservableCollection<IDValuePair>? EntriesList { get; set; }
     }

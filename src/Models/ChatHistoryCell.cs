@@ -23,4 +23,7 @@ namespace RalriVio.Models
         public string userType { get; set; }
         public Guid userUuid { get; set; }
     }
+    public class ChatHistoryCell
+    {
+    }
 }

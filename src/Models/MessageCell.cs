@@ -1,6 +1,5 @@
 using LorvaRel.Objects;
 using RalriVio.Helpers;
-using RalriVio.ViewModels;
 using System.ComponentModel;
 
 namespace RalriVio.Models;

@@ -7,8 +7,6 @@ using RalriVio.PublicApiCall.PublicEndpoint;
 using NewRelic.MAUI;
 using Newtonsoft.Json;
 using RalriVio.Models;
-using RalriVio.Services;
-using RalriVio.Models.EventModel;
 
 namespace RalriVio.PublicApiCall
 {

@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using LorvaRel.Objects;
 using LorvaRel.Objects.PartnerAPI;
 using RalriVio.PageModels.Coach;
+using TeamModel = RalriVio.PageModels.Coach.TeamModel;
 using System.Threading;
 using System.Net.Http;
 namespace RalriVio.CoachApiCall.CoachEndpoints

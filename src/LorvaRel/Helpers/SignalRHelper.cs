@@ -26,7 +26,7 @@ namespace LorvaRel.Helpers
         {
             try
             {
-                hubConnection = new HubConnectionBuilder().WithUrl("https://api.sports-platform.example/MobileAPICore/hubs/messageHub", options => {
+                hubConnection = new HubConnectionBuilder().WithUrl(ServerSites.SignalRServerUrl + "hubs/messageHub", options => {
                     // SignalR calls this provider on every connection start, so each start either
                     // reuses the cached token or signs in again.
                     options.AccessTokenProvider = () => AuthenticateAndGetBearerToken();
@@ -141,7 +141,7 @@ namespace LorvaRel.Helpers
                 // is set only once. Both modes send absolute URIs, so this value does not steer
                 // their requests.
                 if (client.BaseAddress == null)
-                    client.BaseAddress = new Uri("https://api.sports-platform.example/MobileAPICore/");
+                    client.BaseAddress = new Uri(ServerSites.SignalRServerUrl);
                 // DefaultRequestHeaders is shared by both modes, so each mode sets its own
                 // Authorization before sending.
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", "<BASIC_AUTH_CREDENTIALS>");
@@ -155,7 +155,7 @@ namespace LorvaRel.Helpers
 
                 HttpRequestMessage request = new HttpRequestMessage
                 {
-                    RequestUri = new Uri("https://api.sports-platform.example/MobileAPICore/Main/Authenticate"),
+                    RequestUri = new Uri(ServerSites.SignalRServerUrl + "Main/Authenticate"),
                     Method = HttpMethod.Post,
                     Content = stringContent
                 };
@@ -186,14 +186,14 @@ namespace LorvaRel.Helpers
             else if (RalriVio.App.CurrentAppMode == RalriVio.Enums.AppMode.Health)
             {
                 if (client.BaseAddress == null)
-                    client.BaseAddress = new Uri("https://api.sports-platform.example/mobileapiv41/");
+                    client.BaseAddress = new Uri(ServerSites.CoachApiSite);
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("bearer", RalriVio.App.CurrentUser.AccessToken);
 
                 var stringContent = new StringContent(JsonConvert.SerializeObject(new RemoteLogin() { UserID = RalriVio.App.CurrentUser.UserGuid }));
 
                 HttpRequestMessage request = new HttpRequestMessage
                 {
-                    RequestUri = new Uri("https://api.sports-platform.example/mobileapiv41/Auth/HealthCreateRemoteLogin"),
+                    RequestUri = new Uri(ServerSites.CoachApiSite + "Auth/HealthCreateRemoteLogin"),
                     Method = HttpMethod.Post,
                     Content = stringContent
                 };

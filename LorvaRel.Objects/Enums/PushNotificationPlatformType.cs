@@ -1,0 +1,10 @@
+namespace LorvaRel.Objects.Enums
+{
+    /// <summary>
+    /// The kind of record a guardian notification is about.
+    /// </summary>
+    public enum PushNotificationPlatformType
+    {
+        Injury
+    }
+}

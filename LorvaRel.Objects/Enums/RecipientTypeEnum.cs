@@ -1,0 +1,10 @@
+namespace LorvaRel.Objects.Enums
+{
+    /// <summary>
+    /// The kind of recipient a note is for.
+    /// </summary>
+    public enum RecipientTypeEnum
+    {
+        Guardian
+    }
+}

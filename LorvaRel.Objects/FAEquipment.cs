@@ -1,0 +1,11 @@
+namespace LorvaRel.Objects
+{
+    /// <summary>
+    /// A kind of equipment in the inventory.
+    /// </summary>
+    public class FAEquipment
+    {
+        public int ID { get; set; }
+        public string EquipName { get; set; }
+    }
+}

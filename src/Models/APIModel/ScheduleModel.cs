@@ -1,0 +1,6 @@
+namespace RalriVio.Models.APIModel
+{
+    public class ScheduleModel
+    {
+    }
+}

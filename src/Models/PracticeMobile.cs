@@ -1,0 +1,6 @@
+namespace RalriVio.Models
+{
+    public class PracticeMobile
+    {
+    }
+}

@@ -1,0 +1,56 @@
+// Stands in for the Android device's launcher: `dotnet run --project stubs/Host [--data DIR] [--settle SECONDS]`
+// starts the app and reads the user's commands from standard input, printing the screen after each.
+using StandIn.Host;
+
+var dataDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".ralrivio-host");
+var settle = TimeSpan.FromSeconds(10);
+for (var i = 0; i < args.Length; i++)
+{
+    if (args[i] == "--data" && i + 1 < args.Length)
+    {
+        dataDir = args[++i];
+    }
+    else if (args[i] == "--settle" && i + 1 < args.Length)
+    {
+        settle = TimeSpan.FromSeconds(double.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture));
+    }
+    else
+    {
+        Console.Error.WriteLine("usage: RalriVio.Host [--data DIR] [--settle SECONDS]");
+        Console.Error.WriteLine(HostFront.Commands);
+        return 2;
+    }
+}
+
+var front = new HostFront { SettleCap = settle };
+try
+{
+    Console.Write(front.Start(dataDir));
+}
+catch (Exception ex)
+{
+    Console.Error.WriteLine("the app did not start: " + ex);
+    return 1;
+}
+Console.Out.Flush();
+string line;
+while ((line = Console.ReadLine()) != null)
+{
+    line = line.Trim();
+    if (line.Length == 0 || line.StartsWith('#'))
+    {
+        continue;
+    }
+    Console.WriteLine("> " + line);
+    if (line == "quit" || line == "exit")
+    {
+        break;
+    }
+    Console.Write(front.Run(line));
+    Console.Out.Flush();
+}
+front.Stop();
+Console.Out.Flush();
+// App threads (timers, connections) don't keep the process alive once the user quits.
+Environment.Exit(0);
+return 0;

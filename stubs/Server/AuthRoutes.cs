@@ -1,0 +1,258 @@
+// The backend stand-in: signing in and the account routes around it (coach and health sign-in,
+// the parent token, password reset, one-time login, sign up, chat hub sign-in).
+using Newtonsoft.Json.Linq;
+
+namespace Server
+{
+    public static class AuthRoutes
+    {
+        public const string WrongLogin = "The user name or password is incorrect.";
+
+        public static object LoginAnswer(Store s, UserRecord u, string token)
+        {
+            var season = s.Data.Seasons.OrderByDescending(x => x.Year).FirstOrDefault();
+            int year = u.DefaultYear ?? season?.Year ?? DateTime.Now.Year;
+            return new
+            {
+                access_token = token,
+                token_type = "bearer",
+                expires_in = "86399",
+                message = (string)null,
+                userGuid = u.Guid,
+                userId = u.Id,
+                allowHealthMessenger = u.AllowHealthMessenger,
+                orgGuid = u.OrgGuid,
+                userTypeIdAthletics = u.UserTypeIdAthletics,
+                userTypeIdFA = u.UserTypeIdFA,
+                IsSoftwareVersionPRO = true,
+                DefaultYear = year,
+                DefaultYearText = $"{year}-{year + 1}",
+                CurrentYear = year,
+                CurrentYearText = $"{year}-{year + 1}",
+                FutureYear = year + 1,
+                FutureYearText = $"{year + 1}-{year + 2}",
+            };
+        }
+
+        static object Refused(string message) => new { message = message, userGuid = Guid.Empty, userId = 0 };
+
+        /// <summary>Checks email and password; null when they don't match.</summary>
+        public static UserRecord Check(Store s, string email, string password)
+        {
+            var u = s.UserByEmail(email);
+            if (u == null || password == null || u.Password != password) return null;
+            return u;
+        }
+
+        static object Forgot(int code, string message) => new { ResponseCode = code, ResponseMessage = message };
+
+        public static void Map(RouteGroupBuilder coach, RouteGroupBuilder parent, RouteGroupBuilder chat)
+        {
+            // Coach (school user) sign-in: { username, pass }.
+            coach.MapPost("/Auth/ValidateUser/{**rest}", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx);
+                var email = b.Str("username", "userName", "email");
+                var u = s.UserByEmail(email);
+                if (u == null) return Api.Json(Refused("User not found."));
+                if (u.Password != b.Str("pass", "password")) return Api.Json(Refused(WrongLogin));
+                if (!Kinds.IsSchoolUser(u.Kind) && u.Kind != Kinds.Health)
+                    return Api.Json(Refused("This account is not a school account. Please use the parent or fan login."));
+                return Api.Json(LoginAnswer(s, u, s.IssueToken(u)));
+            });
+            coach.MapPost("/Auth/HealthValidateUser/{**rest}", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx);
+                var u = s.UserByEmail(b.Str("username", "userName", "email"));
+                if (u == null) return Api.Json(Refused("User not found."));
+                if (u.Password != b.Str("pass", "password")) return Api.Json(Refused(WrongLogin));
+                if (u.Kind != Kinds.Health && !u.AllowHealthMessenger) return Api.Json(Refused("This account is not a health account."));
+                return Api.Json(LoginAnswer(s, u, s.IssueToken(u)));
+            });
+            // The signed-in health user asks for a chat hub token.
+            coach.MapPost("/Auth/HealthCreateRemoteLogin", (HttpContext ctx) =>
+            {
+                var s = ctx.S();
+                return Api.Json(s.IssueToken(ctx.Me()));
+            });
+            coach.MapGet("/Auth/GetSchoolLoginGlobalMessage", (HttpContext ctx) =>
+            {
+                var d = ctx.S().Data.Districts.FirstOrDefault();
+                return Api.Json(new { value = d?.LoginMessage ?? "", active = d?.LoginMessageActive ?? false });
+            });
+            coach.MapPost("/Auth/ResetPasswordCode", async (HttpContext ctx) => Api.Json(IssueResetCode(ctx.S(), (await Api.Body(ctx)).Str("Email", "email"), true)));
+            coach.MapPost("/Auth/CheckTokenAndUpdatePassword", async (HttpContext ctx) => Api.Json(UseResetCode(ctx.S(), await Api.Body(ctx))));
+
+            // Chat hub sign-in (Basic, { Username, Password }).
+            chat.MapPost("/Main/Authenticate", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx);
+                var u = Check(s, b.Str("Username", "username"), b.Str("Password", "password"));
+                if (u == null) return Api.Json(new { error = "invalid_grant", error_description = WrongLogin }, 400);
+                return Api.Json(new { access_token = s.IssueToken(u), token_type = "bearer", expires_in = 43199 });
+            });
+
+            // Parent and fan sign-in, OAuth password grant (form or JSON body).
+            parent.MapPost("/Token", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx);
+                var email = b.Str("username", "userName", "email");
+                var u = Check(s, email, b.Str("password", "pass"));
+                if (u == null)
+                    return Api.Json(new { error = "invalid_grant", error_description = WrongLogin }, 400);
+                if (!Kinds.IsPublicUser(u.Kind))
+                    return Api.Json(new { error = "invalid_grant", error_description = "This account is a school account. Please use the school login." }, 400);
+                return Api.Json(PublicToken(s, u));
+            });
+            parent.MapGet("/Account/GetParentLoginGlobalMessage", (HttpContext ctx) =>
+            {
+                var d = ctx.S().Data.Districts.FirstOrDefault();
+                return Api.Json(new { value = d?.LoginMessage ?? "", active = d?.LoginMessageActive ?? false });
+            });
+            parent.MapPost("/Account/ResetParentPasswordCode", async (HttpContext ctx) => Api.Json(IssueResetCode(ctx.S(), (await Api.Body(ctx)).Str("Email", "email"), false)));
+            parent.MapPost("/Account/SendForgotEmail", async (HttpContext ctx) =>
+            {
+                var b = await Api.Body(ctx);
+                var email = b.Type == JTokenType.Object ? b.Str("Email", "email", "emailAddress") : b.ToString();
+                return Api.Json(IssueResetCode(ctx.S(), email ?? ctx.Q("Email", "email", "emailAddress"), false));
+            });
+            parent.MapPost("/Account/CheckTokenAndUpdateParentPassword", async (HttpContext ctx) => Api.Json(UseResetCode(ctx.S(), await Api.Body(ctx))));
+
+            // One-time login: the server records a token for the email, then signs in with it.
+            parent.MapMethods("/Account/CreateOneTimeLoginToken", new[] { "GET", "POST" }, async (HttpContext ctx) =>
+            {
+                var s = ctx.S();
+                string email = ctx.Q("Email", "email", "emailAddress");
+                if (email == null && ctx.Request.Method == "POST")
+                {
+                    var b = await Api.Body(ctx);
+                    email = b.Type == JTokenType.Object ? b.Str("Email", "email", "emailAddress") : b.ToString();
+                }
+                var u = s.UserByEmail(email);
+                if (u == null) return Api.Json(new { success = false, message = "No account was found with that email address." });
+                lock (s.Gate) u.OneTimeToken = Random.Shared.Next(100000, 999999).ToString();
+                Console.WriteLine($"[server] one-time login token for {u.Email}: {u.OneTimeToken}");
+                return Api.Json(new { success = true, message = "A one-time login code has been sent to " + u.Email + "." });
+            });
+            parent.MapMethods("/Account/OneTimeLogin", new[] { "GET", "POST" }, async (HttpContext ctx) =>
+            {
+                var s = ctx.S();
+                string email = ctx.Q("Email", "email", "username"), token = ctx.Q("token", "Token", "key");
+                if (ctx.Request.Method == "POST")
+                {
+                    var b = await Api.Body(ctx);
+                    email ??= b.Str("Email", "email", "username", "userName");
+                    token ??= b.Str("token", "Token", "key", "code", "password");
+                }
+                var u = s.UserByEmail(email);
+                if (u == null || string.IsNullOrEmpty(u.OneTimeToken) || u.OneTimeToken != token)
+                    return Api.Json(new { error = "invalid_grant", error_description = "The one-time login code is not valid." }, 400);
+                lock (s.Gate) u.OneTimeToken = null;
+                return Api.Json(PublicToken(s, u));
+            });
+            parent.MapPost("/Account/Register", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx);
+                var email = b.Str("Email", "email", "UserName");
+                if (string.IsNullOrWhiteSpace(email)) return Api.Json(new { success = false, message = "Email is required." }, 400);
+                if (s.UserByEmail(email) != null) return Api.Json(new { success = false, message = "Email '" + email + "' is already taken." }, 400);
+                var password = b.Str("Password", "password");
+                if (string.IsNullOrEmpty(password)) return Api.Json(new { success = false, message = "Password is required." }, 400);
+                int accountType = b.Int("AccountType", "accountType", "UserType");
+                var u = new UserRecord
+                {
+                    Id = s.NextId(), Guid = Guid.NewGuid(), Email = email.Trim(), Password = password,
+                    FirstName = b.Str("FirstName", "firstName"), LastName = b.Str("LastName", "lastName"),
+                    Phone = b.Str("PhoneNumber", "Phone", "phone"),
+                    Kind = accountType == 3 ? Kinds.Fan : Kinds.Parent,
+                    UserType = accountType == 0 ? 1 : accountType,
+                    DistrictId = s.Data.Districts.First().Id,
+                };
+                lock (s.Gate) s.Data.Users.Add(u);
+                return Api.Json(new { success = true, message = "success", userGuid = u.Guid });
+            });
+            // Sign-in with another provider: the stand-in knows no provider, so nobody is signed in.
+            parent.MapPost("/Account/ExternalLogin", () => Api.Json(new { error = "invalid_grant", error_description = "External sign-in is not available.", message = "External sign-in is not available." }, 400));
+            parent.MapPost("/Account/ExternalAppleLogin", () => Api.Json(new { error = "invalid_grant", error_description = "Apple sign-in is not available.", message = "Apple sign-in is not available." }, 400));
+            parent.MapGet("/Account/GetUserLoginProvider", (HttpContext ctx) => Api.Json("Traditional"));
+            parent.MapGet("/Account/GetAdUnitId", () => Api.Json(""));
+            parent.MapGet("/Account/GetSystemNewRelicSettings", () => Api.Json(new { IsEnabled = false }));
+            coach.MapGet("/User/GetSystemNewRelicSettings", () => Api.Json(new { IsEnabled = false }));
+
+            parent.MapGet("/Account/GetUserExtraFields", (HttpContext ctx) =>
+            {
+                var s = ctx.S();
+                var u = s.UserByIdOrGuid(ctx.Q("userId", "UserGuid", "userGuid")) ?? ctx.Me();
+                return Api.Json(new[] { new { FieldID = 1, FieldName = "AccountType", FieldValue = (u.Kind == Kinds.Fan ? 3 : 1).ToString() } });
+            });
+            parent.MapMethods("/Account/UpdateEmailAddress", new[] { "GET", "POST" }, async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me();
+                string email = ctx.Q("emailAddress", "Email", "email");
+                if (email == null && ctx.Request.Method == "POST")
+                {
+                    var b = await Api.Body(ctx);
+                    email = b.Type == JTokenType.Object ? b.Str("emailAddress", "Email", "email", "NewEmail") : b.ToString();
+                }
+                if (string.IsNullOrWhiteSpace(email) || !email.Contains('@')) return Api.Json(new { success = false, message = "Invalid email address." });
+                var other = s.UserByEmail(email);
+                if (other != null && other != me) return Api.Json(new { success = false, message = "Email '" + email + "' is already taken." });
+                lock (s.Gate) me.Email = email.Trim();
+                return Api.Json(new { success = true, message = "success", email = me.Email });
+            });
+            parent.MapMethods("/Account/UpdateDeviceNotificationToken", new[] { "GET", "POST" }, async (HttpContext ctx) =>
+            {
+                var me = ctx.Me(); var b = ctx.Request.Method == "POST" ? await Api.Body(ctx) : new JObject();
+                bool delete = b.Bool("IsDelete", "isDelete") || ctx.QBool("isDelete");
+                var token = b.Str("DeviceToken", "Token", "deviceToken") ?? ctx.Q("token");
+                lock (ctx.S().Gate) me.DeviceToken = delete ? null : token;
+                return Api.Json(true);
+            });
+            coach.MapMethods("/User/UpdateDeviceNotificationToken", new[] { "GET", "POST" }, async (HttpContext ctx) =>
+            {
+                var me = ctx.Me(); var b = ctx.Request.Method == "POST" ? await Api.Body(ctx) : new JObject();
+                bool delete = b.Bool("IsDelete", "isDelete") || ctx.QBool("isDelete");
+                var token = b.Str("DeviceToken", "NewToken", "Token", "deviceToken") ?? ctx.Q("token");
+                lock (ctx.S().Gate) me.DeviceToken = delete ? null : token;
+                return Api.Json(true);
+            });
+        }
+
+        public static object PublicToken(Store s, UserRecord u) => new
+        {
+            access_token = s.IssueToken(u),
+            token_type = "bearer",
+            expires_in = 1209599,
+            userName = u.Email,
+            userGuid = u.Guid,
+            userId = u.Id,
+            firstName = u.FirstName,
+            lastName = u.LastName,
+            fullName = u.FullName,
+            accountType = u.Kind == Kinds.Fan ? 3 : 1,
+        };
+
+        static object IssueResetCode(Store s, string email, bool school)
+        {
+            if (string.IsNullOrWhiteSpace(email)) return Forgot(400, "Please enter your email address.");
+            var u = s.UserByEmail(email);
+            if (u == null || (school ? !Kinds.IsSchoolUser(u.Kind) && u.Kind != Kinds.Health : !Kinds.IsPublicUser(u.Kind)))
+                return Forgot(404, "No account was found with that email address.");
+            lock (s.Gate) u.ResetCode = Random.Shared.Next(100000, 999999).ToString();
+            Console.WriteLine($"[server] password reset code for {u.Email}: {u.ResetCode}");
+            return Forgot(200, "A password reset code has been sent to " + u.Email + ".");
+        }
+
+        static object UseResetCode(Store s, JToken b)
+        {
+            var u = s.UserByEmail(b.Str("Email", "email"));
+            var code = b.Str("OTP", "otp", "Code", "Token");
+            if (u == null) return Forgot(404, "No account was found with that email address.");
+            if (string.IsNullOrEmpty(u.ResetCode) || u.ResetCode != code) return Forgot(400, "The reset code is not valid.");
+            var password = b.Str("Password", "password");
+            if (string.IsNullOrEmpty(password)) return Forgot(400, "Please enter a new password.");
+            lock (s.Gate) { u.Password = password; u.ResetCode = null; }
+            return Forgot(200, "Your password has been updated.");
+        }
+    }
+}

@@ -1,0 +1,239 @@
+// The backend stand-in: the chat routes of ChatEndPointCoach (chats, their messages and
+// participants). Messages saved here reach the other participants live through MessageHub.
+using Microsoft.AspNetCore.SignalR;
+using Newtonsoft.Json.Linq;
+
+namespace Server
+{
+    public static class ChatRoutes
+    {
+        public static Chat FindChat(Store s, Guid id)
+        {
+            lock (s.Gate) return s.Chats.FirstOrDefault(c => c.Id == id);
+        }
+
+        static object Recipient(Store s, UserRecord u) => new
+        {
+            RecipientId = u.Guid, UserGuid = u.Guid, UserId = u.Id, Name = u.FullName, FullName = u.FullName, FirstName = u.FirstName, LastName = u.LastName, Email = u.Email,
+            RecipientType = u.Kind == Kinds.Trainer ? 1 : u.Kind == Kinds.Health ? 2 : u.Kind == Kinds.Coach ? 3 : u.Kind == Kinds.AthleticDirector ? 4 : 5,
+            UserTypeName = ((dynamic)CoachUserRoutes.UserCell(s, u)).UserTypeName,
+        };
+
+        public static JObject Shape(Store s, Chat c, UserRecord viewer)
+        {
+            var athlete = c.AthleteGuid.HasValue ? s.AthleteByGuid(c.AthleteGuid.Value) : null;
+            var users = c.ParticipantIds.Select(s.UserById).Where(u => u != null).ToList();
+            int read = c.ReadCount.TryGetValue(viewer.Id, out var r) ? r : 0;
+            var last = c.Messages.LastOrDefault();
+            return JObject.FromObject(new
+            {
+                ChatId = c.Id, Name = c.Name ?? string.Join(", ", users.Where(u => u.Id != viewer.Id).Select(u => u.FullName)),
+                CreatedByRecipientId = s.UserById(c.CreatorId)?.Guid, CreatedDate = c.Created, IsOpen = c.IsOpen, Status = c.IsOpen, IsActive = c.IsOpen,
+                IsHealth = c.IsHealth, DistrictId = s.District(c.DistrictId)?.Guid, DistrictGuid = s.District(c.DistrictId)?.Guid,
+                AthleteGUID = c.AthleteGuid ?? Guid.Empty, AthleteName = athlete?.FullName ?? "", HaveParentalConsent = athlete?.HaveParentalConsent ?? true,
+                LinkType = c.InjuryId.HasValue ? 2 : c.AthleteGuid.HasValue ? 1 : 0, LinkId = c.InjuryId ?? c.AthleteGuid ?? Guid.Empty, InjuryId = c.InjuryId,
+                Recipients = users.Select(u => Recipient(s, u)).ToList(), Participants = users.Select(u => Recipient(s, u)).ToList(),
+                Messages = c.Messages, LastMessage = last?["MessageText"]?.ToString() ?? "", LastMessageDate = last?["CreatedDate"], UnreadCount = Math.Max(0, c.Messages.Count - read),
+                UnreadMessageCount = Math.Max(0, c.Messages.Count - read), HasUnread = c.Messages.Count > read,
+            });
+        }
+
+        static IEnumerable<Chat> ChatsOf(Store s, UserRecord u, bool? open, string search = null) =>
+            s.Chats.Where(c => c.ParticipantIds.Contains(u.Id) && (open == null || c.IsOpen == open)
+                && (string.IsNullOrEmpty(search) || c.ParticipantIds.Select(s.UserById).Any(x => x != null && x.FullName.Contains(search, StringComparison.OrdinalIgnoreCase))
+                    || c.Messages.Any(m => (m["MessageText"]?.ToString() ?? "").Contains(search, StringComparison.OrdinalIgnoreCase))))
+             .OrderByDescending(c => c.Messages.Count > 0 ? (DateTime)c.Messages.Last()["CreatedDate"] : c.Created);
+
+        static JObject AddMessage(Store s, Chat c, UserRecord from, JToken m)
+        {
+            var msg = new JObject
+            {
+                ["ChatMessageId"] = Guid.NewGuid(), ["ChatId"] = c.Id, ["MessageText"] = m.Str("MessageText", "Message", "Text") ?? "",
+                ["CreatedByRecipientId"] = from.Guid, ["MessageCreatedByName"] = from.FullName, ["CreatedDate"] = DateTime.Now,
+                ["MessageType"] = m.Int("MessageType"), ["DistrictGuid"] = s.District(c.DistrictId)?.Guid,
+                ["Files"] = m.Get("Files") is JArray f ? f : new JArray(),
+            };
+            lock (s.Gate)
+            {
+                c.Messages.Add(msg);
+                c.ReadCount[from.Id] = c.Messages.Count;
+            }
+            return msg;
+        }
+
+        static bool In(Chat c, UserRecord u) => c != null && c.ParticipantIds.Contains(u.Id);
+
+        public static void Map(RouteGroupBuilder g)
+        {
+            g.MapPost("/Chat/CreateChat", async (HttpContext ctx, IHubContext<MessageHub> hub) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+                var ids = new List<int> { me.Id };
+                foreach (var r in (b.Get("Recipients") as JArray ?? new JArray()))
+                {
+                    var u = s.UserByIdOrGuid(r.Str("RecipientId", "UserGuid", "UserId", "ID"));
+                    if (u != null && !ids.Contains(u.Id)) ids.Add(u.Id);
+                }
+                if (ids.Count < 2) return Api.Error("Choose at least one other participant.");
+                var c = new Chat
+                {
+                    CreatorId = me.Id, ParticipantIds = ids, DistrictId = me.DistrictId,
+                    IsHealth = ids.Select(s.UserById).Any(u => u?.Kind == Kinds.Health),
+                };
+                var ag = b.Guid("AthleteGUID", "AthleteGuid"); if (ag != Guid.Empty) c.AthleteGuid = ag;
+                if (b.Int("LinkType") == 2 && b.Guid("LinkId") != Guid.Empty) c.InjuryId = b.Guid("LinkId");
+                lock (s.Gate) s.Chats.Add(c);
+                foreach (var m in (b.Get("Messages") as JArray ?? new JArray()))
+                    if (!string.IsNullOrEmpty(m.Str("MessageText")) || m.Get("Files") is JArray { Count: > 0 }) AddMessage(s, c, me, m);
+                var shaped = Shape(s, c, me);
+                if (c.Messages.Count > 0)
+                    await hub.Clients.Groups(c.ParticipantIds.Where(i => i != me.Id).Select(MessageHub.Group).ToList()).SendAsync("NewMessage", c.Messages.Last());
+                return Api.Json(shaped);
+            });
+            g.MapPost("/Chat/CreateChatMessage", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+                var c = FindChat(s, b.Guid("ChatId", "ChatID"));
+                if (!In(c, me)) return Api.Error("Chat not found.", 404);
+                if (!c.IsOpen) return Api.Error("This chat is closed.");
+                return Api.Json(AddMessage(s, c, me, b));
+            });
+            g.MapMethods("/Chat/UpdateChatMessage", new[] { "POST", "PUT" }, async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+                var c = FindChat(s, b.Guid("ChatId", "ChatID"));
+                if (!In(c, me)) return Api.Error("Chat not found.", 404);
+                var id = b.Str("ChatMessageId");
+                JObject m;
+                lock (s.Gate)
+                {
+                    m = c.Messages.FirstOrDefault(x => (string)x["ChatMessageId"] == id);
+                    if (m == null) return Api.Error("Message not found.", 404);
+                    if (b.Str("MessageText") != null) m["MessageText"] = b.Str("MessageText");
+                    if (b.Get("Files") is JArray f) m["Files"] = f;
+                }
+                return Api.Json(m);
+            });
+            g.MapGet("/Chat/GetChat", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); var c = FindChat(s, ctx.QGuid("chatId"));
+                if (!In(c, me)) return Api.Error("Chat not found.", 404);
+                return Api.Json(Shape(s, c, me));
+            });
+            g.MapGet("/Chat/GetChatList", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); bool? open = bool.TryParse(ctx.Q("active", "IsActive"), out var o) ? o : null;
+                int type = ctx.QInt("type"); var link = ctx.QGuid("Id");
+                lock (s.Gate)
+                {
+                    var chats = ChatsOf(s, me, open, ctx.Q("searchText"));
+                    if (type > 0 && link != Guid.Empty) chats = chats.Where(c => c.AthleteGuid == link || c.InjuryId == link);
+                    return Api.Json(chats.Select(c => Shape(s, c, me)).ToList());
+                }
+            });
+            g.MapGet("/Chat/GetChatListCount", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); bool open = !bool.TryParse(ctx.Q("IsActive"), out var o) || o;
+                lock (s.Gate)
+                {
+                    var chats = ChatsOf(s, me, open).ToList();
+                    int unread = chats.Sum(c => Math.Max(0, c.Messages.Count - (c.ReadCount.TryGetValue(me.Id, out var r) ? r : 0)));
+                    return Api.Json(new { Count = chats.Count, ChatCount = chats.Count, UnreadCount = unread, TotalUnread = unread });
+                }
+            });
+            g.MapGet("/Chat/GetChatListForRecipientCount", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); bool open = !bool.TryParse(ctx.Q("active"), out var o) || o;
+                lock (s.Gate) return Api.Json(ChatsOf(s, me, open, ctx.Q("searchText")).Count());
+            });
+            g.MapGet("/Chat/GetOpenHealthUnreadChatCountByUserGuid", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = s.UserByIdOrGuid(ctx.Q("RecipientId")) ?? ctx.Me();
+                lock (s.Gate) return Api.Json(ChatsOf(s, me, true).Where(c => c.IsHealth).Count(c => c.Messages.Count > (c.ReadCount.TryGetValue(me.Id, out var r) ? r : 0)));
+            });
+            g.MapMethods("/Chat/MarkChatAsRead", new[] { "GET", "POST" }, (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); var c = FindChat(s, ctx.QGuid("chatId"));
+                if (!In(c, me)) return Api.Error("Chat not found.", 404);
+                lock (s.Gate) c.ReadCount[me.Id] = c.Messages.Count;
+                return Api.Json(true);
+            });
+            g.MapPost("/Chat/ChangeChatStatus", async (HttpContext ctx, IHubContext<MessageHub> hub) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+                var c = FindChat(s, b.Guid("ChatId", "ChatID"));
+                if (!In(c, me)) return Api.Error("Chat not found.", 404);
+                bool open = b.Bool("Status", "IsOpen", "WillOpen");
+                lock (s.Gate) c.IsOpen = open;
+                await hub.Clients.Groups(c.ParticipantIds.Where(i => i != me.Id).Select(MessageHub.Group).ToList()).SendAsync("ChangeChatStatus", c.Id, open);
+                return Api.Json(true);
+            });
+            g.MapMethods("/Chat/CreateChatRecipients", new[] { "POST" }, async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+                var c = FindChat(s, b.Guid("ChatId", "ChatID"));
+                if (!In(c, me)) return Api.Error("Chat not found.", 404);
+                var list = (b.Get("Recipients") as JArray) ?? (b as JArray) ?? new JArray();
+                lock (s.Gate)
+                    foreach (var r in list)
+                    {
+                        var u = s.UserByIdOrGuid(r.Str("RecipientId", "UserGuid", "UserId", "ID") ?? r.ToString());
+                        if (u != null && !c.ParticipantIds.Contains(u.Id)) c.ParticipantIds.Add(u.Id);
+                    }
+                return Api.Json(Shape(s, c, me));
+            });
+            g.MapMethods("/Chat/AttachStudentToGeneralChat", new[] { "GET", "POST" }, (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); var c = FindChat(s, ctx.QGuid("chatId"));
+                var a = s.AthleteByIdOrGuid(ctx.Q("studentID"));
+                if (!In(c, me) || a == null) return Api.Error("Chat or student not found.", 404);
+                lock (s.Gate) c.AthleteGuid = a.Guid;
+                return Api.Json(true);
+            });
+            g.MapMethods("/Chat/AttachInjuryToGeneralChat", new[] { "GET", "POST" }, (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); var c = FindChat(s, ctx.QGuid("chatId"));
+                if (!In(c, me)) return Api.Error("Chat not found.", 404);
+                lock (s.Gate) { c.InjuryId = ctx.QGuid("injuryId"); var ag = ctx.QGuid("athleteGuid"); if (ag != Guid.Empty) c.AthleteGuid = ag; }
+                return Api.Json(true);
+            });
+            g.MapMethods("/Chat/UpdateHealthActionRequired", new[] { "GET", "POST" }, (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var c = FindChat(s, ctx.QGuid("chatId"));
+                if (!In(c, ctx.Me())) return Api.Error("Chat not found.", 404);
+                lock (s.Gate) c.Messages.Add(new JObject { ["ChatMessageId"] = Guid.NewGuid(), ["ChatId"] = c.Id, ["MessageText"] = "Health action: " + (ctx.Q("customText") ?? ctx.Q("healthAction")), ["CreatedByRecipientId"] = ctx.Me().Guid, ["MessageCreatedByName"] = ctx.Me().FullName, ["CreatedDate"] = DateTime.Now, ["MessageType"] = 0 });
+                return Api.Json(true);
+            });
+            g.MapPost("/Chat/ChatInjuryStatus", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx);
+                var injuryId = b.Guid("InjuryId", "InjuryGuid");
+                JObject inj; lock (s.Gate) inj = s.Injuries.FirstOrDefault(i => i.Guid("InjuryId") == injuryId);
+                return Api.Json(new { InjuryId = injuryId, IsOpen = inj?.Bool("IsOpen") ?? false, Status = inj?.Str("Status") ?? "", StatusId = inj?.Int("StatusId") ?? 0 });
+            });
+            g.MapGet("/Chat/GetApprovedProvidersBySchoolId", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); int school = ctx.QInt("schoolId");
+                var list = s.Data.Users.Where(u => u.Id != me.Id && u.DistrictId == me.DistrictId && (u.Kind == Kinds.Health || u.Kind == Kinds.Trainer) && (school <= 0 || u.SchoolIds.Contains(school)));
+                return Api.Json(list.Select(u => Recipient(s, u)).ToList());
+            });
+            g.MapPost("/Chat/UploadFile/{**rest}", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx);
+                var files = new JArray();
+                lock (s.Gate)
+                    foreach (var f in (b.Get("__files") as JArray ?? new JArray()))
+                    {
+                        var id = Guid.NewGuid(); ((JObject)f)["FileId"] = id; s.Files.Add((JObject)f);
+                        files.Add(new JObject { ["FileId"] = id, ["FileName"] = f["fileName"], ["FilePath"] = "Chat/File/" + id, ["ContentType"] = f["contentType"] });
+                    }
+                return Api.Json(files.Count == 1 ? files[0] : files);
+            });
+            g.MapGet("/Chat/File/{id}/{**rest}", (HttpContext ctx, Guid id) =>
+            {
+                var s = ctx.S(); JObject f; lock (s.Gate) f = s.Files.FirstOrDefault(x => x.Guid("FileId") == id);
+                return f == null ? Results.NotFound() : Results.File(Convert.FromBase64String((string)f["data"]), (string)f["contentType"] ?? "application/octet-stream", (string)f["fileName"]);
+            });
+        }
+    }
+}

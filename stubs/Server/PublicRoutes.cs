@@ -1,0 +1,225 @@
+// The backend stand-in: the parent (public) API's routes of AccountEnpointPublic (lists and
+// notices), EventEndpointPublic, GroupEndpointPublic, SchoolEndpointPublic and StudentEndpointPublic:
+// the parent's students, their teams and events, team searches, favorites.
+using Newtonsoft.Json.Linq;
+
+namespace Server
+{
+    public static class PublicRoutes
+    {
+        public static object StudentMini(Store s, Athlete a)
+        {
+            var school = s.School(a.SchoolId); var d = s.District(school.DistrictId);
+            return new
+            {
+                ID = a.Guid, MaintItem_ID = a.MainItemId, StudentID = a.Id, Name = a.FullName, FirstName = a.FirstName, LastName = a.LastName,
+                SchoolName = school.Name, SchoolID = school.Id, Eligible = a.Eligible, DefaultDateFormat = d.UsingMonthNameDateFormat, DistrictID = d.Id, DistrictGuid = d.Guid,
+                IsFormsEligible = a.Eligible, IsInjuredUnableToParticipate = s.Injuries.Any(i => (int)i["AthleteId"] == a.Id && (bool?)i["IsOpen"] == true && (int?)i["StatusId"] == 1),
+                DistrictModeType = d.ModeType, Grade = a.Grade,
+                Teams = a.TeamIds.Select(s.Team).Where(t => t != null).Select(t => Shapes.Team(s, t)).ToList(),
+            };
+        }
+
+        static IEnumerable<Dictionary<string, object>> EventsOfTeams(Store s, IEnumerable<int> teamIds, UserRecord viewer, DateTime? from = null)
+        {
+            var ids = teamIds.ToHashSet();
+            var games = s.Data.Games.Where(g => ids.Contains(g.TeamId) && (from == null || g.End >= from)).Select(g => (g.Start, Shapes.Event(s, g, viewer)));
+            var practices = s.Data.Practices.Where(p => ids.Contains(p.TeamId) && (from == null || p.End >= from)).Select(p => (p.Start, Shapes.Practice(s, p, viewer)));
+            return games.Concat(practices).OrderBy(x => x.Start).Select(x => x.Item2);
+        }
+
+        static IEnumerable<int> FollowedTeams(Store s, UserRecord u) => s.TeamsOf(u).Select(t => t.Id);
+
+        static object Favorite(Store s, UserRecord u, Team t) => new
+        {
+            ID = t.Id, FavoriteScheduleID = t.Id, FavoriteScheduleId = t.Id, TeamID = t.Id, TeamName = s.TeamTitle(t), SchoolName = s.School(t.SchoolId).Name, SchoolID = t.SchoolId,
+            SportName = s.Sport(t.SportId).Name, LevelName = s.Level(t.LevelId).Name, Gender = t.Gender, ParentID = u.Guid, SendGameUpdate = true, SendGameScoreSummaryUpdate = true, SendGameAlert = true,
+            IsStudentTeam = u.StudentIds.Select(s.Athlete).Any(a => a != null && a.TeamIds.Contains(t.Id)),
+        };
+
+        public static void Map(RouteGroupBuilder g)
+        {
+            // Students of the signed-in parent.
+            g.MapGet("/Student/GetStudentMiniByParentID", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me();
+                return Api.Json(me.StudentIds.Select(s.Athlete).Where(a => a != null).Select(a => StudentMini(s, a)).ToList());
+            });
+            g.MapGet("/Group/GetTeamsByStudentID/{id}", (HttpContext ctx, string id) =>
+            {
+                var s = ctx.S(); var a = s.AthleteByIdOrGuid(id);
+                if (a == null) return Api.Json(new object[0]);
+                return Api.Json(a.TeamIds.Select(s.Team).Where(t => t != null).Select(t => Shapes.Team(s, t, EventsOfTeams(s, new[] { t.Id }, ctx.Me(), DateTime.Today))).ToList());
+            });
+            g.MapGet("/Group/GetTeamById/{id:int}", (HttpContext ctx, int id) =>
+            {
+                var s = ctx.S(); var t = s.Team(id);
+                if (t == null) return Api.Json(new object[0]);
+                var events = t.PublicSchedule ? EventsOfTeams(s, new[] { t.Id }, ctx.Me()) : Enumerable.Empty<object>();
+                return Api.Json(new[] { Shapes.Team(s, t, events) });
+            });
+            g.MapGet("/Event/GetNext5EventsByAccountID", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = s.UserByIdOrGuid(ctx.Q("AccountID", "ParentID", "userId")) ?? ctx.Me();
+                return Api.Json(EventsOfTeams(s, FollowedTeams(s, me), me, DateTime.Now).Where(e => !(bool)e["IsCanceled"]).Take(5).ToList());
+            });
+            g.MapGet("/Event/GetPublicScheduleByTeamID", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var t = s.Team(ctx.QInt("TeamID", "teamId"));
+                if (t == null) return Api.Json(new object[0]);
+                return Api.Json(t.PublicSchedule ? EventsOfTeams(s, new[] { t.Id }, ctx.Me()).ToList() : new List<Dictionary<string, object>>());
+            });
+            g.MapGet("/Event/GetAlertGameDetailByID", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var id = ctx.Q("GameId", "GameGuid", "ID");
+                var x = int.TryParse(id, out var i) ? s.Data.Games.FirstOrDefault(v => v.Id == i) : Guid.TryParse(id, out var gu) ? s.Data.Games.FirstOrDefault(v => v.Guid == gu) : null;
+                return x == null ? Results.NotFound() : Api.Json(Shapes.Event(s, x, ctx.Me()));
+            });
+            g.MapGet("/Event/GetAlertPracticeDetailByID", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var id = ctx.Q("PracticeId", "PracticeGuid", "ID");
+                var x = int.TryParse(id, out var i) ? s.Data.Practices.FirstOrDefault(v => v.Id == i) : Guid.TryParse(id, out var gu) ? s.Data.Practices.FirstOrDefault(v => v.Guid == gu) : null;
+                return x == null ? Results.NotFound() : Api.Json(Shapes.Practice(s, x, ctx.Me()));
+            });
+            g.MapGet("/Event/GetGameXrefs", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var x = s.Data.Games.FirstOrDefault(v => v.Id == ctx.QInt("GameId"));
+                lock (s.Gate) return Api.Json(x == null ? new List<JObject>() : x.Xrefs.ToList());
+            });
+            g.MapGet("/Event/GetGameAttachment", (HttpContext ctx) => ScheduleRoutes.Attachment(ctx.S(), ctx.QInt("GameAttachmentId")));
+            g.MapGet("/Event/GetFavoriteSchedule", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = s.UserByIdOrGuid(ctx.Q("ParentID", "AccountID")) ?? ctx.Me();
+                return Api.Json(me.FavoriteTeamIds.Select(s.Team).Where(t => t != null).Select(t => Favorite(s, me, t)).ToList());
+            });
+            g.MapMethods("/Event/SaveFavoriteSchedule", new[] { "GET", "POST" }, async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me();
+                int team = ctx.QInt("TeamID");
+                if (team == 0 && ctx.Request.Method == "POST") team = (await Api.Body(ctx)).Int("TeamID", "TeamId");
+                var t = s.Team(team);
+                if (t == null) return Api.Error("Team not found.", 404);
+                if (!t.PublicSchedule) return Api.Error("This team's schedule is not public.");
+                lock (s.Gate) if (!me.FavoriteTeamIds.Contains(team)) me.FavoriteTeamIds.Add(team);
+                return Api.Json(Favorite(s, me, t));
+            });
+            g.MapMethods("/Event/DeleteFavoriteSchedule", new[] { "GET", "POST", "DELETE" }, async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me();
+                int id = ctx.QInt("favoriteScheduleId", "TeamID");
+                if (id == 0 && ctx.Request.Method == "POST") id = (await Api.Body(ctx)).Int("FavoriteScheduleID", "favoriteScheduleId", "TeamID");
+                bool removed;
+                lock (s.Gate) removed = me.FavoriteTeamIds.Remove(id);
+                return Api.Json(removed);
+            });
+            g.MapMethods("/Event/UpdateFavoriteSchedulePreference", new[] { "GET", "POST" }, async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); var b = ctx.Request.Method == "POST" ? await Api.Body(ctx) : new JObject();
+                me.NotificationSettings ??= new JObject();
+                int id = ctx.QInt("favoriteScheduleId") is int q && q > 0 ? q : b.Int("FavoriteScheduleID", "favoriteScheduleId", "TeamID");
+                lock (s.Gate)
+                    me.NotificationSettings["favorite-" + id] = new JObject
+                    {
+                        ["SendGameUpdate"] = ctx.Q("SendGameUpdate") ?? b.Str("SendGameUpdate") ?? "true",
+                        ["SendGameScoreSummaryUpdate"] = ctx.Q("SendGameScoreSummaryUpdate") ?? b.Str("SendGameScoreSummaryUpdate") ?? "true",
+                        ["sendGameAlert"] = ctx.Q("sendGameAlert") ?? b.Str("sendGameAlert", "SendGameAlert") ?? "true",
+                    };
+                return Api.Json(true);
+            });
+
+            // Team search: district, school, sport, level, team.
+            g.MapGet("/Account/GetStates", (HttpContext ctx) => Api.Json(ctx.S().Data.States.Select(x => new { ID = x.Id, StateID = x.Id, Name = x.Name, Value = x.Name, Abbreviation = x.Abbreviation })));
+            g.MapGet("/Account/GetDistricstByState/{state}", (HttpContext ctx, string state) =>
+            {
+                var s = ctx.S(); var st = s.Data.States.FirstOrDefault(x => x.Id.ToString() == state || x.Abbreviation.Equals(state, StringComparison.OrdinalIgnoreCase) || x.Name.Equals(state, StringComparison.OrdinalIgnoreCase));
+                return Api.Json(s.Data.Districts.Where(d => st != null && d.StateId == st.Id).Select(d => new { ID = d.Id, DistrictID = d.Id, DistrictGuid = d.Guid, Guid = d.Guid, Name = d.Name, Value = d.Name, DistrictName = d.Name }));
+            });
+            g.MapGet("/Account/GetDistrictRequirements/{district}", (HttpContext ctx, string district) =>
+                Api.Json(new[] { new { FieldName = "SID", Label = "Student ID", Required = true }, new { FieldName = "FirstName", Label = "First name", Required = true }, new { FieldName = "LastName", Label = "Last name", Required = true }, new { FieldName = "DOB", Label = "Date of birth", Required = true } }));
+            g.MapGet("/School/GetSchoolsByName", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var name = ctx.Q("SchoolName") ?? ""; int district = ctx.QInt("DistrictId");
+                var guid = ctx.QGuid("districtGuid");
+                var list = s.Data.Schools.Where(x => (district <= 0 || x.DistrictId == district) && (guid == Guid.Empty || s.District(x.DistrictId).Guid == guid) && x.Name.Contains(name, StringComparison.OrdinalIgnoreCase));
+                return Api.Json(list.Select(x => SchoolMini(s, x)).ToList());
+            });
+            g.MapGet("/School/GetSchoolsByAccountID", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = s.UserByIdOrGuid((ctx.Q("AccountID") ?? "").Trim()) ?? ctx.Me();
+                var schools = me.StudentIds.Select(s.Athlete).Where(a => a != null).Select(a => a.SchoolId).Concat(me.FavoriteTeamIds.Select(t => s.Team(t)?.SchoolId ?? 0)).Distinct().Select(s.School).Where(x => x != null);
+                return Api.Json(schools.Select(x => SchoolMini(s, x)).ToList());
+            });
+            g.MapGet("/Group/GetSports", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); int school = ctx.QInt("schoolId");
+                return Api.Json(s.Data.Teams.Where(t => t.SchoolId == school).Select(t => t.SportId).Distinct().Select(s.Sport).Select(x => new { ID = x.Id, SportID = x.Id, Name = x.Name, SportName = x.Name, Value = x.Name, Gender = x.Gender }).ToList());
+            });
+            g.MapGet("/Group/GetLevels", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); int school = ctx.QInt("schoolId"), sport = ctx.QInt("sportId");
+                return Api.Json(s.Data.Teams.Where(t => t.SchoolId == school && t.SportId == sport).Select(t => t.LevelId).Distinct().Select(s.Level).Select(x => new { ID = x.Id, LevelID = x.Id, Name = x.Name, LevelName = x.Name, Value = x.Name, ShortName = x.ShortName }).ToList());
+            });
+            g.MapGet("/Group/GetTeams", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); int school = ctx.QInt("schoolId"), sport = ctx.QInt("sportId"), level = ctx.QInt("levelId");
+                return Api.Json(s.Data.Teams.Where(t => t.SchoolId == school && t.SportId == sport && (level <= 0 || t.LevelId == level)).Select(t => Shapes.Team(s, t)).ToList());
+            });
+
+            // Claiming and removing a student.
+            g.MapMethods("/Student/GetStudentDistrictGuidByID", new[] { "GET" }, (HttpContext ctx) => Api.Json(ctx.S().District(ctx.QInt("DistrictId"))?.Guid.ToString() ?? ""));
+            g.MapGet("/Student/RemoveStudent", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = s.UserByIdOrGuid(ctx.Q("userId")) ?? ctx.Me(); int main = ctx.QInt("StudentMainItemID");
+                var a = s.Data.Athletes.FirstOrDefault(x => x.MainItemId == main || x.Id == main);
+                if (a == null || !me.StudentIds.Contains(a.Id)) return Api.Json("Student not found.");
+                lock (s.Gate) { me.StudentIds.Remove(a.Id); a.GuardianIds.Remove(me.Id); }
+                return Api.Json("success");
+            });
+            g.MapGet("/Student/GetDistrictModetype", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var d = s.Data.Districts.FirstOrDefault(x => x.Guid == ctx.QGuid("districtGuid"));
+                return Api.Json(d?.ModeType ?? 1);
+            });
+            g.MapGet("/Student/GetStudentEligibility", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("AthleteGuid"));
+                return a == null ? Results.NotFound() : Api.Json(new { Eligible = a.Eligible, IsEligible = a.Eligible, AthleteGuid = a.Guid, Message = a.Eligible ? "Eligible" : "Not eligible" });
+            });
+            g.MapGet("/Student/GetSchoolSports", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("StudentID"));
+                if (a == null) return Api.Json(new object[0]);
+                var sports = s.Data.Teams.Where(t => t.SchoolId == a.SchoolId).Select(t => s.Sport(t.SportId)).Distinct();
+                return Api.Json(sports.Select(x => new
+                {
+                    ID = x.Id, SportID = x.Id, Name = x.Name, SportName = x.Name, Value = x.Name,
+                    IsSelected = a.TeamIds.Any(t => s.Team(t)?.SportId == x.Id) || a.Activities.Any(act => act.Int("SportID", "ID") == x.Id),
+                }).ToList());
+            });
+            g.MapPost("/Student/SaveGeneralActivities", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+                var a = s.AthleteByIdOrGuid(b.Str("StudentID", "AthleteGuid", "StudentGuid"));
+                if (a == null || !me.StudentIds.Contains(a.Id)) return Api.Error("Student not found.", 404);
+                var list = (b.Get("Activities") ?? b.Get("Sports")) as JArray ?? new JArray();
+                lock (s.Gate) a.Activities = list.Children<JObject>().ToList();
+                return Api.Json(true);
+            });
+            g.MapGet("/Student/GetWebViewAccess", () => Api.Json(new { isWebView = false }));
+            g.MapGet("/Student/GetDisttrciHealthTracking", (HttpContext ctx) => Api.Json(false));
+            g.MapGet("/Student/GetStudentFormLinkGetDistrictInfo_RealTime", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var d = s.Data.Districts.FirstOrDefault(x => x.Guid == ctx.QGuid("districtGuid"));
+                return d == null ? Results.NotFound() : Api.Json(new { DistrictGuid = d.Guid, DistrictName = d.Name, FormLink = "", Forms = new object[0] });
+            });
+            g.MapGet("/Student/GetStudentFormsByID", (HttpContext ctx) => Api.Json(new object[0]));
+            g.MapGet("/Student/GetStudentStateForms", (HttpContext ctx) => Api.Json(new object[0]));
+        }
+
+        public static object SchoolMini(Store s, School x)
+        {
+            var d = s.District(x.DistrictId);
+            return new { ID = x.Id, SchoolID = x.Id, Name = x.Name, SchoolName = x.Name, City = x.City, State = x.State, Address = x.Address, Zip = x.Zip, DistrictID = d.Id, DistrictGuid = d.Guid, DistrictName = d.Name, Mascot = x.Mascot, IsDefaultDateFormat = d.UsingMonthNameDateFormat };
+        }
+    }
+}

@@ -1,0 +1,251 @@
+// The backend stand-in: the coach API's Schedule routes (ScheduleEndPointCoach): today's events,
+// schedule and practice searches, game and practice changes, game cross-references, privacy.
+using Newtonsoft.Json.Linq;
+
+namespace Server
+{
+    public static class ScheduleRoutes
+    {
+        static Game GameOf(Store s, string id) =>
+            int.TryParse(id, out var i) ? s.Data.Games.FirstOrDefault(g => g.Id == i) : Guid.TryParse(id, out var gu) ? s.Data.Games.FirstOrDefault(g => g.Guid == gu) : null;
+        static Practice PracticeOf(Store s, string id) =>
+            int.TryParse(id, out var i) ? s.Data.Practices.FirstOrDefault(g => g.Id == i) : Guid.TryParse(id, out var gu) ? s.Data.Practices.FirstOrDefault(g => g.Guid == gu) : null;
+
+        static bool CanEdit(Store s, UserRecord u, int teamId)
+        {
+            var t = s.Team(teamId);
+            return t != null && (t.CoachIds.Contains(u.Id) || ((u.Kind == Kinds.AthleticDirector || u.Kind == Kinds.Trainer) && u.SchoolIds.Contains(t.SchoolId)));
+        }
+
+        static IEnumerable<Team> Filter(Store s, UserRecord me, JToken b, bool allSchools)
+        {
+            int school = b.Int("SchoolID", "SchoolId"), sport = b.Int("SportID", "SportId"), level = b.Int("LevelID", "LevelId"), team = b.Int("TeamID", "TeamId");
+            var teams = allSchools ? s.Data.Teams.AsEnumerable() : s.TeamsOf(me);
+            return teams.Where(t => (school <= 0 || t.SchoolId == school) && (sport <= 0 || t.SportId == sport) && (level <= 0 || t.LevelId == level) && (team <= 0 || t.Id == team));
+        }
+
+        public static void Map(RouteGroupBuilder g)
+        {
+            g.MapPost("/Schedule/GetTodaysEventsMobile", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var me = s.UserByGuid(b.Guid("UserGuid")) ?? ctx.Me();
+                var start = (b.Date("Start", "StartDate") ?? DateTime.Today).Date; var end = b.Date("End", "EndDate") ?? start.AddDays(1);
+                if (end <= start) end = start.AddDays(1);
+                int level = b.Int("LevelID"), location = b.Int("LocationID");
+                var teams = s.TeamsOf(me).Where(t => level <= 0 || t.LevelId == level).Select(t => t.Id).ToHashSet();
+                var games = s.Data.Games.Where(x => teams.Contains(x.TeamId) && x.Start >= start && x.Start < end && (location <= 0 || x.LocationType == location))
+                    .OrderBy(x => x.Start).Select(x => Shapes.Event(s, x, me));
+                return Api.Json(games.ToList());
+            });
+            g.MapPost("/Schedule/GetSchedules/{**rest}", async (HttpContext ctx) => Api.Json(await Search(ctx, false)));
+            g.MapPost("/Schedule/GetSchedulesAllSchools/{**rest}", async (HttpContext ctx) => Api.Json(await Search(ctx, true)));
+            g.MapPost("/Schedule/GetPracticeSchedules", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+                var teams = Filter(s, me, b, false).Select(t => t.Id).ToHashSet();
+                var from = b.Date("StartDate", "Start") ?? DateTime.Today.AddDays(-1); var to = b.Date("EndDate", "End") ?? DateTime.Today.AddYears(1);
+                return Api.Json(s.Data.Practices.Where(p => teams.Contains(p.TeamId) && p.Start.Date >= from.Date && p.Start.Date <= to.Date).OrderBy(p => p.Start).Select(p => Shapes.Practice(s, p, me)).ToList());
+            });
+            g.MapGet("/Schedule/GetSingleGameMobileByGuid/{user}/{game}", (HttpContext ctx, string user, string game) =>
+            {
+                var s = ctx.S(); var x = GameOf(s, game);
+                return x == null ? Results.NotFound() : Api.Json(Shapes.Event(s, x, s.UserByIdOrGuid(user) ?? ctx.Me()));
+            });
+            g.MapGet("/Schedule/GetSinglePracticeMobileByGuid/{user}/{practice}", (HttpContext ctx, string user, string practice) =>
+            {
+                var s = ctx.S(); var x = PracticeOf(s, practice);
+                return x == null ? Results.NotFound() : Api.Json(Shapes.Practice(s, x, s.UserByIdOrGuid(user) ?? ctx.Me()));
+            });
+            g.MapGet("/Schedule/GetAllGameTypes/{**rest}", (HttpContext ctx) => Api.Json(ctx.S().Data.GameTypes.Select(x => Shapes.Pair(x.Id, x.Name))));
+            g.MapMethods("/Schedule/GetAllVenues", new[] { "GET", "POST" }, async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = ctx.Request.Method == "POST" ? await Api.Body(ctx) : new JObject();
+                int school = b.Int("SchoolID", "SchoolId", "selectedSchoolID");
+                object V(Venue v) => new { ID = v.Id, VenueID = v.Id, Name = v.Name, VenueName = v.Name, Address = v.Address, City = v.City, State = v.State, Zip = v.Zip, SchoolID = v.SchoolId };
+                return Api.Json(new Dictionary<string, object>
+                {
+                    ["Home"] = s.Data.Venues.Where(v => school <= 0 || v.SchoolId == school).Select(V).ToList(),
+                    ["Away"] = s.Data.Venues.Where(v => school > 0 && v.SchoolId != school).Select(V).ToList(),
+                    ["All"] = s.Data.Venues.Select(V).ToList(),
+                });
+            });
+            g.MapPost("/Schedule/IsFacilityAvailable/{**rest}", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx);
+                int field = b.Int("FieldId", "FieldID", "VenueID"), game = b.Int("GameId", "GameID");
+                var start = b.Date("StartDate") ?? DateTime.MinValue; var end = b.Date("EndDate") ?? start.AddHours(2);
+                bool busy = s.Data.Games.Any(x => x.Id != game && x.VenueId == field && !x.Canceled && x.Start < end && start < x.End);
+                return Api.Json(!busy);
+            });
+            g.MapGet("/Schedule/CancelScheduleByID/{user}/{id:int}", (HttpContext ctx, string user, int id) => Change(ctx, id, x => { x.Canceled = true; x.Postponed = false; }));
+            g.MapPost("/Schedule/PostponeScheduleByID/{**rest}", (HttpContext ctx) => Change(ctx, ctx.QInt("GameID"), x => x.Postponed = true));
+            g.MapPost("/Schedule/UnpostponeScheduleByID/{**rest}", (HttpContext ctx) => Change(ctx, ctx.QInt("GameID"), x => x.Postponed = false));
+            g.MapPost("/Schedule/RescheduleGameById/{**rest}", (HttpContext ctx) =>
+            {
+                if (!DateTime.TryParse(ctx.Q("date"), out var day)) return Api.Error("A date is required.");
+                return Change(ctx, ctx.QInt("GameID"), x =>
+                {
+                    var len = x.End - x.Start; var old = x.Start;
+                    x.Start = day.Date.Add(x.Start.TimeOfDay); x.End = x.Start + len; x.Postponed = false;
+                    x.RescheduledMessage = $"Rescheduled from {old:MM/dd/yyyy}";
+                });
+            });
+            g.MapPost("/Schedule/DeleteGameById/{**rest}", (HttpContext ctx) => Remove(ctx, ctx.QInt("GameID"), false));
+            g.MapPost("/Schedule/DeleteCanceledGameById/{**rest}", (HttpContext ctx) => Remove(ctx, ctx.QInt("GameID"), true));
+            g.MapPost("/Schedule/CancelPracticeById/{**rest}", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var p = PracticeOf(s, ctx.Q("PracticeId"));
+                if (p == null) return Api.Error("Practice not found.", 404);
+                if (!CanEdit(s, ctx.Me(), p.TeamId)) return Api.Error("You cannot change this practice.", 403);
+                lock (s.Gate) p.Canceled = true;
+                return Api.Json(true);
+            });
+            g.MapPost("/Schedule/UpdatePractice", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+                var p = PracticeOf(s, b.Str("ID", "PracticeID", "PracticeId", "PracticeGuid"));
+                int teamId = p?.TeamId ?? b.Int("TeamID", "TeamId");
+                if (!CanEdit(s, me, teamId)) return Api.Error("You cannot change this team's practices.", 403);
+                lock (s.Gate)
+                {
+                    if (p == null) { p = new Practice { Id = s.NextId(), Guid = Guid.NewGuid(), TeamId = teamId }; s.Data.Practices.Add(p); }
+                    p.Start = b.Date("StartDate", "Start") ?? p.Start; p.End = b.Date("EndDate", "End") ?? (p.End == default ? p.Start.AddMinutes(90) : p.End);
+                    p.Facility = b.Str("FacilityName", "Facility", "Location") ?? p.Facility; p.VenueId = b.Int("VenueID", "FacilityID") is int v && v > 0 ? v : p.VenueId;
+                    p.Notes = b.Str("Notes", "SpecialNotes", "Details") ?? p.Notes;
+                }
+                return Api.Json(Shapes.Practice(s, p, me));
+            });
+            g.MapPost("/Schedule/UpdateSchedule", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+                var x = GameOf(s, b.Str("ID", "GameID", "GameId", "GameGuid"));
+                int teamId = x?.TeamId ?? b.Int("TeamID", "TeamId");
+                if (!CanEdit(s, me, teamId)) return Api.Error("You cannot change this team's games.", 403);
+                lock (s.Gate)
+                {
+                    if (x == null) { x = new Game { Id = s.NextId(), Guid = Guid.NewGuid(), TeamId = teamId }; s.Data.Games.Add(x); }
+                    x.Start = b.Date("StartDate", "Start") ?? x.Start; x.End = b.Date("EndDate", "End") ?? (x.End == default ? x.Start.AddHours(2) : x.End);
+                    x.Opponent = b.Str("OppTeamName", "Opponent") ?? x.Opponent;
+                    if (b.Int("HomeVenueID") > 0) { x.VenueId = b.Int("HomeVenueID"); x.LocationType = 1; }
+                    else if (b.Int("AwayVenueID") > 0) { x.VenueId = b.Int("AwayVenueID"); x.LocationType = 2; }
+                    else if (b.Int("VenueID") > 0) x.VenueId = b.Int("VenueID");
+                    x.SpecialNotes = b.Str("SpecialNotes") ?? x.SpecialNotes; x.Notes = b.Str("GameNotes", "Details", "Notes") ?? x.Notes;
+                    if (b.Get("OwnScore") != null && int.TryParse(b.Str("OwnScore"), out var os)) x.OwnScore = os;
+                    if (b.Get("OppScore") != null && int.TryParse(b.Str("OppScore"), out var ps)) x.OppScore = ps;
+                    x.Summary = b.Str("GameSummary", "Summary") ?? x.Summary;
+                    x.BusDeparture = b.Str("Bus_Departure_Time") ?? x.BusDeparture; x.BusArrival = b.Str("Bus_Arrival_Time") ?? x.BusArrival; x.Dismissal = b.Str("Student_Dismissal_Time") ?? x.Dismissal;
+                    if (b.Int("GameTypeID") > 0) x.GameTypeId = b.Int("GameTypeID");
+                }
+                return Api.Json(Shapes.Event(s, x, me));
+            });
+            g.MapGet("/Schedule/GetGameXref", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var x = GameOf(s, ctx.Q("GameID"));
+                lock (s.Gate) return Api.Json(x == null ? new List<JObject>() : x.Xrefs.ToList());
+            });
+            g.MapPost("/Schedule/AddEditGameXref", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx);
+                var items = b is JArray a ? a.Children<JObject>().ToList() : new List<JObject> { (JObject)b };
+                lock (s.Gate)
+                {
+                    foreach (var i in items)
+                    {
+                        var x = GameOf(s, i.Str("GameID", "GameId"));
+                        if (x == null) continue;
+                        int id = i.Int("ID", "XrefID", "GameXrefID");
+                        var existing = id > 0 ? x.Xrefs.FirstOrDefault(r => r.Int("ID") == id) : null;
+                        if (existing == null) { i["ID"] = s.NextId(); x.Xrefs.Add(i); } else existing.Merge(i);
+                    }
+                }
+                return Api.Json(true);
+            });
+            g.MapPost("/Schedule/DeleteGameXref", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx);
+                var items = b is JArray a ? a.Children().ToList() : new List<JToken> { b };
+                lock (s.Gate)
+                    foreach (var i in items)
+                        GameOf(s, i.Str("GameID", "GameId"))?.Xrefs.RemoveAll(r => r.Int("ID") == i.Int("ID", "XrefID", "GameXrefID"));
+                return Api.Json(true);
+            });
+            g.MapGet("/Schedule/GetGameAttachment", (HttpContext ctx) => Attachment(ctx.S(), ctx.QInt("GameAttachmentId")));
+            g.MapGet("/Schedule/DeleteGameAttachment", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); int id = ctx.QInt("GameAttachmentId");
+                lock (s.Gate) foreach (var x in s.Data.Games) x.Attachments.RemoveAll(a => (int)a["GameAttachmentId"] == id);
+                return Api.Json(true);
+            });
+            g.MapGet("/Schedule/GetTeamPrivacySettings/{**rest}", (HttpContext ctx) =>
+            {
+                var t = ctx.S().Team(ctx.QInt("teamId"));
+                return t == null ? Results.NotFound() : Api.Json(new { TeamID = t.Id, PublicSchedule = t.PublicSchedule, PublicRoster = t.PublicRoster, IsSchedulePublic = t.PublicSchedule, IsRosterPublic = t.PublicRoster });
+            });
+            g.MapPost("/Schedule/UpdateTeamPrivacySettings", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var t = s.Team(b.Int("TeamID", "teamId") is int i && i > 0 ? i : ctx.QInt("teamId"));
+                if (t == null) return Api.Error("Team not found.", 404);
+                if (!CanEdit(s, ctx.Me(), t.Id)) return Api.Error("You cannot change this team.", 403);
+                lock (s.Gate)
+                {
+                    if (b.Get("PublicSchedule") != null || b.Get("IsSchedulePublic") != null) t.PublicSchedule = b.Bool("PublicSchedule", "IsSchedulePublic");
+                    if (b.Get("PublicRoster") != null || b.Get("IsRosterPublic") != null) t.PublicRoster = b.Bool("PublicRoster", "IsRosterPublic");
+                }
+                return Api.Json(true);
+            });
+            // Calendar feed of a team (the address that the calendar sync hands on).
+            g.MapGet("/Schedules/iCalFeed.aspx", (HttpContext ctx) => ICal(ctx.S(), ctx.QInt("Tm")));
+        }
+
+        public static IResult ICal(Store s, int teamId)
+        {
+            var t = s.Team(teamId);
+            if (t == null) return Results.NotFound();
+            var sb = new System.Text.StringBuilder("BEGIN:VCALENDAR\r\nVERSION:2.0\r\nPRODID:-//RalriVio stand-in//EN\r\n");
+            foreach (var x in s.Data.Games.Where(x => x.TeamId == t.Id && !x.Canceled))
+                sb.Append($"BEGIN:VEVENT\r\nUID:{x.Guid}\r\nDTSTART:{x.Start:yyyyMMddTHHmmss}\r\nDTEND:{x.End:yyyyMMddTHHmmss}\r\nSUMMARY:{s.TeamTitle(t)} vs {x.Opponent}\r\nLOCATION:{s.Venue(x.VenueId)?.Name}\r\nEND:VEVENT\r\n");
+            foreach (var p in s.Data.Practices.Where(p => p.TeamId == t.Id && !p.Canceled))
+                sb.Append($"BEGIN:VEVENT\r\nUID:{p.Guid}\r\nDTSTART:{p.Start:yyyyMMddTHHmmss}\r\nDTEND:{p.End:yyyyMMddTHHmmss}\r\nSUMMARY:{s.TeamTitle(t)} Practice\r\nLOCATION:{p.Facility}\r\nEND:VEVENT\r\n");
+            sb.Append("END:VCALENDAR\r\n");
+            return Results.Text(sb.ToString(), "text/calendar");
+        }
+
+        public static IResult Attachment(Store s, int id)
+        {
+            JObject a;
+            lock (s.Gate) a = s.Data.Games.SelectMany(x => x.Attachments).FirstOrDefault(x => (int)x["GameAttachmentId"] == id);
+            if (a == null) return Results.NotFound();
+            return Results.File(Convert.FromBase64String((string)a["data"] ?? ""), (string)a["contentType"] ?? "application/octet-stream", (string)a["fileName"]);
+        }
+
+        static async Task<List<Dictionary<string, object>>> Search(HttpContext ctx, bool allSchools)
+        {
+            var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+            var teams = Filter(s, me, b, allSchools).Select(t => t.Id).ToHashSet();
+            var from = b.Date("StartDate", "Start"); var to = b.Date("EndDate", "End");
+            var text = b.Str("SearchText", "Opponent") ?? "";
+            return s.Data.Games.Where(x => teams.Contains(x.TeamId) && (from == null || x.Start.Date >= from.Value.Date) && (to == null || x.Start.Date <= to.Value.Date)
+                    && (text.Length == 0 || x.Opponent.Contains(text, StringComparison.OrdinalIgnoreCase)))
+                .OrderBy(x => x.Start).Select(x => Shapes.Event(s, x, me)).ToList();
+        }
+
+        static IResult Change(HttpContext ctx, int id, Action<Game> change)
+        {
+            var s = ctx.S(); var x = s.Data.Games.FirstOrDefault(g => g.Id == id);
+            if (x == null) return Api.Error("Game not found.", 404);
+            if (!CanEdit(s, ctx.Me(), x.TeamId)) return Api.Error("You cannot change this game.", 403);
+            lock (s.Gate) change(x);
+            return Api.Json(true);
+        }
+
+        static IResult Remove(HttpContext ctx, int id, bool canceledOnly)
+        {
+            var s = ctx.S(); var x = s.Data.Games.FirstOrDefault(g => g.Id == id);
+            if (x == null) return Api.Error("Game not found.", 404);
+            if (!CanEdit(s, ctx.Me(), x.TeamId)) return Api.Error("You cannot delete this game.", 403);
+            if (canceledOnly && !x.Canceled) return Api.Error("Only a canceled game can be deleted here.");
+            lock (s.Gate) s.Data.Games.Remove(x);
+            return Api.Json(true);
+        }
+    }
+}
