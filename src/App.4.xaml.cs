@@ -18,17 +18,6 @@ namespace RalriVio;
 
 public partial class App : Application
 {
-    public static IUtility Utility;
-    /// <summary>
-    /// Filled by GetInjuryRefDetails. It stays null until a call succeeds.
-    /// </summary>
-    public static IEnumerable<LorvaRel.Objects.InjuryRefDetail> InjuryRefDetails;
-    /// <summary>
-    /// Filled by GetInjuryRefDetailsPro. It stays null until a call succeeds.
-    /// </summary>
-    public static List<RalriVio.Models.InjuryRefDetail> InjuryRefDetailsPro;
-    public static RalriVio.Models.Message PendingMessage;
-
     /// <summary>
     /// Fetches the notification's attachment list, downloads each one into the "AttachmentFiles"
     /// temp folder, and returns the items with FilePath filled in where a download succeeded.

@@ -12,8 +12,6 @@ using Microsoft.Maui.Media;
 using Newtonsoft.Json;
 using LorvaRel.Helpers;
 using LorvaRel.Objects;
-using LorvaRel.Reports;
-using RalriVio.ApiCall;
 using RalriVio.CoachApiCall;
 using RalriVio.Enums;
 using RalriVio.Helpers;

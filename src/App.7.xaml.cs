@@ -7,6 +7,7 @@ using Microsoft.Maui.Graphics;
 using RalriVio.Controls;
 using RalriVio.Converters;
 using Compat = Microsoft.Maui.Controls.Compatibility;
+using CheckBox = Microsoft.Maui.Controls.CheckBox;
 
 namespace RalriVio
 {

@@ -1,7 +1,5 @@
-using CommunityToolkit.Maui.Media;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.AppCenter;
-using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.Extensions.Configuration;
 using NewRelic.MAUI.Plugin;
@@ -10,12 +8,8 @@ using Plugin.Firebase.CloudMessaging;
 using Plugin.Firebase.CloudMessaging.EventArgs;
 using LorvaRel.Objects;
 using RalriVio.CoachApiCall;
-using RalriVio.Extension;
 using RalriVio.Helpers;
-using RalriVio.Helpers.Constants;
-using RalriVio.Logics;
 using RalriVio.Models.APIModel;
-using RalriVio.Pages.TabbedPage;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text.Json;
@@ -124,11 +118,28 @@ namespace RalriVio
             }
         }
 
+        /// <summary>
+        /// Token swap for the signed-in user; updatingToken sends it as delete-only, as the account
+        /// deletion does with the same token as old and new.
+        /// </summary>
+        public static Task UpdateToken(string newToken, string oldToken, bool isVoIP = false, bool updatingToken = false)
+        {
+            return UpdateDeviceTokenNotification(newToken, oldToken, isVoIP, updatingToken);
+        }
+
+        /// <summary>
+        /// A parent's refreshed Firebase token, handed on by MainActivity.
+        /// </summary>
+        public static void OnFireBaseParentTokenRefresh(FCMTokenChangedEventArgs e)
+        {
+            OnFirebaseParentTokenRefreshed(null, e);
+        }
+
         public static async Task UpdatevideocallvoipForend(string myVoIPToken, string CallUUID, string districtIdOfChat)
         {
             // Requires a signed-in user because CurrentUser is dereferenced with no check. The
             // chat's district id is sent as a Guid.
-            await CoachEndpoints.NotificationApiCallCoach.Get().SendVideoCallVoIPForEndingCall(new
+            await CoachApiCall.CoachEndpoints.NotificationApiCallCoach.Get().SendVideoCallVoIPForEndingCall(new
             {
                 UserID = CurrentUser.UserGuid,
                 IosToken = myVoIPToken,

@@ -1,18 +1,15 @@
-using FFImageLoading.Compat.Maui;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 using Microsoft.Maui.Controls.PlatformConfiguration.AndroidSpecific;
 using Microsoft.Maui.Graphics.Platform;
 using Newtonsoft.Json;
 using LorvaRel.Objects;
 using RalriVio.CoachApiCall;
-using RalriVio.CorporateApiCall;
 using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.PageModels.Coach;
 using RalriVio.Pages.Coach;
-using RalriVio.UserControls;
 
 namespace RalriVio;
 public partial class App : Microsoft.Maui.Controls.Application

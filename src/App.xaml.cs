@@ -41,7 +41,7 @@ namespace RalriVio
         public static string Android_iCalURL = null;
         public static int Inbox_SelectedPage = 0;
         public static DistrictHealthPartner HealthPartner = null;
-        public static MediaSelected MediaSelectedType = null;
+        public static MediaSelected MediaSelectedType = MediaSelected.None;
         public static List<string> TempPhotoFiles = new List<string>();
         public static Plugin.Media.Abstractions.MediaFile SelectedFile = null;
         public static FileResult SelectedPickedFile = null;
@@ -59,7 +59,7 @@ namespace RalriVio
         public static string LastKnownSelectedPageType = null;
         public delegate void InitPushNotifDelegate();
         public static InitPushNotifDelegate InitPushNotif = null;
-        public static AppMode CurrentAppMode = AppMode.None;
+        public static AppMode CurrentAppMode = AppMode.Coach;
         public static bool isIOS = false;
         public static bool IsTablet = false;
         public static bool IsSimulator = false;
@@ -184,6 +184,7 @@ namespace RalriVio
             // Resource label followed by the raw version string, for example "Version " + "2.4.1".
             AppVersion = LanguageResource.AppResources.Version + VersionTracking.Default.CurrentVersion.ConvertToString();
 
+#if ANDROID
             // Android-only view properties. AppendToMapping applies to every CollectionView in the
             // app, not only ones with this key.
             Microsoft.Maui.Controls.Handlers.Items.CollectionViewHandler.Mapper.AppendToMapping("CollectionView", (handler, view) =>
@@ -224,11 +225,13 @@ namespace RalriVio
             {
                 handler.PlatformView.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(Android.Graphics.Color.Transparent);
             });
+#endif
 
             Microsoft.Maui.Handlers.RadioButtonHandler.Mapper.AppendToMapping("RadioButton", (handler, view) =>
             {
             });
 
+#if ANDROID
             Microsoft.Maui.Handlers.SwitchHandler.Mapper.AppendToMapping("Switch", (handler, view) =>
             {
                 // Android uses the first state set that matches. The empty set matches anything,
@@ -250,6 +253,7 @@ namespace RalriVio
                 handler.PlatformView.SetBackgroundColor(Android.Graphics.Color.Transparent);
                 handler.PlatformView.SetTextColor(Android.Graphics.Color.Black);
             });
+#endif
 
             // Must exist before SetAppLanguage and CheckAccessTokenAndNavigate, which both read or
             // write through it.
@@ -621,6 +625,11 @@ namespace RalriVio
         {
             // Not awaited. Navigation may still be in progress when this returns.
             Microsoft.Maui.Controls.Application.Current.MainPage.Navigation.PushAsync(p);
+        }
+
+        public static async Task PopPage()
+        {
+            await Microsoft.Maui.Controls.Application.Current.MainPage.Navigation.PopAsync();
         }
 
         public static async Task UpdateDeviceAndVoIPToken()

@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Runtime;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
-using Firebase.CloudMessaging;
 using static Android.Graphics.ImageDecoder;
 using System;
 using Android.Content.PM;
@@ -19,7 +18,6 @@ using Plugin.Firebase.CloudMessaging;
 using Plugin.Firebase.CloudMessaging.EventArgs;
 using RalriVio.Helpers;
 using System.Linq;
-using RalriVio.Partent.PageModels;
 namespace RalriVio
 {
     /// <summary>

@@ -2,11 +2,6 @@ using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;
 using Mopups.Services;
 
-using RalriVio.Coach.Java.Util;
-using RalriVio.Components;
-using RalriVio.Telecom;
-using RalriVio.TempName;
-using RalriVio.Web_Services;
 
 using System.Net.Http.Json;
 

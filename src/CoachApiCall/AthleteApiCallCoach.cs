@@ -541,7 +541,7 @@ namespace RalriVio.CoachApiCall
         /// <param name="page"></param>
         /// <param name="_pageId"></param>
         /// <returns></returns>
-        public async Task<object> GetNoteToGuardianDetails(int DistrictID, int UserId, int page, int _pageId)
+        public async Task<NoteToGuardianDetailsModel> GetNoteToGuardianDetails(int DistrictID, int UserId, int page, int _pageId)
         {
             // The district and user values come from App.DistrictID and App.CurrentUser, not from
             // the DistrictID and UserId arguments. page and _pageId are taken from the arguments.
@@ -555,7 +555,7 @@ namespace RalriVio.CoachApiCall
 
         }
 
-        public async Task<object> GetNoteToGuardianDetailsPro(int DistrictID, int UserId, int page, int _pageId)
+        public async Task<NoteToGuardianDetailsModel> GetNoteToGuardianDetailsPro(int DistrictID, int UserId, int page, int _pageId)
         {
             // This builds the same query as GetNoteToGuardianDetails against the pro endpoint,
             // with the same App-based district and user.

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Plugin.Firebase.CloudMessaging;
-using LorvaRel.Objects.Domain;
 using RalriVio.CoachApiCall.CoachEndpoints;
 using RalriVio.Helpers;
 using RalriVio.Models;

@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using LorvaRel.Objects;
+using LorvaRel.Objects.Enums;
 using RalriVio.CoachApiCall.CoachEndpoints;
 using RalriVio.Helpers;
 using RalriVio.Models;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
-using LorvaRel.Objects.Constants;
 using LorvaRel.Objects.Enums;
 using RalriVio.LanguageResource;
 using RalriVio.Models;

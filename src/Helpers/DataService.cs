@@ -217,11 +217,13 @@ namespace RalriVio.Helpers
         /// <summary>
         /// Serialises the body to JSON, posts it and reads the answer as T; default(T) on failure.
         /// </summary>
-        public static async Task<T> PostAsync<T>(string url, object body)
+        public static async Task<T> PostAsync<T>(string url, object body = null)
         {
             try
             {
-                var response = await SendAsync(HttpMethod.Post, Address(url, null), JsonConvert.SerializeObject(body), BearerToken(), CancellationToken.None).ConfigureAwait(false);
+                // Without a body an empty JSON object is posted.
+                var content = body == null ? "{}" : JsonConvert.SerializeObject(body);
+                var response = await SendAsync(HttpMethod.Post, Address(url, null), content, BearerToken(), CancellationToken.None).ConfigureAwait(false);
                 return await ReadAsync<T>(response).ConfigureAwait(false);
             }
             catch (Exception ex)

@@ -1,4 +1,5 @@
 using System;
+using RalriVio.Enums;
 
 namespace RalriVio.Helpers
 {

@@ -198,6 +198,24 @@ namespace RalriVio.Helpers
             }
         }
 
+        /// <summary>
+        /// Posts with the parent basic token, for calls made before anyone is signed in; gives
+        /// the body as it came (also for an error status), or null when nothing was received.
+        /// </summary>
+        public static async Task<string> PostWithBasicToken(string url, string body)
+        {
+            try
+            {
+                var response = await SendAsync(HttpMethod.Post, url, body, BasicToken(), CancellationToken.None).ConfigureAwait(false);
+                return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+            }
+            catch (Exception ex)
+            {
+                Log(ex, nameof(PostWithBasicToken));
+                return null;
+            }
+        }
+
         public static async Task<dynamic> PostDynamic(string url, string body)
         {
             return ParseBody(await Post(url, body).ConfigureAwait(false));

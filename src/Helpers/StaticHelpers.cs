@@ -1,5 +1,4 @@
 using Microsoft.AppCenter.Crashes;
-using LorvaRel.Objects.ConstObjects;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
 using Microsoft.Maui.ApplicationModel;

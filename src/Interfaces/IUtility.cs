@@ -5,7 +5,6 @@ using System.IO;
 using LorvaRel.Objects;
 using System.Threading.Tasks;
 using RalriVio.Models;
-using CommunityToolkit.Maui.Storage;
 
 namespace RalriVio.Interfaces
 {

@@ -25,6 +25,8 @@ namespace RalriVio.Models
         public List<StudentMini> StudentList { get; set; }
         public uint ModeType { get; set; }
         public int UserID { get; set; }
+        public int SchoolUserID { get; set; }
+        public int AttendanceLevelTypeID { get; set; }
         public ObservableCollection<IDValuePair>? EntriesList { get; set; }
     }
 }

@@ -1,7 +1,5 @@
-using CommunityToolkit.Maui.Markup;
 using LorvaRel.Objects;
 using System.ComponentModel;
-using static CommunityToolkit.Maui.Markup.GridRowsColumns;
 
 namespace RalriVio.Models
 {

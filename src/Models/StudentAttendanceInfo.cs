@@ -17,6 +17,29 @@ namespace RalriVio.Models
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propName));
         }
 
+        public int StudentLinkId { get; set; }
+        public string StudentFirstName { get; set; }
+        public string StudentMiddleName { get; set; }
+        public string StudentLastName { get; set; }
+        /// <summary>
+        /// Last, first and middle name, as the attendance list shows them.
+        /// </summary>
+        public string FullName { get; set; }
+        public string Grade { get; set; }
+        /// <summary>
+        /// "F", "M" or another code; see DisplayGender.
+        /// </summary>
+        public string Gender { get; set; }
+        /// <summary>
+        /// "P" (present), "U" (unexcused), "E" (excused), or empty when not yet taken for the date.
+        /// </summary>
+        public string AttendanceStatusForDate { get; set; }
+        /// <summary>
+        /// How the guardians were told of the attendance: "mobile", "email", "computer",
+        /// "no_notification", or empty.
+        /// </summary>
+        public string AttendanceNotificationStatus { get; set; }
+
         private bool _isEnable;
         private Microsoft.Maui.Graphics.Color _checkbocColor;
 

@@ -27,6 +27,7 @@ namespace StandIn.Host
 
         public const string Commands = "commands: tap <text|name> | type <name> <text> | pick <name> <item> | row <list> <n> | answer <button or text> (nothing = cancel) | back | notify <json> | show | quit";
 
+        static int started;
         readonly List<string> notes = new List<string>();
         UiThread ui;
         Launched launched;
@@ -38,6 +39,11 @@ namespace StandIn.Host
         /// <summary>Installs the services, starts the app, opens its window and returns the first screen.</summary>
         public string Start(string dataDir)
         {
+            // MAUI's Application.Current, the dispatcher and Essentials' services are per process.
+            if (Interlocked.Exchange(ref started, 1) == 1)
+            {
+                throw new InvalidOperationException("The app runs once per process: share one started HostFront.");
+            }
             ui = new UiThread { Unhandled = ex => Note("! " + Describe(ex)) };
             // Before anything else: bound values that change need a dispatcher.
             DispatcherProvider.SetCurrent(ui);

@@ -490,7 +490,7 @@ namespace StandIn.Host
                     parts.Add($"{name ?? "checkbox"}={(check.IsChecked ? "on" : "off")}");
                     break;
             }
-            if (targets && element is View view && element is not Label && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && element != view.Parent)
+            if (targets && element is View view && element is not Label && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
             {
                 var inside = new List<string>();
                 foreach (var child in ((IVisualTreeElement)element).GetVisualChildren())

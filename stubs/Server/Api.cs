@@ -65,6 +65,56 @@ namespace Server
             }
         }
 
+        /// <summary>
+        /// The files of a multipart upload, whatever the parts' disposition type ("form-data" or
+        /// "attachment", as the app's uploads send), each as { name, fileName, contentType, data
+        /// (base64), size }; the parts without a file name come back as fields.
+        /// </summary>
+        public static async Task<(List<JObject> Files, Dictionary<string, string> Fields)> Files(HttpContext ctx)
+        {
+            var files = new List<JObject>();
+            var fields = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            var type = ctx.Request.ContentType;
+            if (type == null || !type.StartsWith("multipart/", StringComparison.OrdinalIgnoreCase)) return (files, fields);
+            var boundary = Microsoft.Net.Http.Headers.HeaderUtilities.RemoveQuotes(Microsoft.Net.Http.Headers.MediaTypeHeaderValue.Parse(type).Boundary).Value;
+            var reader = new Microsoft.AspNetCore.WebUtilities.MultipartReader(boundary, ctx.Request.Body) { BodyLengthLimit = 64 * 1024 * 1024 };
+            Microsoft.AspNetCore.WebUtilities.MultipartSection section;
+            while ((section = await reader.ReadNextSectionAsync()) != null)
+            {
+                string fileName = null, name = null;
+                if (Microsoft.Net.Http.Headers.ContentDispositionHeaderValue.TryParse(section.ContentDisposition, out var cd))
+                {
+                    var fn = cd.FileNameStar.HasValue ? cd.FileNameStar : cd.FileName;
+                    fileName = Microsoft.Net.Http.Headers.HeaderUtilities.RemoveQuotes(fn).Value;
+                    name = Microsoft.Net.Http.Headers.HeaderUtilities.RemoveQuotes(cd.Name).Value;
+                }
+                using var ms = new MemoryStream();
+                await section.Body.CopyToAsync(ms);
+                if (string.IsNullOrEmpty(fileName))
+                {
+                    if (!string.IsNullOrEmpty(name)) fields[name] = Encoding.UTF8.GetString(ms.ToArray());
+                    continue;
+                }
+                files.Add(new JObject { ["name"] = name, ["fileName"] = Path.GetFileName(fileName), ["contentType"] = section.ContentType ?? "application/octet-stream", ["data"] = Convert.ToBase64String(ms.ToArray()), ["size"] = ms.Length });
+            }
+            return (files, fields);
+        }
+
+        public static string MimeOf(string fileName)
+        {
+            switch (Path.GetExtension(fileName ?? "").ToLowerInvariant())
+            {
+                case ".jpg": case ".jpeg": return "image/jpeg";
+                case ".png": return "image/png";
+                case ".gif": return "image/gif";
+                case ".pdf": return "application/pdf";
+                case ".txt": return "text/plain";
+                case ".doc": return "application/msword";
+                case ".docx": return "application/vnd.openxmlformats-officedocument.wordprocessingml.document";
+                default: return "application/octet-stream";
+            }
+        }
+
         /// <summary>A property of a JSON object, looked up without regard to case.</summary>
         public static JToken Get(this JToken t, string name)
         {

@@ -166,6 +166,36 @@ namespace Server
             });
 
             // Claiming and removing a student.
+            // Account/RegisterStudent: { DistrictId, UserType, FN, LN, DOB } or { S, LN } or { S, DOB }; answers the
+            // student's guid (as a JSON string) when the student is linked to the parent, or the refusal text.
+            g.MapPost("/Account/RegisterStudent", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
+                var districtKey = b.Str("DistrictId", "DistrictID", "DistrictGuid") ?? "";
+                var district = s.Data.Districts.FirstOrDefault(d => d.Guid.ToString().Equals(districtKey, StringComparison.OrdinalIgnoreCase) || d.Id.ToString() == districtKey);
+                string fn = b.Str("FN")?.Trim(), ln = b.Str("LN")?.Trim(), sid = b.Str("S")?.Trim();
+                var dob = b.Date("DOB");
+                int given = (string.IsNullOrEmpty(fn) ? 0 : 1) + (string.IsNullOrEmpty(ln) ? 0 : 1) + (string.IsNullOrEmpty(sid) ? 0 : 1) + (dob == null ? 0 : 1);
+                if (district == null || given < 2 || (string.IsNullOrEmpty(sid) && (string.IsNullOrEmpty(fn) || string.IsNullOrEmpty(ln))))
+                    return Api.Json("Requirements failed");
+                bool Same(string a, string c) => string.Equals((a ?? "").Replace("’", "'").Trim(), (c ?? "").Replace("’", "'").Trim(), StringComparison.OrdinalIgnoreCase);
+                var found = s.Data.Athletes.Where(a => s.School(a.SchoolId)?.DistrictId == district.Id
+                    && (string.IsNullOrEmpty(sid) || a.SID == sid) && (string.IsNullOrEmpty(fn) || Same(a.FirstName, fn))
+                    && (string.IsNullOrEmpty(ln) || Same(a.LastName, ln)) && (dob == null || a.DOB.Date == dob.Value.Date)).ToList();
+                if (found.Count != 1)
+                {
+                    var year = s.Data.Seasons.OrderByDescending(x => x.Year).FirstOrDefault()?.YearText ?? "";
+                    return Api.Json("No student records found with the provided information in " + district.Name + ".\nAthlete school year: " + year);
+                }
+                var a = found[0];
+                if (me.StudentIds.Contains(a.Id)) return Api.Json("This student association has already been made with this account");
+                lock (s.Gate)
+                {
+                    me.StudentIds.Add(a.Id);
+                    if (!a.GuardianIds.Contains(me.Id)) a.GuardianIds.Add(me.Id);
+                }
+                return Api.Json(a.Guid.ToString());
+            });
             g.MapMethods("/Student/GetStudentDistrictGuidByID", new[] { "GET" }, (HttpContext ctx) => Api.Json(ctx.S().District(ctx.QInt("DistrictId"))?.Guid.ToString() ?? ""));
             g.MapGet("/Student/RemoveStudent", (HttpContext ctx) =>
             {

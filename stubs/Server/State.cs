@@ -265,6 +265,8 @@ namespace Server
         public List<JObject> PerformanceTrackers { get; set; } = new List<JObject>();
         public List<JObject> Injuries { get; set; } = new List<JObject>();
         public List<JObject> Messages { get; set; } = new List<JObject>();
+        public List<JObject> Treatments { get; set; } = new List<JObject>();
+        public List<JObject> Forms { get; set; } = new List<JObject>();
     }
 
     /// <summary>
@@ -285,6 +287,10 @@ namespace Server
         public readonly List<JObject> PerformanceResults = new List<JObject>();
         public readonly List<JObject> Attendance = new List<JObject>();
         public readonly List<JObject> VideoCalls = new List<JObject>();
+        public readonly List<JObject> SpecialTests = new List<JObject>();
+        public readonly List<JObject> MessageAttachments = new List<JObject>();
+        /// <summary>Game and practice alerts (by their key) that a user has read.</summary>
+        public readonly HashSet<string> ReadAlerts = new HashSet<string>();
         int _nextId = 100000;
 
         public static Store Load(string path)
@@ -292,6 +298,8 @@ namespace Server
             var store = new Store();
             store.Data = JsonConvert.DeserializeObject<Seed>(File.ReadAllText(path));
             foreach (var i in store.Data.Injuries) store.Injuries.Add(i);
+            foreach (var t in store.Data.Treatments) store.Treatments.Add(t);
+            foreach (var m in store.Data.Messages) store.Messages.Add(Server.Messages.FromSeed(store, m));
             // Seeded events are placed relative to today, so "upcoming" stays upcoming.
             foreach (var g in store.Data.Games.Where(g => g.Start == default))
             {
@@ -390,6 +398,15 @@ namespace Server
         public List<Message> Replies { get; set; } = new List<Message>();
         public int? GameId { get; set; }
         public bool IsAlert { get; set; }
+        /// <summary>0 direct, 1 group, 2 announcement (the compose page's message types).</summary>
+        public int SendType { get; set; }
+        public int DistrictId { get; set; }
+        /// <summary>A reply's addressee; null for a reply that all of the thread sees.</summary>
+        public int? ToUserId { get; set; }
+        public HashSet<int> StarredBy { get; set; } = new HashSet<int>();
+        public HashSet<int> ArchivedBy { get; set; } = new HashSet<int>();
+        public bool IsGroup => SendType == 1 || (SendType != 0 && Recipients.Count > 1);
+        public bool IsAnnouncement => !TwoWay;
     }
 
     public class Recipient

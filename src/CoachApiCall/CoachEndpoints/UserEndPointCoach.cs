@@ -78,5 +78,24 @@ namespace RalriVio.CoachApiCall.CoachEndpoints
         public static string USER_GET_SYSTEM_NEW_RELIC_SETTINGS = "User/GetSystemNewRelicSettings";
         public static string USER_GET_FINE_ARTS_EQUIPMENT_IMAGE = "User/GetFAEquipmentImage";
         public static string USER_CAN_USER_VIEW_CONFIDENTIAL_FORMS = "User/CanUserViewConfidentialForms";
+        /// <summary>
+        /// Same routes as USER_GET_USER_BY_NAME and USER_GET_USER_FOR_COMPOSE_MESSAGES, under the
+        /// names the GET forms use: the values follow as path segments.
+        /// </summary>
+        public static string USER_GET_USERS_BY_NAME = "User/GetUsersByName/";
+        public static string GET_USERS_FOR_COMPOSE_MESSAGES = "User/GetUsersForComposeMessages/";
+        public static string USER_UPDATE_EXTRAEQUIPMENT_AT_SCHOOLSPORTPOS = "User/UpdateExtraEquipmentAtSchoolSportPositions";
+        /// <summary>
+        /// The calls shared with the website take their criteria in a posted body, never in the
+        /// path.
+        /// </summary>
+        public static string USER_WEBSITE_GET_ATTENDANCE_TRACKER_SETTINGS_WEBSITE = "User/GetAttendanceTrackerSettingsWebsite";
+        public static string USER_WEBSITE_GET_EVENT_ATTENDANCE_FILTER = "User/GetEventAttendanceFilter";
+        public static string USER_WEBSITE_GET_STUDENT_INFORMATION_TO_TRACK_ATTENDANCE = "User/GetStudentInformationToTrackAttendance";
+        public static string USER_WEBSITE_GET_STUDENT_INFORMATION_TO_TRACK_ATTENDANCES = "User/GetStudentInformationToTrackAttendances";
+        public static string USER_WEBSITE_SAVE_ATTENDANCE_TRACKER_ENTRIES = "User/SaveAttendanceTrackerEntries";
+        public static string USER_WEBSITE_GET_YEAR_WEBSITE_LIST = "User/GetYearWebsiteList";
+        public static string USER_WEBSITE_SEARCH_ATTENDANCE_YEAR = "User/SearchAttendanceYear";
+        public static string USER_WEBSITE_SEARCH_FA_ATTENDANCE_YEAR = "User/SearchFAAttendanceYear";
     }
 }

@@ -1,6 +1,5 @@
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
-using Microsoft.Maui.Controls.Maps;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -12,6 +12,12 @@ namespace RalriVio.Models.APIModel
 
         public int StudentMainItemID { get; set; }
 
+        public int TeamID { get; set; }
+
+        public string TeamName { get; set; }
+
+        public string SchoolAddress { get; set; }
+
         public string StudentName { get; set; }
 
         public string SchoolName { get; set; }

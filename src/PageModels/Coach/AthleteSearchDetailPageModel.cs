@@ -10,7 +10,6 @@ using RalriVio.Views;
  using System.Net.Http.Headers;
  using RalriVio.Services;
  using Newtonsoft.Json;
- using RalriVio.SSAT_View;
 using RalriVio.Pages.Coach;
 using RalriVio.Pages.Shared;
 using RalriVio.Pages;

@@ -23,8 +23,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
 using RalriVio.Pages.Shared;
 using RalriVio.PageModels.Shared;
-using CommunityToolkit.Maui.Core.Extensions;
-using RalriVio.CustomControls;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.Maui.Storage;
 using Newtonsoft.Json.Linq;

@@ -6,8 +6,6 @@ using LorvaRel.Objects.Enums;
 using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.Models;
-using RalriVio.View;
-using RalriVio.View.Coach;
 
 namespace RalriVio.PageModels.Coach
 {

@@ -9,7 +9,6 @@ using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.Pages.Shared;
 using RalriVio.PageModels.Shared;
-using RalriVio.CustomViews;
 using Microsoft.Maui.Controls;
 using System.Collections.ObjectModel;
 

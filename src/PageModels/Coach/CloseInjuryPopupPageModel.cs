@@ -6,7 +6,6 @@ using Microsoft.Maui.Controls;
 using RalriVio.Pages.Coach;
 using LorvaRel.Objects.Enums;
 using RalriVio.Helpers;
-using RalriVio.ExtendedControls;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
 

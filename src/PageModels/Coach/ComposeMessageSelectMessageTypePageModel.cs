@@ -9,14 +9,12 @@ using RalriVio.Enums;
 using RalriVio.Pages.Coach;
 using RalriVio.Common;
 using RalriVio.LanguageResource;
-using RalriVio.ModelsDummy;
 using RalriVio.Models.APIModel;
 using RalriVio.Helpers;
 using Newtonsoft.Json;
 using RestSharp;
 using System.Timers;
 using Microsoft.Maui.Controls.Shapes;
-using RalriVio.Controls.PopUp;
 using Mopups.Interfaces;
 using System.Text.RegularExpressions;
 

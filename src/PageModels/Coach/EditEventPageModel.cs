@@ -1,11 +1,9 @@
 using LorvaRel.Objects;
-using LorvaRel.Objects.ViewModels.CoachVM;
 using RalriVio.CoachApiCall;
 using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
-using RalriVio.PageModels.AnonymousUserModel;
 using RalriVio.PageModels.Shared;
 using RalriVio.Pages.Coach;
 using Acr.UserDialogs;

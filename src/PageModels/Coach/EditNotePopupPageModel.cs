@@ -3,13 +3,8 @@ using System.Collections.ObjectModel;
 using LorvaRel.Objects;
 using RalriVio.Pages.Coach;
 using RalriVio.Models;
-using RalriVio.Processors.CoachProcessors;
-using RalriVio.Processors.UserProcessors;
-using RalriVio.Pages.Users;
 using RalriVio.Helpers;
 using Newtonsoft.Json.Serialization;
-using RalriVio.Pages.Emr.Templates;
-using RalriVio.PageModels.Emr.Note;
 using RalriVio.PageModels.Emr.Injury;
 
 namespace RalriVio.PageModels.Coach;

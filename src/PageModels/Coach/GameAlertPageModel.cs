@@ -1,18 +1,14 @@
 using Microsoft.Extensions.Configuration;
 using Microsoft.Maui.Graphics;
 using Plugin.Firebase.CloudMessaging;
-using LorvaRel.ChatApiCall;
 using RalriVio.Enums;
 using RalriVio.Models;
 using RalriVio.Models.APIModel;
-using RalriVio.Models.APIModels;
-using RalriVio.Models.PushMessageModel;
 using RalriVio.PageModels.Shared;
 using System;
 using Microsoft.Maui.Controls;
 
 using RalriVio.CoachApiCall;
-using RalriVio.ParentApiCall;
 using static RalriVio.Helpers.CommonHelper;
 using System.Text.Json;
 using RalriVio.Helpers;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Microsoft.Maui.Controls;
-using LorvaRel.ChatApiCall;
 using LorvaRel.Objects;
 using RalriVio.CoachApiCall;
 using RalriVio.Enums;

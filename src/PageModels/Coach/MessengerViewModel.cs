@@ -12,10 +12,8 @@ using RalriVio.PageModels.Shared;
 using RestSharp;
 using Newtonsoft.Json;
 using Microsoft.Maui.Controls.Shapes;
-using RalriVio.Helpers.Network;
 using Microsoft.Maui.Platform;
 using Microsoft.Maui.Controls;
-using RalriVio.ChildModels;
 using System.Timers;
 using Acr.UserDialogs;
 

@@ -18,16 +18,12 @@ using RalriVio.CoachApiCall;
 using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.Helpers.Logging;
-using RalriVio.Helpers.Messages;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
 using RalriVio.Pages.Coach;
 using RalriVio.Pages.Health;
 using RalriVio.Pages.Shared;
-using RalriVio.Services.ApiCall;
-using RalriVio.Services.FileService;
-using RalriVio.Services.NavigationService;
 using SkiaSharp;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui;
@@ -37,8 +33,6 @@ using Acr.UserDialogs;
 using static System.Net.Mime.MediaTypeNames;
 using Newtonsoft.Json.Linq;
 using static Microsoft.Maui.ApplicationModel.Permissions;
-using RalriVio.Extras;
-using RalriVio.RestApi;
 
 namespace RalriVio.PageModels.Coach
 {

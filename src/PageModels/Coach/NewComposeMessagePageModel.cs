@@ -10,7 +10,6 @@ using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.Models.APIModel;
-using RalriVio.Models.Playlist;
 using RalriVio.PageModels.Shared;
 
 namespace RalriVio.PageModels.Coach

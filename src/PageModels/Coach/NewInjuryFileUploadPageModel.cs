@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.Maui.Controls;
 using Newtonsoft.Json;
 using LorvaRel.Objects;
@@ -17,7 +16,6 @@ using RalriVio.PageModels.Emr.Injury;
 using RalriVio.PageModels.Shared;
 using RalriVio.Pages.Emr.Injury;
 using RalriVio.PageModels;
-using RalriVio.POPups.General;
 using Application = Microsoft.Maui.Controls.Application;
 
 namespace RalriVio.PageModels.Coach

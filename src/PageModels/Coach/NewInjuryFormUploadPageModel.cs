@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Media;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

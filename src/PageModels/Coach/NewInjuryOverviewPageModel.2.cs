@@ -1,20 +1,13 @@
 using NewRelic.MAUI.Plugin;
 using Newtonsoft.Json;
 using LorvaRel.Objects;
-using LorvaRel.Objects.AbstractModels;
 using LorvaRel.Objects.Enums;
 using RalriVio.CoachApiCall;
 using RalriVio.Helpers;
 using RalriVio.Models;
-using RalriVio.PageModels.Coach.CreateInjury.Tabs;
-using RalriVio.PageModels.Coach.Talent;
 using RalriVio.PageModels.Shared;
 using RalriVio.Services;
 using RalriVio.Views.Coach;
-using RalriVio.Views.Coach.Popups;
-using RalriVio.Views.Coach.Popups.SearchSelectPopUps;
-using RalriVio.Views.RoPopups;
-using static RalriVio.Helpers.CommonStaticClass;
 
 namespace RalriVio.PageModels.Coach
 {

@@ -8,13 +8,11 @@ using System.Threading.Tasks;
 using Acr.UserDialogs;
 using LorvaRel.Objects;
 using RalriVio.CoachApiCall;
-using RalriVio.Dependencies;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.Pages.Coach;
 using RalriVio.PageModels.Shared;
-using RalriVio.Helpers.Common;
 using System.Text.Json;
 
 namespace RalriVio.PageModels.Coach

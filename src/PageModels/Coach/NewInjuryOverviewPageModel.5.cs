@@ -6,7 +6,6 @@ using LorvaRel.Objects;
 using Microsoft.Maui.Controls;
 using LorvaRel.Objects.Enums;
 using SkiaSharp;
-using CommunityToolkit.Maui.Alerts;
 using Plugin.Media.Abstractions;
 using RalriVio.Pages;
 using RalriVio.Pages.Coach;

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using RalriVio.CoachApiCall;
 using RalriVio.Enums;
-using RalriVio.Global;
 using RalriVio.Helpers;
 using RalriVio.Models;
 using RalriVio.Pages.Shared;
@@ -12,9 +11,7 @@ using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using MvvmHelpers;
 using RalriVio.PageModels.Shared;
-using RalriVio.RequestDTO;
 using RalriVio.Pages.Emr.Injury;
-using RalriVio.ResponseDTO;
 using RalriVio.PageModels.Emr.Injury;
 
 namespace RalriVio.PageModels.Coach;

@@ -3,7 +3,6 @@ using Acr.UserDialogs;
 using Microsoft.AspNetCore.SignalR.Client;
 using LorvaRel.Objects;
 using RalriVio.CoachApiCall;
-using RalriVio.Codes;
 using RalriVio.Common;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;

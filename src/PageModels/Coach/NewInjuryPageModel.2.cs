@@ -1,13 +1,8 @@
-using RalriVio.CoreServices;
 using RalriVio.Helpers;
 using RalriVio.PageModels.Shared;
-using RalriVio.Resources.Language;
 using LorvaRel.Objects;
 using LorvaRel.Objects.Enums;
-using RalriVio.Infrastructure.Implementations;
-using RalriVio.Infrastructure.Interfaces;
 using NewRelic.MAUI.Plugin;
-using RalriVio.Resources.Fonts;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Storage;
 using LorvaRel.Objects;
 using RalriVio.CoachApiCall;
 using RalriVio.Helpers;

@@ -7,8 +7,6 @@ using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
-using RalriVio.Validation;
-using static RalriVio.Messages.AgregatedMessageToPublish;
 
 namespace RalriVio.PageModels.Coach;
 

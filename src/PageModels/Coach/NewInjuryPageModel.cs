@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System.Web;
-using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Maui.Graphics.Text;
 using Newtonsoft.Json;
@@ -19,7 +18,6 @@ using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
-using RalriVio.Views.Student;
 
 namespace RalriVio.PageModels.Coach;
 

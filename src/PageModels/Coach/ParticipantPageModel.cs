@@ -5,7 +5,6 @@ using RalriVio.Models;
 using RalriVio.Models.APIModel;
 using RalriVio.PageModels.Shared;
 using RalriVio.Pages.Coach;
-using RalriVio.Pages.Coach.TeamComponents;
 using RalriVio.Pages.Shared;
 using System.Collections.ObjectModel;
 using RalriVio.LanguageResource;

@@ -3,7 +3,6 @@ using Acr.UserDialogs;
 using MvvmHelpers;
 using LorvaRel.Objects;
 using RalriVio.Models;
-using static RalriVio.Helpers.ComHandler;
 using RalriVio.PageModels.Shared;
 using static LorvaRel.Objects.Enums;
 using System.Text.Json;

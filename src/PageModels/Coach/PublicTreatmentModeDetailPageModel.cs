@@ -11,7 +11,6 @@ using RalriVio.Pages.Coach;
 using RalriVio.Pages.Shared;
 using System.Collections.ObjectModel;
 using System.Web;
-using static RalriVio.Helpers.AsyncHelper;
 using static RalriVio.Helpers.Constants;
 using RalriVio.Pages.Emr.Injury;
 

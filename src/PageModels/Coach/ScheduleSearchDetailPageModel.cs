@@ -4,15 +4,12 @@ using System.Web;
 using LorvaRel.Objects;
 using LorvaRel.Objects.Enums;
 using RalriVio.CoachApiCall;
-using RalriVio.Controls.Common;
 
 using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
-using RalriVio.Utils;
-using RalriVio.Utils.CrossDevice.Exceptions;
 
 
 namespace RalriVio.PageModels.Coach

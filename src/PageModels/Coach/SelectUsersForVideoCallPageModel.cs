@@ -14,7 +14,6 @@ using RalriVio.CoachApiCall.CoachEndpoints;
 
 using Microsoft.Maui.Graphics.Platform;
 using Microsoft.Maui.Controls.PlatformConfiguration;
-using RalriVio.Models.Request;
 
 namespace RalriVio.PageModels.Coach
 {

@@ -9,7 +9,6 @@ using RalriVio.Interfaces;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.Models.APIModel;
-using RalriVio.Pages.Common;
 using RalriVio.PageModels.Shared;
 using RalriVio.Pages.Coach;
 using Command = Microsoft.Maui.Controls.Command;

@@ -15,7 +15,6 @@ using SchoolYearGetModel = RalriVio.Models.SchoolYearGetModel;
 using IDValuePair = LorvaRel.Objects.IDValuePair;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
-using LorvaRel.Objects.DTO;
 using JsonConvert = Newtonsoft.Json.JsonConvert;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.Maui.Controls;

@@ -6,17 +6,13 @@ using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Graphics.Platform;
 using LorvaRel.Objects;
 using LorvaRel.Objects.Enums;
-using RalriVio.Controls.DemoCircularProgressBar;
 using RalriVio.CoachApiCall.CoachEndpoints;
-using RalriVio.CoachApiCall.UserEndpoints;
-using RalriVio.Constants;
 using RalriVio.CoachApiCall;
 using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models.APIModel;
 using RalriVio.PageModels.Shared;
-using RalriVio.Resources;
 using Command = Microsoft.Maui.Controls.Command;
 
 namespace RalriVio.PageModels.Coach;

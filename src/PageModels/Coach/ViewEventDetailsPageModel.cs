@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls;
 using Newtonsoft.Json;
 using Plugin.Media.Abstractions;
 using LorvaRel.Objects;
-using RalriVio.ApiCall;
 using RalriVio.CoachApiCall;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;

@@ -2,7 +2,6 @@ using LorvaRel.Objects;
 using RalriVio.Helpers;
 using RalriVio.Models;
 using RalriVio.Models.APIModel;
-using RalriVio.Models.Shared;
 using RalriVio.PageModels.Shared;
 using RalriVio.PublicApiCall;
 using System;

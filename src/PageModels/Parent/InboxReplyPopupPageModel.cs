@@ -14,7 +14,6 @@ using Microsoft.Maui.Storage;
 using Action = System.Action;
 using CommunityToolkit.Maui.Views;
 using RalriVio.Pages.Parent;
-using CommunityToolkit.Maui.Extensions;
 using Application = Microsoft.Maui.Controls.Application;
 
 namespace RalriVio.PageModels.Parent

@@ -15,7 +15,6 @@ using Microsoft.Maui.Networking;
 using RalriVio.Pages.Parent;
 using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.Input;
-using RalriVio.Pages.Student;
 
 namespace RalriVio.PageModels.Parent
 {

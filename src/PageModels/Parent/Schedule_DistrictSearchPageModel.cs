@@ -10,15 +10,12 @@ using LorvaRel.Objects;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
-using RalriVio.ObjectsMaui;
 using RalriVio.PageModels.Shared;
 using RalriVio.PublicApiCall;
 using RalriVio.Resx;
-using RalriVio.SignalRAPICall;
 using RalriVio.ViewModels.Enums;
 using RalriVio.Views;
 using RalriVio.Views.Parent;
-using RalriVio.Views.Popup;
 
 namespace RalriVio.PageModels.Parent
 {

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.AppCenter.Crashes;
 using LorvaRel.Objects;
-using RalriVio.CustomClasses;
 using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;

@@ -6,13 +6,11 @@ using RalriVio.Enums;
 using RalriVio.Helpers;
 using NewRelic.MAUI.Plugin;
 using RalriVio.LanguageResource;
-using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using RalriVio.Models;
 using RalriVio.PageModels.Coach;
 using RalriVio.PageModels.Shared;
 using RalriVio.PublicApiCall;
-using static RalriVio.Manager.ParentTeamListManager;
 
 namespace RalriVio.PageModels.Parent
 {

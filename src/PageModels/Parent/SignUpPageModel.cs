@@ -1,7 +1,4 @@
 using Newtonsoft.Json;
-using RalriVio.Constants;
-using RalriVio.CustomClass;
-using RalriVio.CustomClass.PostData;
 using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;

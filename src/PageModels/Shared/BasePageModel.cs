@@ -91,6 +91,53 @@ namespace RalriVio.PageModels.Shared
             set => SetProperty(ref hasBottomNavBar, value);
         }
 
+        private bool isNotRootPage;
+        /// <summary>
+        /// Whether the navigation bar offers a way back (CustomNavBar).
+        /// </summary>
+        public bool IsNotRootPage
+        {
+            get => isNotRootPage;
+            set => SetProperty(ref isNotRootPage, value);
+        }
+
+        private string pageTitle;
+        /// <summary>
+        /// The title the navigation bar shows when ShowTitle is set.
+        /// </summary>
+        public string PageTitle
+        {
+            get => pageTitle;
+            set => SetProperty(ref pageTitle, value);
+        }
+
+        private bool showTitle;
+        public bool ShowTitle
+        {
+            get => showTitle;
+            set => SetProperty(ref showTitle, value);
+        }
+
+        private bool showLogo;
+        /// <summary>
+        /// Whether the navigation bar shows the app's logo (in place of the title).
+        /// </summary>
+        public bool ShowLogo
+        {
+            get => showLogo;
+            set => SetProperty(ref showLogo, value);
+        }
+
+        private bool showActivity;
+        /// <summary>
+        /// Whether the page shows its own activity indicator while it loads.
+        /// </summary>
+        public bool ShowActivity
+        {
+            get => showActivity;
+            set => SetProperty(ref showActivity, value);
+        }
+
         private bool isHamburgerMenuVisible;
         public bool IsHamburgerMenuVisible
         {

@@ -102,6 +102,23 @@ public class LoginPageModel : BasePageModel, IDisposable
 
     public string CopyRight { get; set; }
 
+    private string _appVersion;
+    public string AppVersion
+    {
+        get => _appVersion;
+        set => SetProperty(ref _appVersion, value);
+    }
+
+    private string _errorMessage;
+    /// <summary>
+    /// Why the last login failed; empty after a good one.
+    /// </summary>
+    public string ErrorMessage
+    {
+        get => _errorMessage;
+        set => SetProperty(ref _errorMessage, value);
+    }
+
     public bool ShowExternalBtns
     {
         get => _showExternalBtns;

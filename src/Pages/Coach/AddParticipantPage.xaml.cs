@@ -3,7 +3,6 @@ using RalriVio.Helpers;
 using RalriVio.PageModels.Coach;
 using RalriVio.Models;
 using FFImageLoading;
-using FFImageLoading.Transformations;
 using Microsoft.Maui.Storage;
 using L = RalriVio.Utils.CommonMethod;
 using LanguageResource = RalriVio.LanguageResource;

@@ -1,6 +1,5 @@
 using RalriVio.Models.APIModel;
 using RalriVio.PageModels.Coach;
-using RalriVio.StaticConstants;
 
 namespace RalriVio.Pages.Coach;
 

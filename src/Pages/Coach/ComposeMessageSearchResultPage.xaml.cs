@@ -1,14 +1,11 @@
 using System;
 using Newtonsoft.Json;
 using RalriVio.Helpers;
-using RalriVio.PageModels.Athlete;
 using RestSharp;
 using Microsoft.Maui.Controls.Xaml;
-using RalriVio.ApiManager;
 using RalriVio.Controls;
 using RalriVio.PageModels.Coach;
 using RalriVio.LanguageResource;
-using static RalriVio.PageModels.Athlete.ManageCharityEntryPageModel;
 using RalriVio.Objects;
 
 namespace RalriVio.Pages.Coach

@@ -1,4 +1,3 @@
-using Plugin.MauiMtAdmob;
 using RalriVio.Controls;
 
 namespace RalriVio.Pages.Coach;

@@ -1,7 +1,5 @@
 using Microsoft.Extensions.Configuration;
 
-using RalriVio.Components;
-using RalriVio.Pages.Coach.FundRaiser;
 
 using System.Net.Http.Json;
 

@@ -1,11 +1,7 @@
-using CommunityToolkit.Maui.Storage;
 using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json;
 using RalriVio.Helpers;
-using RalriVio.Models.Messenger;
 using RalriVio.Services;
-using RalriVio.Services.Interfaces;
-using RalriVio.Services.PublicClasses;
 using RalriVio.ViewModels;
 using System.Runtime.InteropServices.JavaScript;
 namespace RalriVio.Pages.Coach;

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Alerts;
 using Microsoft.Maui.Controls.Shapes;
 using RalriVio.Models;
 namespace RalriVio.Pages.Coach;

@@ -1,14 +1,10 @@
 using CommunityToolkit.Maui.Behaviors;
 using RalriVio.Models;
-using RalriVio.NewServices.MessagesService;
 using RalriVio.ViewModels;
 using CommunityToolkit.Maui.Views;
 using RalriVio.Controls;
-using RalriVio.ApiServices.ClubService;
 using Acr.UserDialogs;
-using RalriVio.Helper;
 using RalriVio.LanguageResource;
-using RalriVio.NewPoupups;
 
 #if IOS
 using UIKit;
@@ -19,20 +15,12 @@ using RalriVio.Platforms.Android;
 
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using Plugin.MauiMTAdmob.Configuration;
 using Plugin.Firebase.CloudMessaging;
 using System.Net.Http;
-using RalriVio.Pages.PushNotification;
 using static Microsoft.Maui.ApplicationModel.Permissions;
-using RalriVio.NewServices.PushNotification;
-using RalriVio.Infrastructure;
 using Mopups.Services;
-using RalriVio.Models.Coach;
 using Plugin.Firebase.CloudMessaging.EventArgs;
-using Acr.UserDialogs.Forms;
 using RalriVio.Pages.Coach;
-using RalriVio.Models.Coach.Message;
-using RalriVio.Controls.ChatItemView;
 using Microsoft.Maui.Controls.Shapes;
 
 namespace RalriVio.Pages.Coach;

@@ -3,13 +3,9 @@ using Microsoft.Maui.Devices;
 using Microsoft.Maui.Platform;
 using RalriVio.Models.APIModel;
 using RalriVio.PageModels.Coach;
-using RalriVio.Devices;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;
-using RalriVio.CustomAlertControl;
 using Acr.UserDialogs;
-using RalriVio.PageModels.Common;
-using RalriVio.GlobalExceptionHandle;
 
 namespace RalriVio.Pages.Coach;
 

@@ -3,7 +3,6 @@ using LorvaRel.Objects;
 using RalriVio.LanguageResource;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific;
-using RalriVio.Core;
 using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Graphics;
 using RalriVio.Controls;

@@ -1,8 +1,5 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
-using RalriVio.Commons;
 using RalriVio.Helpers;
-using RalriVio.Models.Self_Service;
 using RalriVio.PageModels.Coach;
 
 namespace RalriVio.Pages.Coach

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using CommunityToolkit.Maui.Views;
 using RalriVio.Model;
 using RalriVio.Controls;
-using LorvaRel.Objects.API.Coach.Responses;
 using RalriVio.Models;
 using RalriVio.PageModels.Coach;
 

@@ -10,14 +10,12 @@ using RalriVio.LanguageResource;
 using System.Collections.ObjectModel;
 using MvvmHelpers;
 using System.Collections.Generic;
-using CommunityToolkit.Maui.Core.Extensions;
 
 #if ANDROID || IOS
 using Mopups.Services;
 #endif
 using RalriVio.Services;
 using System.Linq.Expressions;
-using CommunityToolkit.Maui.Storage;
 
 namespace RalriVio.Pages.Coach
 {

@@ -1,5 +1,4 @@
 using FFImageLoading.Maui;
-using RalriVio.ViewModel.Coach;
 
 namespace RalriVio.Pages.Coach
 {

@@ -1,6 +1,4 @@
 using NewRelic.MAUI.Plugin;
-using RalriVio.Resources.Helpers;
-using RalriVio.Resources.LanguageResource;
 using LorvaRel.Objects;
 using RalriVio.ViewModels;
 using Microsoft.Maui.Controls;

@@ -1,7 +1,3 @@
-using ApplicationCore.Models.CustomerModels;
-using ApplicationCore.Models.DTO;
-using RalriVio.Pages.Bars;
-using RalriVio.UserData;
 
 namespace RalriVio.Pages.Coach;
 

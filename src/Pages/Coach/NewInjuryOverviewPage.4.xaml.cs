@@ -1,7 +1,4 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using LorvaRel.Objects;
-using LorvaRelPortable;
-using RalriVio.Communication;
 
 namespace RalriVio.Pages.Coach;
 

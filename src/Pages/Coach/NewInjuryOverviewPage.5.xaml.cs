@@ -1,4 +1,3 @@
-using RalriVio.Api.Models;
 using RalriVio.Models;
 using System.Collections.ObjectModel;
 

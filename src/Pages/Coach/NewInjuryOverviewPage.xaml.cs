@@ -1,8 +1,5 @@
 using CommunityToolkit.Maui.Views;
-using LorvaRel.Objects.Models.Size;
-using LorvaRel.Objects.Service;
 using RalriVio.Services;
-using static LorvaRel.Objects.Models.CompetitionEvents.Injury;
 
 namespace RalriVio.Pages.Coach;
 

@@ -1,6 +1,5 @@
 using System.Net.Http.Json;
 using RalriVio.Models;
-using RalriVio.Pages.Activity;
 using LorvaRel.Objects;
 using Microsoft.Maui.Controls;
 using Newtonsoft.Json;

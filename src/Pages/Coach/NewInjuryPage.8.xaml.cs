@@ -1,7 +1,4 @@
-using LorvaRel.Model.Services;
 using LorvaRel.Objects;
-using LorvaRel.Service;
-using RalriVio.Pages.Common;
 
 namespace RalriVio.Pages.Coach;
 

@@ -1,11 +1,9 @@
 using Acr.UserDialogs;
 using MvvmHelpers;
 using LorvaRel.Objects;
-using RalriVio.Classes;
 using RalriVio.Controls;
 using RalriVio.Helpers;
 using RalriVio.Interfaces;
-using RalriVio.Pages.Student;
 using RalriVio.Services;
 
 namespace RalriVio.Pages.Coach;

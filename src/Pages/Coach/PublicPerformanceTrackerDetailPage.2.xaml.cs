@@ -1,18 +1,13 @@
 using Android.Content;
 using Android.Graphics.Drawables;
-using FFImageLoading.Cache;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Devices;
 using Mopups.Services;
-using LorvaRel.Objects.SharedFolders;
 using RalriVio.Controls;
 using RalriVio.Effects;
-using RalriVio.Events;
 using RalriVio.LanguageResource;
 using RalriVio.Services;
-using static LorvaRel.Objects.SharedFolders.GlobalStaticEnumClass;
-using static RalriVio.Shared.GlobalSettingsClass;
 
 namespace RalriVio.Pages.Coach;
 

@@ -1,7 +1,6 @@
 using CommunityToolkit.Maui.Behaviors;
 using Microsoft.Maui.Controls.Xaml;
 using RalriVio.LanguageResource;
-using RalriVio.View;
 
 namespace RalriVio.Pages.Coach;
 

@@ -2,17 +2,10 @@ using CommunityToolkit.Maui;
 using Microsoft.Maui.Controls.Xaml;
 using MvvmHelpers;
 using LorvaRel.Objects;
-using RalriVio.Anallytics;
-using RalriVio.APIClient;
 using RalriVio.Controls;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;
-using RalriVio.Liveness;
 using RalriVio.Models;
-using RalriVio.Pages.Athelete;
-using RalriVio.Pages.Athlete;
-using RalriVio.Pages.Coach.Schedule;
-using RalriVio.Popup;
 using RalriVio.Services;
 
 namespace RalriVio.Pages.Coach;

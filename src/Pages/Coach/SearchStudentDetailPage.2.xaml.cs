@@ -3,10 +3,6 @@ using Microsoft.Maui.Controls.Xaml;
 using Newtonsoft.Json;
 using RalriVio.Controls;
 using RalriVio.LanguageResource;
-using RalriVio.ModelViews.CoachVMs;
-using RalriVio.ModelViews.CoachVMs.AddStudentVMs;
-using RalriVio.ModelViews.StudentVMs;
-using RalriVio.ModelViews.User;
 using System.Windows.Input;
 using static System.Net.WebRequestMethods;
 

@@ -1,8 +1,6 @@
 using Acr.UserDialogs;
 using Microsoft.Maui.Controls;
 using MvvmHelpers;
-using LorvaRel.Objects.RequestObjects;
-using RalriVio.Pages.User;
 using RalriVio.Services;
 using System.Net.Http;
 using SkiaSharp;

@@ -1,5 +1,3 @@
-using LorvaRel.Objects.ContentModels;
-using LorvaRel.Objects.Models;
 using RalriVio.Helpers;
 using System.Numerics;
 using Grid = Microsoft.Maui.Controls.Grid;

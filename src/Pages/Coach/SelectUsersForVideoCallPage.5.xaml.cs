@@ -1,7 +1,5 @@
 using System.Collections.ObjectModel;
-using RalriVio.Controls.Microsoft.Maui.Controls;
 using RalriVio.Models;
-using RalriVio.SignalRClient;
 using RalriVio.ViewModels;
 
 namespace RalriVio.Pages.Coach;

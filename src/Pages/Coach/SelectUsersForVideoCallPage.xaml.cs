@@ -4,7 +4,6 @@ using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.Objects;
 using RalriVio.ViewModels.Coach;
-using RalriVio.Utils;
 
 using NewRelic.MAUI.Plugin;
 namespace RalriVio.Pages.Coach;

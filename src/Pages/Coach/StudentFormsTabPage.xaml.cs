@@ -1,9 +1,6 @@
 using CommunityToolkit.Maui.Behaviors;
 using FFImageLoading.Maui;
-using RalriVio.POCOs;
-using LorvaRelLib;
 using Microsoft.AppCenter.Crashes;
-using RalriVio.Resources.Languages;
 using RalriVio.ViewModels;
 
 using System.Net.Http.Json;
@@ -14,7 +11,6 @@ using System.Linq.Expressions;
 using System.Net.Http;
 using System.Web;
 using Microsoft.Maui.Controls.PlatformConfiguration;
-using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Maui.Graphics;
 using System.Net.Http.Headers;

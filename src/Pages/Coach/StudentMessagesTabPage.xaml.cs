@@ -1,6 +1,5 @@
 using RalriVio.Controls;
 using RalriVio.Effects;
-using RalriVio.Models.Coach;
 
 namespace RalriVio.Pages.Coach;
 

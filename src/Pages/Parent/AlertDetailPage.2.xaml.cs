@@ -1,8 +1,4 @@
-using LorvaRel.Model;
 using LorvaRel.Objects;
-using RalriVio.Api.Service;
-using RalriVio.Enum;
-using RalriVio.Util;
 
 namespace RalriVio.Pages.Parent;
 

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Alerts;
 using RalriVio.Models;
 using System.Runtime.CompilerServices;
 

@@ -1,6 +1,4 @@
-using RalriVio.Entities.Models.Announcement;
 using RalriVio.PageModels.Coach;
-using RalriVio.PageModels.Messages;
 using RalriVio.PageModels.Parent;
 using RalriVio.Services;
 

@@ -1,6 +1,5 @@
 using Plugin.MauiMTAdmob.Extra;
 using RalriVio.Helpers;
-using RalriVio.Loggers;
 using RalriVio.Models;
 using RalriVio.PageModels.Parent;
 using RalriVio.PageModels.Shared;

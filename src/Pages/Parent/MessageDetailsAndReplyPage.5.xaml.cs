@@ -1,12 +1,8 @@
 using Microsoft.AppCenter.Crashes;
 using Plugin.Firebase.CloudMessaging;
 using LorvaRel.Helpers;
-using LorvaRel.Helpers.Services;
 using LorvaRel.Objects;
-using RalriVio.DbClass;
-using RalriVio.Helpers.Creator;
 using RalriVio.ViewModels;
-using RalriVio.ViewModels.Parent;
 
 namespace RalriVio.Pages.Parent;
 

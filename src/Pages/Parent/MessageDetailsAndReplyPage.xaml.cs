@@ -6,8 +6,6 @@ using Microsoft.Maui.Controls;
 using RalriVio.Models.APIModel;
 using RalriVio.PageModels.Parent;
 using System.Threading.Tasks;
-using RalriVio.PageModels.Base;
-using RalriVio.PageModels.Student;
 using System.Text.RegularExpressions;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Graphics;

@@ -1,5 +1,3 @@
-using RalriVio.Cache;
-using RalriVio.Global_Services;
 using RalriVio.Services;
 using LorvaRel.Objects;
 using RalriVio.Controls;

@@ -5,7 +5,6 @@ using RalriVio.LanguageResource;
 using RalriVio.Models.APIModel;
 using RalriVio.Pages.Coach;
 using RalriVio.PageModels.Coach;
-using RalriVio.Renderers;
 
 namespace RalriVio.Pages.Parent;
 

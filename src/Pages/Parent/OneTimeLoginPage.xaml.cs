@@ -1,7 +1,4 @@
 using Microsoft.Maui.Controls;
-using RalriVio.ViewModel.Admin;
-using RalriVio.ViewModel.TeamsAdmin;
-using RalriVio.ViewModel.WebService;
 using Microsoft.Maui.Devices;
 
 namespace RalriVio.Pages.Parent;

@@ -3,7 +3,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
-using LorvaRelLibs;
 using RalriVio.Controls;
 using RalriVio.LanguageResource;
 

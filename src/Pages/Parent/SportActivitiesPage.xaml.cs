@@ -1,6 +1,5 @@
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Controls.Xaml;
-using LorvaRel.Objects.Parent.ParentModels;
 using RalriVio.Controls;
 using RalriVio.Converters;
 using RalriVio.LanguageResource;

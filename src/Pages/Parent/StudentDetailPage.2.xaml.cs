@@ -1,9 +1,7 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Layouts;
 using LorvaRel.Objects;
-using LorvaRel.Objects.Services;
 using RalriVio.Helpers;
 
 namespace RalriVio.Pages.Parent;

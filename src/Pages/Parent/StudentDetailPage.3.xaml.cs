@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using CommunityToolkit.Maui.Storage;
 using CommunityToolkit.Mvvm.Messaging;
 using Mopups.Services;
 using LorvaRel.Objects.VM.Student;

@@ -1,3 +1,4 @@
+using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Core.Platform;
 using RalriVio.PageModels.Shared;
 

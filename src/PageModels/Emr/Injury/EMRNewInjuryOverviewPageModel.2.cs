@@ -1,7 +1,6 @@
 using LorvaRel.Objects;
 using RalriVio.CoachApiCall;
 using RalriVio.Enums;
-using RalriVio.Enums.EmrEnums;
 using RalriVio.Helpers;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Newtonsoft.Json;
-using LorvaRel.Enums;
 using LorvaRel.Objects;
 using RalriVio.CoachApiCall;
 using RalriVio.Helpers;

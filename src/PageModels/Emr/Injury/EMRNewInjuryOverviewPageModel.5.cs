@@ -7,7 +7,6 @@ using RalriVio.CoachApiCall;
 using RalriVio.Helpers;
 using RalriVio.Models;
 using RalriVio.Pages.Coach;
-using RalriVio.Pages.Coach.Health;
 using LorvaRel.Objects;
 using Acr.UserDialogs;
 using Microsoft.Maui;

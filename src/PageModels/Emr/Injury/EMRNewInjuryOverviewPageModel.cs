@@ -6,23 +6,14 @@ using Newtonsoft.Json;
 using LorvaRel.Objects;
 using LorvaRel.Objects.Enums;
 using RalriVio.CoachApiCall;
-using RalriVio.DataServices;
 using RalriVio.Enums;
 using RalriVio.Helpers;
-using RalriVio.Helpers.Interfaces;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
-using RalriVio.PageModels.Emr.Concussion;
-using RalriVio.PageModels.Emr.EPSupport;
-using RalriVio.PageModels.Emr.Models;
-using RalriVio.PageModels.GenericPDFFlow;
 using RalriVio.PageModels.Shared;
-using RalriVio.Pages.Emr.GenericPDFFlow;
-using RalriVio.Pages.Emr.RTP;
 using RalriVio.Pages.Emr.Treatment;
 using RalriVio.Pages.Shared;
 using static RalriVio.Helpers.Constants;
-using LorvaRel.Objects.Data_Model.SupportModel;
 namespace RalriVio.PageModels.Emr.Injury
 {
     public partial class EMRNewInjuryOverviewPageModel : BasePageModel

@@ -1,8 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using System.Collections.ObjectModel;
-using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;
-using CommunityToolkit.Maui.Storage;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Controls.Shapes;
 using Mopups.Services;
@@ -10,7 +8,6 @@ using LorvaRel.Objects;
 using RalriVio.Helpers;
 using RalriVio.Helpers.EMR.ClassModelHelpers;
 using RalriVio.Models;
-using RalriVio.PageModels.Emr.Concussion;
 using RalriVio.PageModels.Shared;
 using RalriVio.Views.Emr.Injury;
 

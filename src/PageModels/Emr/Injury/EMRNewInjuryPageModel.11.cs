@@ -3,23 +3,15 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using System.Web;
 using Acr.UserDialogs;
-using CommunityToolkit.Maui.Core.Extensions;
-using CommunityToolkit.Maui.Storage;
 using FFImageLoading.Maui;
 using MvvmHelpers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LorvaRel.Objects;
 using LorvaRel.Objects.Enums;
-using RalriVio.ApiCalls.MyClub;
-using RalriVio.ApiCalls.Report;
-using RalriVio.Cells;
 using RalriVio.CoachApiCall;
 using RalriVio.Helpers;
-using RalriVio.PageModels.MyClub.AddMyClubTeam;
-using RalriVio.PageModels.Schedule.AddPractice;
 using RalriVio.PageModels.Shared;
-using RalriVio.Popup;
 
 namespace RalriVio.PageModels.Emr.Injury
 {

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.Maui.ApplicationModel.Communication;
 using Newtonsoft.Json;
@@ -12,7 +11,6 @@ using RalriVio.Models;
 using RalriVio.Models.APIModel;
 using RalriVio.PageModels.Coach;
 using RalriVio.PageModels.Shared;
-using RalriVio.Shared;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,14 +6,10 @@ using AndroidX.AppCompat.App;
 using PdfSharpCore.Pdf;
 using PdfSharpCore.Pdf.IO;
 using LorvaRel.Objects;
-using LorvaRel.Objects.EMR;
 using RalriVio.Models;
-using RalriVio.PageModels.Emr.InjuryLog;
 using RalriVio.PageModels.Shared;
 using RalriVio.Services;
-using RalriVio.Views.Emr.ATLog;
 using RalriVio.Views.Emr.Injury;
-using RalriVio.Views.Emr.InjuryLog;
 using static Android.Accounts.Account;
 using static Android.Util.EventLogTags;
 #endregion

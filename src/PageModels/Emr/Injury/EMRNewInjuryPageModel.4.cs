@@ -5,7 +5,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using LorvaRel.Objects;
 using LorvaRel.Objects.Enums;
-using RalriVio.DB;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;

@@ -12,7 +12,6 @@ using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
-using RalriVio.Views.Emr;
 using RalriVio.Views.Shared;
 
 namespace RalriVio.PageModels.Emr.Injury

@@ -1,13 +1,10 @@
 using Acr.UserDialogs;
 using Newtonsoft.Json;
-using LorvaRel.Object;
 using LorvaRel.Objects;
 using RalriVio.CoachApiCall;
 using RalriVio.Helpers;
 using RalriVio.Models;
 using RalriVio.Models.APIModel;
-using RalriVio.Models.Firebase;
-using RalriVio.Models.LogModels;
 using RalriVio.PageModels.Coach;
 using RalriVio.PageModels.Shared;
 using RalriVio.Views.Coach;

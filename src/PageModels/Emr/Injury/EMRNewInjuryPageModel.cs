@@ -1,28 +1,19 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Controls; // TimePicker
 using Newtonsoft.Json;
 using LorvaRel.Objects;
 using LorvaRel.Objects.Enums;
 using RalriVio.CoachApiCall;
-using RalriVio.Data;
 using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
-using RalriVio.Models.DrugTest;
-using RalriVio.Models.Emr.Injury;
 using RalriVio.PageModels.Shared;
-using RalriVio.Pages.Popups;
-using RalriVio.Pages.Shared.Entries;
 using RalriVio.Views;
 using System.Collections.ObjectModel;
 using System.Runtime.Intrinsics.Arm;
-using static RalriVio.Popups.UniversalFormsPopUp;
 using Microsoft.Maui.ApplicationModel;
-using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui;
-using RalriVio.Pages.Emr;
 namespace RalriVio.PageModels.Emr.Injury;
 public partial class EMRNewInjuryPageModel : BasePageModel
 {

@@ -3,7 +3,6 @@ using Android.Graphics;
 using Android.Runtime;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
-using Microsoft.Maui.Controls.Handlers.Compatibility;
 using Microsoft.Maui.Handlers;
 using RalriVio.Controls;
 using Resource = Microsoft.Maui.Resource;

@@ -10,7 +10,6 @@ using Thread = System.Threading.Thread;
 using Button = Android.Widget.Button;
 using Intent = Android.Content.Intent;
 using IValueCallback = Android.Webkit.IValueCallback;
-using Microsoft.Maui.Controls.Compatibility.Platform.Android;
 using Microsoft.Maui.Controls.Platform;
 using Microsoft.Maui.Controls;
 using Bitmap = Android.Graphics.Bitmap;
