@@ -21,5 +21,11 @@ namespace LorvaRel.Objects
         public bool Transfered { get; set; }
         public string MedicalConditions { get; set; }
         public string ListMedications { get; set; }
+        /// <summary>The first and second guardian, as the profile tab shows them.</summary>
+        public string Guardian1Name { get; set; }
+        public string Guardian1Email { get; set; }
+        public string Guardian1PhoneNumber { get; set; }
+        public string Guardian2Name { get; set; }
+        public string Guardian2Email { get; set; }
     }
 }

@@ -8,6 +8,6 @@ namespace LorvaRel.Objects
         public int AthleteId { get; set; }
         public int SeasonId { get; set; }
         public string SportName { get; set; }
-        public bool Eligible { get; set; }
+        public bool? Eligible { get; set; }
     }
 }

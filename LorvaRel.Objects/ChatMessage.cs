@@ -17,7 +17,7 @@ namespace LorvaRel.Objects
         public string MessageCreatedByName { get; set; }
         public string MessageText { get; set; }
         public ChatMessageType MessageType { get; set; }
-        public DateTime CreatedDate { get; set; }
+        public DateTimeOffset CreatedDate { get; set; }
         public List<ChatFile> Files { get; set; } = new List<ChatFile>();
         public List<BroadcastNewMessagePayload> Payloads { get; set; }
 

@@ -7,5 +7,7 @@ namespace LorvaRel.Objects
     {
         public int ID { get; set; }
         public string EquipName { get; set; }
+        public string SchoolName { get; set; }
+        public string ProgramName { get; set; }
     }
 }

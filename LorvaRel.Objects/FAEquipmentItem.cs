@@ -17,5 +17,6 @@ namespace LorvaRel.Objects
         public bool IsChecked { get; set; }
         public bool AvailableForCheckout { get; set; }
         public bool LoanedStatus { get; set; }
+        public string SchoolStudentName { get; set; }
     }
 }

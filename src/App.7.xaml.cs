@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Devices;
@@ -464,9 +465,12 @@ namespace RalriVio
 
         private static ResourceDictionary LoadDictionary(string path)
         {
-            var dictionary = new ResourceDictionary();
-            dictionary.SetAndLoadSource(new Uri(path + ";assembly=RalriVio", UriKind.RelativeOrAbsolute), path, typeof(App).Assembly, null);
-            return dictionary;
+            // MAUI 10 loads a dictionary by its path (SetAndLoadSource) only under XAML hot
+            // reload, so the type that the build made from the XAML file at this path is created
+            // instead.
+            var resourceId = typeof(App).Assembly.GetCustomAttributes<Microsoft.Maui.Controls.Xaml.XamlResourceIdAttribute>()
+                .First(attribute => attribute.Path == path);
+            return (ResourceDictionary)Activator.CreateInstance(resourceId.Type);
         }
 
         private static Style NewStyle(Type targetType, params Setter[] setters)

@@ -57,6 +57,10 @@ namespace RalriVio
         public static bool ViewGameDetailNoMenu = false;
         public static Interfaces.IOpenFileByName OpenFile = null;
         public static string LastKnownSelectedPageType = null;
+        /// <summary>
+        /// Parameterless, void-returning callback type for starting push notification setup; any method
+        /// assigned to it must take no arguments and return nothing.
+        /// </summary>
         public delegate void InitPushNotifDelegate();
         public static InitPushNotifDelegate InitPushNotif = null;
         public static AppMode CurrentAppMode = AppMode.Coach;

@@ -6,8 +6,12 @@ public partial class MainPage : ContentPage
 {
 	int count = 0;
 
+	/// <summary>
+	/// Only builds the XAML-declared content; no view model or binding context is assigned here.
+	/// </summary>
 	public MainPage()
 	{
+		// Must run first so named XAML elements exist before use.
 		InitializeComponent();
 	}
 

@@ -1,21 +1,23 @@
 namespace LorvaRel.Objects.Enums
 {
     /// <summary>
-    /// Kind of a chat participant. Names that the screens spell in several ways share a value.
+    /// Kind of a chat participant, with the server's numbers: trainer 1, health provider 2,
+    /// coach 3, athletic director 4, anyone else 5. Names that the screens spell in several ways
+    /// share a value; Athletic is the sport side of a chat, the coaches, as Sport is.
     /// </summary>
     public enum ChatRecipientType
     {
-        PROVIDER = 1,
+        TRAINER = 1,
+        PROVIDER = 2,
         Provider = PROVIDER,
         HealthProvider = PROVIDER,
-        TRAINER = 2,
-        Athlete = 3,
-        IndrAthlete = Athlete,
-        Player = Athlete,
-        Coach = 4,
+        Coach = 3,
         SportEmployee = Coach,
         Sport = Coach,
-        Athletic = 5,
+        Athletic = Coach,
+        Athlete = 5,
+        IndrAthlete = Athlete,
+        Player = Athlete,
         TrainingGroup = 6
     }
 }

@@ -4,7 +4,8 @@ namespace LorvaRel.Objects.Enums
     /// The coach app's mode and the district's mode. The files name the three modes in many ways:
     /// 0 is the traditional (athletic) mode and the default, 1 the fine arts mode and 2 the hybrid
     /// district that has both. The names that share a switch statement on the district mode get
-    /// different values, so each switch keeps three distinct cases.
+    /// different values, so each switch keeps three distinct cases. The attendance tracker sends
+    /// Production for the traditional mode and Development otherwise, the 0 and 1 of the same call.
     /// </summary>
     public enum ModeType
     {
@@ -29,6 +30,7 @@ namespace LorvaRel.Objects.Enums
         Regualar = 0,
         AllDistricts = 0,
         Organization = 0,
+        Production = 0,
 
         FineArts = 1,
         Fine_Arts = 1,
@@ -39,6 +41,7 @@ namespace LorvaRel.Objects.Enums
         District = 1,
         MyDistricts = 1,
         Travel = 1,
+        Development = 1,
 
         Hybrid = 2,
         Both = 2,

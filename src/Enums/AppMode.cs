@@ -9,6 +9,10 @@ namespace RalriVio.Enums
         Parent,
         Health,
         Full,
-        MessengerVersionOne
+        MessengerVersionOne,
+        // Modes that show the add rows of the student's treatments (Pssp) and injuries (Nurse)
+        // tabs.
+        Pssp,
+        Nurse
     }
 }

@@ -11,6 +11,10 @@ namespace RalriVio.Enums
         Files,
         Messages,
         Injuries,
-        Treaments
+        Treaments,
+        // Opened from the athlete search and from a chat's athlete: both show the profile tab
+        // first, with the athlete detail they pass.
+        StuSearch = Profile,
+        Athlete = Profile
     }
 }

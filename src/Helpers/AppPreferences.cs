@@ -144,6 +144,7 @@ namespace RalriVio.Helpers
         public void SetShowNewUI(bool value) => Store.Set(ShowNewUIKey, value);
 
         public bool GetNewRelicStatus() => Store.Get(NewRelicStatusKey, false);
+        public void SetNewRelicStatus(bool value) => Store.Set(NewRelicStatusKey, value);
 
         public void SetAppRatePopupShow(bool value) => Store.Set(AppRatePopupShowKey, value);
 

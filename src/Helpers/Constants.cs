@@ -26,6 +26,16 @@ namespace RalriVio.Helpers
     /// </summary>
     public static class Constants
     {
+        /// <summary>
+        /// The notification types (App.PendingTypeID) that open a single game on the coach's home.
+        /// </summary>
+        public enum SGModeType
+        {
+            SingleGame = 1,
+            Schedule = 2,
+            Event = 3,
+            FineArtsEvent = 4
+        }
 
         /// <summary>
         /// Null gives an empty string; anything else is converted to text and stripped of "TEL|".
@@ -76,6 +86,10 @@ namespace RalriVio.Helpers
         public const int P_ID = 1;
 
         public const int AlertThresholdDays = 120;
+        /// <summary>
+        /// The character limit of a note to guardians, as shown in the limit message.
+        /// </summary>
+        public const int CHAR_COUNT_500 = 500;
 
         #region BASEURL
 
@@ -1262,6 +1276,11 @@ namespace RalriVio.Helpers
 
         // Default id to get all sports , schools and activities
         public static int FILTER_ID_FOR_ALL = 0;
+
+        /// <summary>
+        /// The coach API site that uploads go to, the server stand-in's when RALRIVIO_SERVER names one.
+        /// </summary>
+        public static string BaseApiUrl => ServerSites.CoachApiSite;
 
         /// <summary>
         /// These fields are filled once, when the class is first touched, with the resource strings

@@ -263,6 +263,15 @@ namespace RalriVio.Helpers
 			}
 		}
 
+		/// <summary>
+		/// The form the page models call: the page model's constructor arguments listed one by one
+		/// after the back-option flag (the nav bar with its back button).
+		/// </summary>
+		public Page CreatePageWithGrid(AppMode appMode, string pageModelName, string pageName, bool addBackOption, params object[] param)
+		{
+			return CreatePageWithGrid(appMode, pageModelName, pageName, hasNavBar: addBackOption, ConstructorObjects: param);
+		}
+
 		public Page CreatePageWithGrid(AppMode appMode, string Model, string Page, bool hasNavBar = false, object[] ConstructorObjects = null, object[] OnAppearingObjects = null, string customNavBar = null, bool hasMenu = false, bool hasBottomNavBar = false)
 		{
 			try

@@ -23,7 +23,43 @@ namespace RalriVio.Models
         public string userType { get; set; }
         public Guid userUuid { get; set; }
     }
-    public class ChatHistoryCell
+    /// <summary>
+    /// One chat of a chat list (ChatApiCallCoach.GetChatList): whom and what it is linked to, its
+    /// recipients and last message, and the texts that the list shows, filled in by the page
+    /// models after loading.
+    /// </summary>
+    public class ChatHistoryCell : System.ComponentModel.INotifyPropertyChanged
     {
+        public Guid ChatId { get; set; }
+        public Guid AthleteGUID { get; set; }
+        public Guid DistrictId { get; set; }
+        public LorvaRel.Objects.Enums.ChatLinkType? LinkType { get; set; }
+        public Guid? LinkId { get; set; }
+        public string LinkFullName { get; set; }
+        public string LinkInfo { get; set; }
+        public bool HaveParentalConsent { get; set; }
+        public LorvaRel.Objects.Enums.HealthAction HealthActionTaken { get; set; }
+        public List<LorvaRel.Objects.ChatRecipient> Recipients { get; set; } = new List<LorvaRel.Objects.ChatRecipient>();
+        public bool IsLastMessageRead { get; set; }
+        public string DisplayLastMessage { get; set; }
+        public string LastMessageTimeStamp { get; set; }
+        public string DisplayMessageRecipients { get; set; }
+        public string DisplayMessageHeader { get; set; }
+
+        private string unreadIcon;
+        /// <summary>
+        /// The unread mark of the row; empty once the chat is read.
+        /// </summary>
+        public string UnreadIcon
+        {
+            get => unreadIcon;
+            set
+            {
+                unreadIcon = value;
+                PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(UnreadIcon)));
+            }
+        }
+
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
     }
 }

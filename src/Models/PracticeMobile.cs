@@ -1,6 +1,26 @@
+using System;
+
 namespace RalriVio.Models
 {
     public class PracticeMobile
     {
+        public int PracticeId { get; set; }
+        public int ParentId { get; set; }
+        public string EventTitle { get; set; }
+        public string EventNotes { get; set; }
+        public DateTime StartDate { get; set; }
+        public DateTime EndDate { get; set; }
+        public bool StartTBD { get; set; }
+        public bool EndTBD { get; set; }
+        public string Venue { get; set; }
+        public int SchoolId { get; set; }
+        public string SchoolName { get; set; }
+        public int SportId { get; set; }
+        public string SportName { get; set; }
+        public int LevelId { get; set; }
+        public string LevelName { get; set; }
+        public int TeamId { get; set; }
+        public string TeamName { get; set; }
+        public bool HaveSaveAccess { get; set; }
     }
 }

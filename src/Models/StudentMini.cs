@@ -17,5 +17,9 @@ namespace RalriVio.Models
         public bool IsInjuredUnableToParticipate { get; set; }
         // this lets us know it they are a fine arts or athletics student
         public int DistrictModeType { get; set; }
+        public Guid GUID { get; set; }
+        public string StudentEmail { get; set; }
+        public string Guardian_1_Email { get; set; }
+        public string Guardian_2_Email { get; set; }
     }
 }

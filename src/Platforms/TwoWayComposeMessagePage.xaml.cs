@@ -1,12 +1,10 @@
-using RalriVio.Services;
-
-
-namespace RalriVio.Platforms;
+namespace RalriVio.Pages.Coach;
 
 public partial class TwoWayComposeMessagePage : ContentPage
 {
     /// <summary>
-    /// Placeholder page; its XAML only shows a fixed welcome label.
+    /// The recipient search of a two-way message; ViewFactory binds it to
+    /// TwoWayComposeMessagePageModel.
     /// </summary>
     public TwoWayComposeMessagePage()
     {

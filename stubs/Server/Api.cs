@@ -128,7 +128,7 @@ namespace Server
             foreach (var n in names)
             {
                 var v = t.Get(n);
-                if (v != null && v.Type != JTokenType.Null) return v.Type == JTokenType.Date ? v.Value<DateTime>().ToString("o") : v.ToString();
+                if (v != null && v.Type != JTokenType.Null) return v is JValue { Value: DateTimeOffset o } ? o.ToString("o") : v.Type == JTokenType.Date ? v.Value<DateTime>().ToString("o") : v.ToString();
             }
             return null;
         }
@@ -157,6 +157,7 @@ namespace Server
             {
                 var v = t.Get(n);
                 if (v == null || v.Type == JTokenType.Null) continue;
+                if (v is JValue { Value: DateTimeOffset o }) return o.DateTime;
                 if (v.Type == JTokenType.Date) return v.Value<DateTime>();
                 if (DateTime.TryParse(v.ToString(), out var d)) return d;
             }

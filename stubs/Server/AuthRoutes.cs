@@ -80,8 +80,8 @@ namespace Server
                 var d = ctx.S().Data.Districts.FirstOrDefault();
                 return Api.Json(new { value = d?.LoginMessage ?? "", active = d?.LoginMessageActive ?? false });
             });
-            coach.MapPost("/Auth/ResetPasswordCode", async (HttpContext ctx) => Api.Json(IssueResetCode(ctx.S(), (await Api.Body(ctx)).Str("Email", "email"), true)));
-            coach.MapPost("/Auth/CheckTokenAndUpdatePassword", async (HttpContext ctx) => Api.Json(UseResetCode(ctx.S(), await Api.Body(ctx))));
+            coach.MapPost("/Auth/ResetPasswordCode", async Task<IResult> (HttpContext ctx) => Api.Json(IssueResetCode(ctx.S(), (await Api.Body(ctx)).Str("Email", "email"), true)));
+            coach.MapPost("/Auth/CheckTokenAndUpdatePassword", async Task<IResult> (HttpContext ctx) => Api.Json(UseResetCode(ctx.S(), await Api.Body(ctx))));
 
             // Chat hub sign-in (Basic, { Username, Password }).
             chat.MapPost("/Main/Authenticate", async (HttpContext ctx) =>
@@ -109,14 +109,14 @@ namespace Server
                 var d = ctx.S().Data.Districts.FirstOrDefault();
                 return Api.Json(new { value = d?.LoginMessage ?? "", active = d?.LoginMessageActive ?? false });
             });
-            parent.MapPost("/Account/ResetParentPasswordCode", async (HttpContext ctx) => Api.Json(IssueResetCode(ctx.S(), (await Api.Body(ctx)).Str("Email", "email"), false)));
+            parent.MapPost("/Account/ResetParentPasswordCode", async Task<IResult> (HttpContext ctx) => Api.Json(IssueResetCode(ctx.S(), (await Api.Body(ctx)).Str("Email", "email"), false)));
             parent.MapPost("/Account/SendForgotEmail", async (HttpContext ctx) =>
             {
                 var b = await Api.Body(ctx);
                 var email = b.Type == JTokenType.Object ? b.Str("Email", "email", "emailAddress") : b.ToString();
                 return Api.Json(IssueResetCode(ctx.S(), email ?? ctx.Q("Email", "email", "emailAddress"), false));
             });
-            parent.MapPost("/Account/CheckTokenAndUpdateParentPassword", async (HttpContext ctx) => Api.Json(UseResetCode(ctx.S(), await Api.Body(ctx))));
+            parent.MapPost("/Account/CheckTokenAndUpdateParentPassword", async Task<IResult> (HttpContext ctx) => Api.Json(UseResetCode(ctx.S(), await Api.Body(ctx))));
 
             // One-time login: the server records a token for the email, then signs in with it.
             parent.MapMethods("/Account/CreateOneTimeLoginToken", new[] { "GET", "POST" }, async (HttpContext ctx) =>

@@ -208,7 +208,7 @@ namespace Server
             {
                 var s = ctx.S(); var b = await Api.Body(ctx);
                 var injuryId = b.Guid("InjuryId", "InjuryGuid");
-                JObject inj; lock (s.Gate) inj = s.Injuries.FirstOrDefault(i => i.Guid("InjuryId") == injuryId);
+                JObject inj; lock (s.Gate) inj = s.Injuries.FirstOrDefault(i => i.Guid("InjuryGuid") == injuryId);
                 return Api.Json(new { InjuryId = injuryId, IsOpen = inj?.Bool("IsOpen") ?? false, Status = inj?.Str("Status") ?? "", StatusId = inj?.Int("StatusId") ?? 0 });
             });
             g.MapGet("/Chat/GetApprovedProvidersBySchoolId", (HttpContext ctx) =>

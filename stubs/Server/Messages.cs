@@ -192,7 +192,7 @@ namespace Server
         {
             NotificationAttachmentId = a.Int("NotificationAttachmentId"), NotificationID = a.Int("NotificationID"), FileTitle = a.Str("FileTitle"),
             FileName = a.Str("FileName"), MIMEType = a.Str("MIMEType"), CreatedDate = a.Date("CreatedDate"), CreatedBy = a.Int("CreatedBy"),
-            FilePath = "attachment/" + a.Int("NotificationAttachmentId"),
+            FilePath = "Notification/GetAttachments?NotificationId=" + a.Int("NotificationID") + "&fileName=" + Uri.EscapeDataString(a.Str("FileName") ?? ""),
         };
 
         public static void SaveAttachments(Store s, int notificationId, UserRecord by, IEnumerable<JObject> files)
@@ -362,6 +362,15 @@ namespace Server
             return (Reply(s, m, me, text.Trim(), to), null);
         }
 
+        /// <summary>The counts of the message settings page (GetRecipientAttachmentCountModel): recipients and files of the thread.</summary>
+        public static object RecipientAttachmentCount(Store s, UserRecord u, int id)
+        {
+            var m = Thread(s, id);
+            if (m == null || !Sees(m, u)) return new { RecipientsCount = 0, AttachmentsCount = 0, Message = "Message not found." };
+            var ids = new[] { m.Id }.Concat(RepliesFor(m, u).Select(r => r.Id));
+            return new { RecipientsCount = m.Recipients.Count(r => r.Status != 3), AttachmentsCount = ids.Sum(i => AttachmentsOf(s, i).Count()), Message = (string)null };
+        }
+
         /// <summary>The participants of a message as the participant pages read them (ComposeMessageUserModel).</summary>
         public static List<object> Participants(Store s, Message m)
         {
@@ -377,8 +386,8 @@ namespace Server
                     ID = u.Guid.ToString(), Email = u.Email, Name = u.FullName, AppInstalled = !string.IsNullOrEmpty(u.DeviceToken), SportNames = "", SchoolNames = a != null ? s.School(a.SchoolId)?.Name : "",
                     Grade = a?.Grade.ToString() ?? "", Gender = a?.Gender ?? "", ParentAppInstalled = parent && !string.IsNullOrEmpty(u.DeviceToken), ParentName = parent ? u.FullName : "",
                     Guardian_1_Email = parent ? u.Email : "", Guardian_2_Email = "", MainItem_ID = a?.MainItemId ?? 0, ParentId = parent ? u.Guid.ToString() : "",
-                    Assignment = a != null ? a.FullName : "", NotificationStatus = r.Status == 1 ? "Read" : "Unread", Type = parent ? "Parent" : "Staff",
-                    RecipientType = parent ? "parent" : "staff", IsSelected = true, IsParentSelected = parent, ReadOn = r.ReadOn,
+                    Assignment = a != null ? a.FullName : "", NotificationStatus = string.IsNullOrEmpty(u.DeviceToken) ? "email" : "mobile", Type = parent ? "Roster" : "Employee",
+                    RecipientType = parent ? "parent" : "staff", IsSelected = true, IsParentSelected = parent, IsRead = r.Status == 1, ReadStatus = r.Status == 1 ? "Read" : "Unread", ReadOn = r.ReadOn,
                 });
             }
             return list;

@@ -35,8 +35,8 @@ namespace Server
         public static void Map(RouteGroupBuilder g)
         {
             // Messenger version two.
-            g.MapPost("/messenger/MessageLists", async (HttpContext ctx) => Api.Json(Messages.List(ctx.S(), ctx.Me(), await Api.Body(ctx), false)));
-            g.MapPost("/messenger/SentMessageLists", async (HttpContext ctx) => Api.Json(Messages.List(ctx.S(), ctx.Me(), await Api.Body(ctx), true)));
+            g.MapPost("/messenger/MessageLists", async Task<IResult> (HttpContext ctx) => Api.Json(Messages.List(ctx.S(), ctx.Me(), await Api.Body(ctx), false)));
+            g.MapPost("/messenger/SentMessageLists", async Task<IResult> (HttpContext ctx) => Api.Json(Messages.List(ctx.S(), ctx.Me(), await Api.Body(ctx), true)));
             g.MapGet("/messenger/MessageCounts", (HttpContext ctx) => Api.Json(Messages.Counts(ctx.S(), ctx.Me())));
             g.MapGet("/messenger/CheckMessengerVersionByUserGUID", () => Api.Json(2));
             g.MapGet("/messenger/MaxAttachmentFileSize", () => Api.Json(MaxAttachmentBytes));
@@ -73,13 +73,7 @@ namespace Server
                 var ids = new[] { m.Id }.Concat(Messages.RepliesFor(m, ctx.Me()).Select(r => r.Id));
                 return Api.Json(ids.SelectMany(i => Messages.AttachmentsOf(s, i)).Select(Messages.Attachment).ToList());
             });
-            g.MapGet("/messenger/GetRecipientAttachmentCount", (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var m = Messages.Thread(s, ctx.QInt("NotificationId"));
-                if (m == null) return Api.Json(0);
-                var ids = new[] { m.Id }.Concat(Messages.RepliesFor(m, ctx.Me()).Select(r => r.Id));
-                return Api.Json(ids.Sum(i => Messages.AttachmentsOf(s, i).Count()));
-            });
+            g.MapGet("/messenger/GetRecipientAttachmentCount", (HttpContext ctx) => Api.Json(Messages.RecipientAttachmentCount(ctx.S(), ctx.Me(), ctx.QInt("NotificationId"))));
             g.MapGet("/messenger/EditParticipantList", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var m = Messages.Thread(s, ctx.QInt("NotificationId"));

@@ -64,8 +64,8 @@ namespace Server
         public static void Map(RouteGroupBuilder g)
         {
             // Version two lists, counts and thread options.
-            g.MapPost("/Notification/MessageLists", async (HttpContext ctx) => Api.Json(Messages.List(ctx.S(), ctx.Me(), await Api.Body(ctx), false)));
-            g.MapPost("/Notification/SentMessageLists", async (HttpContext ctx) => Api.Json(Messages.List(ctx.S(), ctx.Me(), await Api.Body(ctx), true)));
+            g.MapPost("/Notification/MessageLists", async Task<IResult> (HttpContext ctx) => Api.Json(Messages.List(ctx.S(), ctx.Me(), await Api.Body(ctx), false)));
+            g.MapPost("/Notification/SentMessageLists", async Task<IResult> (HttpContext ctx) => Api.Json(Messages.List(ctx.S(), ctx.Me(), await Api.Body(ctx), true)));
             g.MapGet("/Notification/MessageCounts", (HttpContext ctx) => Api.Json(Messages.Counts(ctx.S(), Who(ctx, "UserId"))));
             g.MapGet("/Notification/UpdateMessageThread", (HttpContext ctx) =>
                 Messages.ThreadOption(ctx.S(), ctx.Me(), ctx.QInt("NotificationId"), ctx.QInt("MessageThreadOptions")));
@@ -119,7 +119,7 @@ namespace Server
             });
             g.MapGet("/Notification/GetAttachments", (HttpContext ctx) => Messages.AttachmentFile(ctx.S(), ctx.QInt("NotificationId"), ctx.Q("fileName")));
             g.MapGet("/Notification/GetNotificationAttachmentList", (HttpContext ctx) =>
-                Api.Json(Messages.AttachmentsOf(ctx.S(), ctx.QInt("NotificationId")).Select(a => new { FileName = a.Str("FileName"), FilePath = "Notification/GetAttachments?NotificationId=" + a.Int("NotificationID") + "&fileName=" + a.Str("FileName"), NotificationID = a.Int("NotificationID"), MIMEType = a.Str("MIMEType") }).ToList()));
+                Api.Json(Messages.AttachmentsOf(ctx.S(), ctx.QInt("NotificationId")).Select(Messages.Attachment).ToList()));
             g.MapGet("/Notification/GetFullAttachmentListByNotificationID", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var m = Messages.Thread(s, ctx.QInt("NotificationId"));
@@ -127,13 +127,7 @@ namespace Server
                 var ids = new[] { m.Id }.Concat(Messages.RepliesFor(m, ctx.Me()).Select(r => r.Id));
                 return Api.Json(ids.SelectMany(i => Messages.AttachmentsOf(s, i)).Select(Messages.Attachment).ToList());
             });
-            g.MapGet("/Notification/GetRecipientAttachmentCount", (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var m = Messages.Thread(s, ctx.QInt("NotificationId"));
-                if (m == null) return Api.Json(0);
-                var ids = new[] { m.Id }.Concat(Messages.RepliesFor(m, ctx.Me()).Select(r => r.Id));
-                return Api.Json(ids.Sum(i => Messages.AttachmentsOf(s, i).Count()));
-            });
+            g.MapGet("/Notification/GetRecipientAttachmentCount", (HttpContext ctx) => Api.Json(Messages.RecipientAttachmentCount(ctx.S(), ctx.Me(), ctx.QInt("NotificationId"))));
             g.MapGet("/Notification/MaxAttachmentFileSize", () => Api.Json(MaxAttachmentBytes));
             g.MapGet("/Notification/GetFileExtension", () => Api.Json(FileExtensions));
             g.MapGet("/Notification/CheckMessengerVersionByUserGUID", (HttpContext ctx) => Api.Json(2));
@@ -236,8 +230,8 @@ namespace Server
                 return Api.Json(m.Id);
             });
             // Version one: { typeID, sendType, title, details, recipients: [{ id }], SendToParent, SendToStudent }; the roster form names athletes.
-            g.MapPost("/Notification/SendNewMessage", async (HttpContext ctx) => await SendV1(ctx, false));
-            g.MapPost("/Notification/SendNewMessageRoster", async (HttpContext ctx) => await SendV1(ctx, true));
+            g.MapPost("/Notification/SendNewMessage", async Task<IResult> (HttpContext ctx) => await SendV1(ctx, false));
+            g.MapPost("/Notification/SendNewMessageRoster", async Task<IResult> (HttpContext ctx) => await SendV1(ctx, true));
             g.MapGet("/Notification/GetNotificationType", () => Api.Json(Messages.Types));
 
             // Version one lists and counts.
@@ -267,6 +261,8 @@ namespace Server
             g.MapGet("/Notification/GetSentNotificationsCountByUserGuid", (HttpContext ctx) =>
                 Api.Json(Sent(ctx.S(), Who(ctx, "parameter1"), ctx.QInt("NotificationType"), ctx.QInt("MessageType")).Count));
             // {user}/2: unread messages; {user}/3: unread notices (alerts).
+            g.MapGet("/Notification/GetNewNotificationsCountByUserGuid/{user}", (HttpContext ctx, string user) =>
+                Api.Json(Messages.ListFor(ctx.S(), ctx.Me(), false).Count(m => !Messages.IsRead(m, ctx.Me()))));
             g.MapGet("/Notification/GetNewNotificationsCountByUserGuid/{user}/{kind:int}", (HttpContext ctx, string user, int kind) =>
             {
                 var s = ctx.S(); var me = ctx.Me();
@@ -301,8 +297,11 @@ namespace Server
                 var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
                 var call = b as JObject ?? new JObject { ["payload"] = b };
                 call["CallerId"] = me.Id; call["StartedOn"] = DateTime.Now; call["CallRecordId"] = s.NextId();
+                var room = call.Str("ChatGuid", "ChatId", "RoomId") ?? Guid.NewGuid().ToString();
+                call["ChatId"] = room;
                 lock (s.Gate) s.VideoCalls.Add(call);
-                return Api.Json(new { success = true, CallRecordId = (int)call["CallRecordId"] });
+                // The app takes the answer as the call's room id.
+                return Api.Json(room);
             });
             g.MapPost("/Notification/SendVideoCallVoIPForEndingCall", async (HttpContext ctx) =>
             {

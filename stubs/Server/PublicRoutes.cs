@@ -14,7 +14,7 @@ namespace Server
             {
                 ID = a.Guid, MaintItem_ID = a.MainItemId, StudentID = a.Id, Name = a.FullName, FirstName = a.FirstName, LastName = a.LastName,
                 SchoolName = school.Name, SchoolID = school.Id, Eligible = a.Eligible, DefaultDateFormat = d.UsingMonthNameDateFormat, DistrictID = d.Id, DistrictGuid = d.Guid,
-                IsFormsEligible = a.Eligible, IsInjuredUnableToParticipate = s.Injuries.Any(i => (int)i["AthleteId"] == a.Id && (bool?)i["IsOpen"] == true && (int?)i["StatusId"] == 1),
+                IsFormsEligible = a.Eligible, IsInjuredUnableToParticipate = s.Injuries.Any(i => i.Int("AthleteID") == a.Id && i.Bool("IsOpen") && i.Int("StatusId") == 1),
                 DistrictModeType = d.ModeType, Grade = a.Grade,
                 Teams = a.TeamIds.Select(s.Team).Where(t => t != null).Select(t => Shapes.Team(s, t)).ToList(),
             };

@@ -37,8 +37,8 @@ namespace Server
                     .OrderBy(x => x.Start).Select(x => Shapes.Event(s, x, me));
                 return Api.Json(games.ToList());
             });
-            g.MapPost("/Schedule/GetSchedules/{**rest}", async (HttpContext ctx) => Api.Json(await Search(ctx, false)));
-            g.MapPost("/Schedule/GetSchedulesAllSchools/{**rest}", async (HttpContext ctx) => Api.Json(await Search(ctx, true)));
+            g.MapPost("/Schedule/GetSchedules/{**rest}", async Task<IResult> (HttpContext ctx) => Api.Json(await Search(ctx, false)));
+            g.MapPost("/Schedule/GetSchedulesAllSchools/{**rest}", async Task<IResult> (HttpContext ctx) => Api.Json(await Search(ctx, true)));
             g.MapPost("/Schedule/GetPracticeSchedules", async (HttpContext ctx) =>
             {
                 var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();

@@ -70,6 +70,10 @@ namespace Server
                 ["SchoolLevel"] = school.Name + " " + level.Name, ["Record"] = Record(s, t),
                 ["HaveSaveAccess"] = viewer != null && (t.CoachIds.Contains(viewer.Id) || viewer.Kind == Kinds.AthleticDirector),
                 ["GameAttachmentId"] = 0,
+                // The alert detail's names (AlertPracticeDetail).
+                ["EventTitle"] = title, ["Venue"] = p.Facility ?? v?.Name ?? "", ["VenueAddress"] = v == null ? "" : $"{v.Address}, {v.City} {v.State} {v.Zip}",
+                ["EventNotes"] = p.Notes ?? "", ["DisplayDateTimeStart"] = p.Start.ToString("MM/dd/yyyy h:mm tt"), ["DisplayDateTimeEnd"] = p.End.ToString("MM/dd/yyyy h:mm tt"),
+                ["updated_Columns"] = p.Canceled ? "Canceled" : "",
             };
         }
 

@@ -297,6 +297,20 @@ namespace Server
         {
             var store = new Store();
             store.Data = JsonConvert.DeserializeObject<Seed>(File.ReadAllText(path));
+            // The seeded seasons move to the current school year, and the seeded injuries and
+            // treatments (DaysAgo) to dates before today, so "this year" stays this year.
+            var today = DateTime.Today;
+            int schoolYear = today.Month >= 8 ? today.Year : today.Year - 1;
+            var latest = store.Data.Seasons.OrderByDescending(x => x.Year).FirstOrDefault();
+            int shift = latest == null ? 0 : schoolYear - latest.Year;
+            foreach (var x in store.Data.Seasons.Where(_ => shift != 0))
+            {
+                x.Year += shift; x.Start = x.Start.AddYears(shift); x.End = x.End.AddYears(shift); x.YearText = $"{x.Year}-{x.Year + 1}";
+            }
+            foreach (var i in store.Data.Injuries.Where(i => i["DaysAgo"] != null))
+                i["InjuryDateOffset"] = new DateTimeOffset(today.AddDays(-(int)i["DaysAgo"]).AddHours(16));
+            foreach (var t in store.Data.Treatments.Where(t => t["DaysAgo"] != null))
+                t["TreatmentDate"] = new DateTimeOffset(today.AddDays(-(int)t["DaysAgo"]).AddHours(15));
             foreach (var i in store.Data.Injuries) store.Injuries.Add(i);
             foreach (var t in store.Data.Treatments) store.Treatments.Add(t);
             foreach (var m in store.Data.Messages) store.Messages.Add(Server.Messages.FromSeed(store, m));

@@ -332,7 +332,7 @@ namespace RalriVio.CoachApiCall.CoachEndpoints
               return result;
           }
 
-          public async Task<List<RalriVio.Models.NotificationSmallMobile>> GetSentNotificationsByUserGuid(int Offset, int perPage, int SelectedFilterID, int SelectedMessageTypeFilterID, bool IsInboxMessages)
+          public async Task<List<RalriVio.Models.NotificationSmallMobile>> GetSentNotificationsByUserGuid(int Offset, int perPage, int SelectedFilterID, int SelectedMessageTypeFilterID = 0, bool IsInboxMessages = false)
           {
               string PostUrl = string.Empty;
               GetNotificationsByUserGuid_Body body;

@@ -1197,8 +1197,8 @@ namespace RalriVio.PageModels.Coach
                 {
                     App.PkgDelivery = new PackageDelivery("StudentInjuriesTabPageModel", "EMRAddTreatmentPageModel", injuryListParams);
 
-                    var EMRAddTreatmentPageModel = new EMRAddTreatmentPageModel(false);
-                    EMRAddTreatmentPage nextPage = new EMRAddTreatmentPage() { BindingContext = EMRAddTreatmentPageModel };
+                    var emrAddTreatmentPageModel = new EMRAddTreatmentPageModel(false);
+                    EMRAddTreatmentPage nextPage = new EMRAddTreatmentPage() { BindingContext = emrAddTreatmentPageModel };
                     EMRAddTreatmentPageModel nppm = nextPage.BindingContext as EMRAddTreatmentPageModel;
 
                     // init() runs only when the reference data had to be fetched here.

@@ -26,7 +26,7 @@ namespace RalriVio.PageModels.Coach
             // Placeholder entry kept at index 0 so the picker starts with no real test chosen;
             // FinishCommand rejects it by this exact text.
             defValue.Add(new InjuryRefDetail() { PrimaryValue = "--/--" });
-            foreach (var detail in App.InjuryRefDetails.Where(x => x.InjuryRefHeader == Enums.InjuryRefHeader.SpecialTest))
+            foreach (var detail in App.InjuryRefDetails.Where(x => x.InjuryRefHeader == InjuryRefHeader.SpecialTest))
             {
                 defValue.Add(detail);
             }

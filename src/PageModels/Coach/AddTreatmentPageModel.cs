@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Messaging;
 using System;
 using Acr.UserDialogs;
 using CommunityToolkit.Mvvm.Input;
@@ -48,6 +49,9 @@ namespace RalriVio.PageModels.Coach
         /// The injury id of the loaded treatment. It stays 0 for a new one.
         /// </summary>
         int _InjuryID_For_Existing_DailyTreatment;
+        bool IsPublicTreatment;
+        int MedicalNoteId;
+        int NoteToCoachId;
 
         /// <summary>
         /// App.SelectedInjuryTreatmentId picks the mode: nonzero edits that treatment, zero adds a
@@ -386,7 +390,7 @@ namespace RalriVio.PageModels.Coach
             {
                 if (await IsInternetAvailableAsync() == false) return;
 
-                var retval = await AthleteApiCallCoach.Get().GetAthleteNotificationStatus(App.SelectedAthlete.ID);
+                var retval = CommonHelper.ConvertToString(await AthleteApiCallCoach.Get().GetAthleteNotificationStatus(App.SelectedAthlete.ID));
                 if (!string.IsNullOrEmpty(retval))
                 {
                     
@@ -975,7 +979,7 @@ namespace RalriVio.PageModels.Coach
             if (args.NewTextValue.Length >= 500)
             {
                 string textCountContent = $"{AppResources.TheCharacterLimitForAMessageIsX} {Constants.CHAR_COUNT_500}";
-                await SimpleAlert(textCountContent);
+                await AlertAsync(textCountContent);
                 return;
             }
 
@@ -1287,7 +1291,7 @@ namespace RalriVio.PageModels.Coach
                 // is hidden before returning.
                 if (IsMessageThreadOrInjuryClosed == false && ShowGuardianSection == true && NotifyToGuardian == true && string.IsNullOrEmpty(NoteToGuardianDesc))
                 {
-                    await SimpleAlert(AppResources.GuardianNoteFieldIsRequired);
+                    await AlertAsync(AppResources.GuardianNoteFieldIsRequired);
                     HideLoading();
                     return;
                 }
@@ -1362,13 +1366,13 @@ namespace RalriVio.PageModels.Coach
                         CommonHelper.ConvertToString(App.SelectedInjuryTreatmentId));
 
                     // The result is a nullable bool. Null does nothing. False shows the delete
-                    // error. True broadcasts "TreatmentDelete" through MessagingCenter, refreshes
+                    // error. True broadcasts "TreatmentDelete" through WeakReferenceMessenger, refreshes
                     // the visible student tab and leaves the page.
                     if (retval != null)
                     {
-                        if (retval == true)
+                        if (Convert.ToBoolean(retval))
                         {
-                            MessagingCenter.Send<object>(this, "TreatmentDelete");
+                            WeakReferenceMessenger.Default.Send<object, string>(this, "TreatmentDelete");
 
                             var page = Navigation.NavigationStack
                                 .Where(x => CommonHelper.AreStringsEqual(x.GetType().Name, "NewStudentOverviewPage")).FirstOrDefault();

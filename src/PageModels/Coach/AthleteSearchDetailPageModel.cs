@@ -8,7 +8,6 @@ using Microsoft.Maui.Controls;
 using RalriVio.Models;
 using RalriVio.Views;
  using System.Net.Http.Headers;
- using RalriVio.Services;
  using Newtonsoft.Json;
 using RalriVio.Pages.Coach;
 using RalriVio.Pages.Shared;
@@ -285,7 +284,7 @@ namespace RalriVio.PageModels.Coach
 
                 // For ATC users the user detail info is refreshed before the page is pushed, so
                 // the push waits for it.
-                if (App.UserType == UserType.ATC)
+                if (App.UserType == (int)UserTypeEnum.ATHLETIC_TRAINER)
                 {
                     await App.GetUserDetailInfo();
                 }

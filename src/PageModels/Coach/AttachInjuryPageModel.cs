@@ -7,7 +7,6 @@ using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
-using RalriVio.Services;
 using System.Collections.ObjectModel;
 
 namespace RalriVio.PageModels.Coach
@@ -254,7 +253,7 @@ namespace RalriVio.PageModels.Coach
                 Page page1;
                 // isRestrictedProviders is false here because the coach chose no injury to limit
                 // the provider choice.
-                page1 = App.ViewFactory.CreatePageWithGrid(AppMode.Coach, ".Coach.SelectProvidersPageModel", ".Coach.SelectProvidersPage", addBackOption: true, _student, _currentFlow, isRestrictedProviders: false, approvedSchoolList);
+                page1 = App.ViewFactory.CreatePageWithGrid(AppMode.Coach, ".Coach.SelectProvidersPageModel", ".Coach.SelectProvidersPage", addBackOption: true, _student, _currentFlow, false, approvedSchoolList);
                 await Push(page1);
             }
         }));

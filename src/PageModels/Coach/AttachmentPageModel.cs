@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Newtonsoft.Json;
 using RalriVio.CoachApiCall.CoachEndpoints;
+using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.Models.APIModel;
 using RalriVio.PageModels.Shared;

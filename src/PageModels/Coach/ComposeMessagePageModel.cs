@@ -411,7 +411,7 @@ namespace RalriVio.PageModels.Coach
                             // an alert and leaves the section as it was.
                             if (this.Sport_LVItemsource.Count == 0)
                             {
-                                await SimpleAlert(AppResources.NoDataFound);
+                                await AlertAsync(AppResources.NoDataFound);
                                 return;
                             }
                             this.Em_Sport_Visible = !this.Em_Sport_Visible;

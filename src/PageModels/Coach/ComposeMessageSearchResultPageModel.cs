@@ -151,7 +151,7 @@ namespace RalriVio.PageModels.Coach
                 });
                 ParentCompleteSearchList.AsParallel().ForAll(item =>
                 {
-                    item.TabbedType = ResultType.Parent;
+                    item.TabbedType = Enums.ResultType.Parent;
                 });
             }
             if (studentList != null)
@@ -178,7 +178,7 @@ namespace RalriVio.PageModels.Coach
                 });
                 StudentCompleteSearchList.AsParallel().ForAll(item =>
                 {
-                    item.TabbedType = ResultType.Student;
+                    item.TabbedType = Enums.ResultType.Student;
                 });
 
                 foreach (var item in StudentCompleteSearchList)
@@ -515,7 +515,7 @@ namespace RalriVio.PageModels.Coach
             }
         }
 
-        public bool CheckAllList(ResultType resultType)
+        public bool CheckAllList(Enums.ResultType resultType)
         {
             // Filters by ResultType, not TabbedType. An empty subset yields true. The result is
             // always stored in IsCheckedAllStaff, whatever type is asked for.
@@ -725,17 +725,17 @@ namespace RalriVio.PageModels.Coach
                 case 1:
                     item.isSendToParent = true;
                     item.IsSendToStudent = false;
-                    item.TabbedType = ResultType.Parent;
+                    item.TabbedType = Enums.ResultType.Parent;
                     break;
                 case 2:
                     item.isSendToParent = false;
                     item.IsSendToStudent = true;
-                    item.TabbedType = ResultType.Student;
+                    item.TabbedType = Enums.ResultType.Student;
                     break;
                 case 3:
                     item.isSendToParent = false;
                     item.IsSendToStudent = false;
-                    item.TabbedType = ResultType.Staff;
+                    item.TabbedType = Enums.ResultType.Staff;
                     break;
                 default:
                     break;
@@ -878,15 +878,15 @@ namespace RalriVio.PageModels.Coach
                 // ResultType.
                 if (!IsParentViewChecked)
                 {
-                    SearcResultList.Where(o => o.ResultType == ResultType.Parent).AsParallel().ForAll(item => item.IsChecked = false);
+                    SearcResultList.Where(o => o.ResultType == Enums.ResultType.Parent).AsParallel().ForAll(item => item.IsChecked = false);
                 }
                 if (!IsStudentViewChecked)
                 {
-                    SearcResultList.Where(o => o.ResultType == ResultType.Student).AsParallel().ForAll(item => item.IsChecked = false);
+                    SearcResultList.Where(o => o.ResultType == Enums.ResultType.Student).AsParallel().ForAll(item => item.IsChecked = false);
                 }
                 if (!IsStaffViewChecked)
                 {
-                    SearcResultList.Where(o => o.ResultType == ResultType.Staff).AsParallel().ForAll(item => item.IsChecked = false);
+                    SearcResultList.Where(o => o.ResultType == Enums.ResultType.Staff).AsParallel().ForAll(item => item.IsChecked = false);
                 }
                 SetTabEvent();
             }

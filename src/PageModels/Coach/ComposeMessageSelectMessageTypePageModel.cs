@@ -7,7 +7,6 @@ using RalriVio.Models;
 using Microsoft.Maui.Controls;
 using RalriVio.Enums;
 using RalriVio.Pages.Coach;
-using RalriVio.Common;
 using RalriVio.LanguageResource;
 using RalriVio.Models.APIModel;
 using RalriVio.Helpers;

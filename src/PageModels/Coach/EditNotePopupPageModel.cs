@@ -6,6 +6,7 @@ using RalriVio.Models;
 using RalriVio.Helpers;
 using Newtonsoft.Json.Serialization;
 using RalriVio.PageModels.Emr.Injury;
+using RalriVio.Pages.Emr.Injury;
 
 namespace RalriVio.PageModels.Coach;
 
@@ -40,7 +41,7 @@ public class EditNotePopupPageModel : INotifyPropertyChanged
         };
 
         //Is Coach Mode?
-        if (App.CurrentAppMode == LorvaRel.Objects.AccountType.COACH)
+        if (App.CurrentAppMode == Enums.AppMode.Coach)
             NoteTypes.Add(new IDValuePair() { ID = 1, Value = LanguageResource.AppResources.CoachNote });
 
 

@@ -9,7 +9,6 @@ using RalriVio.LanguageResource;
 using RalriVio.PageModels.Shared;
 using RalriVio.Pages;
 using RalriVio.Pages.Coach;
-using RalriVio.Services;
 using RalriVio.Models;
 using System;
 using System.Collections.Generic;
@@ -369,7 +368,7 @@ namespace RalriVio.PageModels.Coach
             {
                 HideLoading();
                 App.GlobalLog(ex, NewRelicConstant.INBOX_MESSAGE_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.GET_MESSAGES_FILTER);
-                await SimpleAlert(AppResources.ErrorWhileLoadingMessages);
+                await AlertAsync(AppResources.ErrorWhileLoadingMessages);
             }
             return;
         }

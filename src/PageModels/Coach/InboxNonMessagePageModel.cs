@@ -277,7 +277,7 @@ namespace RalriVio.PageModels.Coach
                         {
                             notificationCollection.Add(new NotificationSmallMobile
                             {
-                                NotificationID = notif.NotificationID,
+                                NotificationID = (ulong)notif.NotificationID,
                                 RecordID = notif.RecordID,
                                 TypeID = notif.TypeID,
                                 Type = notif.Type,

@@ -2,7 +2,6 @@ using LorvaRel.Objects;
 using LorvaRel.Objects.Enums;
 using RalriVio.CoachApiCall;
 using RalriVio.Enums;
-using RalriVio.Extensions;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
@@ -514,8 +513,8 @@ namespace RalriVio.PageModels.Coach
 
                 switch (SelectedLocationValue)
                 {
-                    case "Home": locationID = (int)LocationType.Home; break;
-                    case "Away": locationID = (int)LocationType.Away; break;
+                    case "Home": locationID = 1; break;
+                    case "Away": locationID = 2; break;
                     default: break;
                 }
                 // When the "Today" option (ID 1) is chosen the user-picked Date is used; longer

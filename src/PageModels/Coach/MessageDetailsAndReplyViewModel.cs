@@ -12,7 +12,6 @@ using RalriVio.PageModels.Shared;
 using RalriVio.Interfaces;
 using RalriVio.Models;
 using RalriVio.Models.APIModel;
-using RalriVio.Services;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using MvvmHelpers;

@@ -213,7 +213,7 @@ namespace RalriVio.PageModels.Coach
                 object res = null;
                 if (App.CurrentAppMode == AppMode.Coach)
                 {
-                    res = await CoachEndpoints.NotificationApiCallCoach.Get().EditParticipantList(SelectedMessage);
+                    res = await NotificationApiCallCoach.Get().EditParticipantList(SelectedMessage);
                 }
                 else
                 {
@@ -252,22 +252,22 @@ namespace RalriVio.PageModels.Coach
                         {
                             if (p.IsSelected == true && CommonHelper.AreStringsEqual(p.RecipientType, "staff"))
                             {
-                                p.ResultType = ResultType.Staff;
+                                p.ResultType = Enums.ResultType.Staff;
                             }
 
                             if (p.IsSelected == true && CommonHelper.AreStringsEqual(p.RecipientType, "player"))
                             {
-                                p.ResultType = ResultType.Student;
+                                p.ResultType = Enums.ResultType.Student;
                             }
 
                             if (p.IsParentSelected == true && CommonHelper.AreStringsEqual(p.RecipientType, "parent"))
                             {
-                                p.ResultType = ResultType.Parent;
+                                p.ResultType = Enums.ResultType.Parent;
                             }
 
                             if (p.IsSelected == true && CommonHelper.AreStringsEqual(p.RecipientType, "player_parent"))
                             {
-                                p.ResultType = ResultType.Student;
+                                p.ResultType = Enums.ResultType.Student;
                             }
 
                             // A roster entry with both the player and the parent selected is shown
@@ -296,7 +296,7 @@ namespace RalriVio.PageModels.Coach
                                 {
                                     clonedParticipant.Name = p.ParentName + " (" + p.Name + ")";
                                 }
-                                clonedParticipant.ResultType = ResultType.Parent;
+                                clonedParticipant.ResultType = Enums.ResultType.Parent;
                                 participants.Add(clonedParticipant);
                             }
                         }
@@ -336,7 +336,7 @@ namespace RalriVio.PageModels.Coach
                 object res = null;
                 if (App.CurrentAppMode == AppMode.Coach)
                 {
-                    var x = await CoachEndpoints.NotificationApiCallCoach.Get().GetRecipientAttachmentCount(SelectedMessage);
+                    var x = await NotificationApiCallCoach.Get().GetRecipientAttachmentCount(SelectedMessage);
                     res = x;
                 }
                 else
@@ -440,7 +440,7 @@ namespace RalriVio.PageModels.Coach
                             // For player and parent threads, only Roster entries are offered.
                             // IsChecked mirrors the flag that matches the tab: IsSelected for
                             // players and IsParentSelected for parents.
-                            if (p.ResultType == ResultType.Roster)
+                            if (p.ResultType == Enums.ResultType.Roster)
                             {
                                 p.IsChecked = p.IsSelected;
                                 p.IsParentSelected = false;
@@ -458,7 +458,7 @@ namespace RalriVio.PageModels.Coach
                         App.ShowStaffTab = false;
                         foreach (var p in lstTemp)
                         {
-                            if (p.ResultType == ResultType.Roster)
+                            if (p.ResultType == Enums.ResultType.Roster)
                             {
                                 p.IsChecked = p.IsParentSelected;
                                 p.isSendToParent = true;
@@ -480,7 +480,7 @@ namespace RalriVio.PageModels.Coach
                         List<ComposeMessageUserModel> lstTemp2 = lstTemp.Clone();
                         foreach (var p in lstTemp1)
                         {
-                            if (p.ResultType == ResultType.Roster)
+                            if (p.ResultType == Enums.ResultType.Roster)
                             {
                                 p.IsChecked = p.IsSelected;
                                 p.isSendToParent = false;
@@ -490,7 +490,7 @@ namespace RalriVio.PageModels.Coach
                         }
                         foreach (var p in lstTemp2)
                         {
-                            if (p.ResultType == ResultType.Roster)
+                            if (p.ResultType == Enums.ResultType.Roster)
                             {
                                 p.IsChecked = p.IsParentSelected;
                                 p.IsSendToStudent = false;
@@ -571,7 +571,7 @@ namespace RalriVio.PageModels.Coach
                     ShowLoading();
                     if (App.CurrentAppMode == AppMode.Coach)
                     {
-                        CoachEndpoints.NotificationApiCallCoach.Get().LeaveGroup(SelectedMessage);
+                        NotificationApiCallCoach.Get().LeaveGroup(SelectedMessage);
                     }
                     else
                     {
@@ -622,7 +622,7 @@ namespace RalriVio.PageModels.Coach
                 object res = null;
                     if (App.CurrentAppMode == AppMode.Coach)
                     {
-                        res = await CoachEndpoints.NotificationApiCallCoach.Get().UpdateMessageThread(SelectedMessage, 0);
+                        res = await NotificationApiCallCoach.Get().UpdateMessageThread(SelectedMessage, 0);
                     }
                     else
                     {
@@ -659,7 +659,7 @@ namespace RalriVio.PageModels.Coach
                 dynamic res = null;
                 if (App.CurrentAppMode == AppMode.Coach)
                 {
-                    res = await CoachEndpoints.NotificationApiCallCoach.Get().UpdateMessageThread(SelectedMessage, 1);
+                    res = await NotificationApiCallCoach.Get().UpdateMessageThread(SelectedMessage, 1);
                 }
                 else
                 {
@@ -708,7 +708,7 @@ namespace RalriVio.PageModels.Coach
                 object res = null;
                 if (App.CurrentAppMode == AppMode.Coach)
                 {
-                    res = await CoachEndpoints.NotificationApiCallCoach.Get().UpdateMessageThread(SelectedMessage, 2);
+                    res = await NotificationApiCallCoach.Get().UpdateMessageThread(SelectedMessage, 2);
                 }
                 else
                 {

@@ -216,7 +216,7 @@ namespace RalriVio.PageModels.Coach
             {
                 // Each staff member produces two entries, email first and then ID, both with
                 // userType 1.
-                if (searchResultItem.ResultType == ResultType.Staff || searchResultItem.TabbedType == ResultType.Staff || searchResultItem.TabbedType == 0)
+                if (searchResultItem.ResultType == Enums.ResultType.Staff || searchResultItem.TabbedType == Enums.ResultType.Staff || searchResultItem.TabbedType == 0)
                 {
                     Recipient userIdRecipe = new Recipient()
                     {
@@ -242,12 +242,12 @@ namespace RalriVio.PageModels.Coach
                     recepientList.Add(EmailIdRecipe);
                     recepientList.Add(userIdRecipe);
                 }
-                else if (searchResultItem.ResultType == ResultType.Roster)
+                else if (searchResultItem.ResultType == Enums.ResultType.Roster)
                 {
                     // One parent row can yield zero to three entries. These are the parent GUID
                     // when it parses and is not Guid.Empty, plus each non-empty guardian email.
                     // All of them have userType 2 and isSendToParent set.
-                    if (searchResultItem.TabbedType == ResultType.Parent)
+                    if (searchResultItem.TabbedType == Enums.ResultType.Parent)
                     {
                         Guid parientID;
                         if (Guid.TryParse(searchResultItem.ParentId, out parientID) == true)
@@ -302,7 +302,7 @@ namespace RalriVio.PageModels.Coach
                             recepientList.Add(guardian2EmailRecipe);
                         }
                     }
-                    else if (searchResultItem.TabbedType == ResultType.Student)
+                    else if (searchResultItem.TabbedType == Enums.ResultType.Student)
                     {
                         // Students are addressed by their own email with both send flags false;
                         // studentId carries the student's ID.

@@ -18,7 +18,6 @@ using Newtonsoft.Json;
 using LorvaRel.Objects;
 using RalriVio.PageModels.Shared;
 using RalriVio.Views;
-using RalriVio.Views.Coach;
 using SkiaSharp;
 
 namespace RalriVio.PageModels.Coach
@@ -329,7 +328,7 @@ namespace RalriVio.PageModels.Coach
                         // is used only when no form is picked.
                         if (SelectedForm == null && string.IsNullOrEmpty(MediaLabel))
                         {
-                            await SimpleAlert(AppResources.PleaseSelectEligibilityOrAlternateForm);
+                            await AlertAsync(AppResources.PleaseSelectEligibilityOrAlternateForm);
                             return;
                         }
 

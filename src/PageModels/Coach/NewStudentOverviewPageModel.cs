@@ -8,7 +8,6 @@ using RalriVio.PageModels.Shared;
 using RalriVio.Models;
 using RalriVio.PageModels.Emr.Injury;
 using RalriVio.Pages.Emr.Injury;
-using RalriVio.Services;
 
 namespace RalriVio.PageModels.Coach
 {

@@ -102,11 +102,11 @@ public class PreExistingInjuryListPageModel : BasePageModel
                     {
                         if (App.Settings.GetProVersion())
                         {
-                            await SimpleAlert(LanguageResource.AppResources.ProVersionInjuryWarning);
+                            await AlertAsync(LanguageResource.AppResources.ProVersionInjuryWarning);
                         }
                         else
                         {
-                            await SimpleAlert(LanguageResource.AppResources.BasicVersionInjuryWarning);
+                            await AlertAsync(LanguageResource.AppResources.BasicVersionInjuryWarning);
                         }
                         return;
                     }

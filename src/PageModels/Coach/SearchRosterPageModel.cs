@@ -654,12 +654,8 @@ namespace RalriVio.PageModels.Coach
 				var page = App.ViewFactory.CreatePageWithGrid(AppMode.Coach,
 						".Coach.AttendanceOverviewPageModel",
 						".Coach.AttendanceOverviewPage",
-						addToNavigation: true,
-						data: new object[] { attendanceRequestInfo },
-						title: null,
-						image: null,
-						isRoundedModalPage: true,
-						isShowBackToSchoolButton: true
+						hasNavBar: true,
+						ConstructorObjects: new object[] { attendanceRequestInfo }
 					);
 				await Push(page);
 			}

@@ -7,7 +7,6 @@ using RalriVio.LanguageResource;
 using System.Collections.ObjectModel;
 using System.Linq;
 using LorvaRel.Objects;
-using RalriVio.Views.Shared;
 using LorvaRel.Objects.Enums;
 using Newtonsoft.Json;
 

@@ -449,7 +449,7 @@ namespace RalriVio.PageModels.Coach
                     // while at least one provider from the current one is selected.
                     if (tappedProvider.OrgName != _currentOrgSelected && !string.IsNullOrEmpty(_currentOrgSelected) && _providersFromSameOrgCounts > 0)
                     {
-                        await SimpleAlert(AppResources.SelectingProvidersFromDifferentOrganizationsIsNotAllowed);
+                        await AlertAsync(AppResources.SelectingProvidersFromDifferentOrganizationsIsNotAllowed);
                         return;
                     }
 

@@ -436,7 +436,7 @@ namespace RalriVio.PageModels.Coach
 
             if (pageNum > this.MaxPageNum)
             {
-                await this.SimpleAlert(AppResources.PageNumberGreaterThanMessage + this.MaxPageNum.ToString());
+                await this.AlertAsync(AppResources.PageNumberGreaterThanMessage + this.MaxPageNum.ToString());
                 this.onPropChange(nameof(this.CurrentPageNum));
                 return;
             }

@@ -4,6 +4,7 @@ using Acr.UserDialogs;
 using Microsoft.Maui.Controls.Shapes;
 using Newtonsoft.Json;
 using LorvaRel.Objects;
+using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.Interfaces;
 using RalriVio.LanguageResource;
@@ -248,7 +249,7 @@ public class StudentFilesTabPageModel : BasePageModel
             App.SelectedPDFURI = string.Empty;
             HideLoading();
 
-            if (result == true)
+            if (result is true)
             {
                 Note.Downloaded = true;
                 App.SelectedPDFURI = Note.FileLocalLocation;
@@ -311,7 +312,7 @@ public class StudentFilesTabPageModel : BasePageModel
             var fullPath = App.Utility.GetFilePathFromFolderPathAndFileName(storePath, injuryFile.FileName);
             var result = await AthleteApiCallCoach.Get().GetInjuryFile(injuryFile.InjuryFileId, CommonHelper.ConvertToString(_districtIdOfChat), fullPath);
 
-            if (result == true)
+            if (result is true)
             {
                 App.SelectedPDFURI = fullPath;
                 // ReadyToCleanPdfTempFolder is set to false before opening, so the temp folder is
@@ -362,7 +363,7 @@ public class StudentFilesTabPageModel : BasePageModel
             var contentType = CommonHelper.AreStringsEqual(athleteFileModel.ContentType, "pdf") ? "application/pdf" : athleteFileModel.ContentType;
             var result = await AthleteApiCallCoach.Get().GetAthleteFile(CommonHelper.ConvertToString(athleteFileModel.FileName), CommonHelper.ConvertToString(athleteFileModel.RealName), contentType, fullPath);
 
-            if (result == true)
+            if (result is true)
             {
                 App.SelectedPDFURI = fullPath;
                 App.ReadyToCleanPdfTempFolder = false;
@@ -567,14 +568,14 @@ public class StudentFilesTabPageModel : BasePageModel
             var result = await AthleteApiCallCoach.Get().DeleteAthleteFile(athleteFileModel.ID);
             // The API answers with text, so success is only the string "true". The list is
             // reloaded before the success alert so the deleted row is gone when the alert appears.
-            if (result != null && CommonHelper.AreStringsEqual(result, "true"))
+            if (result != null && CommonHelper.AreStringsEqual(CommonHelper.ConvertToString(result), "true"))
             {
                 await GetAllFiles();
-                await SimpleAlert(AppResources.FileDeletedSuccessfully);
+                await App.SimpleAlert(AppResources.FileDeletedSuccessfully);
             }
             else
             {
-                await SimpleAlert(AppResources.ErrorWhileDeletingFile);
+                await App.SimpleAlert(AppResources.ErrorWhileDeletingFile);
             }
         }
         catch (Exception exception)

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using CommunityToolkit.Mvvm.Messaging;
 using LorvaRel.Objects;
 using RalriVio.Enums;
 using RalriVio.Helpers;
@@ -174,7 +175,7 @@ namespace RalriVio.PageModels.Coach
                     var recentSchoolYearInfo = await MainApiCallCoach.Get().GetCurrentSchoolYearByModeType();
                     if (recentSchoolYearInfo != null)
                     {
-                        SelectedSchoolYear = recentSchoolYearInfo;
+                        SelectedSchoolYear = (SchoolYearGetModel)recentSchoolYearInfo;
                     }
                 }
             }
@@ -234,11 +235,12 @@ namespace RalriVio.PageModels.Coach
                         }
 
                         // this is a hack for updating the refereshview after coming back from the last edit treatment page.
-                        MessagingCenter.Instance.Subscribe<object>(this, "EVENT_ON_TREATMENT_ADD_UPDATE", async (obj) =>
+                        WeakReferenceMessenger.Default.Unregister<object, string>(this, "EVENT_ON_TREATMENT_ADD_UPDATE");
+                        WeakReferenceMessenger.Default.Register<object, string>(this, "EVENT_ON_TREATMENT_ADD_UPDATE", async (r, obj) =>
                         {
                             await GetAllTreatments();
 
-                            MessagingCenter.Instance.Unsubscribe<object>(this, "EVENT_ON_TREATMENT_ADD_UPDATE");
+                            WeakReferenceMessenger.Default.Unregister<object, string>(this, "EVENT_ON_TREATMENT_ADD_UPDATE");
                         });
 
                         Push(page);
@@ -296,11 +298,11 @@ namespace RalriVio.PageModels.Coach
                         // this model was created.
                         if (App.Settings.GetProVersion())
                         {
-                            await SimpleAlert(AppResources.ProVersionTreatmentWarning);
+                            await App.SimpleAlert(AppResources.ProVersionTreatmentWarning);
                         }
                         else
                         {
-                            await SimpleAlert(AppResources.BasicVersionTreatmentWarning);
+                            await App.SimpleAlert(AppResources.BasicVersionTreatmentWarning);
                         }
                         return;
                     }
@@ -363,7 +365,7 @@ namespace RalriVio.PageModels.Coach
                     }
                     else
                     {
-                        await SimpleAlert(AppResources.YouDontHaveAccessToEditTreatment);
+                        await App.SimpleAlert(AppResources.YouDontHaveAccessToEditTreatment);
                     }
                 }
             }
@@ -628,11 +630,11 @@ namespace RalriVio.PageModels.Coach
                     {
                         if (App.Settings.GetProVersion())
                         {
-                            await SimpleAlert(AppResources.ProVersionInjuryWarning);
+                            await App.SimpleAlert(AppResources.ProVersionInjuryWarning);
                         }
                         else
                         {
-                            await SimpleAlert(AppResources.BasicVersionInjuryWarning);
+                            await App.SimpleAlert(AppResources.BasicVersionInjuryWarning);
                         }
                         return;
                     }
@@ -673,7 +675,7 @@ namespace RalriVio.PageModels.Coach
                 }
                 else
                 {
-                    await SimpleAlert(AppResources.YouDontHaveAccessToEditTreatment);
+                    await App.SimpleAlert(AppResources.YouDontHaveAccessToEditTreatment);
                 }
             }
             catch (Exception ex)

@@ -100,7 +100,7 @@ namespace RalriVio.PageModels.Coach
                         ChatPageModel pm = new ChatPageModel(
                             cell.AthleteGUID,
                             cell.DistrictId,
-                            cell.LinkType.GetValueOrDefault() == Enums.ChatLinkType.AssistantCoach ? null : CommonHelper.ConvertToString(cell.LinkId),
+                            cell.LinkType.GetValueOrDefault() == LorvaRel.Objects.Enums.ChatLinkType.Team ? null : CommonHelper.ConvertToString(cell.LinkId),
                             cell.HaveParentalConsent,
                             cell.HealthActionTaken,
                             CommonHelper.ConvertToString(cell.ChatId),
@@ -133,7 +133,7 @@ namespace RalriVio.PageModels.Coach
                         if (cell.IsLastMessageRead == false)
                         {
                             var response = await ChatApiCallCoach.Get().MarkChatAsRead(CommonHelper.ConvertToString(cell.ChatId), CommonHelper.ConvertToString(cell.DistrictId));
-                            if (CommonHelper.AreStringsEqual(response, "true"))
+                            if (CommonHelper.AreStringsEqual(CommonHelper.ConvertToString(response), "true"))
                             {
                                 cell.IsLastMessageRead = true;
                                 cell.UnreadIcon = string.Empty;

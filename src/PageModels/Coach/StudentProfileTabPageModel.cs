@@ -486,7 +486,7 @@ public class StudentProfileTabPageModel : BasePageModel
             var isInternetAvailable = await IsInternetAvailableAsync();
             if (!isInternetAvailable) return;
 
-            var resp = await MainApiCallCoach.Get().GetDistrictSeasons();
+            dynamic resp = await MainApiCallCoach.Get().GetDistrictSeasons();
             // Only a non-empty response builds the picker. A null or empty response skips the list
             // and goes straight to eligibility.
             if (resp != null && resp.Count != 0)

@@ -4,6 +4,7 @@ using CoachApiCall = RalriVio.CoachApiCall;
 using LorvaRel.Objects.Enums;
 using Constants = RalriVio.Helpers.Constants;
 using NewRelicConstant = RalriVio.Helpers.NewRelicConstant;
+using DataService = RalriVio.Helpers.DataService;
 using CommonHelper = RalriVio.Helpers.CommonHelper;
 using CrossComChannel = RalriVio.Helpers.CrossComChannel;
 using PackageDelivery = RalriVio.Helpers.PackageDelivery;
@@ -42,11 +43,11 @@ namespace RalriVio.PageModels.Coach
             _treatments = treatments;
             _injuryList = injuryList;
             // The add-treatment row gets height 2 in Pssp mode and 0 in every other mode.
-            AddTreatmentRowHeight = App.CurrentAppMode == Enums.AppModeEnum.Pssp ? 2 : 0;
+            AddTreatmentRowHeight = App.CurrentAppMode == Enums.AppMode.Pssp ? 2 : 0;
             // The exact-SID lookup runs only when no athlete is already selected app-wide.
             if (App.SelectedAthlete == null)
                 _ = SearchAthleteTask();
-            CanEditTreatment = Constants.CheckIfUserCanEdit(App.UserType, (byte)AuthModules.INJURY_MODULE);
+            CanEditTreatment = Constants.CheckIfUserCanEdit(App.UserType, (int)PageType.Injury_PageType);
             _ = GetInjuriesTask();
             // Setting SelectedSchoolYear inside this call is what triggers the first treatment
             // load.
@@ -149,7 +150,7 @@ namespace RalriVio.PageModels.Coach
                 // A null response leaves the year unset, so treatments are not loaded from here.
                 if (res != null)
                 {
-                    SelectedSchoolYear = res;
+                    SelectedSchoolYear = (SchoolYearGetModel)res;
                 }
             }
             catch (Exception ex)

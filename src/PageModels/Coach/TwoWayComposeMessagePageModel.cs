@@ -507,7 +507,7 @@ public class TwoWayComposeMessagePageModel : BasePageModel
             // roster and one is the selected roster.
             foreach (ComposeMessageUserModel item in listComposeMessageUser)
             {
-                if (item.ResultType == ResultType.Roster)
+                if (item.ResultType == Enums.ResultType.Roster)
                 {
                     listRosterSelectedUsers.Add(item);
                     SelectedRosterUser.Add(item);
@@ -519,7 +519,7 @@ public class TwoWayComposeMessagePageModel : BasePageModel
             List<ComposeMessageUserModel> listStaffSelectedUsers = new List<ComposeMessageUserModel>();
             foreach (ComposeMessageUserModel item in listComposeMessageUser)
             {
-                if (item.ResultType == ResultType.Staff)
+                if (item.ResultType == Enums.ResultType.Staff)
                 {
                     listStaffSelectedUsers.Add(item);
                 }

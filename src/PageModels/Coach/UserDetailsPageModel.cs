@@ -246,7 +246,7 @@ public class UserDetailsPageModel : BasePageModel
                 // provider response, joined with slashes.
                 FileUrl = new Microsoft.Maui.Controls.UriImageSource
                 {
-                    Uri = new Uri("https://api.sportsapp.example/mobileapiv41/" + CoachEndpoints.UserEndPointCoach.USER_PROVIDER + CoachAttribute.SLASH +CoachAttribute.PICTURE + CoachAttribute.SLASH + CommonHelper.ConvertToString(ProviderUser.OrgGuid) + "/" + CommonHelper.ConvertToString(ProfilePicture)),
+                    Uri = new Uri("https://api.sportsapp.example/mobileapiv41/" + CoachApiCall.CoachEndpoints.UserEndPointCoach.USER_PROVIDER + CoachAttribute.SLASH +CoachAttribute.PICTURE + CoachAttribute.SLASH + CommonHelper.ConvertToString(ProviderUser.OrgGuid) + "/" + CommonHelper.ConvertToString(ProfilePicture)),
              
                 };
             }

@@ -12,6 +12,7 @@ using RalriVio.Models;
 using RalriVio.Models.APIModel;
 using RalriVio.Enums;
 using RalriVio.PublicApiCall;
+using RalriVio.PublicApiCall.PublicEndpoint;
 using RalriVio.PageModels.Shared;
 using RalriVio.Helpers;
 using Newtonsoft.Json;
@@ -593,6 +594,69 @@ namespace RalriVio.PageModels.Parent
                 if (RefreshAdView != null)
                     RefreshAdView();
             }
+        }
+
+        /// <summary>
+        /// The latest app version that GetAppVersion read; HomePage hands it to VersionCheck.
+        /// </summary>
+        public string LatestAppVersion { get; set; }
+
+        /// <summary>
+        /// Reads from the API whether New Relic logging is on and keeps it in the settings, where
+        /// App.GlobalLog reads it.
+        /// </summary>
+        public async Task GetNewRelicStatus()
+        {
+            try
+            {
+                string result = await RestService.Get(AccountEnpointPublic.ACCOUNT_GET_SYSTEM_NEW_RELIC_SETTINGS);
+                if (String.IsNullOrWhiteSpace(result))
+                    return;
+                var settings = JsonConvert.DeserializeObject<NewRelicSettingsModel>(result);
+                if (settings != null)
+                    App.Settings.SetNewRelicStatus(settings.IsNewRelicEnabled);
+            }
+            catch (Exception ex)
+            {
+                App.GlobalLog(ex, NewRelicConstant.HOME_PAGEMODEL + NewRelicConstant.DOT + nameof(GetNewRelicStatus));
+            }
+        }
+
+        /// <summary>
+        /// Reads the latest published version of the app from the API (the store's version for
+        /// this platform), keeps it in BasePageModel.AppVersionFromApi and returns it; a ForceUpgrade
+        /// flag in the answer sets App.LorvaRelAppForceUpgrade. When the API gives no version the
+        /// running version is returned, so no update notice is shown for it.
+        /// </summary>
+        public async Task<string> GetAppVersion(bool isParent = true)
+        {
+            string version = null;
+            try
+            {
+                string result = await RestService.Get(Constants.getAPPVersionUrl());
+                if (!String.IsNullOrWhiteSpace(result))
+                {
+                    JToken token = JToken.Parse(result);
+                    if (token.Type == JTokenType.Object)
+                    {
+                        version = (string)(App.isIOS ? token["IOSVersion"] : token["AndroidVersion"]) ?? (string)token["Version"];
+                        if (token["ForceUpgrade"] != null)
+                            App.LorvaRelAppForceUpgrade = (bool)token["ForceUpgrade"];
+                    }
+                    else if (token.Type == JTokenType.String)
+                    {
+                        version = (string)token;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                App.GlobalLog(ex, NewRelicConstant.HOME_PAGEMODEL + NewRelicConstant.DOT + nameof(GetAppVersion));
+            }
+            if (String.IsNullOrWhiteSpace(version))
+                version = VersionTracking.CurrentVersion;
+            AppVersionFromApi = version;
+            return version;
         }
 
         /// <summary>

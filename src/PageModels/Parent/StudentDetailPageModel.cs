@@ -15,7 +15,6 @@ using System.Threading.Tasks;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.ApplicationModel;
 using Newtonsoft.Json;
-using Method = RalriVio.Helpers.Method;
 
 namespace RalriVio.PageModels.Parent
 {
@@ -269,10 +268,9 @@ namespace RalriVio.PageModels.Parent
                     }
                     break;
             }
-            // Raised after every toggle, including the ones run from the load methods, with no
-            // null check. A subscriber must be attached before any toggle runs, or this line
-            // throws.
-            AddOrRemoveHeight();
+            // Raised after every toggle, including the ones run from the load methods, which may
+            // run before the page has subscribed.
+            AddOrRemoveHeight?.Invoke();
         }));
 
         private Command _healthCareLogoTappedCommand = null;
@@ -1144,7 +1142,7 @@ namespace RalriVio.PageModels.Parent
                 // website instead.
                 if (selectedForm.DistrictGuid == Guid.Empty)
                 {
-                    await SimpleAlert(
+                    SimpleAlert(
                         $"{AppResources.ForTheBestExperienceCompletingYour} {selectedForm.FormName}{AppResources.PleaseVisitOurWebsite}");
                     return;
                 }
@@ -1154,7 +1152,7 @@ namespace RalriVio.PageModels.Parent
                 string districtGUID = CommonHelper.ConvertToString(selectedForm.DistrictGuid);
                 ShowLoading();
                 var response = await RestService.Get(
-                    $"{PublicEndpoint.StudentEndpointPublic.STUDENT_GET_STUDENT_FORM_LINK}{PublicAttribute.QUESTION_MARK}" +
+                    $"{PublicApiCall.PublicEndpoint.StudentEndpointPublic.STUDENT_GET_STUDENT_FORM_LINK}{PublicAttribute.QUESTION_MARK}" +
                     $"{PublicAttribute.DISTRICT_GUID}{districtGUID}{PublicAttribute.AMPERSAND}" +
                     $"{PublicAttribute.ONLINE_FORM_ID}{formId}{PublicAttribute.AMPERSAND}" +
                     $"{PublicAttribute.ATHLETE_GUID}{athleteId}{PublicAttribute.AMPERSAND}" +

@@ -54,7 +54,7 @@ namespace RalriVio.PageModels.Shared
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        public void onPropChange(string propertyName)
+        public void onPropChange([CallerMemberName] string propertyName = null)
         {
             OnPropertyChanged(propertyName);
         }
@@ -164,6 +164,33 @@ namespace RalriVio.PageModels.Shared
 
         public bool ShowNewUI => App.Settings.GetShowNewUI();
 
+        private bool isAddVisible;
+        /// <summary>
+        /// Whether the page shows its ad banner (App.showAds).
+        /// </summary>
+        public bool IsAddVisible
+        {
+            get => isAddVisible;
+            set => SetProperty(ref isAddVisible, value);
+        }
+
+        private bool isLanguageImageVisible;
+        /// <summary>
+        /// Whether the navigation bar shows the flag of the app's language (LanguageImageSource).
+        /// </summary>
+        public bool IsLanguageImageVisible
+        {
+            get => isLanguageImageVisible;
+            set => SetProperty(ref isLanguageImageVisible, value);
+        }
+
+        private string languageImageSource;
+        public string LanguageImageSource
+        {
+            get => languageImageSource;
+            set => SetProperty(ref languageImageSource, value);
+        }
+
         #endregion Page state
 
         #region Version popup
@@ -204,6 +231,188 @@ namespace RalriVio.PageModels.Shared
         }
 
         #endregion Version popup
+
+        #region Side menu and bottom bar
+
+        /// <summary>
+        /// The side menu's footer: who is signed in, and the app's version.
+        /// </summary>
+        public string CurrentUserName => App.Settings.GetCurrentUserName();
+        public string AppVersion => AppInfo.Current.VersionString;
+
+        /// <summary>
+        /// The bottom bar's icons; the page of each spot sets its own to the blue one.
+        /// </summary>
+        private string homeImg = Images.HOME_GRAY_ICON;
+        public string HomeImg
+        {
+            get => homeImg;
+            set => SetProperty(ref homeImg, value);
+        }
+
+        private string spot1Img = Images.VECTOR_ICON_GRAY;
+        public string Spot1Img
+        {
+            get => spot1Img;
+            set => SetProperty(ref spot1Img, value);
+        }
+
+        private string spot2Img = Images.CHAT_ICON_GRAY;
+        public string Spot2Img
+        {
+            get => spot2Img;
+            set => SetProperty(ref spot2Img, value);
+        }
+
+        private string spot3Img = Images.CALENDAR_ICON_GRAY;
+        public string Spot3Img
+        {
+            get => spot3Img;
+            set => SetProperty(ref spot3Img, value);
+        }
+
+        private string spot4Img = Images.MEDICAL_ICON_GRAY;
+        public string Spot4Img
+        {
+            get => spot4Img;
+            set => SetProperty(ref spot4Img, value);
+        }
+
+        /// <summary>
+        /// Sports mode shows the public treatment and performance tracker options (ShowPT); fine
+        /// arts mode shows attendance and inventory in their place (ShowPTFineArts).
+        /// </summary>
+        private bool showPT;
+        public bool ShowPT
+        {
+            get => showPT;
+            set => SetProperty(ref showPT, value);
+        }
+
+        private bool showPTFineArts;
+        public bool ShowPTFineArts
+        {
+            get => showPTFineArts;
+            set => SetProperty(ref showPTFineArts, value);
+        }
+
+        private Command menuButtonClicked;
+        /// <summary>
+        /// The top bar's menu button: slides the side menu in or out.
+        /// </summary>
+        public Command MenuButtonClicked => menuButtonClicked ??= new Command(() => AnimateMenuAction?.Invoke());
+
+        private Command backButtonClicked;
+        /// <summary>
+        /// The top bar's back button.
+        /// </summary>
+        public Command BackButtonClicked => backButtonClicked ??= new Command(async () => await Pop());
+
+        private Command menuOptionClicked;
+        /// <summary>
+        /// An option of the side menu or the bottom bar, by name (the CommandParameter): closes the
+        /// menu if it is open and opens the option's page for the app's mode. "LogOut" signs out.
+        /// </summary>
+        public Command MenuOptionClicked => menuOptionClicked ??= new Command((option) => OnMenuOption(Convert.ToString(option)));
+
+        private void OnMenuOption(string option)
+        {
+            try
+            {
+                if (IsNavDrawerVisible)
+                {
+                    AnimateMenuAction?.Invoke();
+                }
+                if (CommonHelper.AreStringsEqual(option, Constants.LOGOUT))
+                {
+                    LogOut();
+                    return;
+                }
+                if (App.CurrentAppMode == AppMode.Parent)
+                {
+                    switch (option)
+                    {
+                        case "Alert":
+                            App.SwitchParentMainPage(ParentPageType.Alerts);
+                            break;
+                        case "Setting":
+                            App.SwitchParentMainPage(ParentPageType.Settings);
+                            break;
+                        default:
+                            if (Enum.TryParse(option, out ParentPageType parentPage))
+                            {
+                                App.SwitchParentMainPage(parentPage);
+                            }
+                            break;
+                    }
+                    return;
+                }
+                CoachPageType page;
+                switch (option)
+                {
+                    case Constants.SETTINGS:
+                        page = CoachPageType.Setting;
+                        break;
+                    case Constants.ATTENDANCE_TRACKER:
+                        page = CoachPageType.Attendance;
+                        break;
+                    case "Treatments":
+                        page = CoachPageType.PublicTreatment;
+                        break;
+                    default:
+                        if (!Enum.TryParse(option, out page))
+                        {
+                            return;
+                        }
+                        break;
+                }
+                if (App.CurrentAppMode == AppMode.Health)
+                {
+                    App.SwitchHealthMainPage(page);
+                }
+                else if (page == CoachPageType.Home)
+                {
+                    App.SwitchCoachMainPage(page, new object[] { false });
+                }
+                else if (page == CoachPageType.HealthMsg && !App.CurrentUser.AllowHealthMessenger)
+                {
+                    AlertAsync(AppResources.YouDoNotHaveAccessToHealthMessenger);
+                }
+                else
+                {
+                    App.SwitchCoachMainPage(page);
+                }
+            }
+            catch (Exception ex)
+            {
+                App.GlobalLog(ex, NewRelicConstant.BASE_PAGE_MODEL + NewRelicConstant.DOT + nameof(MenuOptionClicked));
+            }
+        }
+
+        /// <summary>
+        /// Ends the session: the stored token and its time are cleared (the start then shows the
+        /// entry page), the chat hub is left and the entry page is shown.
+        /// </summary>
+        private async void LogOut()
+        {
+            App.Settings.SetAccessToken(string.Empty);
+            App.Settings.SetLastAccessTokenTimestamp(new DateTime(1900, 1, 1));
+            if (App.SignalR != null)
+            {
+                await App.SignalR.DisconnectFromMessageHub();
+            }
+            App.CurrentUser = null;
+            if (App.CurrentAppMode == AppMode.Parent)
+            {
+                App.SwitchParentMainPage(ParentPageType.Entry);
+            }
+            else
+            {
+                App.SwitchCoachMainPage(CoachPageType.Entry);
+            }
+        }
+
+        #endregion Side menu and bottom bar
 
         #region Appearing
 
@@ -290,6 +499,14 @@ namespace RalriVio.PageModels.Shared
         }
 
         /// <summary>
+        /// Pushes a page that the caller made on the navigation stack.
+        /// </summary>
+        public async Task Push(Page page)
+        {
+            await MainThread.InvokeOnMainThreadAsync(() => Navigation.PushAsync(page));
+        }
+
+        /// <summary>
         /// Goes back one page.
         /// </summary>
         public async Task Pop()
@@ -326,6 +543,29 @@ namespace RalriVio.PageModels.Shared
             UserDialogs.Instance.Alert(message);
         }
 
+        /// <summary>
+        /// Scrolls the page's first scroll view to the index-th view of its content (the nearest
+        /// one when out of range), placed as Microsoft.Maui.Controls.ScrollToPosition numbers it
+        /// in type (0 MakeVisible, 1 Start, 2 Center, 3 End). A page without one is left as is.
+        /// </summary>
+        public async void ScrollToPosition(Page page, int index, int type)
+        {
+            try
+            {
+                var scrollView = page is null ? null : Microsoft.Maui.VisualTreeElementExtensions.GetVisualTreeDescendants(page).OfType<ScrollView>().FirstOrDefault();
+                if (scrollView?.Content is not Layout layout || layout.Children.Count == 0)
+                {
+                    return;
+                }
+                var target = layout.Children[Math.Clamp(index, 0, layout.Children.Count - 1)] as Element;
+                await scrollView.ScrollToAsync(target, (Microsoft.Maui.Controls.ScrollToPosition)type, true);
+            }
+            catch (Exception ex)
+            {
+                App.GlobalLog(ex, NewRelicConstant.BASE_PAGE_MODEL + NewRelicConstant.DOT + nameof(ScrollToPosition));
+            }
+        }
+
         public Task AlertAsync(string message)
         {
             return UserDialogs.Instance.AlertAsync(message);
@@ -351,6 +591,16 @@ namespace RalriVio.PageModels.Shared
         public Task<bool> IsInternetAvailableAsync()
         {
             return ConnectivityHelper.IsInternetAvailableAsync();
+        }
+
+        /// <summary>
+        /// Sets the status of the user's notices (1 read, 2 delete) on the server; true when the
+        /// server answers "success".
+        /// </summary>
+        public async Task<bool> UpdateNonMessageStatusBase(int status, System.Collections.Generic.List<int> idList)
+        {
+            var response = await NotificationApiCallCoach.Get().UpdateNotificationStatus(status, idList);
+            return response != null && CommonHelper.AreStringsEqual(CommonHelper.ConvertDynamicToString(response), "success");
         }
 
         /// <summary>
@@ -387,5 +637,103 @@ namespace RalriVio.PageModels.Shared
         }
 
         #endregion Connection and version
+
+        #region Files, permissions and rating
+
+        private bool showAddFile;
+        /// <summary>
+        /// Whether the user may add (and delete) forms and files in the current mode; set by
+        /// ShowAddFileOption.
+        /// </summary>
+        public bool ShowAddFile
+        {
+            get => showAddFile;
+            set => SetProperty(ref showAddFile, value);
+        }
+
+        /// <summary>
+        /// The user's forms rights as the API last reported them.
+        /// </summary>
+        public Models.AthleticAlternateFormPermission AthleticAlternateFormPermission { get; set; }
+
+        /// <summary>
+        /// Reads the user's forms rights from the API and sets ShowAddFile for the current mode.
+        /// </summary>
+        public async Task ShowAddFileOption()
+        {
+            try
+            {
+                AthleticAlternateFormPermission = await RalriVio.CoachApiCall.UserApiCallCoach.Get().GetUserAthleticFormsPermission();
+                ShowAddFile = AthleticAlternateFormPermission != null
+                    && (App.CoachAppMode == LorvaRel.Objects.Enums.ModeType.FineArts ? AthleticAlternateFormPermission.IsFineArtsFormsEnabled : AthleticAlternateFormPermission.IsAthleticsFormsEnabled);
+            }
+            catch (Exception ex)
+            {
+                App.GlobalLog(ex, NewRelicConstant.BASE_PAGE_MODEL + NewRelicConstant.DOT + nameof(ShowAddFileOption));
+            }
+        }
+
+        /// <summary>
+        /// Asks for the camera and photo permissions; false (after telling the user) when one is
+        /// refused. A platform without a permission model grants both.
+        /// </summary>
+        public async Task<bool> CheckCameraAndPhotoPermission()
+        {
+            try
+            {
+                if (await Permissions.RequestAsync<Permissions.Camera>() != PermissionStatus.Granted)
+                {
+                    SimpleAlert(AppResources.CameraPermissionIsRequiredForTakingPhoto);
+                    return false;
+                }
+                if (await Permissions.RequestAsync<Permissions.Photos>() != PermissionStatus.Granted)
+                {
+                    SimpleAlert(AppResources.StoragePermissionIsRequiredForSelectingPhoto);
+                    return false;
+                }
+                return true;
+            }
+            catch (Exception ex) when (ex is FeatureNotSupportedException || ex is NotImplementedException)
+            {
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Maps a choice of a file action sheet in the app's language back to the English label
+        /// that the callers switch on; any other text comes back as it is.
+        /// </summary>
+        public string ChangeSelectionToEnglish(string selection)
+        {
+            if (selection == AppResources.TakePhoto) return "Take Photo";
+            if (selection == AppResources.ChooseFromGallery) return "Choose from gallery";
+            if (selection == AppResources.ChooseFromFiles) return "Choose from files";
+            if (selection == AppResources.Cancel) return "Cancel";
+            return selection;
+        }
+
+        /// <summary>
+        /// Shows the rate-the-app popup once when a successful action has marked it due
+        /// (AppPreferences.SetAppRatePopupShow).
+        /// </summary>
+        public void ShowRatePopup()
+        {
+            if (!Preferences.Default.Get("AppRatePopupShow", false))
+            {
+                return;
+            }
+            App.Settings.SetAppRatePopupShow(false);
+            _ = Mopups.Services.MopupService.Instance.PushAsync(new RalriVio.Pages.Shared.RateAppPopup { BindingContext = this });
+        }
+
+        public Command CancelRatePopupBtnClicked => new Command(async () => await Mopups.Services.MopupService.Instance.PopAsync());
+
+        public Command SubmitReviewRatePopupBtnClicked => new Command(async () =>
+        {
+            await Mopups.Services.MopupService.Instance.PopAsync();
+            await Launcher.OpenAsync(Constants.ANDROID_APP_PLAY_STORE_URL);
+        });
+
+        #endregion Files, permissions and rating
     }
 }

@@ -6,7 +6,6 @@ using Microsoft.Maui.Controls.Xaml;
 using RalriVio.Controls;
 using RalriVio.PageModels.Coach;
 using RalriVio.LanguageResource;
-using RalriVio.Objects;
 
 namespace RalriVio.Pages.Coach
 {

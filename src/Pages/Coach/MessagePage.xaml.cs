@@ -2,12 +2,10 @@ using CommunityToolkit.Maui;
 using LorvaRel.Objects;
 using RalriVio.LanguageResource;
 using Microsoft.Maui.Controls;
-using Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific;
 using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Graphics;
 using RalriVio.Controls;
 using System.Linq.Expressions;
-using RalriVio.Objects;
 using RalriVio.Models;
 using Microsoft.Maui.Devices;
 

@@ -1,6 +1,5 @@
 using NewRelic.MAUI.Plugin;
 using LorvaRel.Objects;
-using RalriVio.ViewModels;
 using Microsoft.Maui.Controls;
 
 namespace RalriVio.Pages.Coach;

@@ -1,11 +1,13 @@
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Layouts;
 using Plugin.MauiMTAdmob.Extra;
 using RalriVio.Helpers;
 using RalriVio.Models;
 using RalriVio.PageModels.Parent;
 using RalriVio.PageModels.Shared;
-using RalriVio.Resx;
 namespace RalriVio.Pages.Parent;
 
+[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class HomePage : ContentPage
 {
     protected HomePageModel ViewModel { get => (HomePageModel)BindingContext; }
@@ -67,5 +69,12 @@ public partial class HomePage : ContentPage
         MainGrid.VerticalOptions = LayoutOptions.Fill;
         MainGrid.VerticalOptions = LayoutOptions.FillAndExpand;
 
+    }
+
+    private sealed partial class PageState
+    {
+        public PageState()
+        {
+        }
     }
 }

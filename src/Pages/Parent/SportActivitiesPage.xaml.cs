@@ -1,3 +1,4 @@
+using CommunityToolkit.Maui.Converters;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Controls.Xaml;
 using RalriVio.Controls;
@@ -8,9 +9,87 @@ namespace RalriVio.Pages.Parent;
 
 public partial class SportActivitiesPage : ContentPage
 {
+	SportActivitiesPage StudentDetailPageName;
+	StackLayout MainView;
+	Expander MaleExpanderList;
+	Expander FemaleExpanderList;
+	Expander CombinedExpanderList;
+	CollectionView MaleCheckBoxList;
+	CollectionView FemaleCheckBoxList;
+	CollectionView CombinedCheckBoxList;
+
 	public SportActivitiesPage()
 	{
 		InitializeComponent();
+	}
+
+	/// <summary>
+	/// The header's back arrow: back to the student detail page.
+	/// </summary>
+	private async void TapGestureRecognizer_OnTapped(object sender, TappedEventArgs e)
+	{
+		if (BindingContext is PageModels.Shared.BasePageModel model)
+		{
+			await model.Pop();
+		}
+	}
+
+	/// <summary>
+	/// Builds one row of an activities list: the sport's name and its checkbox image; a tap runs
+	/// the page model's command named by itemCommand with the row's item.
+	/// </summary>
+	private static View CreateActivityRow(SportActivitiesPage root, string itemCommand)
+	{
+		var row = new Grid
+		{
+			Padding = new Thickness(10, 0),
+			HeightRequest = 60,
+			ColumnDefinitions = { new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Auto) }
+		};
+		var name = new Label { FontSize = 16, TextColor = Colors.Black, VerticalTextAlignment = TextAlignment.Center };
+		name.SetBinding(Label.TextProperty, new Binding("SportName"));
+		row.Add(name, 0, 0);
+		var check = new Image { HeightRequest = 24, WidthRequest = 24, VerticalOptions = LayoutOptions.Center };
+		check.SetBinding(Image.SourceProperty, new Binding("CheckboxImage"));
+		row.Add(check, 1, 0);
+		var tap = new TapGestureRecognizer();
+		tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext." + itemCommand, source: root));
+		tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+		row.GestureRecognizers.Add(tap);
+		return row;
+	}
+
+	/// <summary>
+	/// Row template of the boys' list (MaleItemTabbedCommand).
+	/// </summary>
+	private sealed class mv
+	{
+		public SportActivitiesPage root;
+		public object[] parentValues;
+
+		public object LoadDataTemplate() => CreateActivityRow(root, "MaleItemTabbedCommand");
+	}
+
+	/// <summary>
+	/// Row template of the girls' list (FemaleItemTabbedCommand).
+	/// </summary>
+	private sealed class mw
+	{
+		public SportActivitiesPage root;
+		public object[] parentValues;
+
+		public object LoadDataTemplate() => CreateActivityRow(root, "FemaleItemTabbedCommand");
+	}
+
+	/// <summary>
+	/// Row template of the combined list (CombinedItemTabbedCommand).
+	/// </summary>
+	private sealed class mx
+	{
+		public SportActivitiesPage root;
+		public object[] parentValues;
+
+		public object LoadDataTemplate() => CreateActivityRow(root, "CombinedItemTabbedCommand");
 	}
 
 	private void InitializeComponent()

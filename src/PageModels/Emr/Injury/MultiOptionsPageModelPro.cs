@@ -1,4 +1,3 @@
-using RalriVio.Common;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
 

@@ -1,0 +1,10 @@
+namespace RalriVio.Pages.Coach
+{
+    public partial class InboxNonMessagePage : ContentView
+    {
+        public InboxNonMessagePage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,4 +1,0 @@
-using System.Linq.Expressions;
-using RalriVio.Services;
-
-namespace RalriVio.Pages.Coach;public partial class NewInjuryPage : ContentPage{}

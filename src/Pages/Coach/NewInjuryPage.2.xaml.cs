@@ -1,4 +1,0 @@
-namespace RalriVio.Pages.Coach;
-
-public partial class NewInjuryPage : ContentPage {
-}
