@@ -34,7 +34,7 @@ namespace RalriVio.Models
         /// </summary>
         public string Location { get; set; }
         public string SpecialNotes { get; set; }
-        public string GameType { get; set; }
+        public LorvaRel.Objects.IDValuePair GameType { get; set; }
         public string Bus_Arrival_Time { get; set; }
         public string Bus_Departure_Time { get; set; }
         public string Student_Dismissal_Time { get; set; }

@@ -4,7 +4,6 @@ using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.Helpers;
 using RalriVio.PageModels.Shared;
-using RalriVio.Services;
 using System;
 using System.Linq;
 

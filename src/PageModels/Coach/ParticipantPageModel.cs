@@ -92,7 +92,7 @@ namespace RalriVio.PageModels.Coach
                     // removing the last one shows an alert and leaves the list unchanged.
                     if (result.Count == 1)
                     {
-                        await SimpleAlert(AppResources.AtLeastOneParticipantIsNecessaryToComposeAMessage);
+                        await AlertAsync(AppResources.AtLeastOneParticipantIsNecessaryToComposeAMessage);
                         return;
                     }
 

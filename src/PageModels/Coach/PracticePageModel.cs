@@ -4,7 +4,7 @@ using MvvmHelpers;
 using LorvaRel.Objects;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
-using static LorvaRel.Objects.Enums;
+using LorvaRel.Objects.Enums;
 using System.Text.Json;
 using System.Runtime.CompilerServices;
 using RalriVio.Helpers;

@@ -7,7 +7,6 @@ using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
-using RalriVio.Services;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -607,7 +606,7 @@ namespace RalriVio.PageModels.Coach
             try
             {
                 if (!await IsInternetAvailableAsync()) return;
-                var saveSuccess = await ScheduleApiCallCoach.Get().SaveTeamPrivacySettings(_TeamId: SelectedTeam.ID, _TravelDetailsPublic: TravelDetailsPublic, _SummaryPublic: SummaryPublic, _GameResultsPublic: GameResultsPublic, _SchedulePublic: SchedulePublic, _PracticePublic: PracticePublic);
+                var saveSuccess = await ScheduleApiCallCoach.Get().SaveTeamPrivacySettings(teamId: SelectedTeam.ID, TravelDetailsPublic: TravelDetailsPublic, SummaryPublic: SummaryPublic, GameResultsPublic: GameResultsPublic, SchedulePublic: SchedulePublic, PracticePublic: PracticePublic);
                 if (saveSuccess != null && !CommonHelper.AreStringsEqual(CommonHelper.ConvertToString(saveSuccess), "true"))
                 {
                     await Acr.UserDialogs.UserDialogs.Instance.AlertAsync(AppResources.SavingPrivacyFailed);

@@ -199,7 +199,7 @@ namespace RalriVio.PageModels.Coach
                 }
                 // This URL reads currentSSInfo, so the command needs a page built with search
                 // info. Keep it identical to the iOS URL below.
-                App.Android_iCalURL = "https://app.sportsportal.example/" + CoachEndpoints.ScheduleEndPointCoach.SCHEDULES_ICAL_FEED_DOT_ASPX + CoachAttribute.QUESTION_MARK
+                App.Android_iCalURL = "https://app.sportsportal.example/" + CoachApiCall.CoachEndpoints.ScheduleEndPointCoach.SCHEDULES_ICAL_FEED_DOT_ASPX + CoachAttribute.QUESTION_MARK
                + CoachAttribute.D + App.DistrictGuid + CoachAttribute.AMPERSAND
                + CoachAttribute.S + currentSSInfo.SchoolID.ToString() + CoachAttribute.AMPERSAND
                + CoachAttribute.SP + currentSSInfo.SportID.ToString() + CoachAttribute.AMPERSAND
@@ -210,7 +210,7 @@ namespace RalriVio.PageModels.Coach
             }
             else
             {
-                string iCalURL = "https://app.sportsportal.example/" + CoachEndpoints.ScheduleEndPointCoach.SCHEDULES_ICAL_FEED_DOT_ASPX + CoachAttribute.QUESTION_MARK
+                string iCalURL = "https://app.sportsportal.example/" + CoachApiCall.CoachEndpoints.ScheduleEndPointCoach.SCHEDULES_ICAL_FEED_DOT_ASPX + CoachAttribute.QUESTION_MARK
                + CoachAttribute.D + App.DistrictGuid + CoachAttribute.AMPERSAND
                + CoachAttribute.S + currentSSInfo.SchoolID.ToString() + CoachAttribute.AMPERSAND
                + CoachAttribute.SP + currentSSInfo.SportID.ToString() + CoachAttribute.AMPERSAND

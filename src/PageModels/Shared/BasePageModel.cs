@@ -289,6 +289,11 @@ namespace RalriVio.PageModels.Shared
             set => SetProperty(ref showPT, value);
         }
 
+        /// <summary>
+        /// Whether the coach app runs in fine arts mode.
+        /// </summary>
+        public bool IsFineArts => App.CoachAppMode == LorvaRel.Objects.Enums.ModeType.FineArts;
+
         private bool showPTFineArts;
         public bool ShowPTFineArts
         {

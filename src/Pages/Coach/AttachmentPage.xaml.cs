@@ -3,7 +3,7 @@ using RalriVio.PageModels.Coach;
 
 namespace RalriVio.Pages.Coach;
 
-public partial class AttachmentPage 
+public partial class AttachmentPage : ContentPage
 {
     /// <summary>
     /// Never returns null: a missing message is replaced by an empty UserMessage, so the null check

@@ -11,7 +11,6 @@ using System;
 
 namespace RalriVio.Pages.Coach;
 
-[XamlFilePath("Pages/Coach/NewInjuryOverviewPage.xaml")]
 public partial class NewInjuryOverviewPage : ContentView
 {
     private sealed partial class re

@@ -12,7 +12,6 @@ using System.Linq.Expressions;
 
 namespace RalriVio.Pages.Coach
 {
-    [XamlFilePath("Pages/Coach/NewInjuryPage.xaml")]
     public partial class NewInjuryPage : ContentPage
     {
         private sealed partial class rm

@@ -4,12 +4,16 @@ using LorvaRel.Objects;
 using RalriVio.Controls;
 using RalriVio.Helpers;
 using RalriVio.Interfaces;
-using RalriVio.Services;
 
 namespace RalriVio.Pages.Coach;
 
 public partial class PracticePage : ContentPage
 {
+    public PracticePage()
+    {
+        InitializeComponent();
+    }
+
     /// <summary>
     /// Async void event handler: an exception escaping it would not reach the caller, so the whole
     /// body sits inside try/catch.

@@ -1,13 +1,16 @@
 using Microsoft.Maui.Controls;
 using System;
 using RalriVio.Helpers;
-using RalriVio.Objects;
-using RMA = RalriVio.Resources.Strings.AppResources;
 
 namespace RalriVio.Pages.Coach;
 
 public partial class ScheduleDetailPage : ContentPage
 {
+	public ScheduleDetailPage()
+	{
+		InitializeComponent();
+	}
+
 	/// <summary>
 	/// An async void handler lets any exception escape to the UI thread and crash the app, so
 	/// everything is wrapped in try/catch.

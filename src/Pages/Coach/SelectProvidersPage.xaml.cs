@@ -3,7 +3,6 @@ using System.Numerics;
 using Grid = Microsoft.Maui.Controls.Grid;
 namespace RalriVio.Pages.Coach;
 
-[Microsoft.Maui.Controls.Xaml.XamlFilePath("Pages/Coach/SelectProvidersPage.xaml")]
 public partial class SelectProvidersPage : ContentPage
 {
 	public SelectProvidersPage()

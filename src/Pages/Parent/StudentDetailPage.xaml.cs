@@ -11,7 +11,6 @@ using RalriVio.Helpers;
 
 namespace RalriVio.Pages.Parent;
 
-[Microsoft.Maui.Controls.Xaml.XamlFilePath("Pages/Parent/StudentDetailPage.xaml")]
 [QueryProperty(nameof(ID), nameof(ID))]
 public partial class StudentDetailPage : ContentPage
 {
