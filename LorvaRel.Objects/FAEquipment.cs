@@ -9,5 +9,9 @@ namespace LorvaRel.Objects
         public string EquipName { get; set; }
         public string SchoolName { get; set; }
         public string ProgramName { get; set; }
+        /// <summary>How many pieces of this equipment there are.</summary>
+        public int Quantity { get; set; }
+        /// <summary>The count that the equipment list shows after "Available".</summary>
+        public int CountOfChecked { get; set; }
     }
 }

@@ -30,6 +30,7 @@ namespace LorvaRel.Objects
         public string Location { get; set; }
         public string SpecialNotes { get; set; }
         public string GameType { get; set; }
+        public int GameTypeID { get; set; }
         public string Bus_Arrival_Time { get; set; }
         public string Bus_Departure_Time { get; set; }
         public string Student_Dismissal_Time { get; set; }

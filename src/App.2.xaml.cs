@@ -158,14 +158,25 @@ namespace RalriVio
         }
 
         /// <summary>
-        /// This has no connectivity check and no status bar change. It handles only HealthMsg,
-        /// About and ContactUs, and any other value is ignored. The coach message model names are
-        /// reused here with AppMode.Health.
+        /// This has no connectivity check and no status bar change. It handles HealthMsg, the
+        /// health login (Entry and HealthLogin), HealthForgotPassword, About and ContactUs, and any
+        /// other value is ignored. The coach message model names are reused here with
+        /// AppMode.Health.
         /// </summary>
         public static void SwitchHealthMainPage(CoachPageType pageType, object[] ConstructorObjects = null, object[] OnAppearingObjects = null)
         {
             switch (pageType)
             {
+                // A health user has no entry page of their own: both go to the health login.
+                case CoachPageType.Entry:
+                case CoachPageType.HealthLogin:
+                    Current.MainPage = new NavigationPage(ViewFactory.CreatePage(AppMode.Health, ".Shared.LoginPageModel", ".Shared.LoginPage", false, new object[] { LorvaRelUserType.HealthProvider }));
+                    break;
+
+                case CoachPageType.HealthForgotPassword:
+                    Current.MainPage = new NavigationPage(ViewFactory.CreatePage(AppMode.Health, ".Shared.ForgotPasswordPageModel", ".Shared.ForgotPasswordPage", false, new object[] { LorvaRelUserType.HealthProvider, false }));
+                    break;
+
                 case CoachPageType.HealthMsg:
                     var newviewx = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Health, ".Coach.NewChatHistoryPageModel", ".Coach.NewChatHistoryPage", true, null, null, null, true, false));
                     Current.MainPage = newviewx;

@@ -91,7 +91,7 @@ namespace RalriVio
                 var currentPage = Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault();
 
                 // Now you can check the type of the current page
-                if (currentPage != null && CommonHelper.AreStringsEqual(currentPage.GetType().Name, "ChatPage"))
+                if (currentPage != null && CommonHelper.AreStringsEqual(currentPage.GetType().Name, "ChatPage") && CommonHelper.AreStringsEqual((currentPage.BindingContext as PageModels.Coach.ChatPageModel)?.ChatID, incomingChatID))
                 {
                     return true;
                 }
@@ -118,19 +118,48 @@ namespace RalriVio
             var chatId = chatMessage.ChatId;
             var createdDate = chatMessage.CreatedDate;
             var eventID = chatMessage.DistrictGuid ?? Guid.Empty;
+
+            // A message of the chat that is open on screen is added to it at once.
+            if (CurrentChatPageMatchesChatID(CommonHelper.ConvertToString(chatId)))
+            {
+                var messageCell = JsonConvert.DeserializeObject<MessageCell>(JsonConvert.SerializeObject(chatMessage));
+                await MainThread.InvokeOnMainThreadAsync(async () =>
+                {
+                    if (Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault()?.BindingContext is PageModels.Coach.ChatPageModel chatPageModel)
+                    {
+                        await chatPageModel.AppendRemoteMessage(messageCell);
+                    }
+                });
+            }
         }
         public static async Task ChangeChatStatusCallback(Guid chatId, bool status)
         {
-            // The chat page is checked only when the chat's status turns false.
-            if (status == false)
+            // The open chat page of this chat follows the new status (closed or open again).
+            if (CurrentChatPageMatchesChatID(CommonHelper.ConvertToString(chatId)))
             {
-                CurrentChatPageMatchesChatID(CommonHelper.ConvertToString(chatId));
+                await MainThread.InvokeOnMainThreadAsync(() =>
+                {
+                    if (Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault()?.BindingContext is PageModels.Coach.ChatPageModel chatPageModel)
+                    {
+                        chatPageModel.IsChatOpen = status;
+                    }
+                });
             }
         }
 
         public static async Task InjuryAttachedCallback(Guid chatId, Guid injuryId, Guid athleteGuid, bool haveParentalConsent)
         {
-            CurrentChatPageMatchesChatID(CommonHelper.ConvertToString(chatId));
+            // The open chat is loaded again, so the attached injury shows in it.
+            if (CurrentChatPageMatchesChatID(CommonHelper.ConvertToString(chatId)))
+            {
+                await MainThread.InvokeOnMainThreadAsync(async () =>
+                {
+                    if (Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault()?.BindingContext is PageModels.Coach.ChatPageModel chatPageModel)
+                    {
+                        await chatPageModel.GetChatHistory();
+                    }
+                });
+            }
         }
 
         /// <summary>
@@ -391,7 +420,7 @@ namespace RalriVio
                     Application.Current.MainPage = signUpPage;
                     break;
                 case RalriVio.Enums.ParentPageType.ForgotPassword:
-                    var forgotPasswordPage = ViewFactory.CreatePage(AppMode.Parent, ".Parent.ForgotPasswordPageModel", ViewFactory.GetPageByPageModel(".Parent.ForgotPasswordPageModel"), false, ConstructorObjects, OnAppearingObjects);
+                    var forgotPasswordPage = ViewFactory.CreatePage(AppMode.Parent, ".Shared.ForgotPasswordPageModel", ".Shared.ForgotPasswordPage", false, ConstructorObjects, OnAppearingObjects);
                     Application.Current.MainPage = forgotPasswordPage;
                     break;
                 case RalriVio.Enums.ParentPageType.ResetPassword:

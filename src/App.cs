@@ -69,7 +69,7 @@ public partial class App : Microsoft.Maui.Controls.Application
                 SelectedSchedule.Record = parsedSchedule.Record;
                 SelectedSchedule.Location = parsedSchedule.Location;
                 SelectedSchedule.SpecialNotes = parsedSchedule.SpecialNotes;
-                SelectedSchedule.GameType = parsedSchedule.GameType;
+                SelectedSchedule.GameType = new() { ID = parsedSchedule.GameTypeID, Value = parsedSchedule.GameType };
                 SelectedSchedule.Bus_Arrival_Time = parsedSchedule.Bus_Arrival_Time;
                 SelectedSchedule.Bus_Departure_Time = parsedSchedule.Bus_Departure_Time;
                 SelectedSchedule.Student_Dismissal_Time = parsedSchedule.Student_Dismissal_Time;

@@ -5,5 +5,6 @@ namespace LorvaRel.Objects.Enums
     /// </summary>
     public enum InjuryFileType
     {
+        MedicalDocument = 1
     }
 }

@@ -196,6 +196,15 @@ namespace RalriVio.CoachApiCall
             return successResult;
         }
 
+        /// <summary>
+        /// Saves edited medical notes of an injury: the body carries the notes ("messages") and the
+        /// chat's district ("districtId"). The server answers "Error" when it could not save them.
+        /// </summary>
+        public async Task<object> UpdateMedicalNotes(string content)
+        {
+            return await DataService.postDataToService(ChatEndPointCoach.CHAT_UPDATE_MEDICAL_NOTES, content);
+        }
+
         public async Task<object> AttachInjuryToGeneralChat(string chatID, string injuryId, string userGuid, string athleteGuid, string haveParentalConsent)
         {
             // All five values are appended without conversion, so callers must pass them already

@@ -22,6 +22,18 @@ namespace RalriVio.Controls
         /// <summary>
         /// Shows the picker text in white instead of black (Android mapper in MauiProgram).
         /// </summary>
+        /// <summary>
+        /// The colour of the title while nothing is picked.
+        /// </summary>
+        public static readonly BindableProperty PlaceholderColorProperty =
+            BindableProperty.Create(nameof(PlaceholderColor), typeof(Color), typeof(BindablePicker), null);
+
+        public Color PlaceholderColor
+        {
+            get => (Color)GetValue(PlaceholderColorProperty);
+            set => SetValue(PlaceholderColorProperty, value);
+        }
+
         public static readonly BindableProperty UseWhiteTextColorProperty =
             BindableProperty.Create(nameof(UseWhiteTextColor), typeof(bool), typeof(BindablePicker), false);
 

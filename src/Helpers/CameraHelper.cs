@@ -351,7 +351,7 @@ namespace RalriVio.Helpers
 
                     //Set Access token, Base URL
                     client.DefaultRequestHeaders.Add("Authorization", "bearer " + App.CurrentUser.AccessToken);
-                    client.BaseAddress = new Uri("https://api.sportsmed.example/mobileapiv41/");
+                    client.BaseAddress = new Uri(ServerSites.CoachApiSite);
 
                     //Get endpoint
                     var endPoint = string.Empty;
@@ -542,7 +542,7 @@ namespace RalriVio.Helpers
 
                     //Set Access token, Base URL
                     client.DefaultRequestHeaders.Add("Authorization", "bearer " + App.CurrentUser.AccessToken);
-                    client.BaseAddress = new Uri("https://api.sportsmed.example/mobileapiv41/");
+                    client.BaseAddress = new Uri(ServerSites.CoachApiSite);
 
                     //Get endpoint
                     var endPoint = AthleteEndPointCoach.ATHLETE_UPLOAD_NOTE + CoachAttribute.QUESTION_MARK
@@ -603,7 +603,7 @@ namespace RalriVio.Helpers
 
                     //Set Access token, Base URL
                     client.DefaultRequestHeaders.Add("Authorization", "bearer " + App.CurrentUser.AccessToken);
-                    client.BaseAddress = new Uri("https://api.sportsmed.example/mobileapiv41/");
+                    client.BaseAddress = new Uri(ServerSites.CoachApiSite);
 
                     var endPoint = string.Empty;
                     if (InjuryID > 0)
@@ -667,7 +667,7 @@ namespace RalriVio.Helpers
                     }
                     //Set Access token, Base URL
                     client.DefaultRequestHeaders.Add("Authorization", "bearer " + App.CurrentUser.AccessToken);
-                    client.BaseAddress = new Uri("https://api.sportsmed.example/mobileapiv41/");
+                    client.BaseAddress = new Uri(ServerSites.CoachApiSite);
 
                     var endPoint = ChatEndPointCoach.CHAT_UPLOAD_FILE + ChatMessageID.ToString() + "/" + CommonHelper.ConvertToString(App.CurrentAthleteDistrictId);
 
@@ -745,7 +745,7 @@ namespace RalriVio.Helpers
                 
                     //Set Access token, Base URL
                     client.DefaultRequestHeaders.Add("Authorization", "bearer " + App.CurrentUser.AccessToken);
-                    client.BaseAddress = new Uri("https://api.sportsmed.example/mobileapiv41/");
+                    client.BaseAddress = new Uri(ServerSites.CoachApiSite);
 
                     // Path segments are the injury id, the numeric value of the file type and the
                     // athlete's district id, joined by CoachAttribute.SLASH.
@@ -810,7 +810,7 @@ namespace RalriVio.Helpers
 
                     //Set Access token, Base URL
                     client.DefaultRequestHeaders.Add("Authorization", "bearer " + App.CurrentUser.AccessToken);
-                    client.BaseAddress = new Uri("https://api.sportsmed.example/mobileapiv41/");
+                    client.BaseAddress = new Uri(ServerSites.CoachApiSite);
 
                     //Get endpoint
                     var response = await client.PostAsync(endpoint, multi);

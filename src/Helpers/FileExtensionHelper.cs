@@ -23,7 +23,7 @@ namespace RalriVio.Helpers
             return url.Substring(lastDot + 1).ToLowerInvariant();
         }
 
-        public static bool IsDownloadableContent(string url)
+        public static bool IsDownloadableContent(this string url)
         {
             if (string.IsNullOrEmpty(url))
                 return false;

@@ -77,11 +77,11 @@ namespace RalriVio.Helpers
             }
         }
 
-        public static async Task<string> ExternalAppleSignIn(string email, string firstName, string lastName, string appleId, LorvaRelUserType accountType)
+        public static async Task<string> ExternalAppleSignIn(string email, string firstName, string lastName, string appleId, int accountType)
         {
             try
             {
-                var body = JsonConvert.SerializeObject(new { Email = email, FirstName = firstName, LastName = lastName, AppleId = appleId, AccountType = (int)accountType });
+                var body = JsonConvert.SerializeObject(new { Email = email, FirstName = firstName, LastName = lastName, AppleId = appleId, AccountType = accountType });
                 var response = await SendAsync(HttpMethod.Post, AccountEnpointPublic.ACCOUNT_EXTERNAL_APPLE_LOGIN, body, BasicToken(), CancellationToken.None).ConfigureAwait(false);
                 return await KeepSignIn(response, email).ConfigureAwait(false);
             }

@@ -60,6 +60,41 @@ namespace RalriVio.Models
             }
         }
 
+        public bool IsClosed { get; set; }
+        public DateTime? InjuryClosedDate { get; set; }
+        public string InjuryStatus { get; set; }
+        /// <summary>
+        /// The swipe action of the row: "Close Chat" on red for an open chat, "Open Chat" on green
+        /// for a closed one.
+        /// </summary>
+        public string SwipeBackgroundColor { get; set; }
+        public string SwipeText { get; set; }
+
+        private string recipientsNameList;
+        /// <summary>
+        /// The recipients' names as the list shows them; when the server sends none, the names of
+        /// Recipients joined with ", ".
+        /// </summary>
+        public string RecipientsNameList
+        {
+            get => recipientsNameList ?? string.Join(", ", (Recipients ?? new List<LorvaRel.Objects.ChatRecipient>()).Select(r => r.RecipientName));
+            set => recipientsNameList = value;
+        }
+
+        private bool isSlideOut;
+        /// <summary>
+        /// Whether the row's swipe item is showing; a tap on such a row only slides it back.
+        /// </summary>
+        public bool IsSlideOut
+        {
+            get => isSlideOut;
+            set
+            {
+                isSlideOut = value;
+                PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(IsSlideOut)));
+            }
+        }
+
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
     }
 }

@@ -109,14 +109,18 @@ namespace RalriVio.Models
             {
                 case LorvaRel.Objects.Enums.FAEquipmentType.Helmet:
                 case LorvaRel.Objects.Enums.FAEquipmentType.StrappedEquipment:
-                    // Helmets and strapped equipment show serial, make, model and status.
+                case LorvaRel.Objects.Enums.FAEquipmentType.Instruments:
+                case LorvaRel.Objects.Enums.FAEquipmentType.Misc:
+                    // Helmets and strapped equipment, instruments and miscellaneous items show
+                    // serial, make, model and status.
                     this.Line1 = this.SerialDisplay;
                     this.Line2 = this.Make;
                     this.Line3 = this.Model;
                     this.Line4 = this.AvailableStatus;
                     break;
                 case LorvaRel.Objects.Enums.FAEquipmentType.SoftGoods:
-                    // Soft goods show size, item number, vendor and status.
+                case LorvaRel.Objects.Enums.FAEquipmentType.Uniforms:
+                    // Soft goods and uniforms show size, item number, vendor and status.
                     this.Line1 = "Size: " + this.SizeName;
                     this.Line2 = "Item #" + this.ItemNumber;
                     this.Line3 = "Vendor: " + this.Vendor;

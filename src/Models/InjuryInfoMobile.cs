@@ -25,7 +25,7 @@ namespace RalriVio.Models
         {
             get
             {
-                if (App.CoachAppMode != ModeType.None)
+                if (App.CoachAppMode != LorvaRel.Objects.Enums.ModeType.None)
                 {
                     return "RO_Treatment_CircleArrow_red.png";
                 }

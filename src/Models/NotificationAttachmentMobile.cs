@@ -5,7 +5,11 @@ namespace RalriVio.Models
     /// </summary>
     public class NotificationAttachmentMobile
     {
+        public int NotificationAttachmentId { get; set; }
+        public int NotificationID { get; set; }
         public string FileName { get; set; }
+        public string FileTitle { get; set; }
+        public string MIMEType { get; set; }
         public string FilePath { get; set; }
     }
 }

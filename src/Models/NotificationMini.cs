@@ -28,9 +28,9 @@ namespace RalriVio.Models
         /// </summary>
         public string ToAthlete { get; set; }
         public int AthleteMainItemID { get; set; }
-        public int StudentID { get; set; }
+        public string StudentID { get; set; }
         public Guid DistrictGuid { get; set; }
-        public int MessageType { get; set; }
+        public string MessageType { get; set; }
         public bool IsMessageThreadClosed { get; set; }
         public bool EnableTwoWayCommunication { get; set; }
         public string receiverName { get; set; }

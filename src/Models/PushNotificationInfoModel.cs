@@ -12,5 +12,9 @@ namespace RalriVio.Models
         public string CreatedByUser { get; set; }
         public DateTime createdDate { get; set; }
         public string Details { get; set; }
+        /// <summary>
+        /// Whether the message went out; the injury overview's list shows a mark for it.
+        /// </summary>
+        public bool IsSent { get; set; }
     }
 }

@@ -187,6 +187,11 @@ namespace RalriVio.PublicApiCall
         /// <summary>
         /// Marks notifications read (Status 1) or otherwise.
         /// </summary>
+        public async Task<string> GetNewNotificationsCountByUserGuid()
+        {
+            return await RestService.Get(AccountEnpointPublic.ACCOUNT_GET_NEW_NOTIFICATIONS_COUNT_BY_USER_GUID);
+        }
+
         public async Task<string> UpdateNotificationStatus(List<UpdateStatusInfo> list)
         {
             return await RestService.Post(AccountEnpointPublic.ACCOUNT_UPDATE_NOTIFICATION_STATUS, JsonConvert.SerializeObject(list));

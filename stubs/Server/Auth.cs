@@ -26,6 +26,7 @@ namespace Server
             "/parent/account/externalapplelogin",
             "/parent/account/getadunitid",
             "/parent/account/getsystemnewrelicsettings",
+            "/parent/auth/getversiondetails",
             "/parent/account/getstates",
             "/parent/account/getdistricstbystate",
             "/parent/account/getdistrictrequirements",

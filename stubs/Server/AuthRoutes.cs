@@ -176,8 +176,21 @@ namespace Server
             parent.MapPost("/Account/ExternalAppleLogin", () => Api.Json(new { error = "invalid_grant", error_description = "Apple sign-in is not available.", message = "Apple sign-in is not available." }, 400));
             parent.MapGet("/Account/GetUserLoginProvider", (HttpContext ctx) => Api.Json("Traditional"));
             parent.MapGet("/Account/GetAdUnitId", () => Api.Json(""));
-            parent.MapGet("/Account/GetSystemNewRelicSettings", () => Api.Json(new { IsEnabled = false }));
-            coach.MapGet("/User/GetSystemNewRelicSettings", () => Api.Json(new { IsEnabled = false }));
+            // The app's NewRelicSettingsModel; crash reporting is a stand-in here, so it stays off.
+            parent.MapGet("/Account/GetSystemNewRelicSettings", () => Api.Json(new { IsNewRelicEnabled = false }));
+            coach.MapGet("/User/GetSystemNewRelicSettings", () => Api.Json(new { IsNewRelicEnabled = false }));
+            // The store's latest version of the app for each platform: the version that runs here
+            // (the host's app info, 1.0 unless --appversion says otherwise), with no forced upgrade.
+            parent.MapGet("/Auth/GetVersionDetails", (HttpContext ctx) =>
+            {
+                var version = ctx.RequestServices.GetRequiredService<IConfiguration>()["appversion"] ?? "1.0";
+                return Api.Json(new { AndroidVersion = version, IOSVersion = version, ForceUpgrade = false });
+            });
+
+            // Account deletion (DeleteAccountModel: email, UserId, OriginType, IsDeleteRequest): the
+            // school route for coaches and health users, the public one for parents, students and fans.
+            coach.MapPost("/User/DsrDataRetrievalAndDeletion", async Task<IResult> (HttpContext ctx) => DeleteAccount(ctx, await Api.Body(ctx), true));
+            parent.MapPost("/Account/DsrDataRetrievalAndDeletionPublic", async Task<IResult> (HttpContext ctx) => DeleteAccount(ctx, await Api.Body(ctx), false));
 
             parent.MapGet("/Account/GetUserExtraFields", (HttpContext ctx) =>
             {
@@ -202,20 +215,54 @@ namespace Server
             });
             parent.MapMethods("/Account/UpdateDeviceNotificationToken", new[] { "GET", "POST" }, async (HttpContext ctx) =>
             {
-                var me = ctx.Me(); var b = ctx.Request.Method == "POST" ? await Api.Body(ctx) : new JObject();
-                bool delete = b.Bool("IsDelete", "isDelete") || ctx.QBool("isDelete");
-                var token = b.Str("DeviceToken", "Token", "deviceToken") ?? ctx.Q("token");
-                lock (ctx.S().Gate) me.DeviceToken = delete ? null : token;
+                var b = ctx.Request.Method == "POST" ? await Api.Body(ctx) : new JObject();
+                // The body is the app's UpdateDeviceTokenInfo: ParentID, NewToken, OldToken, IsIOS,
+                // IsTablet, IsDelete (a delete names the device's token in both fields).
+                SetDeviceToken(ctx, b.Bool("IsDelete"), b.Str("NewToken"), b.Str("OldToken"));
                 return Api.Json(true);
             });
             coach.MapMethods("/User/UpdateDeviceNotificationToken", new[] { "GET", "POST" }, async (HttpContext ctx) =>
             {
-                var me = ctx.Me(); var b = ctx.Request.Method == "POST" ? await Api.Body(ctx) : new JObject();
-                bool delete = b.Bool("IsDelete", "isDelete") || ctx.QBool("isDelete");
-                var token = b.Str("DeviceToken", "NewToken", "Token", "deviceToken") ?? ctx.Q("token");
-                lock (ctx.S().Gate) me.DeviceToken = delete ? null : token;
-                return Api.Json(true);
+                var b = ctx.Request.Method == "POST" ? await Api.Body(ctx) : new JObject();
+                // The body is App.UpdateDeviceTokenNotification's: userId, newToken, oldToken, isIos,
+                // isTablet, updateVOIP, deleteOnly; the app counts only the answer "ok" as done.
+                SetDeviceToken(ctx, b.Bool("deleteOnly"), b.Str("newToken"), b.Str("oldToken"));
+                return Api.Json("ok");
             });
+        }
+
+        /// <summary>
+        /// The signed-in user's device token: a new one replaces the old; a delete removes the
+        /// token it names (a token of another device stays).
+        /// </summary>
+        static void SetDeviceToken(HttpContext ctx, bool delete, string newToken, string oldToken)
+        {
+            var me = ctx.Me();
+            lock (ctx.S().Gate)
+            {
+                if (!delete)
+                {
+                    me.DeviceToken = string.IsNullOrEmpty(newToken) ? null : newToken;
+                }
+                else if (me.DeviceToken == newToken || me.DeviceToken == oldToken)
+                {
+                    me.DeviceToken = null;
+                }
+            }
+        }
+
+        static IResult DeleteAccount(HttpContext ctx, JToken b, bool school)
+        {
+            var s = ctx.S(); var me = ctx.Me();
+            var who = s.UserByIdOrGuid(b.Str("UserId", "UserGuid")) ?? s.UserByEmail(b.Str("email", "Email"));
+            if (who == null || who.Deleted) return Api.Json(new { Message = "No account was found to delete." });
+            if (who.Id != me.Id) return Api.Json(new { Message = "You can only delete your own account." });
+            if (school != (Kinds.IsSchoolUser(who.Kind) || who.Kind == Kinds.Health))
+                return Api.Json(new { Message = school ? "This account is not a school account." : "This account is a school account." });
+            if (!b.Bool("IsDeleteRequest")) return Api.Json(false);
+            s.DeleteUser(who);
+            Console.WriteLine($"[server] account deleted: {who.Email}");
+            return Api.Json(true);
         }
 
         public static object PublicToken(Store s, UserRecord u) => new

@@ -223,7 +223,7 @@ namespace Server
         static List<object> StaffOf(Store s, UserRecord me, string schools, string sports)
         {
             var sc = Ids(schools).ToHashSet(); var sp = Ids(sports).ToHashSet();
-            return s.Data.Users.Where(u => Kinds.IsSchoolUser(u.Kind) && u.Id != me.Id && u.DistrictId == me.DistrictId
+            return s.Data.Users.Where(u => !u.Deleted && Kinds.IsSchoolUser(u.Kind) && u.Id != me.Id && u.DistrictId == me.DistrictId
                     && (sc.Count == 0 || u.SchoolIds.Any(sc.Contains))
                     && (sp.Count == 0 || u.SportIds.Count == 0 || u.SportIds.Any(sp.Contains)))
                 .Select(u => UserCell(s, u)).ToList();
@@ -232,28 +232,40 @@ namespace Server
         static List<object> FindUsers(Store s, UserRecord me, string name)
         {
             name = (name ?? "").Trim();
-            return s.Data.Users.Where(u => u.Id != me.Id && u.DistrictId == me.DistrictId && (Kinds.IsSchoolUser(u.Kind) || u.Kind == Kinds.Health)
+            return s.Data.Users.Where(u => !u.Deleted && u.Id != me.Id && u.DistrictId == me.DistrictId && (Kinds.IsSchoolUser(u.Kind) || u.Kind == Kinds.Health)
                     && (name.Length == 0 || u.FullName.Contains(name, StringComparison.OrdinalIgnoreCase) || u.Email.Contains(name, StringComparison.OrdinalIgnoreCase)))
                 .Select(u => UserCell(s, u)).ToList();
         }
 
-        static object EquipmentCell(Store s, EquipmentRecord e) => new
+        /// <summary>An equipment record as the app's FAEquipment (FAEquipmentCell).</summary>
+        static LorvaRel.Objects.FAEquipment EquipmentCell(Store s, EquipmentRecord e) => new LorvaRel.Objects.FAEquipment
         {
-            ID = e.Id, EquipmentID = e.Id, EquipmentId = e.Id, InstrumentID = e.Id, Name = e.Name, EquipmentName = e.Name, Description = e.Name, Type = e.Type,
-            SchoolID = e.SchoolId, SchoolName = s.School(e.SchoolId)?.Name, InventoryType = e.InventoryType,
-            TotalCount = e.Items.Count, Total = e.Items.Count, CheckedOutCount = e.Items.Count(i => i.AthleteId.HasValue || i.LoanedSchoolId.HasValue),
-            AvailableCount = e.Items.Count(i => !i.AthleteId.HasValue && !i.LoanedSchoolId.HasValue), ImageName = "",
+            ID = e.Id, EquipName = e.Name, SchoolName = s.School(e.SchoolId)?.Name ?? "", ProgramName = e.Type ?? "",
+            Quantity = e.Items.Count, CountOfChecked = e.Items.Count(i => i.AthleteId.HasValue || i.LoanedSchoolId.HasValue),
         };
 
-        static object ItemCell(Store s, EquipmentRecord e, EquipmentItem i)
+        /// <summary>An equipment item as the app's FAEquipmentItem (FAEquipmentItemCell).</summary>
+        static LorvaRel.Objects.FAEquipmentItem ItemCell(Store s, EquipmentRecord e, EquipmentItem i)
         {
             var a = i.AthleteId.HasValue ? s.Athlete(i.AthleteId.Value) : null; var loan = i.LoanedSchoolId.HasValue ? s.School(i.LoanedSchoolId.Value) : null;
+            return new LorvaRel.Objects.FAEquipmentItem
+            {
+                ID = i.Id, ItemNumber = i.Number, Make = e.Name, Model = e.Type ?? "", Vendor = "", SizeName = i.Size ?? "",
+                Serial = i.Number, SerialNumber = i.Number, ImageName = "", IsChecked = a != null || loan != null,
+                AvailableForCheckout = a == null && loan == null, LoanedStatus = loan != null, SchoolStudentName = a?.FullName ?? loan?.Name ?? "",
+            };
+        }
+
+        /// <summary>The app's EquipmentCountInfo: the items of each fine arts inventory type (FAEquipmentType).</summary>
+        static object EquipmentCounts(IEnumerable<EquipmentRecord> eq)
+        {
+            var list = eq.ToList();
+            int Count(LorvaRel.Objects.Enums.FAEquipmentType t) => list.Where(e => e.InventoryType == (int)t).Sum(e => e.Items.Count);
             return new
             {
-                ID = i.Id, ItemID = i.Id, ItemId = i.Id, EquipmentID = e.Id, EquipmentName = e.Name, Number = i.Number, ItemNumber = i.Number, SerialNumber = i.Number,
-                Size = i.Size ?? "", Condition = i.Condition ?? "", IsCheckedOut = a != null || loan != null, IsLoaned = loan != null,
-                AthleteID = a?.Id ?? 0, AthleteName = a?.FullName ?? "", StudentName = a?.FullName ?? "", LoanedSchoolID = loan?.Id ?? 0, LoanedSchoolName = loan?.Name ?? "",
-                CheckedOutTo = a?.FullName ?? loan?.Name ?? "", CheckedOutDate = i.CheckedOutOn,
+                InstrumentsCount = Count(LorvaRel.Objects.Enums.FAEquipmentType.Instruments),
+                UniformsCount = Count(LorvaRel.Objects.Enums.FAEquipmentType.Uniforms),
+                MiscellaneousCount = Count(LorvaRel.Objects.Enums.FAEquipmentType.Misc),
             };
         }
 
@@ -262,51 +274,48 @@ namespace Server
             g.MapGet("/User/GetFAEquipmentCount", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var me = ctx.Me();
-                var eq = s.Data.Equipment.Where(e => me.SchoolIds.Contains(e.SchoolId)).ToList();
-                return Api.Json(new
-                {
-                    EquipmentCount = eq.Where(e => e.InventoryType == 1).Sum(e => e.Items.Count), InstrumentCount = eq.Where(e => e.InventoryType == 2).Sum(e => e.Items.Count),
-                    UniformCount = eq.Where(e => e.InventoryType == 3).Sum(e => e.Items.Count), TotalCount = eq.Sum(e => e.Items.Count), HasPermission = me.InventoryPermission,
-                });
+                return Api.Json(EquipmentCounts(me.InventoryPermission ? s.Data.Equipment.Where(e => me.SchoolIds.Contains(e.SchoolId)) : Enumerable.Empty<EquipmentRecord>()));
             });
             g.MapGet("/User/GetFAEquipment", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var me = ctx.Me(); int type = ctx.QInt("inventoryType"); int school = ctx.QInt("schoolId");
                 if (!me.InventoryPermission) return Api.Json(new object[0]);
                 var eq = s.Data.Equipment.Where(e => me.SchoolIds.Contains(e.SchoolId) && (type <= 0 || e.InventoryType == type) && (school <= 0 || e.SchoolId == school));
-                return Api.Json(eq.Select(e => EquipmentCell(s, e)));
+                return Api.Json(eq.Select(e => EquipmentCell(s, e)).ToList());
             });
             g.MapGet("/User/GetFAEquipmentItems", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var e = s.Data.Equipment.FirstOrDefault(x => x.Id == ctx.QInt("equipmentId"));
-                return Api.Json(e == null ? new List<object>() : e.Items.Select(i => ItemCell(s, e, i)).ToList());
+                lock (s.Gate) return Api.Json(e == null ? new List<LorvaRel.Objects.FAEquipmentItem>() : e.Items.Select(i => ItemCell(s, e, i)).ToList());
             });
+            // The app's SchoolStudentSearchResultList: { ID, SearchType (0 student, 2 school), SID, FullNameSID }.
             g.MapGet("/User/GetSchoolsOrStudentsForCheckingInOutEquipment", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var me = ctx.Me(); bool loaned = ctx.QBool("isLoaned"); var text = ctx.Q("nameSearch") ?? "";
                 if (loaned)
-                    return Api.Json(s.Data.Schools.Where(x => x.DistrictId == me.DistrictId && x.Name.Contains(text, StringComparison.OrdinalIgnoreCase))
-                        .Select(x => new { ID = x.Id, Name = x.Name, Value = x.Name, IsSchool = true }));
+                    return Api.Json(s.Data.Schools.Where(x => x.DistrictId == me.DistrictId && x.Id != ctx.QInt("schoolId") && x.Name.Contains(text, StringComparison.OrdinalIgnoreCase))
+                        .Select(x => new { ID = x.Id, SearchType = 2, SID = "", FullNameSID = x.Name }).ToList());
                 int school = ctx.QInt("schoolId"); int sport = ctx.QInt("sportId");
                 var athletes = s.Data.Athletes.Where(a => (school <= 0 ? me.SchoolIds.Contains(a.SchoolId) : a.SchoolId == school)
-                    && (sport <= 0 || a.TeamIds.Any(t => s.Team(t)?.SportId == sport)) && a.FullName.Contains(text, StringComparison.OrdinalIgnoreCase));
-                return Api.Json(athletes.Select(a => new { ID = a.Id, Name = a.FullName, Value = a.FullName, IsSchool = false, Grade = a.Grade, SchoolName = s.School(a.SchoolId)?.Name }));
+                    && (sport <= 0 || a.TeamIds.Any(t => s.Team(t)?.SportId == sport))
+                    && (a.FullName.Contains(text, StringComparison.OrdinalIgnoreCase) || (a.SID ?? "").Contains(text, StringComparison.OrdinalIgnoreCase)));
+                return Api.Json(athletes.Select(a => new { ID = a.Id, SearchType = 0, SID = a.SID ?? "", FullNameSID = $"{a.LastName}, {a.FirstName} ({a.SID})" }).ToList());
             });
             g.MapPost("/User/CheckInOutFAEquipmentItem", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var me = ctx.Me();
-                if (!me.InventoryPermission) return Api.Json(new { success = false, message = "You do not have permission to check equipment in or out." });
+                if (!me.InventoryPermission) return Api.Json("You do not have permission to check equipment in or out.");
                 var e = s.Data.Equipment.FirstOrDefault(x => x.Id == ctx.QInt("instrumentId", "equipmentId"));
                 var item = e?.Items.FirstOrDefault(i => i.Id == ctx.QInt("itemId"));
-                if (item == null) return Api.Json(new { success = false, message = "Item not found." });
+                if (item == null) return Api.Json("Item not found.");
                 bool checkingOut = ctx.QBool("isCheckingOut");
                 lock (s.Gate)
                 {
                     if (checkingOut)
                     {
-                        if (item.AthleteId.HasValue || item.LoanedSchoolId.HasValue) return Api.Json(new { success = false, message = "This item is already checked out." });
+                        if (item.AthleteId.HasValue || item.LoanedSchoolId.HasValue) return Api.Json("This item is already checked out.");
                         int athlete = ctx.QInt("athleteId"), school = ctx.QInt("loanedSchoolId");
-                        if (athlete <= 0 && school <= 0) return Api.Json(new { success = false, message = "Choose an athlete or a school." });
+                        if (athlete <= 0 && school <= 0) return Api.Json("Choose an athlete or a school.");
                         item.AthleteId = athlete > 0 ? athlete : null; item.LoanedSchoolId = school > 0 ? school : null; item.CheckedOutOn = DateTime.Now;
                     }
                     else
@@ -314,10 +323,56 @@ namespace Server
                         item.AthleteId = null; item.LoanedSchoolId = null; item.CheckedOutOn = null;
                     }
                 }
-                return Api.Json(new { success = true, message = checkingOut ? "Item checked out." : "Item checked in.", item = ItemCell(s, e, item) });
+                // The app counts an answer that holds "success" as done.
+                return Api.Json("success");
             });
             g.MapGet("/User/GetFAEquipmentImage", () => Results.NotFound());
+
+            // The equipment logs shared with the website (CommonContstant); the criteria come in the body.
+            g.MapPost("/User/GetSportEquipmentLogByEquipmentCount", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
+                int school = b.Int("SchoolId");
+                var desc = b.Str("Description") ?? "";
+                return Api.Json(EquipmentCounts(s.Data.Equipment.Where(e => me.SchoolIds.Contains(e.SchoolId) && (school <= 0 || e.SchoolId == school)
+                    && (desc.Length == 0 || e.Name.Contains(desc, StringComparison.OrdinalIgnoreCase)))));
+            });
+            g.MapPost("/User/GetFASportEquipmentLogByEquipmentCount", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
+                int school = b.Int("SchoolId"); var desc = b.Str("Description") ?? "";
+                var eq = s.Data.Equipment.Where(e => me.SchoolIds.Contains(e.SchoolId) && (school <= 0 || e.SchoolId == school)
+                    && (desc.Length == 0 || e.Name.Equals(desc, StringComparison.OrdinalIgnoreCase)));
+                lock (s.Gate) return Api.Json(Page(eq.SelectMany(e => e.Items.Select(i => ItemCell(s, e, i))), b.Int("PageNumber")));
+            });
+            g.MapPost("/User/GetFASportEquipmentLog", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
+                int school = b.Int("SchoolId");
+                var eq = s.Data.Equipment.Where(e => me.SchoolIds.Contains(e.SchoolId) && (school <= 0 || e.SchoolId == school));
+                lock (s.Gate) return Api.Json(Page(eq.Select(e => EquipmentCell(s, e)), b.Int("PageNumber")));
+            });
+            // Extra equipment for the athletes at the chosen schools, sports and positions:
+            // { UserGUID, SchoolIDs, SportIDs, PositionIDs, EquipmentItem }.
+            g.MapPost("/User/UpdateExtraEquipmentAtSchoolSportPositions", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
+                if (!me.InventoryPermission) return Api.Error("You do not have permission to change equipment.", 403);
+                var schools = Ids(b.Str("SchoolIDs")).ToList(); var sports = Ids(b.Str("SportIDs")).ToList(); var positions = Ids(b.Str("PositionIDs")).ToList();
+                if (schools.Any(x => !me.SchoolIds.Contains(x))) return Api.Error("You cannot change equipment at that school.", 403);
+                lock (s.Gate)
+                    s.ExtraEquipment.Add(new JObject
+                    {
+                        ["Id"] = s.NextId(), ["By"] = me.Id, ["SchoolIDs"] = new JArray(schools), ["SportIDs"] = new JArray(sports),
+                        ["PositionIDs"] = new JArray(positions), ["EquipmentItem"] = b.Get("EquipmentItem")?.DeepClone() ?? new JObject(), ["On"] = DateTime.Now,
+                    });
+                return Api.Json(true);
+            });
         }
+
+        const int PageSize = 50;
+        /// <summary>Page n (from 1; 0 is the first too) of a list, as the website's paged logs give.</summary>
+        static List<T> Page<T>(IEnumerable<T> items, int page) => items.Skip(Math.Max(0, page - 1) * PageSize).Take(PageSize).ToList();
 
         static void PerformanceRoutes(RouteGroupBuilder g)
         {
@@ -377,60 +432,198 @@ namespace Server
             return list;
         }
 
+        /// <summary>The app's AttendanceTrackerSettingsResponse, from the district's attendance settings.</summary>
+        static object AttendanceSettings(Store s, UserRecord me)
+        {
+            var d = s.DistrictOf(me);
+            return new { IsTrackMinutes = d.AttendanceTrackMinutes ? 1 : 0, IsNoteToParent = d.AttendanceNoteToParent ? 1 : 0, DefaultMinutes = d.AttendanceDefaultMinutes };
+        }
+
+        /// <summary>
+        /// The athletes whose attendance a request covers: those on teams of the given schools,
+        /// sports, levels and teams (each list empty for all) that the user works with.
+        /// </summary>
+        static List<Athlete> AttendanceAthletes(Store s, UserRecord me, string schoolIds, string sportIds, string levelIds = null, string teamIds = null, string positionIds = null)
+        {
+            var schools = Ids(schoolIds).ToHashSet(); var sports = Ids(sportIds).ToHashSet(); var teams = Ids(teamIds).ToHashSet(); var levels = Ids(levelIds).ToHashSet();
+            var positions = Ids(positionIds).Select(i => s.Data.Positions.FirstOrDefault(p => p.Id == i)?.Name).Where(n => n != null).ToHashSet(StringComparer.OrdinalIgnoreCase);
+            var mine = s.TeamsOf(me).Select(t => t.Id).ToHashSet();
+            return s.Data.Athletes.Where(a => (schools.Count == 0 || schools.Contains(a.SchoolId)) && (positions.Count == 0 || positions.Contains(a.Position ?? ""))
+                    && a.TeamIds.Where(mine.Contains).Select(s.Team).Any(t => t != null && (sports.Count == 0 || sports.Contains(t.SportId)) && (teams.Count == 0 || teams.Contains(t.Id)) && (levels.Count == 0 || levels.Contains(t.LevelId))))
+                .OrderBy(a => a.LastName).ThenBy(a => a.FirstName).ToList();
+        }
+
+        static JObject Mark(Store s, int athlete, DateTime date, int entry) =>
+            s.Attendance.LastOrDefault(r => (int)r["AthleteID"] == athlete && ((DateTime)r["Date"]).Date == date.Date && (entry <= 0 || (int)r["Entry"] == entry));
+
         static void AttendanceRoutes(RouteGroupBuilder g)
         {
-            g.MapPost("/User/GetAttendanceTrackerSettings/{**rest}", (HttpContext ctx) => Api.Json(new
+            // Body: AttendanceTrackerSettingsRequest { SchoolYear, SchoolId, SportId, ModeType }.
+            g.MapPost("/User/GetAttendanceTrackerSettings/{**rest}", (HttpContext ctx) => Api.Json(AttendanceSettings(ctx.S(), ctx.Me())));
+            // Body: AttendanceTrackerRequest. The number of entries already taken on that day for
+            // the athletes of the school and sport (0 when none); the app offers one more.
+            g.MapPost("/User/GetAttendanceLevelRepeatMaxEntry/{**rest}", async (HttpContext ctx) =>
             {
-                IsEnabled = ctx.Me().AttendancePermission, AttendanceLevelType = 1, AttendanceLevelTypes = new[] { Shapes.Pair(1, "Practice"), Shapes.Pair(2, "Game") },
-                MaxRepeatEntry = 2, AllowExcused = true,
-            }));
-            g.MapPost("/User/GetAttendanceLevelRepeatMaxEntry/{**rest}", (HttpContext ctx) => Api.Json(2));
-            g.MapPost("/User/GetAttendanceLevelType/{**rest}", (HttpContext ctx) => Api.Json(new[] { Shapes.Pair(1, "Practice"), Shapes.Pair(2, "Game") }));
+                var s = ctx.S(); var b = await Api.Body(ctx);
+                var date = (b.Date("AttendanceDate") ?? DateTime.Today).Date;
+                var ids = AttendanceAthletes(s, ctx.Me(), b.Str("SchoolIDs"), b.Str("SportIDs")).Select(a => a.Id).ToHashSet();
+                lock (s.Gate)
+                    return Api.Json(s.Attendance.Where(r => ids.Contains((int)r["AthleteID"]) && ((DateTime)r["Date"]).Date == date).Select(r => (int)r["Entry"]).DefaultIfEmpty(0).Max());
+            });
+            // The event type (AttendanceType: 1 pre, 2 regular, 3 post) saved with that day's entry;
+            // a new entry is a regular one.
+            g.MapPost("/User/GetAttendanceLevelType/{**rest}", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx);
+                var date = (b.Date("AttendanceDate") ?? DateTime.Today).Date; int entry = b.Int("AttendanceLevelRepeatEntry");
+                var ids = AttendanceAthletes(s, ctx.Me(), b.Str("SchoolIDs"), b.Str("SportIDs")).Select(a => a.Id).ToHashSet();
+                lock (s.Gate)
+                {
+                    var rec = s.Attendance.LastOrDefault(r => ids.Contains((int)r["AthleteID"]) && ((DateTime)r["Date"]).Date == date && (int)r["Entry"] == entry);
+                    return Api.Json(rec == null ? (int)LorvaRel.Objects.Enums.AttendanceType.Regular : (int)rec["LevelType"]);
+                }
+            });
+            // The athletes with their mark for the day and entry, as the app's
+            // StudentAttendanceInfoObject (AttendanceStatus "P", "U", "E", or null when unmarked).
             g.MapPost("/User/GetStudentsForAttendanceTracker/{**rest}", async (HttpContext ctx) =>
             {
                 var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
                 if (!me.AttendancePermission) return Api.Json(new object[0]);
-                var schools = Ids(b.Str("SchoolIDs")).ToHashSet(); var sports = Ids(b.Str("SportIDs")).ToHashSet(); var teams = Ids(b.Str("TeamIDs")).ToHashSet(); var levels = Ids(b.Str("LevelIDs")).ToHashSet();
                 var date = (b.Date("AttendanceDate") ?? ParseRange(b.Str("DateRange")) ?? DateTime.Today).Date;
                 int entry = b.Int("AttendanceLevelRepeatEntry");
-                var athletes = s.Data.Athletes.Where(a => (schools.Count == 0 || schools.Contains(a.SchoolId))
-                    && a.TeamIds.Select(s.Team).Any(t => t != null && (sports.Count == 0 || sports.Contains(t.SportId)) && (teams.Count == 0 || teams.Contains(t.Id)) && (levels.Count == 0 || levels.Contains(t.LevelId))));
+                var athletes = AttendanceAthletes(s, me, b.Str("SchoolIDs"), b.Str("SportIDs"), b.Str("LevelIDs"), b.Str("TeamIDs"));
                 lock (s.Gate)
-                {
-                    return Api.Json(athletes.Select(a =>
+                    return Api.Json(athletes.Select(a => new LorvaRel.Objects.StudentAttendanceInfoObject
                     {
-                        var rec = s.Attendance.LastOrDefault(r => (int)r["AthleteID"] == a.Id && ((DateTime)r["Date"]).Date == date && (int)r["Entry"] == entry);
-                        return new
-                        {
-                            ID = a.Id, AthleteID = a.Id, StudentID = a.Id, AthleteGuid = a.Guid, Name = a.FullName, FullName = a.FullName, FirstName = a.FirstName, LastName = a.LastName,
-                            Grade = a.Grade, AttendanceStatus = rec == null ? 0 : (int)rec["Status"], Status = rec == null ? 0 : (int)rec["Status"], IsPresent = rec != null && (int)rec["Status"] == 1,
-                            IsAbsent = rec != null && (int)rec["Status"] == 2, IsExcused = rec != null && (bool)rec["Excused"], Comment = rec?["Comment"]?.ToString() ?? "",
-                        };
+                        StudentLinkId = a.Id, StudentFirstName = a.FirstName, StudentMiddleName = "", StudentLastName = a.LastName,
+                        Grade = a.Grade.ToString(), AttendanceStatus = Mark(s, a.Id, date, entry)?["Status"]?.ToString(),
                     }).ToList());
-                }
             });
+            // Body: the app's AttendanceRequestInfo { SchoolId, Sport, AttendanceDate, AttendanceLevelType,
+            // AttendanceLevelRepeatEntry { ID }, Duration, StudentList [{ StudentLinkId, AttendanceStatusForDate }] }.
+            // Answers true when saved (the app compares the answer with "true").
             g.MapPost("/User/ModifyAttendance/{**rest}", async (HttpContext ctx) =>
             {
                 var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
                 if (!me.AttendancePermission) return Api.Error("You do not have permission to take attendance.", 403);
-                var list = b is JArray arr ? arr.Children().ToList() : (b.Get("AthleteList") ?? b.Get("Students") ?? b.Get("AttendanceEntryList")) is JArray a2 ? a2.Children().ToList() : new List<JToken>();
+                var list = (b.Get("StudentList") as JArray)?.Children().ToList() ?? new List<JToken>();
                 var date = (b.Date("AttendanceDate") ?? DateTime.Today).Date;
+                int entry = b.Get("AttendanceLevelRepeatEntry") is JObject e ? e.Int("ID") : b.Int("AttendanceLevelRepeatEntry");
+                if (entry <= 0) entry = 1;
+                int levelType = b.Int("AttendanceLevelType", "AttendanceLevelTypeID");
+                if (levelType <= 0) levelType = (int)LorvaRel.Objects.Enums.AttendanceType.Regular;
+                int sport = b.Get("Sport") is JObject sp ? sp.Int("ID") : 0;
+                var allowed = AttendanceAthletes(s, me, b.Int("SchoolId") > 0 ? b.Int("SchoolId").ToString() : null, sport > 0 ? sport.ToString() : null).Select(a => a.Id).ToHashSet();
+                var marks = new List<(int Athlete, string Status)>();
+                foreach (var x in list)
+                {
+                    int athlete = x.Int("StudentLinkId");
+                    var status = (x.Str("AttendanceStatusForDate") ?? "").Trim().ToUpperInvariant();
+                    if (!allowed.Contains(athlete)) return Api.Error("A student in the list is not on your teams.", 403);
+                    if (status != "P" && status != "U" && status != "E") return Api.Error("Every student needs a mark: present, unexcused or excused.");
+                    marks.Add((athlete, status));
+                }
+                if (marks.Count == 0) return Api.Error("No students to save.");
+                lock (s.Gate)
+                {
+                    s.Attendance.RemoveAll(r => marks.Any(m => m.Athlete == (int)r["AthleteID"]) && ((DateTime)r["Date"]).Date == date && (int)r["Entry"] == entry);
+                    foreach (var m in marks)
+                        s.Attendance.Add(new JObject
+                        {
+                            ["AthleteID"] = m.Athlete, ["Date"] = date, ["Entry"] = entry, ["LevelType"] = levelType, ["Status"] = m.Status,
+                            ["Duration"] = b.Str("Duration") ?? "", ["SchoolID"] = b.Int("SchoolId"), ["SportID"] = sport, ["By"] = me.Id,
+                        });
+                }
+                return Api.Json(true);
+            });
+
+            // The calls shared with the website; their criteria come in the posted body.
+            g.MapPost("/User/GetAttendanceTrackerSettingsWebsite", (HttpContext ctx) => Api.Json(AttendanceSettings(ctx.S(), ctx.Me())));
+            // { SchoolId, AttendingSportIds, PositionIds, MEntryDate, Year }: the athletes as the app's
+            // StudentAttendanceInfo, with their mark of that day.
+            g.MapPost("/User/GetStudentInformationToTrackAttendance", async Task<IResult> (HttpContext ctx) => Api.Json(WebsiteStudents(ctx.S(), ctx.Me(), await Api.Body(ctx))));
+            g.MapPost("/User/GetStudentInformationToTrackAttendances", async Task<IResult> (HttpContext ctx) => Api.Json(WebsiteStudents(ctx.S(), ctx.Me(), await Api.Body(ctx))));
+            // { AttendanceEntryList: [{ StudentLinkId, AttendanceDate, AttendanceStatus, Entry }], Description, IsUnexcusedChecked ("Y"/"N") }:
+            // an entry without a status counts as unexcused when IsUnexcusedChecked is "Y".
+            g.MapPost("/User/SaveAttendanceTrackerEntries", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+                if (!me.AttendancePermission) return Api.Error("You do not have permission to take attendance.", 403);
+                var mine = AttendanceAthletes(s, me, null, null).Select(a => a.Id).ToHashSet();
+                bool unexcused = string.Equals(b.Str("IsUnexcusedChecked"), "Y", StringComparison.OrdinalIgnoreCase);
                 int n = 0;
                 lock (s.Gate)
                 {
-                    foreach (var e in list)
+                    foreach (var x in (b.Get("AttendanceEntryList") as JArray)?.Children() ?? Enumerable.Empty<JToken>())
                     {
-                        int athlete = e.Int("AthleteID", "StudentID", "ID");
-                        if (athlete <= 0) continue;
-                        var d = (e.Date("AttendanceDate", "Date") ?? date).Date;
-                        int status = e.Int("AttendanceStatus", "Status");
-                        if (status == 0) status = e.Bool("IsPresent") ? 1 : e.Bool("IsAbsent") ? 2 : 0;
-                        s.Attendance.Add(new JObject { ["AthleteID"] = athlete, ["Date"] = d, ["Entry"] = e.Int("AttendanceLevelRepeatEntry"), ["Status"] = status, ["Excused"] = e.Bool("IsExcused"), ["Comment"] = e.Str("Comment") ?? "", ["By"] = me.Id });
+                        int athlete = x.Int("StudentLinkId", "AthleteID", "StudentID");
+                        if (!mine.Contains(athlete)) continue;
+                        var date = (x.Date("AttendanceDate", "MEntryDate", "Date") ?? DateTime.Today).Date;
+                        int entry = Math.Max(1, x.Int("Entry", "AttendanceLevelRepeatEntry"));
+                        var status = (x.Str("AttendanceStatus", "AttendanceStatusForDate", "Status") ?? (unexcused ? "U" : "")).Trim().ToUpperInvariant();
+                        if (status != "P" && status != "U" && status != "E") continue;
+                        s.Attendance.RemoveAll(r => (int)r["AthleteID"] == athlete && ((DateTime)r["Date"]).Date == date && (int)r["Entry"] == entry);
+                        s.Attendance.Add(new JObject { ["AthleteID"] = athlete, ["Date"] = date, ["Entry"] = entry, ["LevelType"] = (int)LorvaRel.Objects.Enums.AttendanceType.Regular, ["Status"] = status, ["Duration"] = "", ["SchoolID"] = s.Athlete(athlete)?.SchoolId ?? 0, ["SportID"] = 0, ["By"] = me.Id });
                         n++;
                     }
                 }
                 return Api.Json(n > 0);
             });
+            // The school years as id/value pairs: the seasons' years, newest first.
+            g.MapPost("/User/GetYearWebsiteList", (HttpContext ctx) => Api.Json(Years(ctx.S().Data.Seasons.Select(x => x.Year))));
+            // The school years in which attendance was taken (athletics, or fine arts for the FA route).
+            g.MapPost("/User/SearchAttendanceYear", (HttpContext ctx) => Api.Json(AttendanceYears(ctx.S(), ctx.Me(), false)));
+            g.MapPost("/User/SearchFAAttendanceYear", (HttpContext ctx) => Api.Json(AttendanceYears(ctx.S(), ctx.Me(), true)));
+            // { GroupId (school), SportIds, PositionIds, EventCategoryId, Year }: the games and practices
+            // of the matching teams in that school year, with the days attendance was taken.
+            g.MapPost("/User/GetEventAttendanceFilter", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+                int school = b.Int("GroupId"); var sports = Ids(b.Str("SportIds")).ToHashSet(); int year = b.Int("Year");
+                var season = s.Data.Seasons.FirstOrDefault(x => x.Year == year);
+                var teams = s.TeamsOf(me).Where(t => (school <= 0 || t.SchoolId == school) && (sports.Count == 0 || sports.Contains(t.SportId))).Select(t => t.Id).ToHashSet();
+                bool InYear(DateTime d) => season == null || (d >= season.Start && d <= season.End);
+                var events = s.Data.Games.Where(x => teams.Contains(x.TeamId) && InYear(x.Start)).Select(x => new { ID = x.Id, EventType = "Game", Date = x.Start, Title = Shapes.Event(s, x)["GameTitle"] })
+                    .Concat(s.Data.Practices.Where(p => teams.Contains(p.TeamId) && InYear(p.Start)).Select(p => new { ID = p.Id, EventType = "Practice", Date = p.Start, Title = Shapes.Practice(s, p)["EventTitle"] }))
+                    .OrderBy(x => x.Date).ToList();
+                List<DateTime> days;
+                lock (s.Gate) days = s.Attendance.Select(r => ((DateTime)r["Date"]).Date).Where(InYear).Distinct().OrderBy(d => d).ToList();
+                return Api.Json(new { Events = events, AttendanceDates = days });
+            });
+        }
+
+        static List<LorvaRel.Objects.IDValuePair> Years(IEnumerable<int> years) =>
+            years.Distinct().OrderByDescending(y => y).Select(y => new LorvaRel.Objects.IDValuePair { ID = y, Value = $"{y}-{y + 1}", Active = true }).ToList();
+
+        static List<LorvaRel.Objects.IDValuePair> AttendanceYears(Store s, UserRecord me, bool fineArts)
+        {
+            var mine = AttendanceAthletes(s, me, null, null).Select(a => a.Id).ToHashSet();
+            lock (s.Gate)
+            {
+                var years = s.Attendance.Where(r => mine.Contains((int)r["AthleteID"]) && (fineArts == ((int)r["SportID"] > 0 && s.Sport((int)r["SportID"])?.ModeType == 2)))
+                    .Select(r => (DateTime)r["Date"]).Select(d => d.Month >= 8 ? d.Year : d.Year - 1);
+                return Years(years);
+            }
+        }
+
+        static List<object> WebsiteStudents(Store s, UserRecord me, JToken b)
+        {
+            if (!me.AttendancePermission) return new List<object>();
+            var date = (b.Date("MEntryDate") ?? DateTime.Today).Date;
+            var school = b.Str("SchoolId");
+            lock (s.Gate)
+                return AttendanceAthletes(s, me, school, b.Str("AttendingSportIds"), positionIds: b.Str("PositionIds")).Select(a =>
+                {
+                    var sc = s.School(a.SchoolId); var d = s.District(sc.DistrictId); var status = Mark(s, a.Id, date, 0)?["Status"]?.ToString();
+                    return (object)new
+                    {
+                        ID = a.Guid, MaintItem_ID = a.MainItemId, Name = a.FullName, SchoolName = sc.Name, Eligible = a.Eligible, DefaultDateFormat = d.UsingMonthNameDateFormat,
+                        DistrictID = d.Id, DistrictModeType = d.ModeType, GUID = a.Guid,
+                        StudentLinkId = a.Id, StudentFirstName = a.FirstName, StudentMiddleName = "", StudentLastName = a.LastName,
+                        FullName = $"{a.LastName} {a.FirstName} ", Grade = a.Grade.ToString(), Gender = a.Gender, AttendanceStatusForDate = status,
+                        PersentSelected = status == "P", UnexcusedSelected = status == "U", ExcusedSelected = status == "E",
+                    };
+                }).ToList();
         }
 
         static DateTime? ParseRange(string range)

@@ -282,13 +282,13 @@ namespace Server
             {
                 var s = ctx.S(); var id = ctx.Q("GameID", "GameId");
                 var x = int.TryParse(id, out var i) ? s.Data.Games.FirstOrDefault(v => v.Id == i) : Guid.TryParse(id, out var gu) ? s.Data.Games.FirstOrDefault(v => v.Guid == gu) : null;
-                return x == null ? Results.NotFound() : Api.Json(Shapes.Event(s, x, ctx.Me()));
+                return x == null ? Results.NotFound() : Api.Json(Shapes.AlertGame(s, x, ctx.Me()));
             });
             g.MapGet("/Notification/GetAlertPracticeDetailByID", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var id = ctx.Q("PracticeId", "PracticeID");
                 var x = int.TryParse(id, out var i) ? s.Data.Practices.FirstOrDefault(v => v.Id == i) : Guid.TryParse(id, out var gu) ? s.Data.Practices.FirstOrDefault(v => v.Guid == gu) : null;
-                return x == null ? Results.NotFound() : Api.Json(Shapes.Practice(s, x, ctx.Me()));
+                return x == null ? Results.NotFound() : Api.Json(Shapes.AlertPractice(s, x));
             });
 
             // Video call signals: the call itself is a device service; the server records who was called and when it ended.

@@ -30,12 +30,17 @@ namespace Server
 
         static IEnumerable<int> FollowedTeams(Store s, UserRecord u) => s.TeamsOf(u).Select(t => t.Id);
 
-        static object Favorite(Store s, UserRecord u, Team t) => new
+        /// <summary>A followed team as the app's FavoriteSchedule; the team's id is the favorite's id.</summary>
+        static LorvaRel.Objects.FavoriteSchedule Favorite(Store s, UserRecord u, Team t)
         {
-            ID = t.Id, FavoriteScheduleID = t.Id, FavoriteScheduleId = t.Id, TeamID = t.Id, TeamName = s.TeamTitle(t), SchoolName = s.School(t.SchoolId).Name, SchoolID = t.SchoolId,
-            SportName = s.Sport(t.SportId).Name, LevelName = s.Level(t.LevelId).Name, Gender = t.Gender, ParentID = u.Guid, SendGameUpdate = true, SendGameScoreSummaryUpdate = true, SendGameAlert = true,
-            IsStudentTeam = u.StudentIds.Select(s.Athlete).Any(a => a != null && a.TeamIds.Contains(t.Id)),
-        };
+            var pref = u.NotificationSettings?["favorite-" + t.Id];
+            return new LorvaRel.Objects.FavoriteSchedule
+            {
+                FavoriteScheduleId = t.Id, TeamID = t.Id, School = s.School(t.SchoolId).Name, Sport = s.Sport(t.SportId).Name,
+                Gender = t.Gender, Level = s.Level(t.LevelId).Name, Team = s.TeamTitle(t),
+                SendGameAlert = pref == null || !string.Equals(pref.Str("sendGameAlert"), "false", StringComparison.OrdinalIgnoreCase),
+            };
+        }
 
         public static void Map(RouteGroupBuilder g)
         {
@@ -48,8 +53,10 @@ namespace Server
             g.MapGet("/Group/GetTeamsByStudentID/{id}", (HttpContext ctx, string id) =>
             {
                 var s = ctx.S(); var a = s.AthleteByIdOrGuid(id);
-                if (a == null) return Api.Json(new object[0]);
-                return Api.Json(a.TeamIds.Select(s.Team).Where(t => t != null).Select(t => Shapes.Team(s, t, EventsOfTeams(s, new[] { t.Id }, ctx.Me(), DateTime.Today))).ToList());
+                // The app reads { Results: [team with its Events and ScheduleYearText], Total }.
+                var teams = a == null ? new List<Dictionary<string, object>>()
+                    : a.TeamIds.Select(s.Team).Where(t => t != null).Select(t => Shapes.Team(s, t, EventsOfTeams(s, new[] { t.Id }, ctx.Me(), DateTime.Today))).ToList();
+                return Api.Json(new { Results = teams, Total = teams.Count.ToString() });
             });
             g.MapGet("/Group/GetTeamById/{id:int}", (HttpContext ctx, int id) =>
             {
@@ -73,13 +80,13 @@ namespace Server
             {
                 var s = ctx.S(); var id = ctx.Q("GameId", "GameGuid", "ID");
                 var x = int.TryParse(id, out var i) ? s.Data.Games.FirstOrDefault(v => v.Id == i) : Guid.TryParse(id, out var gu) ? s.Data.Games.FirstOrDefault(v => v.Guid == gu) : null;
-                return x == null ? Results.NotFound() : Api.Json(Shapes.Event(s, x, ctx.Me()));
+                return x == null ? Results.NotFound() : Api.Json(Shapes.AlertGame(s, x, ctx.Me()));
             });
             g.MapGet("/Event/GetAlertPracticeDetailByID", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var id = ctx.Q("PracticeId", "PracticeGuid", "ID");
                 var x = int.TryParse(id, out var i) ? s.Data.Practices.FirstOrDefault(v => v.Id == i) : Guid.TryParse(id, out var gu) ? s.Data.Practices.FirstOrDefault(v => v.Guid == gu) : null;
-                return x == null ? Results.NotFound() : Api.Json(Shapes.Practice(s, x, ctx.Me()));
+                return x == null ? Results.NotFound() : Api.Json(Shapes.AlertPractice(s, x));
             });
             g.MapGet("/Event/GetGameXrefs", (HttpContext ctx) =>
             {
@@ -196,7 +203,11 @@ namespace Server
                 }
                 return Api.Json(a.Guid.ToString());
             });
-            g.MapMethods("/Student/GetStudentDistrictGuidByID", new[] { "GET" }, (HttpContext ctx) => Api.Json(ctx.S().District(ctx.QInt("DistrictId"))?.Guid.ToString() ?? ""));
+            g.MapGet("/Student/GetStudentDistrictGuidByID", (HttpContext ctx) =>
+            {
+                var d = ctx.S().District(ctx.QInt("DistrictId"));
+                return d == null ? Api.Error("District not found.", 404) : Api.Json(new { GuidID = d.Guid });
+            });
             g.MapGet("/Student/RemoveStudent", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var me = s.UserByIdOrGuid(ctx.Q("userId")) ?? ctx.Me(); int main = ctx.QInt("StudentMainItemID");
@@ -240,7 +251,15 @@ namespace Server
             g.MapGet("/Student/GetStudentFormLinkGetDistrictInfo_RealTime", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var d = s.Data.Districts.FirstOrDefault(x => x.Guid == ctx.QGuid("districtGuid"));
-                return d == null ? Results.NotFound() : Api.Json(new { DistrictGuid = d.Guid, DistrictName = d.Name, FormLink = "", Forms = new object[0] });
+                // The app's StudentFormLinkModel.
+                return d == null ? Results.NotFound() : Api.Json(new
+                {
+                    FormsLogo = "", IsRequireParentAccount = false, IsHideParentAccount = false, IsHideAds = false,
+                    OrgId = d.HealthPartnerGuid == Guid.Empty ? "" : d.HealthPartnerGuid.ToString(), OrgName = d.HealthPartnerName ?? "",
+                    DistrictModeType = d.ModeType, IsEnableHealthTracking = false, IsAllowFormViewing = true,
+                    HealthcarePartnerLogo = "", HealthcarePartnerURL = "", DistrictId = d.Id, DistrictGuid = d.Guid.ToString(), DistrictName = d.Name,
+                    DistrictValue = d.Id.ToString(), IsDistrictSelected = true,
+                });
             });
             g.MapGet("/Student/GetStudentFormsByID", (HttpContext ctx) => Api.Json(new object[0]));
             g.MapGet("/Student/GetStudentStateForms", (HttpContext ctx) => Api.Json(new object[0]));

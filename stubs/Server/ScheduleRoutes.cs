@@ -20,7 +20,8 @@ namespace Server
         static IEnumerable<Team> Filter(Store s, UserRecord me, JToken b, bool allSchools)
         {
             int school = b.Int("SchoolID", "SchoolId"), sport = b.Int("SportID", "SportId"), level = b.Int("LevelID", "LevelId"), team = b.Int("TeamID", "TeamId");
-            var teams = allSchools ? s.Data.Teams.AsEnumerable() : s.TeamsOf(me);
+            int district = b.Int("DistrictID", "DistrictId");
+            var teams = allSchools ? s.Data.Teams.Where(t => district <= 0 || s.School(t.SchoolId)?.DistrictId == district) : s.TeamsOf(me);
             return teams.Where(t => (school <= 0 || t.SchoolId == school) && (sport <= 0 || t.SportId == sport) && (level <= 0 || t.LevelId == level) && (team <= 0 || t.Id == team));
         }
 
@@ -43,7 +44,7 @@ namespace Server
             {
                 var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
                 var teams = Filter(s, me, b, false).Select(t => t.Id).ToHashSet();
-                var from = b.Date("StartDate", "Start") ?? DateTime.Today.AddDays(-1); var to = b.Date("EndDate", "End") ?? DateTime.Today.AddYears(1);
+                var from = Bound(b.Date("StartDate", "Start")) ?? DateTime.Today.AddDays(-1); var to = Bound(b.Date("EndDate", "End")) ?? DateTime.Today.AddYears(1);
                 return Api.Json(s.Data.Practices.Where(p => teams.Contains(p.TeamId) && p.Start.Date >= from.Date && p.Start.Date <= to.Date).OrderBy(p => p.Start).Select(p => Shapes.Practice(s, p, me)).ToList());
             });
             g.MapGet("/Schedule/GetSingleGameMobileByGuid/{user}/{game}", (HttpContext ctx, string user, string game) =>
@@ -61,12 +62,12 @@ namespace Server
             {
                 var s = ctx.S(); var b = ctx.Request.Method == "POST" ? await Api.Body(ctx) : new JObject();
                 int school = b.Int("SchoolID", "SchoolId", "selectedSchoolID");
-                object V(Venue v) => new { ID = v.Id, VenueID = v.Id, Name = v.Name, VenueName = v.Name, Address = v.Address, City = v.City, State = v.State, Zip = v.Zip, SchoolID = v.SchoolId };
-                return Api.Json(new Dictionary<string, object>
+                LorvaRel.Objects.Venue V(Venue v) => new LorvaRel.Objects.Venue { ID = v.Id, Name = v.Name, Address = $"{v.Address}, {v.City} {v.State} {v.Zip}" };
+                // The app reads the lists under the keys "home" and "away".
+                return Api.Json(new Dictionary<string, List<LorvaRel.Objects.Venue>>
                 {
-                    ["Home"] = s.Data.Venues.Where(v => school <= 0 || v.SchoolId == school).Select(V).ToList(),
-                    ["Away"] = s.Data.Venues.Where(v => school > 0 && v.SchoolId != school).Select(V).ToList(),
-                    ["All"] = s.Data.Venues.Select(V).ToList(),
+                    ["home"] = s.Data.Venues.Where(v => school <= 0 || v.SchoolId == school).Select(V).ToList(),
+                    ["away"] = s.Data.Venues.Where(v => school > 0 && v.SchoolId != school).Select(V).ToList(),
                 });
             });
             g.MapPost("/Schedule/IsFacilityAvailable/{**rest}", async (HttpContext ctx) =>
@@ -100,43 +101,61 @@ namespace Server
                 lock (s.Gate) p.Canceled = true;
                 return Api.Json(true);
             });
+            // PostPractice: PracticeID (0 for a new one), ParentId, TeamID, StartDate, EndDate, FieldID,
+            // EventTitle, EventNotes. The app counts an answer holding "success" as saved.
             g.MapPost("/Schedule/UpdatePractice", async (HttpContext ctx) =>
             {
                 var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
-                var p = PracticeOf(s, b.Str("ID", "PracticeID", "PracticeId", "PracticeGuid"));
-                int teamId = p?.TeamId ?? b.Int("TeamID", "TeamId");
-                if (!CanEdit(s, me, teamId)) return Api.Error("You cannot change this team's practices.", 403);
+                var p = b.Int("PracticeID", "PracticeId", "ID") > 0 ? PracticeOf(s, b.Str("PracticeID", "PracticeId", "ID")) : null;
+                if (p == null && b.Int("PracticeID", "PracticeId", "ID") > 0) return Api.Error("Practice not found.", 404);
+                int teamId = b.Int("TeamID", "TeamId") is int tb && tb > 0 ? tb : p?.TeamId ?? 0;
+                if (!CanEdit(s, me, teamId) || (p != null && !CanEdit(s, me, p.TeamId))) return Api.Error("You cannot change this team's practices.", 403);
                 lock (s.Gate)
                 {
-                    if (p == null) { p = new Practice { Id = s.NextId(), Guid = Guid.NewGuid(), TeamId = teamId }; s.Data.Practices.Add(p); }
+                    if (p == null) { p = new Practice { Id = s.NextId(), Guid = Guid.NewGuid(), ParentId = b.Int("ParentId") }; s.Data.Practices.Add(p); }
+                    p.TeamId = teamId;
                     p.Start = b.Date("StartDate", "Start") ?? p.Start; p.End = b.Date("EndDate", "End") ?? (p.End == default ? p.Start.AddMinutes(90) : p.End);
-                    p.Facility = b.Str("FacilityName", "Facility", "Location") ?? p.Facility; p.VenueId = b.Int("VenueID", "FacilityID") is int v && v > 0 ? v : p.VenueId;
-                    p.Notes = b.Str("Notes", "SpecialNotes", "Details") ?? p.Notes;
+                    int field = b.Int("FieldID", "VenueID");
+                    if (field > 0) { p.VenueId = field; p.Facility = s.Venue(field)?.Name ?? p.Facility; }
+                    if (b.Get("EventTitle") != null) p.Title = b.Str("EventTitle");
+                    if (b.Get("EventNotes") != null) p.Notes = b.Str("EventNotes");
                 }
-                return Api.Json(Shapes.Practice(s, p, me));
+                return Api.Json("success-" + p.Id);
             });
+            // PostSchedule: GameID (0 for a new game), SpType (the game type), TeamID, StartDate, EndDate,
+            // FieldID (home venue) or OppFieldAwayID (away venue), OppTeamName, SpecialNotes, GameNotes,
+            // OnTV, bus and dismissal times, OwnScore, OppScore, GameSummary. Answers "success-<game id>",
+            // the form whose id the app reads after the '-'.
             g.MapPost("/Schedule/UpdateSchedule", async (HttpContext ctx) =>
             {
                 var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
-                var x = GameOf(s, b.Str("ID", "GameID", "GameId", "GameGuid"));
-                int teamId = x?.TeamId ?? b.Int("TeamID", "TeamId");
-                if (!CanEdit(s, me, teamId)) return Api.Error("You cannot change this team's games.", 403);
+                var x = b.Int("GameID", "GameId", "ID") > 0 ? GameOf(s, b.Str("GameID", "GameId", "ID")) : null;
+                if (x == null && b.Int("GameID", "GameId", "ID") > 0) return Api.Error("Game not found.", 404);
+                int teamId = b.Int("TeamID", "TeamId") is int tb && tb > 0 ? tb : x?.TeamId ?? 0;
+                if (!CanEdit(s, me, teamId) || (x != null && !CanEdit(s, me, x.TeamId))) return Api.Error("You cannot change this team's games.", 403);
                 lock (s.Gate)
                 {
-                    if (x == null) { x = new Game { Id = s.NextId(), Guid = Guid.NewGuid(), TeamId = teamId }; s.Data.Games.Add(x); }
+                    if (x == null) { x = new Game { Id = s.NextId(), Guid = Guid.NewGuid() }; s.Data.Games.Add(x); }
+                    x.TeamId = teamId;
                     x.Start = b.Date("StartDate", "Start") ?? x.Start; x.End = b.Date("EndDate", "End") ?? (x.End == default ? x.Start.AddHours(2) : x.End);
-                    x.Opponent = b.Str("OppTeamName", "Opponent") ?? x.Opponent;
-                    if (b.Int("HomeVenueID") > 0) { x.VenueId = b.Int("HomeVenueID"); x.LocationType = 1; }
-                    else if (b.Int("AwayVenueID") > 0) { x.VenueId = b.Int("AwayVenueID"); x.LocationType = 2; }
-                    else if (b.Int("VenueID") > 0) x.VenueId = b.Int("VenueID");
-                    x.SpecialNotes = b.Str("SpecialNotes") ?? x.SpecialNotes; x.Notes = b.Str("GameNotes", "Details", "Notes") ?? x.Notes;
-                    if (b.Get("OwnScore") != null && int.TryParse(b.Str("OwnScore"), out var os)) x.OwnScore = os;
-                    if (b.Get("OppScore") != null && int.TryParse(b.Str("OppScore"), out var ps)) x.OppScore = ps;
-                    x.Summary = b.Str("GameSummary", "Summary") ?? x.Summary;
-                    x.BusDeparture = b.Str("Bus_Departure_Time") ?? x.BusDeparture; x.BusArrival = b.Str("Bus_Arrival_Time") ?? x.BusArrival; x.Dismissal = b.Str("Student_Dismissal_Time") ?? x.Dismissal;
-                    if (b.Int("GameTypeID") > 0) x.GameTypeId = b.Int("GameTypeID");
+                    if (!string.IsNullOrEmpty(b.Str("OppTeamName"))) x.Opponent = b.Str("OppTeamName");
+                    else if (string.IsNullOrEmpty(x.Opponent)) x.Opponent = b.Str("GameTitle") ?? "";
+                    if (b.Int("FieldID") > 0) { x.VenueId = b.Int("FieldID"); x.LocationType = 1; }
+                    else if (b.Int("OppFieldAwayID") > 0) { x.VenueId = b.Int("OppFieldAwayID"); x.LocationType = 2; }
+                    else if (b.Int("GameType_ID") == 31) x.LocationType = 1;
+                    else if (b.Int("GameType_ID") == 32) x.LocationType = 2;
+                    if (b.Get("SpecialNotes") != null) x.SpecialNotes = b.Str("SpecialNotes");
+                    if (b.Get("GameNotes") != null) x.Notes = b.Str("GameNotes");
+                    if (b.Get("OnTV") != null) x.Televised = b.Bool("OnTV");
+                    x.OwnScore = int.TryParse(b.Str("OwnScore"), out var os) ? os : b.Get("OwnScore") != null ? null : x.OwnScore;
+                    x.OppScore = int.TryParse(b.Str("OppScore"), out var ps) ? ps : b.Get("OppScore") != null ? null : x.OppScore;
+                    if (b.Get("GameSummary") != null) x.Summary = b.Str("GameSummary");
+                    if (b.Get("Bus_Departure_Time") != null) x.BusDeparture = b.Str("Bus_Departure_Time");
+                    if (b.Get("Bus_Arrival_Time") != null) x.BusArrival = b.Str("Bus_Arrival_Time");
+                    if (b.Get("Student_Dismissal_Time") != null) x.Dismissal = b.Str("Student_Dismissal_Time");
+                    if (s.Data.GameTypes.Any(t => t.Id == b.Int("SpType"))) x.GameTypeId = b.Int("SpType");
                 }
-                return Api.Json(Shapes.Event(s, x, me));
+                return Api.Json("success-" + x.Id);
             });
             g.MapGet("/Schedule/GetGameXref", (HttpContext ctx) =>
             {
@@ -222,12 +241,15 @@ namespace Server
         {
             var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
             var teams = Filter(s, me, b, allSchools).Select(t => t.Id).ToHashSet();
-            var from = b.Date("StartDate", "Start"); var to = b.Date("EndDate", "End");
+            // An unset DateTime (year 1) in the app's ScheduleSearchInfo means no bound.
+            var from = Bound(b.Date("StartDate", "Start")); var to = Bound(b.Date("EndDate", "End"));
             var text = b.Str("SearchText", "Opponent") ?? "";
             return s.Data.Games.Where(x => teams.Contains(x.TeamId) && (from == null || x.Start.Date >= from.Value.Date) && (to == null || x.Start.Date <= to.Value.Date)
                     && (text.Length == 0 || x.Opponent.Contains(text, StringComparison.OrdinalIgnoreCase)))
                 .OrderBy(x => x.Start).Select(x => Shapes.Event(s, x, me)).ToList();
         }
+
+        static DateTime? Bound(DateTime? d) => d.HasValue && d.Value.Year > 1900 ? d : null;
 
         static IResult Change(HttpContext ctx, int id, Action<Game> change)
         {

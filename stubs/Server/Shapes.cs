@@ -19,7 +19,8 @@ namespace Server
                 ["ID"] = g.Id, ["GameID"] = g.Id, ["GameId"] = g.Id, ["EventID"] = g.Id, ["GameGuid"] = g.Guid, ["Guid"] = g.Guid,
                 ["TeamID"] = t.Id, ["TeamGuid"] = t.Guid, ["TeamName"] = s.TeamTitle(t), ["SchoolID"] = school.Id, ["SchoolName"] = school.Name,
                 ["SportID"] = sport.Id, ["SportName"] = sport.Name, ["LevelID"] = level.Id, ["LevelName"] = level.Name, ["LevelShortName"] = level.ShortName,
-                ["Gender"] = t.Gender, ["DistrictID"] = district.Id, ["DistrictGuid"] = district.Guid, ["ModeType"] = sport.ModeType == 2 ? 2 : 1,
+                ["Gender"] = t.Gender, ["DistrictID"] = district.Id, ["DistrictGuid"] = district.Guid, ["ModeType"] = (int)ModeOf(sport),
+                ["ScheduleID"] = g.Id.ToString(), ["AdminID"] = district.AthleticDirectorId, ["CreatorID"] = t.CoachIds.FirstOrDefault(),
                 ["StartDate"] = g.Start, ["EndDate"] = g.End, ["Date"] = g.Start, ["StartTime"] = g.Start.ToString("HH:mm"), ["EndTime"] = g.End.ToString("HH:mm"),
                 ["StartTBD"] = false, ["EndTBD"] = false,
                 ["FacilityName"] = v?.Name ?? "", ["Facility"] = v?.Name ?? "", ["VenueName"] = v?.Name ?? "", ["VenueID"] = g.VenueId,
@@ -27,8 +28,10 @@ namespace Server
                 ["Address"] = v?.Address ?? "", ["City"] = v?.City ?? "", ["State"] = v?.State ?? "", ["Zip"] = v?.Zip ?? "",
                 ["FullAddress"] = v == null ? "" : $"{v.Address}, {v.City} {v.State} {v.Zip}",
                 ["GameTitle"] = title, ["Title"] = title, ["OppTeamName"] = g.Opponent, ["Opponent"] = g.Opponent, ["OpponentName"] = g.Opponent,
-                ["Location"] = g.LocationType == 2 ? "Away" : "Home", ["HomeAway"] = g.LocationType == 2 ? "Away" : "Home", ["LocationID"] = g.LocationType,
-                ["GameType"] = s.Data.GameTypes.FirstOrDefault(x => x.Id == g.GameTypeId)?.Name ?? "", ["GameTypeID"] = g.GameTypeId,
+                // "H" or "A", as the app's LocationType constants and its readers compare.
+                ["Location"] = g.LocationType == 2 ? "A" : "H", ["LocationID"] = g.LocationType,
+                // The game type as the app's IDValuePair (the entries of Schedule/GetAllGameTypes).
+                ["GameType"] = new LorvaRel.Objects.IDValuePair { ID = g.GameTypeId, Value = s.Data.GameTypes.FirstOrDefault(x => x.Id == g.GameTypeId)?.Name ?? "", Active = true }, ["GameTypeID"] = g.GameTypeId,
                 ["SpecialNotes"] = g.SpecialNotes ?? "", ["GameNotes"] = g.Notes ?? "", ["Notes"] = g.Notes ?? "", ["Details"] = g.Notes ?? "",
                 ["GameSummary"] = g.Summary ?? "", ["Summary"] = g.Summary ?? "", ["Televised"] = g.Televised,
                 ["Bus_Arrival_Time"] = g.BusArrival ?? "", ["Bus_Departure_Time"] = g.BusDeparture ?? "", ["Student_Dismissal_Time"] = g.Dismissal ?? "",
@@ -51,19 +54,21 @@ namespace Server
         {
             var t = s.Team(p.TeamId); var school = s.School(t.SchoolId); var sport = s.Sport(t.SportId); var level = s.Level(t.LevelId);
             var v = s.Venue(p.VenueId); var district = s.District(school.DistrictId);
-            string title = $"{s.TeamTitle(t)} Practice ({level.Name} {sport.Name})";
+            string title = string.IsNullOrWhiteSpace(p.Title) ? $"{s.TeamTitle(t)} Practice ({level.Name} {sport.Name})" : p.Title;
+            string venue = v?.Name ?? p.Facility ?? "";
             return new Dictionary<string, object>
             {
                 ["ID"] = p.Id, ["PracticeID"] = p.Id, ["PracticeId"] = p.Id, ["EventID"] = p.Id, ["PracticeGuid"] = p.Guid, ["Guid"] = p.Guid,
                 ["TeamID"] = t.Id, ["TeamGuid"] = t.Guid, ["TeamName"] = s.TeamTitle(t), ["SchoolID"] = school.Id, ["SchoolName"] = school.Name,
                 ["SportID"] = sport.Id, ["SportName"] = sport.Name, ["LevelID"] = level.Id, ["LevelName"] = level.Name, ["LevelShortName"] = level.ShortName,
-                ["DistrictID"] = district.Id, ["DistrictGuid"] = district.Guid, ["ModeType"] = sport.ModeType == 2 ? 2 : 1,
+                ["DistrictID"] = district.Id, ["DistrictGuid"] = district.Guid, ["ModeType"] = (int)ModeOf(sport),
+                ["ParentId"] = p.ParentId, ["SchoolId"] = school.Id, ["SportId"] = sport.Id, ["LevelId"] = level.Id, ["TeamId"] = t.Id,
                 ["StartDate"] = p.Start, ["EndDate"] = p.End, ["Date"] = p.Start, ["StartTime"] = p.Start.ToString("HH:mm"), ["EndTime"] = p.End.ToString("HH:mm"),
                 ["StartTBD"] = false, ["EndTBD"] = false,
-                ["FacilityName"] = p.Facility ?? v?.Name ?? "", ["Facility"] = p.Facility ?? v?.Name ?? "", ["VenueID"] = p.VenueId,
+                ["FacilityName"] = venue, ["Facility"] = venue, ["VenueID"] = p.VenueId,
                 ["Address"] = v?.Address ?? "", ["City"] = v?.City ?? "", ["State"] = v?.State ?? "", ["Zip"] = v?.Zip ?? "",
                 ["FullAddress"] = v == null ? "" : $"{v.Address}, {v.City} {v.State} {v.Zip}",
-                ["GameTitle"] = title, ["Title"] = title, ["OppTeamName"] = "", ["Location"] = "Home",
+                ["GameTitle"] = title, ["Title"] = title, ["OppTeamName"] = "", ["Location"] = "H",
                 ["SpecialNotes"] = p.Notes ?? "", ["Notes"] = p.Notes ?? "", ["Details"] = p.Notes ?? "", ["GameNotes"] = p.Notes ?? "",
                 ["IsCanceledGame"] = p.Canceled, ["IsCanceled"] = p.Canceled, ["Canceled"] = p.Canceled,
                 ["Type"] = "Practice", ["EventType"] = "Practice", ["IsPractice"] = true, ["IsGame"] = false,
@@ -71,11 +76,38 @@ namespace Server
                 ["HaveSaveAccess"] = viewer != null && (t.CoachIds.Contains(viewer.Id) || viewer.Kind == Kinds.AthleticDirector),
                 ["GameAttachmentId"] = 0,
                 // The alert detail's names (AlertPracticeDetail).
-                ["EventTitle"] = title, ["Venue"] = p.Facility ?? v?.Name ?? "", ["VenueAddress"] = v == null ? "" : $"{v.Address}, {v.City} {v.State} {v.Zip}",
+                ["EventTitle"] = title, ["Venue"] = venue, ["VenueAddress"] = v == null ? "" : $"{v.Address}, {v.City} {v.State} {v.Zip}",
                 ["EventNotes"] = p.Notes ?? "", ["DisplayDateTimeStart"] = p.Start.ToString("MM/dd/yyyy h:mm tt"), ["DisplayDateTimeEnd"] = p.End.ToString("MM/dd/yyyy h:mm tt"),
                 ["updated_Columns"] = p.Canceled ? "Canceled" : "",
             };
         }
+
+        /// <summary>
+        /// A game for the alert detail (the app's AlertGameDetail, whose GameType is the type's name);
+        /// otherwise as Event.
+        /// </summary>
+        public static Dictionary<string, object> AlertGame(Store s, Game g, UserRecord viewer = null)
+        {
+            var d = Event(s, g, viewer);
+            d["GameType"] = s.Data.GameTypes.FirstOrDefault(x => x.Id == g.GameTypeId)?.Name ?? "";
+            return d;
+        }
+
+        /// <summary>A practice for the alert detail, as the app's AlertPracticeDetail.</summary>
+        public static LorvaRel.Objects.AlertPracticeDetail AlertPractice(Store s, Practice p)
+        {
+            var d = Practice(s, p);
+            return new LorvaRel.Objects.AlertPracticeDetail
+            {
+                EventTitle = (string)d["EventTitle"], SchoolName = (string)d["SchoolName"], SportName = (string)d["SportName"], LevelName = (string)d["LevelName"],
+                TeamName = (string)d["TeamName"], DisplayDateTimeStart = (string)d["DisplayDateTimeStart"], DisplayDateTimeEnd = (string)d["DisplayDateTimeEnd"],
+                Venue = (string)d["Venue"], VenueAddress = (string)d["VenueAddress"], EventNotes = (string)d["EventNotes"], updated_Columns = (string)d["updated_Columns"],
+            };
+        }
+
+        /// <summary>The app's mode of a sport: the seed's 2 (fine arts) is the app's FineArts, any other its Sport.</summary>
+        public static LorvaRel.Objects.Enums.ModeType ModeOf(Sport sport) =>
+            sport.ModeType == 2 ? LorvaRel.Objects.Enums.ModeType.FineArts : LorvaRel.Objects.Enums.ModeType.Sport;
 
         public static string Record(Store s, Team t)
         {

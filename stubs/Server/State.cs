@@ -19,6 +19,10 @@ namespace Server
         public Guid HealthPartnerGuid { get; set; }
         public string LoginMessage { get; set; }
         public bool LoginMessageActive { get; set; }
+        /// <summary>The attendance tracker's settings (AttendanceTrackerSettingsResponse).</summary>
+        public bool AttendanceTrackMinutes { get; set; } = true;
+        public bool AttendanceNoteToParent { get; set; }
+        public int AttendanceDefaultMinutes { get; set; } = 90;
     }
 
     public class UsState
@@ -136,6 +140,8 @@ namespace Server
         public int? DefaultYear { get; set; }
         public JObject NotificationSettings { get; set; }
         public JObject MessageSettings { get; set; }
+        /// <summary>Set when the account was deleted: it can no longer sign in or be found by email.</summary>
+        public bool Deleted { get; set; }
         [JsonIgnore]
         public string FullName => (FirstName + " " + LastName).Trim();
         [JsonIgnore]
@@ -206,6 +212,10 @@ namespace Server
         public int Id { get; set; }
         public Guid Guid { get; set; }
         public int TeamId { get; set; }
+        /// <summary>The practice of a repeating series that this one belongs to; 0 for a single practice.</summary>
+        public int ParentId { get; set; }
+        /// <summary>The title that the coach gave (EventTitle); null for the built one.</summary>
+        public string Title { get; set; }
         public DateTime Start { get; set; }
         public DateTime End { get; set; }
         public string Facility { get; set; }
@@ -285,7 +295,10 @@ namespace Server
         public readonly List<Message> Messages = new List<Message>();
         public readonly List<Chat> Chats = new List<Chat>();
         public readonly List<JObject> PerformanceResults = new List<JObject>();
+        /// <summary>Attendance marks: { AthleteID, Date, Entry, LevelType, Status ("P", "U" or "E"), Duration, SchoolID, SportID, By }.</summary>
         public readonly List<JObject> Attendance = new List<JObject>();
+        /// <summary>Extra equipment handed to the athletes of schools, sports and positions.</summary>
+        public readonly List<JObject> ExtraEquipment = new List<JObject>();
         public readonly List<JObject> VideoCalls = new List<JObject>();
         public readonly List<JObject> SpecialTests = new List<JObject>();
         public readonly List<JObject> MessageAttachments = new List<JObject>();
@@ -330,6 +343,24 @@ namespace Server
 
         public int NextId() => Interlocked.Increment(ref _nextId);
 
+        /// <summary>
+        /// Deletes an account: its sign-ins end, its email can no longer sign in, and it is unlinked
+        /// from its students. The record stays so that messages it sent keep their sender.
+        /// </summary>
+        public void DeleteUser(UserRecord u)
+        {
+            lock (Gate)
+            {
+                u.Deleted = true;
+                u.DeviceToken = null;
+                foreach (var t in Tokens.Where(kv => kv.Value == u.Id).Select(kv => kv.Key).ToList()) Tokens.Remove(t);
+                foreach (var a in Data.Athletes) a.GuardianIds.Remove(u.Id);
+                foreach (var t in Data.Teams) t.CoachIds.Remove(u.Id);
+                u.StudentIds.Clear();
+                u.FavoriteTeamIds.Clear();
+            }
+        }
+
         public string IssueToken(UserRecord user)
         {
             var token = Convert.ToBase64String(Guid.NewGuid().ToByteArray()).TrimEnd('=').Replace('+', '-').Replace('/', '_');
@@ -342,13 +373,13 @@ namespace Server
             lock (Gate)
             {
                 if (token != null && Tokens.TryGetValue(token, out var id))
-                    return Data.Users.FirstOrDefault(u => u.Id == id);
+                    return Data.Users.FirstOrDefault(u => u.Id == id && !u.Deleted);
             }
             return null;
         }
 
         public UserRecord UserByEmail(string email) =>
-            Data.Users.FirstOrDefault(u => string.Equals(u.Email, (email ?? "").Trim(), StringComparison.OrdinalIgnoreCase));
+            Data.Users.FirstOrDefault(u => !u.Deleted && string.Equals(u.Email, (email ?? "").Trim(), StringComparison.OrdinalIgnoreCase));
         public UserRecord UserById(int id) => Data.Users.FirstOrDefault(u => u.Id == id);
         public UserRecord UserByGuid(Guid g) => Data.Users.FirstOrDefault(u => u.Guid == g);
         public UserRecord UserByIdOrGuid(string s)

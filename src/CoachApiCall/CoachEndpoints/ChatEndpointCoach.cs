@@ -34,6 +34,7 @@ namespace RalriVio.CoachApiCall.CoachEndpoints
         /// </summary>
         public static string CHAT_ATTACH_STUDENT_TO_GENERAL_CHAT = "Chat/AttachStudentToGeneralChat";
         public static string CHAT_UPDATE_CHAT_MESSAGE = "Chat/UpdateChatMessage";
+        public static string CHAT_UPDATE_MEDICAL_NOTES = "Chat/UpdateMedicalNotes";
         public static string CHAT_ATTACH_INJURY_TO_GENERAL_CHAT = "Chat/AttachInjuryToGeneralChat";
         public static string CHAT_CHAT_INJURY_STATUS = "Chat/ChatInjuryStatus";
        public static string  CHAT_GET_CHAT_LIST_COUNT="Chat/GetChatListCount";

@@ -131,7 +131,7 @@ namespace RalriVio.PageModels.Coach
                     // TabbedType Parent routes these rows to the guardian branch of
                     // CreateRecepientList. A Null TabbedType would send them down the staff
                     // branch.
-                    ParentCompleteSearchList.AsParallel().ForAll(item => { item.TabbedType = ResultType.Parent; });
+                    ParentCompleteSearchList.AsParallel().ForAll(item => { item.TabbedType = Enums.ResultType.Parent; });
                     ParentCompleteSearchList.AsParallel().ForAll(item => { item.SecondMessageStatusImage = string.Empty; });
                 }
                 if (studentList != null)
@@ -153,7 +153,7 @@ namespace RalriVio.PageModels.Coach
                     
                     // TabbedType Student routes these rows to the student branch of
                     // CreateRecepientList.
-                    StudentCompleteSearchList.AsParallel().ForAll(item => { item.TabbedType = ResultType.Student; });
+                    StudentCompleteSearchList.AsParallel().ForAll(item => { item.TabbedType = Enums.ResultType.Student; });
 
                     foreach (var item in StudentCompleteSearchList)
                     {
@@ -166,7 +166,7 @@ namespace RalriVio.PageModels.Coach
                     };
                 }
                 // Staff rows get no TabbedType and no notification check here. CreateRecepientList
-                // treats them as staff when ResultType is Staff or TabbedType is Staff or Null.
+                // treats them as staff when ResultType is Staff or TabbedType is Staff or unset (0).
                 if (staffList != null)
                 {
                     StaffCompleteSearchList = staffList.Clone();
@@ -524,7 +524,7 @@ namespace RalriVio.PageModels.Coach
         /// All over no matching rows returns true. The result is stored in IsCheckedAllStaff
         /// whatever type is passed.
         /// </summary>
-        public bool CheckAllList(ResultType resultType)
+        public bool CheckAllList(Enums.ResultType resultType)
         {
             var model = SearcResultList.Where(o => o.ResultType == resultType).All(item => item.IsChecked);
             IsCheckedAllStaff = model;
@@ -722,17 +722,17 @@ namespace RalriVio.PageModels.Coach
                 case 1:
                     item.isSendToParent = true;
                     item.IsSendToStudent = false;
-                    item.TabbedType = ResultType.Parent;
+                    item.TabbedType = Enums.ResultType.Parent;
                     break;
                 case 2:
                     item.isSendToParent = false;
                     item.IsSendToStudent = true;
-                    item.TabbedType = ResultType.Student;
+                    item.TabbedType = Enums.ResultType.Student;
                     break;
                 case 3:
                     item.isSendToParent = false;
                     item.IsSendToStudent = false;
-                    item.TabbedType = ResultType.Staff;
+                    item.TabbedType = Enums.ResultType.Staff;
                     break;
             }
         }
@@ -820,7 +820,7 @@ namespace RalriVio.PageModels.Coach
 
         /// <summary>
         /// Maps each selected row to one or more Recipient entries. The staff test runs first, so a
-        /// row whose TabbedType is Null lands in the staff branch even when its ResultType is
+        /// row whose TabbedType is unset (0) lands in the staff branch even when its ResultType is
         /// Roster. A row that matches no branch adds nothing.
         /// </summary>
         private List<Recipient> CreateRecepientList(List<ComposeMessageUserModel> SearchResultList)
@@ -828,7 +828,7 @@ namespace RalriVio.PageModels.Coach
             List<Recipient> recipientList = new List<Recipient>();
             foreach (var item in SearchResultList)
             {
-                if (item.ResultType == ResultType.Staff || item.TabbedType == ResultType.Staff || item.TabbedType == ResultType.Null)
+                if (item.ResultType == Enums.ResultType.Staff || item.TabbedType == Enums.ResultType.Staff || item.TabbedType == 0)
                 {
                     Recipient recipientUserType = new Recipient()
                     {
@@ -858,9 +858,9 @@ namespace RalriVio.PageModels.Coach
                     recipientList.Add(recipientUserType1);
                     recipientList.Add(recipientUserType);
                 }
-                else if (item.ResultType == ResultType.Roster)
+                else if (item.ResultType == Enums.ResultType.Roster)
                 {
-                    if (item.TabbedType == ResultType.Parent)
+                    if (item.TabbedType == Enums.ResultType.Parent)
                     {
                         // TryParse runs first so a malformed ParentId is skipped instead of
                         // throwing in the Guid constructor. The empty GUID is skipped too.
@@ -907,7 +907,7 @@ namespace RalriVio.PageModels.Coach
                             recipientList.Add(recipientUserType);
                         }
                     }
-                    else if (item.TabbedType == ResultType.Student)
+                    else if (item.TabbedType == Enums.ResultType.Student)
                     {
                         Recipient recipientUserType = new Recipient()
                         {
@@ -1005,14 +1005,14 @@ namespace RalriVio.PageModels.Coach
                 App.ShowStaffTab = IsStaffViewChecked;
                 if (IsParentViewChecked == false)
                 {
-                    SearcResultList.Where(o => o.ResultType == ResultType.Parent).AsParallel().ForAll(item =>
+                    SearcResultList.Where(o => o.ResultType == Enums.ResultType.Parent).AsParallel().ForAll(item =>
                     {
                         item.IsChecked = false;
                     });
                 }
                 if (IsStudentViewChecked == false)
                 {
-                    SearcResultList.Where(o => o.ResultType == ResultType.Student).AsParallel().ForAll(item =>
+                    SearcResultList.Where(o => o.ResultType == Enums.ResultType.Student).AsParallel().ForAll(item =>
                     {
                         item.IsChecked = false;
                     });
@@ -1020,7 +1020,7 @@ namespace RalriVio.PageModels.Coach
 
                 if (IsStaffViewChecked == false)
                 {
-                    SearcResultList.Where(o => o.ResultType == ResultType.Staff).AsParallel().ForAll(item =>
+                    SearcResultList.Where(o => o.ResultType == Enums.ResultType.Staff).AsParallel().ForAll(item =>
                     {
                         item.IsChecked = false;
                     });

@@ -13,7 +13,7 @@ namespace RalriVio.PageModels.Coach
 {
     /// <summary>
     /// The coach's athlete search (the Athletes tab, AthleteSearchPage): a school, optionally a
-    /// sport and team, a name or SID and the school year narrow the search, whose results open on
+    /// sport, level and team, a name or SID and the school year narrow the search, whose results open on
     /// AthleteSearchResultPage (AthleteSearchDetailPageModel). Each list starts with a placeholder
     /// whose ID is -1.
     /// </summary>
@@ -26,6 +26,7 @@ namespace RalriVio.PageModels.Coach
             ShowTitle = false;
             SchoolList = new ObservableCollection<IDValuePair>();
             SportList = new ObservableCollection<IDValuePair>();
+            LevelList = new ObservableCollection<IDValuePair>();
             TeamList = new ObservableCollection<IDValuePair>();
             AthleteNameOrSID = string.Empty;
             FlaggedStudentImageSource = "radio_unchecked.png";
@@ -46,7 +47,7 @@ namespace RalriVio.PageModels.Coach
 
         private IDValuePair _selectedSchool;
         /// <summary>
-        /// A real school loads its sports; the placeholder clears sport and team.
+        /// A real school loads its sports; the placeholder clears sport, level and team.
         /// </summary>
         public IDValuePair SelectedSchool
         {
@@ -57,8 +58,10 @@ namespace RalriVio.PageModels.Coach
                 _selectedSchool = value;
                 onPropChange(nameof(SelectedSchool));
                 SportList = new ObservableCollection<IDValuePair>();
+                LevelList = new ObservableCollection<IDValuePair>();
                 TeamList = new ObservableCollection<IDValuePair>();
                 SelectedSport = null;
+                SelectedLevel = null;
                 SelectedTeam = null;
                 if (value != null && value.ID != -1)
                 {
@@ -76,7 +79,7 @@ namespace RalriVio.PageModels.Coach
 
         private IDValuePair _selectedSport;
         /// <summary>
-        /// A real sport loads the school's teams of that sport.
+        /// A real sport loads its levels at the school.
         /// </summary>
         public IDValuePair SelectedSport
         {
@@ -86,11 +89,41 @@ namespace RalriVio.PageModels.Coach
                 if (_selectedSport == value) return;
                 _selectedSport = value;
                 onPropChange(nameof(SelectedSport));
+                LevelList = new ObservableCollection<IDValuePair>();
+                TeamList = new ObservableCollection<IDValuePair>();
+                SelectedLevel = null;
+                SelectedTeam = null;
+                if (value != null && value.ID != -1)
+                {
+                    _ = GetLevelsOfSelectedSchoolAndSport();
+                }
+            }
+        }
+
+        private ObservableCollection<IDValuePair> _levelList;
+        public ObservableCollection<IDValuePair> LevelList
+        {
+            get => _levelList;
+            set { _levelList = value; onPropChange(nameof(LevelList)); }
+        }
+
+        private IDValuePair _selectedLevel;
+        /// <summary>
+        /// A real level loads the teams of the school, sport and level.
+        /// </summary>
+        public IDValuePair SelectedLevel
+        {
+            get => _selectedLevel;
+            set
+            {
+                if (_selectedLevel == value) return;
+                _selectedLevel = value;
+                onPropChange(nameof(SelectedLevel));
                 TeamList = new ObservableCollection<IDValuePair>();
                 SelectedTeam = null;
                 if (value != null && value.ID != -1)
                 {
-                    _ = GetTeamsOfSelectedSchoolAndSport();
+                    _ = GetTeamsOfSelectedSchoolAndSportAndLevel();
                 }
             }
         }
@@ -215,11 +248,32 @@ namespace RalriVio.PageModels.Coach
             }
         }
 
-        private async Task GetTeamsOfSelectedSchoolAndSport()
+        private async Task GetLevelsOfSelectedSchoolAndSport()
         {
             try
             {
-                var result = await UserApiCallCoach.Get().GetTeamsBySchoolSport(SelectedSchool.ID, SelectedSport.ID);
+                var result = await UserApiCallCoach.Get().GetLevels(SelectedSchool.ID, SelectedSport.ID);
+                var list = new ObservableCollection<IDValuePair> { new IDValuePair { ID = -1, Value = Constants.PICK_A_LEVEL } };
+                if (result != null)
+                {
+                    foreach (var item in result)
+                    {
+                        list.Add(item);
+                    }
+                }
+                LevelList = list;
+            }
+            catch (Exception ex)
+            {
+                App.GlobalLog(ex, NewRelicConstant.ATHLETE_SEARCH_MASTER_VIEWMODEL + NewRelicConstant.DOT + nameof(GetLevelsOfSelectedSchoolAndSport));
+            }
+        }
+
+        private async Task GetTeamsOfSelectedSchoolAndSportAndLevel()
+        {
+            try
+            {
+                var result = await UserApiCallCoach.Get().GetTeams(SelectedSchool.ID, SelectedSport.ID, SelectedLevel.ID);
                 var list = new ObservableCollection<IDValuePair> { new IDValuePair { ID = -1, Value = Constants.PICK_A_TEAM } };
                 if (result != null)
                 {
@@ -233,7 +287,7 @@ namespace RalriVio.PageModels.Coach
             }
             catch (Exception ex)
             {
-                App.GlobalLog(ex, NewRelicConstant.ATHLETE_SEARCH_MASTER_VIEWMODEL + NewRelicConstant.DOT + nameof(GetTeamsOfSelectedSchoolAndSport));
+                App.GlobalLog(ex, NewRelicConstant.ATHLETE_SEARCH_MASTER_VIEWMODEL + NewRelicConstant.DOT + nameof(GetTeamsOfSelectedSchoolAndSportAndLevel));
             }
         }
 

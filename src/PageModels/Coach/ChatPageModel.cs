@@ -7,7 +7,6 @@ using LorvaRel.Objects.Enums;
 using LorvaRel.Objects.SignalR;
 using RalriVio.Helpers;
 using RalriVio.Pages.Coach;
-using RalriVio.Services;
 using RalriVio.CoachApiCall;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Shapes;
@@ -1450,7 +1449,7 @@ public class ChatPageModel : BasePageModel
 				 MessageText = _message.MessageText,
 				 CreatedByRecipientId = App.CurrentUser.UserGuid,
 				 MessageType = ChatMessageType.TEXT,
-			 }), CommonHelper.ConvertToString(_districtIdOfChat));
+			 }));
 
 			if (response != null)
 			{
@@ -1684,7 +1683,7 @@ public class ChatPageModel : BasePageModel
 							return;
 						}
 
-						var contactPage = App.ViewFactory.CreatePage(AppMode.Health, ".Health.SelectRecipientsForHealthUserPageModel", ".Health.SelectRecipientsForHealthUserPage", true, _districtIdOfChat, true);
+						var contactPage = App.ViewFactory.CreatePage(AppMode.Health, ".Health.SelectRecipientsForHealthUserPageModel", ".Health.SelectRecipientsForHealthUserPage", true, new object[] { _districtIdOfChat, true });
 						await Push(contactPage);
 					}
 				}));

@@ -283,7 +283,7 @@ namespace RalriVio.PageModels.Coach
                     {
                         // A user result fills athleteId and any other search type fills
                         // loanedSchoolId, so at most one is ever set.
-                        if (SelectedSchoolStudentSearchResultList.SearchType == SearchType.user)
+                        if (SelectedSchoolStudentSearchResultList.SearchType == Enums.SearchType.Student)
                         {
                             athleteId = CommonHelper.ConvertToString(SelectedSchoolStudentSearchResultList.ID);
                         }

@@ -4,7 +4,6 @@ using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
-using RalriVio.Services;
 using System;
 using System.Threading.Tasks;
 using System.Web;

@@ -4,7 +4,6 @@ using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
-using RalriVio.Views.Coach;
 using LorvaRel.Objects.Enums;
 using System;
 using System.Collections.Generic;

@@ -644,7 +644,7 @@ namespace RalriVio.PageModels.Coach
                     }
 
                     client.DefaultRequestHeaders.Add("Authorization", "bearer " + App.CurrentUser.AccessToken);
-                    client.BaseAddress = new Uri("https://api.mobileservice.example/mobileapiv41/");
+                    client.BaseAddress = new Uri(ServerSites.CoachApiSite);
                     // The path carries the notification ID returned by the reply call, then the
                     // user ID. Uploading before the reply exists has nothing to attach to.
                     var url = "Notification/UploadAttachment/" + NotificationId + "/" +

@@ -2451,7 +2451,7 @@ namespace RalriVio.PageModels.Coach
                       + "&UserGuid=" + App.CurrentUser.UserGuid
                       + "&RecipientGuid=" + Item.SenderID
                       + "&MessageThreadOptions=" + 0, "");
-                if (result != null && CommonHelper.AreStringsEqual(result, "true"))
+                if (result != null && CommonHelper.AreStringsEqual(CommonHelper.ConvertToString(result), "true"))
                 {
                     Item.IsStarred = !Item.IsStarred;
                 }
@@ -2495,7 +2495,7 @@ namespace RalriVio.PageModels.Coach
                      + "&UserGuid=" + App.CurrentUser.UserGuid
                      + "&RecipientGuid=" + Item.SenderID
                      + "&MessageThreadOptions=" + 2, "");
-                if (result != null && CommonHelper.AreStringsEqual(result, "true"))
+                if (result != null && CommonHelper.AreStringsEqual(CommonHelper.ConvertToString(result), "true"))
                 {
                     Item.IsArchived = !Item.IsArchived;
                 }

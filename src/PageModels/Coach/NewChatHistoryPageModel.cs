@@ -17,7 +17,6 @@ using RalriVio.Controls;
 using RalriVio.CoachApiCall;
 using RalriVio.Enums;
 using RalriVio.Helpers;
-using RalriVio.Helpers.Logging;
 using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
@@ -28,7 +27,6 @@ using SkiaSharp;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui;
 using Microsoft.Maui.Graphics;
-using MenuItem = RalriVio.Models.MenuItem;
 using Acr.UserDialogs;
 using static System.Net.Mime.MediaTypeNames;
 using Newtonsoft.Json.Linq;
@@ -703,7 +701,7 @@ namespace RalriVio.PageModels.Coach
                             var response = await ChatApiCallCoach.Get().MarkChatAsRead(CommonHelper.ConvertToString(cell.ChatId), CommonHelper.ConvertToString(cell.DistrictId));
                             // The read flag changes locally only when the server answers with the
                             // text "true"; any other reply leaves the unread icon showing.
-                            if (CommonHelper.AreStringsEqual(response, "true"))
+                            if (CommonHelper.AreStringsEqual(CommonHelper.ConvertToString(response), "true"))
                             {
                                 cell.IsLastMessageRead = true;
                                 cell.UnreadIcon = string.Empty;

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using RalriVio.CoachApiCall;
 using RalriVio.Enums;
+using CommunityToolkit.Mvvm.Messaging;
 using RalriVio.Helpers;
 using RalriVio.Models;
 using RalriVio.Pages.Shared;
@@ -120,7 +121,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
 
         // The athlete app labels this button as closing the injury, and every other mode labels it
         // as upload.
-        ShowUploadText = (int)App.CurrentAppMode == (int) AppMode.Athlete ? RalriVio.LanguageResource.AppResources.CloseInjury : RalriVio.LanguageResource.AppResources.UploadCapitalLetters;
+        ShowUploadText = (int)App.CurrentAppMode == (int) AppMode.Parent ? RalriVio.LanguageResource.AppResources.CloseInjury : RalriVio.LanguageResource.AppResources.UploadCapitalLetters;
         InjuryDate = _injuryInfo.InjuryDateOffset.GetValueOrDefault().LocalDateTime.Date.ToShortDateString();
         InjuryTime = _injuryInfo.InjuryDateOffset.GetValueOrDefault().LocalDateTime.ToShortTimeString();
 
@@ -245,7 +246,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                     // In athlete mode the coach note and add-notes rows toggle with the section.
                     // Both start false, so they stay in step with it. Other modes always hide the
                     // coach note and always show add-notes.
-                    if (App.CurrentAppMode == AppMode.Athlete)
+                    if (App.CurrentAppMode == AppMode.Parent)
                     {
                         CoachNoteVisible = !CoachNoteVisible;
                         AddNotesVisible = !AddNotesVisible;
@@ -396,16 +397,16 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                 // ScrollTo assignment below dereferences null and the catch logs it.
                 var page = App.ViewFactory.CreatePageWithGrid(
                     appMode: AppMode.Coach,
-                    pageModelName: ".Coach.NewInjuryPageModel",
-                    pageName: ".Coach.NewInjuryPage",
-                    param: new object[] {
+                    Model: ".Coach.NewInjuryPageModel",
+                    Page: ".Coach.NewInjuryPage",
+                    ConstructorObjects: new object[] {
                             App.SelectedAthlete,
                             NewInjuryViewModelFlow.FromStudentProfile_Existing,
                             injuryInfo
                     },
-                    navBar: "RalriVio.Pages.Shared.CustomNavBarWithStudentInfo",
+                    customNavBar: "RalriVio.Pages.Shared.CustomNavBarWithStudentInfo",
                     hasNavBar: false,
-                    hasBottomBar: false
+                    hasBottomNavBar: false
                 );
 
                 (page.BindingContext as NewInjuryPageModel).ScrollTo = (index, type) =>
@@ -421,10 +422,10 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                 // This handler runs once. On the first injury-update event it reloads guardian
                 // details and then unsubscribes. It is registered before the push, so an event
                 // raised by the editor is not missed.
-                MessagingCenter.Instance.Subscribe<object>(this, "EVENT_ON_INJURY_UPDATE", async (obj) =>
+                WeakReferenceMessenger.Default.Register<object, string>(this, "EVENT_ON_INJURY_UPDATE", async (r, obj) =>
                 {
                     await GetGuardianDetails(_injuryInfo.InjuryID);
-                    MessagingCenter.Instance.Unsubscribe<object>(this, "EVENT_ON_INJURY_UPDATE");
+                    WeakReferenceMessenger.Default.Unregister<object, string>(this, "EVENT_ON_INJURY_UPDATE");
                 });
                 await App.PushPage(page);
             }
@@ -457,16 +458,16 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                 // throws and is logged.
                 var page = App.ViewFactory.CreatePageWithGrid(
                     appMode: AppMode.Coach,
-                    pageModelName: ".Emr.Injury.EMRNewInjuryPageModel",
-                    pageName: ".Emr.Injury.EMRNewInjuryPage",
-                    param: new object[] {
+                    Model: ".Emr.Injury.EMRNewInjuryPageModel",
+                    Page: ".Emr.Injury.EMRNewInjuryPage",
+                    ConstructorObjects: new object[] {
                             App.SelectedAthlete,
                             NewInjuryViewModelFlow.FromStudentProfile_Existing,
                             injuryInfo
                     },
-                    navBar: "RalriVio.Pages.Shared.CustomNavBarWithStudentInfo",
+                    customNavBar: "RalriVio.Pages.Shared.CustomNavBarWithStudentInfo",
                     hasNavBar: false,
-                    hasBottomBar: false
+                    hasBottomNavBar: false
                 );
 
                 (page.BindingContext as EMRNewInjuryPageModel).ScrollTo = (index, type) =>
@@ -479,10 +480,10 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                 if (App.InjuryRefDetailsPro == null || App.InjuryRefDetailsPro?.Count == 0)
                     await App.GetInjuryRefDetailsPro();
 
-                MessagingCenter.Instance.Subscribe<object>(this, "EVENT_ON_INJURY_UPDATE", async (obj) =>
+                WeakReferenceMessenger.Default.Register<object, string>(this, "EVENT_ON_INJURY_UPDATE", async (r, obj) =>
                 {
                     await GetGuardianDetails(_injuryInfo.InjuryID);
-                    MessagingCenter.Instance.Unsubscribe<object>(this, "EVENT_ON_INJURY_UPDATE");
+                    WeakReferenceMessenger.Default.Unregister<object, string>(this, "EVENT_ON_INJURY_UPDATE");
                 });
                 await App.PushPage(page);
             }
@@ -1464,7 +1465,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
             {
                 _medicalNotesItemSource = value;
                 onPropChange(nameof(MedicalNotesItemSource));
-                onPropChange(nameof(MedicalNoteHeight));
+                onPropChange(nameof(MedicalNoteLVHeight));
             }
         }
 
@@ -1582,89 +1583,6 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
 
         #endregion
 
-        public async Task<bool> SaveNewMedicalNotes(MedNote e)
-        {
-            ShowLoading();
-            try
-            {
-                // The icon follows whether the description was empty before saving, save2 for
-                // empty and edit2 otherwise.
-                MedicalNotesSaveEditImg = string.IsNullOrEmpty(e.MedicalNoteDesc) ? "save2" : "edit2";
-                var response = await MessageApiCall.Get().ModifyMessage(e);
-                // A null response counts as a failed save, like false, and leaves the list
-                // unchanged.
-                if (response == null) { HideLoading(); return false; }
-
-                if ((bool)response)
-                {
-                    // The created and modified times are each read as milliseconds and split into
-                    // hours, minutes and seconds, e.g. 3 723 000 ms gives "1:2:3"; the parts are
-                    // not zero-padded.
-                    NativeDateCreator.SetDate(e.DateCreated);
-                    var cTime = NativeDateCreator.getTime();
-                    NativeDateCreator.SetDate(e.DateModified);
-                    var mTime = NativeDateCreator.getTime();
-                    // The % 24 keeps only the time of day when the value spans more than a day.
-                    var hours = (cTime / (1000 * 60 * 60)) % 24;
-                    var minutes = (cTime / (1000 * 60)) % 60;
-                    var seconds = (cTime / 1000) % 60;
-                    string timeToServer = hours + ":" + minutes + ":" + seconds;
-
-                    hours = (mTime / (1000 * 60 * 60)) % 24;
-                    minutes = (mTime / (1000 * 60)) % 60;
-                    seconds = (mTime / 1000) % 60;
-                    string timeModifiedToServer = hours + ":" + minutes + ":" + seconds;
-                    var messageDate = e.DateCreated.ToString("yyyy-MM-dd");
-                    var modifDate = e.DateModified.ToString("yyyy-MM-dd");
-                    var message = new Message
-                    {
-                        CreatedByRecipientId = App.CurrentUser.UserGuid,
-                        MessageDate = messageDate + " " + timeToServer,
-                        MessageDateModified = modifDate + " " + timeModifiedToServer,
-                        MessageId = CommonHelper.ConvertToString(e.MessageId),
-                        MessageText = e.MessageText,
-                        MessageType = 3
-
-                    };
-                    var MessageID = CommonHelper.ConvertToString(e.MessageId);
-                    var MessageDate = NativeDateCreator.ConvertToDate(CommonHelper.ConvertToString(e.DateCreated));
-                    var MessageDateModified = NativeDateCreator.ConvertToDate(CommonHelper.ConvertToString(e.DateModified));
-                    var RecipientID = CommonHelper.ConvertToString(App.CurrentUser.UserGuid);
-                    var messageText = e.MessageText;
-                    // The note is also kept in the local chat store, keyed by message id, after
-                    // the server accepts it.
-                    AppConstant.HELPERCHAT.SaveMessages(MessageID, MessageDate, MessageDateModified, CommonHelper.ConvertToString(e.MessageType), RecipientID, messageText);
-                    // New notes are appended; an existing one is found by MessageId and updated in
-                    // place, and if it is not in the list the null match throws into the catch and
-                    // false is returned.
-                    if (e.IsNew)
-                    {
-                        _medicalNotesItemSource.Add(e);
-                    }
-                    else
-                    {
-                        var mvm = _medicalNotesItemSource.FirstOrDefault(m => m.MessageId == e.MessageId);
-                        mvm.DateModified = e.DateModified;
-                        mvm.MessageText = e.MessageText;
-                    }
-                    // Locks the medical notes again and resizes the list for the changed text.
-                    IsMedicalNotesReadOnly = true;
-                    RecalculateMedNoteLVHeight();
-                    HideLoading();
-                    return true;
-                }
-
-                HideLoading();
-                return false;
-            }
-            catch (Exception ex)
-            {
-                HideLoading();
-                App.GlobalLog(ex, NewRelicConstant.NEW_INJURY_OVERVIEW_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.SAVE_NEW_MEDICAL_NOTES);
-                return false;
-            }
-        }
-
         public double CoachNoteLVHeight
         {
             get => _coachNoteLVHeight;
@@ -1715,7 +1633,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
             {
                 _coachNotesItemSource = value;
                 onPropChange(nameof(CoachNotesItemSource));
-                onPropChange(nameof(CoachNoteHeight));
+                onPropChange(nameof(CoachNoteLVHeight));
             }
         }
 
@@ -2029,7 +1947,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                         {
                             if (await CamService.TakePictureiOSAsync())
                             {
-                                var vmManage = new NewInjuryFileUploadPageModel(CamService, _injuryInfo.InjuryID, _injuryInfo.MainItemId, isUploadFile: true);
+                                var vmManage = new NewInjuryFileUploadPageModel(CamService, _injuryInfo.InjuryID, _injuryInfo.MainItemId, _uploadRightAway: true);
                                 var pageManage = new NewInjuryFileUploadPage { BindingContext = vmManage };
                                 await Push(pageManage);
                             }
@@ -2038,7 +1956,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                         {
                             if (await CamService.TakePicture())
                             {
-                                var vmManage = new NewInjuryFileUploadPageModel(CamService, _injuryInfo.InjuryID, _injuryInfo.MainItemId, isUploadFile: true);
+                                var vmManage = new NewInjuryFileUploadPageModel(CamService, _injuryInfo.InjuryID, _injuryInfo.MainItemId, _uploadRightAway: true);
                                 var pageManage = new NewInjuryFileUploadPage { BindingContext = vmManage };
                                 await Push(pageManage);
                             }
@@ -2048,7 +1966,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                     case "Choose from gallery":
                         if (await CamService.SelectPicture())
                         {
-                            var vmManage = new NewInjuryFileUploadPageModel(CamService, _injuryInfo.InjuryID, _injuryInfo.MainItemId, isUploadFile: true);
+                            var vmManage = new NewInjuryFileUploadPageModel(CamService, _injuryInfo.InjuryID, _injuryInfo.MainItemId, _uploadRightAway: true);
                             var pageManage = new NewInjuryFileUploadPage { BindingContext = vmManage };
                             await Push(pageManage);
                         }
@@ -2198,7 +2116,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                 // This fetch uses _districtIdOfChat, while the list fetch uses
                 // _injuryInfo.districtId.
                 var filePath = await AthleteApiCallCoach.Get().GetInjuryFile(injuryFile.InjuryFileId, CommonHelper.ConvertToString(_districtIdOfChat), fullPath);
-                if (filePath == true)
+                if (CommonHelper.ConvertToBool(filePath))
                 {
                     // These are set before the type check. So the path is recorded, and
                     // temp-folder cleanup is held off, even for a file type that then gets the
@@ -2284,7 +2202,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                     {
                         if (App.CurrentAppMode == AppMode.Health)
                         {
-                            Page uploadMedicalDocumentPage = App.ViewFactory.CreatePage(AppMode.Coach, ".Health.UploadMedicalDocumentPageModel.cs", ".Health.UploadMedicalDocumentPage", true);
+                            Page uploadMedicalDocumentPage = App.ViewFactory.CreatePage(AppMode.Coach, ".Health.UploadMedicalDocumentPageModel", ".Health.UploadMedicalDocumentPage", true);
                             await Push(uploadMedicalDocumentPage);
                         }
                         else
@@ -2294,7 +2212,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                                 var res = await AthleteApiCallCoach.Get().CloseInjury(_injuryInfo.InjuryID);
                                 // Chats are closed and the UI is changed only if the server
                                 // confirms the close. On false, nothing on screen changes.
-                                if (res)
+                                if (CommonHelper.ConvertToBool(res))
                                 {
                                     // The stack is read once, before any awaits in the loop. The
                                     // page checks below use this snapshot.
@@ -2366,7 +2284,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                                         NewChatHistoryPageModel currentCHPage = chatHistoryPage.BindingContext as NewChatHistoryPageModel;
                                         // Reloading the chat history is not awaited, so the close
                                         // flow finishes without waiting for the list to refresh.
-                                        _ = currentCHPage.GetChatHistory();
+                                        _ = currentCHPage.GetChatHistory(currentCHPage.IsCheckedOpen, "");
                                     }
                                 }
                             }
@@ -2428,7 +2346,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
     /// Saves a medical note as a chat message and reports whether the server accepted it; any
     /// exception is logged and yields false, so callers only ever see a bool.
     /// </summary>
-    public async Task<bool> SaveMedicalNote(MedNote injuryNotes)
+    public async Task<bool> SaveNewMedicalNotes(MedNote injuryNotes)
     {
         try
         {
@@ -2440,7 +2358,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                 MessageText = injuryNotes.MessageText,
                 ChatMessageId = injuryNotes.ChatMessageId,
                 MessageType = LorvaRel.Objects.Enums.ChatMessageType.MEDICALNOTES,
-                CreatedByRecipientType = App.CurrentAppMode == AppOpenMode.COACH_MODE ? LorvaRel.Objects.Enums.ChatRecipientType.TrainingGroup : LorvaRel.Objects.Enums.ChatRecipientType.Athlete
+                CreatedByRecipientType = App.CurrentAppMode == AppMode.Coach ? LorvaRel.Objects.Enums.ChatRecipientType.TrainingGroup : LorvaRel.Objects.Enums.ChatRecipientType.Athlete
             };
 
             dynamic requestData = new

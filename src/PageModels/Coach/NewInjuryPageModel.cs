@@ -31,6 +31,7 @@ using Acr.UserDialogs;
 using LorvaRel.Objects.SignalR;
 using AppResources = RalriVio.LanguageResource.AppResources;
 using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
 using System.Windows.Input;
 using Microsoft.AspNetCore.SignalR.Client;
 using InjuryRefDetail = LorvaRel.Objects.InjuryRefDetail;
@@ -2051,7 +2052,7 @@ public partial class NewInjuryPageModel : BasePageModel
                     return;
                 }
 
-                var result = await AthleteApiCallCoach.Get().GetAthleteNotificationStatus(_student.ID);
+                var result = CommonHelper.ConvertToString(await AthleteApiCallCoach.Get().GetAthleteNotificationStatus(_student.ID));
                 if (!string.IsNullOrEmpty(result))
                 {
                     // The server's value is lowercased before matching, so casing differences
@@ -3461,29 +3462,6 @@ public partial class NewInjuryPageModel : BasePageModel
             set { _selectedReferredToIsNotVisible = value; onPropChange(nameof(SelectedReferredToIsNotVisible)); }
         }
 
-        /// <summary>
-        /// Referral targets come from App.RefRecords with the ReferredTo type, not from the injury
-        /// reference details. Each is wrapped as an ID/value pair for selection.
-        /// </summary>
-        private async Task GetReferredTo()
-        {
-            try
-            {
-                var temp = new List<IDValuePairForCB>();
-                foreach (var x in App.RefRecords.Where(x => x.RefRecordType == RefRecordTypes.ReferredTo).ToList())
-                {
-                    temp.Add(new(x));
-                }
-                // Replacing the collection gives the picker a single notification. No matching
-                // records produce an empty list.
-                ReferredTo = new ObservableCollection<IDValuePairForCB>(temp);
-            }
-            catch (Exception ex)
-            {
-                App.GlobalLog(ex, $"{NewRelicConstant.NEW_INJURY_PAGEMODEL}{NewRelicConstant.DOT}{NewRelicConstant.GET_REFERRED_TO}");
-            }
-        }
-
         public ObservableCollection<IDValuePairForCB> ReferredLocation
         {
             get { return _referredLocation; }
@@ -3524,27 +3502,6 @@ public partial class NewInjuryPageModel : BasePageModel
         {
             get { return _selectedReferredLocationIsNotVisible; }
             set { _selectedReferredLocationIsNotVisible = value; onPropChange(nameof(SelectedReferredLocationIsNotVisible)); }
-        }
-
-        /// <summary>
-        /// Locations come from App.RefRecords with the ReferredLocation type, built the same way as
-        /// the referral targets.
-        /// </summary>
-        private async Task GetReferredLocations()
-        {
-            try
-            {
-                var temp = new List<IDValuePairForCB>();
-                foreach (var x in App.RefRecords.Where(x => x.RefRecordType == RefRecordTypes.ReferredLocation).ToList())
-                {
-                    temp.Add(new(x));
-                }
-                ReferredLocation = new ObservableCollection<IDValuePairForCB>(temp);
-            }
-            catch (Exception ex)
-            {
-                App.GlobalLog(ex, $"{NewRelicConstant.NEW_INJURY_PAGEMODEL}{NewRelicConstant.DOT}{NewRelicConstant.GET_REFERRED_LOCATIONS}");
-            }
         }
 
         public new bool RequireSurgery
@@ -4138,7 +4095,7 @@ public partial class NewInjuryPageModel : BasePageModel
     /// <summary>
     /// Offline or on a null response the current ReferredLocation list stays as it was.
     /// </summary>
-    private async Task GetReferredLocationsAsync()
+    private async Task GetReferredLocations()
     {
         try
         {
@@ -4182,7 +4139,7 @@ public partial class NewInjuryPageModel : BasePageModel
         /// Rebuilds the referral list from the server and, when editing, ticks the saved referrals.
         /// Does nothing offline, so the list keeps its previous contents.
         /// </summary>
-        private async Task ReloadReferredTo()
+        private async Task GetReferredTo()
         {
             try
             {
@@ -4603,7 +4560,7 @@ public partial class NewInjuryPageModel : BasePageModel
                         var obj = (JsonConvert.DeserializeObject<InjuryInfoModel>(CommonHelper.ConvertToString(result)));
                         // The update event is sent before InjuryID is checked, so listeners are
                         // notified even when the save reports no ID.
-                        Microsoft.Maui.Controls.MessagingCenter.Instance.Send<object>(this, "EVENT_ON_INJURY_UPDATE");
+                        WeakReferenceMessenger.Default.Send<object, string>(this, "EVENT_ON_INJURY_UPDATE");
                         // The medical note and treatment need the server-assigned InjuryID, so
                         // they run only after the save returns a positive ID.
                         if (obj.InjuryID > 0)
@@ -4613,7 +4570,7 @@ public partial class NewInjuryPageModel : BasePageModel
                             if (!string.IsNullOrEmpty(MedicalNoteEntry))
                             {
                                 ShowLoading();
-                                bool noteSaved = await CreateMedicalNoteAsync(obj.InjuryID, obj.ChatId, obj.districtId);
+                                bool noteSaved = await SendMedicalNoteMessageAsync(obj.ChatId, obj.districtId);
                                 HideLoading();
                                 // A failed medical note only alerts the coach. Treatment saving
                                 // and navigation still go ahead.

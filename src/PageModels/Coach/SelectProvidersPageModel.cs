@@ -168,8 +168,8 @@ namespace RalriVio.PageModels.Coach
             ButtonText = AppResources.Continue;
 
             _currentFlow = flow;
-            // The radio row only shows in employee mode.
-            RadioBtnRowHeight = App.CurrentAppMode == ApplicationMode.Employee ? RADIO_BUTTON_HEIGHT : 0;
+            // The radio row only shows in coach mode.
+            RadioBtnRowHeight = App.CurrentAppMode == AppMode.Coach ? RADIO_BUTTON_HEIGHT : 0;
 
             if (student == null) ShowStudentOverview = false;
             else
@@ -200,7 +200,7 @@ namespace RalriVio.PageModels.Coach
 
             // Must run before buildProviderList. FromChatScreen removes existing chat participants
             // from ApprovedProvidersBySchoolId, so they never appear as choices.
-            if (_currentFlow == NewInjuryViewModelFlow.Message)
+            if (_currentFlow == NewInjuryViewModelFlow.FromChatScreen)
             {
                 PageTitle = AppResources.AddContacts;
 
@@ -269,7 +269,7 @@ namespace RalriVio.PageModels.Coach
                 {
                     // Only when adding to an existing chat are already-selected people removed
                     // from the search results, so they cannot be picked twice.
-                    if (_currentFlow == NewInjuryViewModelFlow.Message)
+                    if (_currentFlow == NewInjuryViewModelFlow.FromChatScreen)
                     {
                         // eliminate selected user from search result
                         foreach (var item in SelectedPeople)
@@ -609,7 +609,7 @@ namespace RalriVio.PageModels.Coach
             {
                 if (await IsInternetAvailableAsync())
                 {
-                    if (_currentFlow == NewInjuryViewModelFlow.Message)
+                    if (_currentFlow == NewInjuryViewModelFlow.FromChatScreen)
                     {
                         var chatRecipients = new List<ChatRecipient>();
 
@@ -677,7 +677,7 @@ namespace RalriVio.PageModels.Coach
 
                         ChatPageModel chatPageModel = new ChatPageModel(studentGuid, Guid.Empty,
                             _existingInjury?.InjuryGuid.ConvertToString(),
-                            HaveParentalConsent, healthAction: HealthAction.Add);
+                            HaveParentalConsent, HealthActionTaken: HealthAction.Add);
 
                         ChatPage chatPage = new ChatPage()
                         {

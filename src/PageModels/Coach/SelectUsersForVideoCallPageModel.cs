@@ -200,7 +200,7 @@ namespace RalriVio.PageModels.Coach
                     // In Mobile mode the current user is dropped from the sport list, otherwise
                     // from the provider list. The caller is always counted separately, as the +1
                     // when the call opens.
-                    if (App.CurrentAppMode == Enums.AppModeEnum.Mobile)
+                    if (App.CurrentAppMode == Enums.AppMode.Coach)
                     {
                         //Means coach app
                         //Here I need to remove sports users as its coach app

@@ -123,19 +123,19 @@ namespace RalriVio.PageModels.Coach
                         {
                             if (item.IsSelected && CommonHelper.AreStringsEqual(item.RecipientType, "staff"))
                             {
-                                item.ResultType = ResultType.Staff;
+                                item.ResultType = Enums.ResultType.Staff;
                             }
                             if (item.IsSelected && CommonHelper.AreStringsEqual(item.RecipientType, "player"))
                             {
-                                item.ResultType = ResultType.Student;
+                                item.ResultType = Enums.ResultType.Student;
                             }
                             if (item.IsParentSelected && CommonHelper.AreStringsEqual(item.RecipientType, "parent"))
                             {
-                                item.ResultType = ResultType.Parent;
+                                item.ResultType = Enums.ResultType.Parent;
                             }
                             if (item.IsSelected && CommonHelper.AreStringsEqual(item.RecipientType, "player_parent"))
                             {
-                                item.ResultType = ResultType.Student;
+                                item.ResultType = Enums.ResultType.Student;
                             }
                             // A player whose parent is also selected gets a second row for the
                             // parent, so one entry can be counted twice.
@@ -167,7 +167,7 @@ namespace RalriVio.PageModels.Coach
                                 {
                                     parentuser.Name = item.ParentName + " (" + item.Name + ")";
                                 }
-                                parentuser.ResultType = ResultType.Parent;
+                                parentuser.ResultType = Enums.ResultType.Parent;
                                 // This adds to the backing field directly, so no extra change
                                 // notice is raised; the new count is published just below.
                                 participants.Add(parentuser);
@@ -253,7 +253,7 @@ namespace RalriVio.PageModels.Coach
             try
             {
                 // Students are keyed by email with userType 2 and the send-to-student flag.
-                if (composeMessageModel.ResultType == ResultType.Student)
+                if (composeMessageModel.ResultType == Enums.ResultType.Student)
                 {
                     var Data = new Models.Recipient
                     {
@@ -267,7 +267,7 @@ namespace RalriVio.PageModels.Coach
                     };
                     DataList.Add(Data);
                 }
-                else if (composeMessageModel.ResultType == ResultType.Staff)
+                else if (composeMessageModel.ResultType == Enums.ResultType.Staff)
                 {
                     var Data = new Models.Recipient
                     {
@@ -282,7 +282,7 @@ namespace RalriVio.PageModels.Coach
                     DataList.Add(Data);
                 }
 
-                else if (composeMessageModel.ResultType == ResultType.Parent)
+                else if (composeMessageModel.ResultType == Enums.ResultType.Parent)
                 {
                     var Data = new Models.Recipient
                     {
@@ -369,7 +369,7 @@ namespace RalriVio.PageModels.Coach
                         {
 
                             // Only roster entries become player or parent rows.
-                            if (item.ResultType == ResultType.Roster)
+                            if (item.ResultType == Enums.ResultType.Roster)
                             {
                                 item.IsChecked = item.IsSelected;
                                 item.IsParentSelected = false;
@@ -388,7 +388,7 @@ namespace RalriVio.PageModels.Coach
                         foreach (var item in roleBaseUsers)
                         {
 
-                            if (item.ResultType == ResultType.Roster)
+                            if (item.ResultType == Enums.ResultType.Roster)
                             {
                                 item.IsChecked = item.IsParentSelected;
                                 item.isSendToParent = true;
@@ -410,7 +410,7 @@ namespace RalriVio.PageModels.Coach
                         foreach (var item in athletedTabList)
                         {
 
-                            if (item.ResultType == ResultType.Roster)
+                            if (item.ResultType == Enums.ResultType.Roster)
                             {
                                 item.IsChecked = item.IsSelected;
                                 item.isSendToParent = false;
@@ -421,7 +421,7 @@ namespace RalriVio.PageModels.Coach
                         foreach (var item in parentTabList)
                         {
 
-                            if (item.ResultType == ResultType.Roster)
+                            if (item.ResultType == Enums.ResultType.Roster)
                             {
                                 item.IsChecked = item.IsParentSelected;
                                 item.IsSendToStudent = false;

@@ -175,7 +175,7 @@ namespace RalriVio.PageModels.Parent
             set
             {
                 _isScoreVisible = value;
-                onPropChange("ViewPassGamesBtnVisible");
+                onPropChange("IsScoreVisible");
             }
         }
 

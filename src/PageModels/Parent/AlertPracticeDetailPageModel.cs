@@ -6,6 +6,7 @@ using RalriVio.Models.APIModel;
 using RalriVio.PublicApiCall;
 using System;
 using RalriVio.PageModels.Shared;
+using LorvaRel.Objects;
 
 namespace RalriVio.PageModels.Parent
 {

@@ -1,4 +1,5 @@
 using Microsoft.Maui.Controls;
+using RalriVio.Enums;
 using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models;

@@ -623,43 +623,6 @@ namespace RalriVio.PageModels.Parent
         }
 
         /// <summary>
-        /// Reads the latest published version of the app from the API (the store's version for
-        /// this platform), keeps it in BasePageModel.AppVersionFromApi and returns it; a ForceUpgrade
-        /// flag in the answer sets App.LorvaRelAppForceUpgrade. When the API gives no version the
-        /// running version is returned, so no update notice is shown for it.
-        /// </summary>
-        public async Task<string> GetAppVersion(bool isParent = true)
-        {
-            string version = null;
-            try
-            {
-                string result = await RestService.Get(Constants.getAPPVersionUrl());
-                if (!String.IsNullOrWhiteSpace(result))
-                {
-                    JToken token = JToken.Parse(result);
-                    if (token.Type == JTokenType.Object)
-                    {
-                        version = (string)(App.isIOS ? token["IOSVersion"] : token["AndroidVersion"]) ?? (string)token["Version"];
-                        if (token["ForceUpgrade"] != null)
-                            App.LorvaRelAppForceUpgrade = (bool)token["ForceUpgrade"];
-                    }
-                    else if (token.Type == JTokenType.String)
-                    {
-                        version = (string)token;
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                App.GlobalLog(ex, NewRelicConstant.HOME_PAGEMODEL + NewRelicConstant.DOT + nameof(GetAppVersion));
-            }
-            if (String.IsNullOrWhiteSpace(version))
-                version = VersionTracking.CurrentVersion;
-            AppVersionFromApi = version;
-            return version;
-        }
-
-        /// <summary>
         /// Returns null when storage read permission is already granted, is granted on request, or
         /// the check throws. It returns the localized explanation only when the request is refused.
         /// </summary>

@@ -488,7 +488,7 @@ public class MessageDetailsAndReplyViewModel: BasePageModel
             {
                 if (!await IsInternetAvailableAsync())
                     return;
-                string url = PublicEndpoint.MessengerEndpointPublic.MESSENGER_MESSAGE_DETAILS + PublicAttribute.QUESTION_MARK + PublicAttribute.NOTIFICATION_ID +
+                string url = PublicApiCall.PublicEndpoint.MessengerEndpointPublic.MESSENGER_MESSAGE_DETAILS + PublicAttribute.QUESTION_MARK + PublicAttribute.NOTIFICATION_ID +
                     SelectedMessage.NotificationId + PublicAttribute.AMPERSAND + PublicAttribute.USER_ID + App.CurrentUser.UserGuid + PublicAttribute.AMPERSAND +
                     PublicAttribute.IS_GROUP + SelectedMessage.IsGroupMessage + PublicAttribute.AMPERSAND + PublicAttribute.RECIPIENT_ID + SelectedMessage.SenderID;
 

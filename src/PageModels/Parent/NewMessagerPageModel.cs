@@ -1253,7 +1253,7 @@ namespace RalriVio.PageModels.Parent
             ShowLoading();
 
             string MessagesId = string.Empty;
-            string requestMessage = PublicEndpoint.MessengerEndpointPublic.MESSENGER_UPDATE_MARK_AS_READ_UN_READ;
+            string requestMessage = PublicApiCall.PublicEndpoint.MessengerEndpointPublic.MESSENGER_UPDATE_MARK_AS_READ_UN_READ;
             Messages.ToList().Where(o => o.HasSelected).ToList().ForEach(x =>
             {
                 // Builds a comma-separated ID list with a trailing comma. For example, selected
@@ -1315,7 +1315,7 @@ namespace RalriVio.PageModels.Parent
             }
 
             string MessagesId = string.Empty;
-            string requestMessage = PublicEndpoint.MessengerEndpointPublic.MESSENGER_UPDATE_MARK_AS_READ_UN_READ;
+            string requestMessage = PublicApiCall.PublicEndpoint.MessengerEndpointPublic.MESSENGER_UPDATE_MARK_AS_READ_UN_READ;
             // A single ID, so no trailing comma to trim, unlike the bulk path.
             MessagesId += userMessage.NotificationId.ToString();
 
@@ -1595,7 +1595,7 @@ namespace RalriVio.PageModels.Parent
                 SelectedMessageTypeImage = "announcement_gray.png";
 
                 CountText = Count.TotalUnreadAlerts == 0 ? string.Empty : CommonHelper.ConvertToString(Count.TotalUnreadAlerts);
-                SelectedMessageType = (int)MessageType.Announcements;
+                SelectedMessageType = (int)MessageType.AllAnnouncements;
                 // The announcements filter also makes GetMessagesList mark each returned item
                 // IsAnnounced.
                 SelectedMessageFilterType = MessageFilterType.Announcements;
@@ -1807,7 +1807,7 @@ namespace RalriVio.PageModels.Parent
 
                 CountText = string.Empty;
 
-                SelectedMessageType = (int)MessageType.Announcements;
+                SelectedMessageType = (int)MessageType.AllAnnouncements;
                 SelectedMessageFilterType = MessageFilterType.Announcements;
                 RestColor();
 
@@ -1941,7 +1941,7 @@ namespace RalriVio.PageModels.Parent
 
                 CountText = string.Empty;
 
-                SelectedMessageType = (int)MessageType.Announcements;
+                SelectedMessageType = (int)MessageType.AllAnnouncements;
                 SelectedMessageFilterType = MessageFilterType.Announcements;
                 RestColor();
 
@@ -2680,7 +2680,7 @@ namespace RalriVio.PageModels.Parent
                 var item = obj as UserMessage;
                 cancellationTokenSource.Cancel();
 
-                var message = await RestService.GetDynamic($"messenger/UpdateMessageThread?NotificationId={item.NotificationId}&UserGuid={App.CurrentUser.UserGuid}&RecipientGuid={item.SenderID}&MessageThreadOptions={CommonHelper.ConvertToString((int)MessageOptions.Starred)}", false);
+                var message = await RestService.GetDynamic($"messenger/UpdateMessageThread?NotificationId={item.NotificationId}&UserGuid={App.CurrentUser.UserGuid}&RecipientGuid={item.SenderID}&MessageThreadOptions={CommonHelper.ConvertToString((int)MessageThreadOptions.Star)}", false);
 
                 if (message != null && message)
                 {
@@ -2730,7 +2730,7 @@ namespace RalriVio.PageModels.Parent
                 var item = obj as UserMessage;
                 cancellationTokenSource.Cancel();
 
-                var message = await RestService.GetDynamic($"messenger/UpdateMessageThread?NotificationId={item.NotificationId}&UserGuid={App.CurrentUser.UserGuid}&RecipientGuid={item.SenderID}&MessageThreadOptions={CommonHelper.ConvertToString((int)MessageOptions.Archived)}", false);
+                var message = await RestService.GetDynamic($"messenger/UpdateMessageThread?NotificationId={item.NotificationId}&UserGuid={App.CurrentUser.UserGuid}&RecipientGuid={item.SenderID}&MessageThreadOptions={CommonHelper.ConvertToString((int)MessageThreadOptions.Archive)}", false);
 
                 if (message != null && message)
                 {
@@ -2939,7 +2939,7 @@ namespace RalriVio.PageModels.Parent
                     return;
                 }
 
-                var resData = await RestService.Get($"{PublicEndpoint.MessengerEndpointPublic.MESSENGER_MESSAGE_COUNTS}{PublicAttribute.QUESTION_MARK}{PublicAttribute.USER_ID}{App.CurrentUser.UserGuid}");
+                var resData = await RestService.Get($"{PublicApiCall.PublicEndpoint.MessengerEndpointPublic.MESSENGER_MESSAGE_COUNTS}{PublicAttribute.QUESTION_MARK}{PublicAttribute.USER_ID}{App.CurrentUser.UserGuid}");
 
                 if (resData != null)
                 {

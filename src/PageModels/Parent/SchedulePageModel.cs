@@ -9,7 +9,6 @@ using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.Models.APIModel;
 using RalriVio.PublicApiCall;
-using RalriVio.Views.Parent;
 using Acr.UserDialogs;
 using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Controls;

@@ -12,10 +12,7 @@ using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
 using RalriVio.PublicApiCall;
-using RalriVio.Resx;
-using RalriVio.ViewModels.Enums;
 using RalriVio.Views;
-using RalriVio.Views.Parent;
 
 namespace RalriVio.PageModels.Parent
 {

@@ -7,9 +7,6 @@ using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
 using RalriVio.PublicApiCall;
-using RalriVio.Resx;
-using RalriVio.ViewModels.Enums;
-using RalriVio.Views.Parent;
 
 namespace RalriVio.PageModels.Parent
 {

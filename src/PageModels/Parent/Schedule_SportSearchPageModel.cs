@@ -8,9 +8,6 @@ using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.PageModels.Shared;
 using RalriVio.PublicApiCall;
-using RalriVio.Resx;
-using RalriVio.ViewModels.Enums;
-using RalriVio.Views.Parent;
 
 namespace RalriVio.PageModels.Parent
 {

@@ -9,9 +9,7 @@ using RalriVio.Helpers;
 using RalriVio.LanguageResource;
 using RalriVio.Models.APIModel;
 using RalriVio.PageModels.Shared;
-using RalriVio.Popups;
 using RalriVio.PublicApiCall;
-using RalriVio.Views.Parent;
 
 namespace RalriVio.PageModels.Parent
 {

@@ -8,7 +8,6 @@ using RalriVio.LanguageResource;
 using RalriVio.Models;
 using RalriVio.PageModels.Shared;
 using RalriVio.PublicApiCall;
-using RalriVio.Views.Parent;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Storage;
 using System.Linq;

@@ -8,6 +8,7 @@ using NewRelic.MAUI.Plugin;
 using RalriVio.LanguageResource;
 using Microsoft.AppCenter.Crashes;
 using RalriVio.Models;
+using RalriVio.Models.APIModel;
 using RalriVio.PageModels.Coach;
 using RalriVio.PageModels.Shared;
 using RalriVio.PublicApiCall;
@@ -262,9 +263,7 @@ namespace RalriVio.PageModels.Parent
                     }
                     catch (Exception ex)
                     {
-                        // The result is discarded so that a logging call can never stop the
-                        // command.
-                        _ = App.GlobalLog(ex, NewRelicConstant.SETTING_PAGEMODEL_PARENT + NewRelicConstant.DOT + NewRelicConstant.DELETE_ACCOUNT_CMD);
+                        App.GlobalLog(ex, NewRelicConstant.SETTING_PAGEMODEL_PARENT + NewRelicConstant.DOT + NewRelicConstant.DELETE_ACCOUNT_CMD);
                     }
                     
                 }));
@@ -381,7 +380,7 @@ namespace RalriVio.PageModels.Parent
             }catch(Exception ex)
             {
                 Crashes.TrackError(ex);
-                _ = App.GlobalLog(ex, NewRelicConstant.SETTING_PAGEMODEL_PARENT + NewRelicConstant.DOT + NewRelicConstant.GET_NOTIFICATION_LIST);
+                App.GlobalLog(ex, NewRelicConstant.SETTING_PAGEMODEL_PARENT + NewRelicConstant.DOT + NewRelicConstant.GET_NOTIFICATION_LIST);
             }
             // Reached after success, after a null result or after a caught exception, but not
             // after the offline early return. Only the Parent user type sees the e-mail option.
@@ -531,7 +530,7 @@ namespace RalriVio.PageModels.Parent
                         // Any exception, including one from the navigation, shows the
                         // schedule-load error and is logged.
                         AlertAsync(AppResources.ErrorWhileLoadingTeamSchedule);
-                        _ = App.GlobalLog(ex, NewRelicConstant.SETTING_PAGEMODEL_PARENT + NewRelicConstant.DOT + NewRelicConstant.FAVORITE_SCHEDULE_SELECTED_COMMAND);
+                        App.GlobalLog(ex, NewRelicConstant.SETTING_PAGEMODEL_PARENT + NewRelicConstant.DOT + NewRelicConstant.FAVORITE_SCHEDULE_SELECTED_COMMAND);
                     }
                 }));
             }
@@ -561,7 +560,7 @@ namespace RalriVio.PageModels.Parent
             catch (Exception ex)
             {
                 HideLoading();
-                _ = App.GlobalLog(ex, NewRelicConstant.SETTING_PAGEMODEL_PARENT + NewRelicConstant.DOT + NewRelicConstant.GET_FAVORITE_SCHEDULES);
+                App.GlobalLog(ex, NewRelicConstant.SETTING_PAGEMODEL_PARENT + NewRelicConstant.DOT + NewRelicConstant.GET_FAVORITE_SCHEDULES);
                 AlertAsync(AppResources.ErrorWhileLoadingYourFavoriteSchedules);
             }
         }

@@ -149,9 +149,9 @@ namespace RalriVio.PageModels.Parent
                                         MainThread.InvokeOnMainThreadAsync(() =>
                                         {
                                             App.CurrentUser.UserName = NewEmail;
-                                            CurrentUserName = NewEmail;
                                             App.Settings.SetCurrentUserName(NewEmail);
-                                            Microsoft.Maui.Controls.MessagingCenter.Instance.Send<object, string>(this, "EVENT_ON_UPDATE_EMAIL", NewEmail);
+                                            onPropChange(nameof(CurrentUserName));
+                                            CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Send<string, string>(NewEmail, "EVENT_ON_UPDATE_EMAIL");
                                         });
                                     }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
+using Newtonsoft.Json.Linq;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using RalriVio.CoachApiCall.CoachEndpoints;
@@ -395,11 +396,23 @@ namespace RalriVio.PageModels.Shared
         }
 
         /// <summary>
-        /// Ends the session: the stored token and its time are cleared (the start then shows the
-        /// entry page), the chat hub is left and the entry page is shown.
+        /// Ends the session: the device token is removed on the server, the stored token and its
+        /// time are cleared (the start then shows the entry page), the chat hub is left and the
+        /// entry page is shown.
         /// </summary>
         private async void LogOut()
         {
+            // The device token is removed on the server first, while the session still signs the
+            // request.
+            if (App.CurrentAppMode == AppMode.Parent)
+            {
+                await App.ParentUpdateDeviceToken(true);
+            }
+            else
+            {
+                var deviceToken = App.Settings.GetDeviceToken(true);
+                await App.UpdateToken(deviceToken, deviceToken, false, updatingToken: true);
+            }
             App.Settings.SetAccessToken(string.Empty);
             App.Settings.SetLastAccessTokenTimestamp(new DateTime(1900, 1, 1));
             if (App.SignalR != null)
@@ -417,6 +430,83 @@ namespace RalriVio.PageModels.Shared
             }
         }
 
+        /// <summary>
+        /// The side menu's options for the coach app's mode, read again after the mode changes.
+        /// </summary>
+        public void InitHamburgerMenu()
+        {
+            ShowPT = !IsFineArts;
+            ShowPTFineArts = IsFineArts;
+            OnPropertyChanged(nameof(IsFineArts));
+        }
+
+        /// <summary>
+        /// The bottom bar's icons, shown again after the mode changes.
+        /// </summary>
+        public void UpdateImageIcons()
+        {
+            OnPropertyChanged(nameof(HomeImg));
+            OnPropertyChanged(nameof(Spot1Img));
+            OnPropertyChanged(nameof(Spot2Img));
+            OnPropertyChanged(nameof(Spot3Img));
+            OnPropertyChanged(nameof(Spot4Img));
+        }
+
+        private int newAlertCount;
+        /// <summary>
+        /// The unread count on the side menu; the badge shows while it is above zero.
+        /// </summary>
+        public int NewAlertCount
+        {
+            get => newAlertCount;
+            set
+            {
+                SetProperty(ref newAlertCount, value);
+                OnPropertyChanged(nameof(NewAlertCountVisible));
+            }
+        }
+
+        public bool NewAlertCountVisible => NewAlertCount > 0;
+
+        /// <summary>
+        /// Reads the signed-in user's unread count from the server: a parent's from the parent
+        /// API, anybody else's from the coach API.
+        /// </summary>
+        public async Task GetNotifCount()
+        {
+            try
+            {
+                object result = App.CurrentAppMode == AppMode.Parent
+                    ? await AccountApiCallPublic.Get().GetNewNotificationsCountByUserGuid()
+                    : await NotificationApiCallCoach.Get().GetNewNotificationsCountByUserGuid(string.Empty);
+                NewAlertCount = CommonHelper.ConvertToInteger(CommonHelper.ConvertToString(result));
+            }
+            catch (Exception ex)
+            {
+                App.GlobalLog(ex, nameof(BasePageModel) + "." + nameof(GetNotifCount));
+            }
+        }
+
+        /// <summary>
+        /// Sets the status of the parent's notices on the server (1 read).
+        /// </summary>
+        public async Task UpdateMessageStatus(System.Collections.Generic.List<Models.UpdateStatusInfo> list)
+        {
+            await AccountApiCallPublic.Get().UpdateNotificationStatus(list);
+        }
+
+        /// <summary>
+        /// Marks one notice of the parent's inbox (version one) read, and counts the unread again.
+        /// </summary>
+        public async Task UpdatePublicAccountMessengerVersionOneMessageRead(string notificationId)
+        {
+            await UpdateMessageStatus(new System.Collections.Generic.List<Models.UpdateStatusInfo>
+            {
+                new Models.UpdateStatusInfo { ParentID = App.CurrentUser.UserGuid, Status = 1, NotifID = CommonHelper.ConvertToInteger(notificationId) }
+            });
+            await GetNotifCount();
+        }
+
         #endregion Side menu and bottom bar
 
         #region Appearing
@@ -424,7 +514,7 @@ namespace RalriVio.PageModels.Shared
         /// <summary>
         /// Called each time the page appears, with the values it was opened with.
         /// </summary>
-        public virtual void OnAppearing(object[] args)
+        public virtual void OnAppearing(params object[] args)
         {
         }
 
@@ -543,9 +633,12 @@ namespace RalriVio.PageModels.Shared
             UserDialogs.Instance.Alert(message);
         }
 
-        public void SimpleAlert(string message)
+        /// <summary>
+        /// Shows the message; awaiting it waits until the user has closed it.
+        /// </summary>
+        public Task SimpleAlert(string message)
         {
-            UserDialogs.Instance.Alert(message);
+            return UserDialogs.Instance.AlertAsync(message);
         }
 
         /// <summary>
@@ -589,6 +682,22 @@ namespace RalriVio.PageModels.Shared
         #endregion Dialogs and loading
 
         #region Connection and version
+
+        /// <summary>
+        /// Loads the injury reference data into App.InjuryRefDetailsPro (pro) or
+        /// App.InjuryRefDetails (basic), for the given district when one is named.
+        /// </summary>
+        public async Task CallProOrBasicInjuryRefDetails(bool isProVersion, Guid? districtId = null)
+        {
+            if (isProVersion)
+            {
+                await App.GetInjuryRefDetailsPro(districtId);
+            }
+            else
+            {
+                await App.GetInjuryRefDetails(districtId);
+            }
+        }
 
         /// <summary>
         /// True when the device has internet access; otherwise tells the user and gives false.
@@ -639,6 +748,43 @@ namespace RalriVio.PageModels.Shared
             {
                 App.GlobalLog(ex, NewRelicConstant.BASE_PAGE_MODEL + NewRelicConstant.DOT + NewRelicConstant.GET_MESSENGER_VERSION);
             }
+        }
+
+        /// <summary>
+        /// Reads the latest published version of the app from the API (the store's version for
+        /// this platform), keeps it in BasePageModel.AppVersionFromApi and returns it; a ForceUpgrade
+        /// flag in the answer sets App.LorvaRelAppForceUpgrade. When the API gives no version the
+        /// running version is returned, so no update notice is shown for it.
+        /// </summary>
+        public async Task<string> GetAppVersion(bool isParent = true)
+        {
+            string version = null;
+            try
+            {
+                string result = await RestService.Get(Constants.getAPPVersionUrl());
+                if (!String.IsNullOrWhiteSpace(result))
+                {
+                    JToken token = JToken.Parse(result);
+                    if (token.Type == JTokenType.Object)
+                    {
+                        version = (string)(App.isIOS ? token["IOSVersion"] : token["AndroidVersion"]) ?? (string)token["Version"];
+                        if (token["ForceUpgrade"] != null)
+                            App.LorvaRelAppForceUpgrade = (bool)token["ForceUpgrade"];
+                    }
+                    else if (token.Type == JTokenType.String)
+                    {
+                        version = (string)token;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                App.GlobalLog(ex, nameof(BasePageModel) + "." + nameof(GetAppVersion));
+            }
+            if (String.IsNullOrWhiteSpace(version))
+                version = VersionTracking.CurrentVersion;
+            AppVersionFromApi = version;
+            return version;
         }
 
         #endregion Connection and version

@@ -38,7 +38,7 @@ public class LoginPageModel : BasePageModel, IDisposable
     {
         App.isPageAppeared = true;
         _accountType = loginType;
-        ShowExternalBtns = _accountType != LorvaRelUserType.Coach;
+        ShowExternalBtns = _accountType != LorvaRelUserType.Coach && _accountType != LorvaRelUserType.HealthProvider;
         LoginEnabled = true;
         LocalUser = new LorvaRelUserMini();
         AppVersion = App.AppVersion;
@@ -256,8 +256,8 @@ public class LoginPageModel : BasePageModel, IDisposable
             if (ValidateFields())
             {
                 LoginGlobalMessage loginMessage = null;
-                //if login screen is for school(lorvarel mobile coach)
-                if (_accountType == LorvaRelUserType.Coach)
+                //if login screen is for school(lorvarel mobile coach) or for a health user
+                if (_accountType == LorvaRelUserType.Coach || _accountType == LorvaRelUserType.HealthProvider)
                 {
                     loginMessage = await AuthApiCallCoach.Get().GetSchoolLoginGlobalMessage();
                 }
@@ -303,7 +303,7 @@ public class LoginPageModel : BasePageModel, IDisposable
                     return;
                 }
                 ShowLoading();
-                if (_accountType == LorvaRelUserType.Coach)
+                if (_accountType == LorvaRelUserType.Coach || _accountType == LorvaRelUserType.HealthProvider)
                 {
                     var loginResponse = await AuthApiCallCoach.Get().ValidateUser(CommonHelper.ConvertToTrimString(LocalUser.UserName), CommonHelper.ConvertToTrimString(LocalUser.Password));
                     if (loginResponse != null)
@@ -340,9 +340,11 @@ public class LoginPageModel : BasePageModel, IDisposable
 
                                 App.Settings.SetAllowHealthMessenger(LocalUser.AllowHealthMessenger);
 
-                                App.Settings.SetCurrentUserType(LorvaRelUserType.Coach);
-                                App.Settings.SetAppMode(AppMode.Coach);
-                                App.CurrentAppMode = AppMode.Coach;
+                                // A health login keeps the app in health mode.
+                                var appMode = App.CurrentAppMode == AppMode.Health ? AppMode.Health : AppMode.Coach;
+                                App.Settings.SetCurrentUserType(appMode == AppMode.Health ? LorvaRelUserType.HealthProvider : LorvaRelUserType.Coach);
+                                App.Settings.SetAppMode(appMode);
+                                App.CurrentAppMode = appMode;
                                 App.CoachAppMode = App.Settings.GetCoachAppMode();
 
                                 ErrorMessage = string.Empty;
@@ -351,7 +353,16 @@ public class LoginPageModel : BasePageModel, IDisposable
 
                                 await App.GetAttendanceTrackerPermissions();
                                 HideLoading();
-                                App.SwitchCoachMainPage(CoachPageType.Home, new object[] { false });
+                                if (appMode == AppMode.Health)
+                                {
+                                    // The health messages need the chat hub.
+                                    await ConnectionHandler.Instance.ConnectAsync();
+                                    App.SwitchHealthMainPage(CoachPageType.HealthMsg);
+                                }
+                                else
+                                {
+                                    App.SwitchCoachMainPage(CoachPageType.Home, new object[] { false });
+                                }
                                 App.UpdateDeviceAndVoIPToken();
                                 LoginEnabled = true;
                             });

@@ -30,11 +30,6 @@ public partial class SelectProvidersPage : ContentPage
     }
 
 
-    #region Declaration
-
-    AppHttpService service = new AppHttpService();
-
-    #endregion Declaration
     #region Templates
 
 

@@ -1,8 +1,6 @@
-using RalriVio.ViewModels.Coach;
 using Mopups.Pages;
 using CommunityToolkit.Maui.Views;
 using RalriVio.Controls;
-using RalriVio.Extensions;
 
 namespace RalriVio.Pages.Coach
 {

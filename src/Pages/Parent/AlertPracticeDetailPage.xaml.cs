@@ -1,6 +1,5 @@
 using RalriVio.PageModels.Coach;
 using RalriVio.PageModels.Parent;
-using RalriVio.Services;
 
 namespace RalriVio.Pages.Parent;
 

@@ -33,7 +33,7 @@ namespace RalriVio.Pages.Parent
             cardLayout.Setters.Add(new Setter { Property = Microsoft.Maui.Controls.Compatibility.Layout.PaddingProperty, Value = new Thickness(0, 0, 0, 0) });
             cardLayout.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(0, 0, 0, 0) });
             cardLayout.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.FromArgb("#F4F4F4") });
-            cardLayout.Setters.Add(new Setter { Property = Frame.BorderColorProperty, Value = separatorColor });
+            cardLayout.Setters.Add(new Setter { Property = Microsoft.Maui.Controls.Frame.BorderColorProperty, Value = separatorColor });
 
             var listStyle = new Style(typeof(CustomListView));
             listStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.FillAndExpand });
@@ -250,6 +250,76 @@ namespace RalriVio.Pages.Parent
             if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value))
                 return value;
             return null;
+        }
+
+        /// <summary>
+        /// One school row: the school's name over its address, on the row's alternating colour.
+        /// </summary>
+        private object LoadSchoolItemTemplate()
+        {
+            var grid = new Grid
+            {
+                Padding = new Thickness(10, 5),
+                RowSpacing = 0
+            };
+            grid.SetBinding(VisualElement.BackgroundColorProperty, "BGColor");
+            grid.RowDefinitions.Add(new RowDefinition(GridLength.Star));
+            grid.RowDefinitions.Add(new RowDefinition(GridLength.Star));
+
+            var name = new Label
+            {
+                FontSize = 14,
+                VerticalTextAlignment = TextAlignment.Center
+            };
+            name.SetBinding(Label.TextProperty, "SchoolName");
+            grid.Children.Add(name);
+
+            var address = new Label
+            {
+                FontSize = 12,
+                TextColor = Color.FromArgb("#8E8E93"),
+                VerticalTextAlignment = TextAlignment.Center
+            };
+            Grid.SetRow(address, 1);
+            address.SetBinding(Label.TextProperty, "Address");
+            grid.Children.Add(address);
+
+            return new ViewCell { View = grid };
+        }
+
+        /// <summary>
+        /// One favourite schedule row: the school over its "Sport (Gender) - Level - Team" line.
+        /// </summary>
+        private object LoadFavoriteScheduleItemTemplate()
+        {
+            var grid = new Grid
+            {
+                Padding = new Thickness(10, 5),
+                RowSpacing = 0,
+                BackgroundColor = Colors.White
+            };
+            grid.RowDefinitions.Add(new RowDefinition(GridLength.Star));
+            grid.RowDefinitions.Add(new RowDefinition(GridLength.Star));
+
+            var school = new Label
+            {
+                FontSize = 14,
+                VerticalTextAlignment = TextAlignment.Center
+            };
+            school.SetBinding(Label.TextProperty, "School");
+            grid.Children.Add(school);
+
+            var team = new Label
+            {
+                FontSize = 12,
+                TextColor = Color.FromArgb("#8E8E93"),
+                VerticalTextAlignment = TextAlignment.Center
+            };
+            Grid.SetRow(team, 1);
+            team.SetBinding(Label.TextProperty, "SportLevelTeam");
+            grid.Children.Add(team);
+
+            return new ViewCell { View = grid };
         }
 
         private static object Translate(string key)

@@ -10,6 +10,21 @@ namespace RalriVio.Pages.Parent
 {
     public partial class SettingPage : ContentPage
     {
+        private SettingPage Root;
+        private Grid MainGrid;
+        private CustomScrollView ParentList;
+        private CustomScrollView FanList;
+        private Image downArrawSection;
+        private StackLayout LaguageList;
+
+        /// <summary>
+        /// The page builds its views in code (InitializeComponent below); it has no XAML.
+        /// </summary>
+        public SettingPage()
+        {
+            InitializeComponent();
+        }
+
         [System.CodeDom.Compiler.GeneratedCode("Microsoft.Maui.Controls.SourceGen", "1.0.0.0")]
         [global::System.Diagnostics.CodeAnalysis.MemberNotNull("Root")]
         [global::System.Diagnostics.CodeAnalysis.MemberNotNull("MainGrid")]
@@ -33,7 +48,7 @@ namespace RalriVio.Pages.Parent
                     new Setter { Property = Microsoft.Maui.Controls.Compatibility.Layout.PaddingProperty, Value = new Thickness(0, 0, 0, 0) },
                     new Setter { Property = View.MarginProperty, Value = new Thickness(0, 0, 0, 0) },
                     new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.FromArgb("#F4F4F4") },
-                    new Setter { Property = Frame.BorderColorProperty, Value = Color.FromArgb("#CCCCCC") }
+                    new Setter { Property = Microsoft.Maui.Controls.Frame.BorderColorProperty, Value = Color.FromArgb("#CCCCCC") }
                 }
             };
             var boxStyle = new Style(typeof(CustomListView))
@@ -457,6 +472,90 @@ namespace RalriVio.Pages.Parent
         private static object Translate(string key)
         {
             return ((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+        }
+
+        /// <summary>
+        /// A row of the notification preferences (a NotifSetting): the student and the team; a tap
+        /// opens its detail page through the page model's SelectedNotification.
+        /// </summary>
+        private sealed class NotificationItemTemplate
+        {
+            public SettingPage root;
+            public object[] parentValues;
+
+            public object LoadDataTemplate()
+            {
+                var rowTap = new TapGestureRecognizer();
+                rowTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.SelectedNotification", source: root));
+                rowTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+
+                var studentLabel = new Label { FontAttributes = FontAttributes.Bold, Margin = new Thickness(10, 5, 10, 0) };
+                studentLabel.SetBinding(Label.TextProperty, "StudentName");
+                var teamLabel = new Label { FontSize = 12, Margin = new Thickness(10, 0, 10, 5) };
+                teamLabel.SetBinding(Label.TextProperty, "TeamName");
+
+                var row = new StackLayout { Spacing = 0, HeightRequest = 60 };
+                row.Children.Add(studentLabel);
+                row.Children.Add(teamLabel);
+                row.GestureRecognizers.Add(rowTap);
+                return row;
+            }
+        }
+
+        /// <summary>
+        /// A row of the fan's favourite schedules (a FavoriteScheduleCell); a tap opens its detail
+        /// page through the page model's FavoriteScheduleSelectedCommand.
+        /// </summary>
+        private sealed class FavoriteScheduleItemTemplate
+        {
+            public SettingPage root;
+            public object[] parentValues;
+
+            public object LoadDataTemplate()
+            {
+                var rowTap = new TapGestureRecognizer();
+                rowTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.FavoriteScheduleSelectedCommand", source: root));
+                rowTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+
+                var schoolLabel = new Label { FontAttributes = FontAttributes.Bold, Margin = new Thickness(10, 10, 10, 0) };
+                schoolLabel.SetBinding(Label.TextProperty, "School");
+                var teamLabel = new Label { Margin = new Thickness(10, 0, 10, 10) };
+                teamLabel.SetBinding(Label.TextProperty, "SportLevelTeam");
+
+                var row = new StackLayout { Spacing = 0 };
+                row.Children.Add(schoolLabel);
+                row.Children.Add(teamLabel);
+                row.GestureRecognizers.Add(rowTap);
+                return new ViewCell { View = row };
+            }
+        }
+
+        /// <summary>
+        /// A row of the language list (a LanguageModel): flag and name; a tap goes to the page
+        /// model's LVTapCommand.
+        /// </summary>
+        private sealed class LanguageItemTemplate
+        {
+            public SettingPage root;
+            public object[] parentValues;
+
+            public object LoadDataTemplate()
+            {
+                var rowTap = new TapGestureRecognizer();
+                rowTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.LVTapCommand", source: root));
+                rowTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+
+                var icon = new Image { HeightRequest = 25, WidthRequest = 25 };
+                icon.SetBinding(Image.SourceProperty, "LanguageIcon");
+                var languageLabel = new Label { VerticalTextAlignment = TextAlignment.Center };
+                languageLabel.SetBinding(Label.TextProperty, "Language");
+
+                var row = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 5, HeightRequest = 30 };
+                row.Children.Add(icon);
+                row.Children.Add(languageLabel);
+                row.GestureRecognizers.Add(rowTap);
+                return row;
+            }
         }
     }
 }

@@ -36,6 +36,7 @@ public partial class WebViewPage : ContentPage
         DistrictGUID = districtGUID;
         webView.Source = new UrlWebViewSource { Url = url };
         webView.Navigating += WebView_Navigating;
+        webView.Navigated += WebView_Navigated;
     }
     #region Common Methods
     #region NavigatingCommand and NavigatedCommand
@@ -66,7 +67,6 @@ public partial class WebViewPage : ContentPage
         {
             _previousUrl = _currentUrl;
         }
-        webView.Navigated += WebView_Navigated;
         _currentUrl = e?.Url ?? string.Empty;
     }
     #endregion
@@ -149,7 +149,7 @@ public partial class WebViewPage : ContentPage
         string fileExtension = Path.GetExtension(filePath)?.ToLowerInvariant();
         string newFileName = Constants.GetMimeType(fileExtension);
         UserDialogs.Instance.HideLoading();
-        _ = App.OpenFile.Open(filePath, string.Empty, false);
+        App.OpenFile.Open(filePath, string.Empty, false);
     }
     private static string GetExtensionFromUrl(string url)
     {
@@ -228,7 +228,7 @@ public partial class WebViewPage : ContentPage
             var status = await Permissions.RequestAsync<Permissions.StorageWrite>();
             if (status != PermissionStatus.Granted)
             {
-                await Application.Current.MainPage.DisplayAlert(LanguageResource.AppResources.PermissionDenied, LanguageResource.AppResources.CannotAccessDownloadsFolder, LanguageResource.AppResources.Ok);
+                await Microsoft.Maui.Controls.Application.Current.MainPage.DisplayAlert(LanguageResource.AppResources.PermissionDenied, LanguageResource.AppResources.CannotAccessDownloadsFolder, LanguageResource.AppResources.Ok);
                 return;
             }
 

@@ -33,7 +33,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.ApplicationModel;
 using RalriVio.CoachApiCall.CoachEndpoints;
 using static Microsoft.Maui.ApplicationModel.Permissions;
-using Injury = RalriVio.Models.CoachEMRModels.Injury;
 using Microsoft.Maui.Controls.Shapes;
 using System.Threading.Channels;
 using Microsoft.Extensions.Primitives;
@@ -363,10 +362,10 @@ namespace RalriVio.PageModels.Emr.Injury
                     // This subscribes before pushing so an update raised by the edit page
                     // refreshes the guardian notes. The handler unsubscribes itself, so each
                     // subscription refreshes once.
-                    MessagingCenter.Instance.Subscribe<object>(this, "EVENT_ON_INJURY_UPDATE",
-                        async (obj) => {
+                    WeakReferenceMessenger.Default.Register<object, string>(this, "EVENT_ON_INJURY_UPDATE",
+                        async (r, obj) => {
                             await GetGuardianDetails(_injuryInfo.InjuryID);
-                            MessagingCenter.Instance.Unsubscribe<object>(this, "EVENT_ON_INJURY_UPDATE");
+                            WeakReferenceMessenger.Default.Unregister<object, string>(this, "EVENT_ON_INJURY_UPDATE");
                         });
                     await App.PushPage(page);
                 }
@@ -550,7 +549,7 @@ namespace RalriVio.PageModels.Emr.Injury
             InjuryTime = _injuryInfo.InjuryDateOffset.GetValueOrDefault().LocalDateTime.ToShortTimeString();
 
             // One permission check controls editing of both injuries and treatments.
-            CanEditInjuries = CanEditTreatment = Constants.CheckIfUserCanEdit(App.UserType, (int)UserFeautres.editinjuries);
+            CanEditInjuries = CanEditTreatment = Constants.CheckIfUserCanEdit(App.UserType, (int)PageType.Injury_PageType);
             // This is reset to false and then set back to true further down, so the injury details
             // section always starts expanded with its arrow at 90.
             ShowInjuryDetails = false;
@@ -1138,12 +1137,9 @@ namespace RalriVio.PageModels.Emr.Injury
                     List<InjuryTreatmentModel> allTreatments = JsonConvert.DeserializeObject<List<InjuryTreatmentModel>>(CommonHelper.ConvertToString(resultTask));
                     foreach (var item in allTreatments)
                     {
-                        // The flag is true for every user type except coach, athletic director,
-                        // school administrator and the app's consultant type.
-                        item.CoachNotesOnly = !((App.UserType == (int)SysUserType.COACH)
-                            || (App.UserType == (int)SysUserType.ATHLETIC_DIRECTOR)
-                            || (App.UserType == (int)SysUserType.SCHOOL_ADMINISTRATOR)
-                            || (App.UserType == App.ConsultantUserType));
+                        // The flag is true for every user type except athletic director (16),
+                        // administrator (17), athletic trainer (20) and assistant athletic trainer.
+                        item.CoachNotesOnly = (App.UserType != 16 && App.UserType != 17 && App.UserType != 20 && App.UserType != (int)VisitorType.AssistantAthleticTrainer);
                     }
                     List<InjuryTreatmentModel> lstUserTreatments = new List<InjuryTreatmentModel>();
                     // The service is called with this injury's id, yet rows are filtered by
@@ -1207,7 +1203,7 @@ namespace RalriVio.PageModels.Emr.Injury
                     if (nsp != null)
                     {
                         var ctx = (nsp.BindingContext as NewStudentOverviewPageModel).SelectedView;
-                        if (ctx.GetType().Name.AreStringsEqual(nameof(EMRNewInjuryOverviewPage)))
+                        if (ctx.GetType().Name.AreStringsEqual(Constants.EMRNewInjuryOverviewPage))
                         {
                             TreatmentsHistoryHeight = 45;
                             double historyCellHeight = 0;
@@ -1499,7 +1495,7 @@ namespace RalriVio.PageModels.Emr.Injury
         }
         catch (Exception ex)
         {
-            App.GlobalLog(ex, NewRelicConstant.EMR_NEW_INJURY_OVERVIEW_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.SAVE_MEDICAL_NOTES);
+            App.GlobalLog(ex, NewRelicConstant.EMR_NEW_INJURY_OVERVIEW_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.SAVE_NEW_MEDICAL_NOTES);
             return false;
         }
     }
@@ -1555,7 +1551,7 @@ namespace RalriVio.PageModels.Emr.Injury
         {
             _coachNotesItemSource = value;
             onPropChange(nameof(CoachNotesItemSource));
-            onPropChange(nameof(CoachNoteHeight));
+            onPropChange(nameof(CoachNoteLVHeight));
         }
     }
 
@@ -1602,7 +1598,7 @@ namespace RalriVio.PageModels.Emr.Injury
             // A tap argument that is not a CoachNote becomes null, and the UserId read then throws
             // into the catch, so nothing opens.
             var coachNote = e as Models.CoachNote;
-            int[] userTypeAuthority = { (int)UserTypes.Coach, (int)UserTypes.AthleticsMedicalStaff, (int)UserTypes.PhysicalTherapist, (int)UserTypes.PhysicianAssistant, (int)UserTypes.StrengthCoach, (int)UserTypes.ClubManager, (int)UserTypes.SportTherapist };
+            int[] userTypeAuthority = { 20, 14587, 16, 8469, 14674, 14212, 14213 };
             // Editing is allowed for the note's author or when either the athletics or the FA user
             // type is in the permitted list; everyone else gets a notice instead of the editor.
             if (coachNote.UserId == App.CurrentUser.UserId || userTypeAuthority.Contains(App.CurrentUser.UserTypeIdAthletics) || userTypeAuthority.Contains(App.CurrentUser.UserTypeIdFA))
@@ -1700,7 +1696,7 @@ namespace RalriVio.PageModels.Emr.Injury
                 // that local path.
                 var fullPath = App.Utility.GetFilePathFromFolderPathAndFileName(_storePath, injuryFile.FileName);
                 var res = await AthleteApiCallCoach.Get().GetInjuryFile(injuryFile.InjuryFileId, CommonHelper.ConvertToString(_districtIdOfChat), fullPath);
-                if (res == true)
+                if (CommonHelper.ConvertToBool(res))
                 {
                     App.SelectedPDFURI = fullPath;
                     // Keeps the temp folder from being cleared while the downloaded file is open.
@@ -1761,7 +1757,7 @@ namespace RalriVio.PageModels.Emr.Injury
                         // instead of closing the injury.
                         if (App.CurrentAppMode == AppMode.Health)
                         {
-                            Page pg = (RalriVio.App.ViewFactory.CreatePage(AppMode.Coach, ".Health.UploadMedicalDocumentPageModel.cs", ".Health.UploadMedicalDocumentPage"));
+                            Page pg = (RalriVio.App.ViewFactory.CreatePage(AppMode.Coach, ".Health.UploadMedicalDocumentPageModel", ".Health.UploadMedicalDocumentPage"));
                             await Push(pg);
                         }
                         else
@@ -1772,7 +1768,7 @@ namespace RalriVio.PageModels.Emr.Injury
                                 // The chats are only closed after the server confirms the injury
                                 // is closed; on failure nothing on screen changes.
                                 var injuryRes = await AthleteApiCallCoach.Get().CloseInjury(_injuryInfo.InjuryID);
-                                if (injuryRes)
+                                if (CommonHelper.ConvertToBool(injuryRes))
                                 {
                                     // The navigation stack is read once and reused below to reach
                                     // the chat, student overview and chat history pages beneath
@@ -1849,7 +1845,7 @@ namespace RalriVio.PageModels.Emr.Injury
                                         var ppBctx = (prevPageOfChatHistory.BindingContext as NewChatHistoryPageModel);
                                         // Reloads the chat history so the chats closed above show
                                         // their new status.
-                                        ppBctx.GetChatHistory();
+                                        ppBctx.GetChatHistory(ppBctx.IsCheckedOpen, "");
                                     }
                                 }
                             }
@@ -1906,7 +1902,7 @@ namespace RalriVio.PageModels.Emr.Injury
                     MessageText = chatMessage.MessageText,
                     ChatMessageId = chatMessage.ChatMessageId,
                     MessageType = ChatMessageType.MedNote,
-                    CreatedByRecipientType = App.CurrentAppMode == Enums.UserMode.Player
+                    CreatedByRecipientType = App.CurrentAppMode != AppMode.Coach
                                             ? ChatRecipientType.Player : ChatRecipientType.Coach,
                 };
 

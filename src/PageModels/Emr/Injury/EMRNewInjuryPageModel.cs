@@ -26,6 +26,7 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui;
 using RalriVio.Pages.Emr.Injury;
 using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Messaging;
 using System.Threading.Tasks;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.Maui.Graphics;
@@ -36,13 +37,9 @@ using Microsoft.CSharp.RuntimeBinder;
 using RalriVio.PageModels.Coach;
 using RalriVio.Models.APIModel;
 using static System.Net.Mime.MediaTypeNames;
-using ConfigurationConstants = RalriVio.Helpers.Constants.CoachConstants.ConfigurationConstants;
-using InjuryConstants = RalriVio.Views.Emr.InjuryConstants;
-using TherapistConstants = RalriVio.Helpers.Constants.CoachConstants.Therapist;
 using CommunityToolkit.Maui.Core;
 using Microsoft.Maui.Controls.Shapes;
 using Mopups.Services;
-using RalriVio.Helpers.EMR.ClassModelHelpers;
 using System.Net.Http.Headers;
 using System.Web;
 using FFImageLoading.Maui;
@@ -110,9 +107,24 @@ public partial class EMRNewInjuryPageModel : BasePageModel
  /// We need to fill out all the details by that injury
  ///</summary>
  InjuryInfo _existingInjury;
+ /// <summary>
+ /// The id of the injury being edited; 0 while a new injury is not saved yet.
+ /// </summary>
+ public int InjuryId => _existingInjury?.InjuryID ?? 0;
 
  #region Initialize
  const int RowHeight = 30;
+ // The chat page's student info heights, shown and hidden, when an injury is attached to a chat.
+ const int StudentInfoStackMaxHeight = 430;
+ const int StudentInfoStackMinHeight = 50;
+ const int StudentInfoFrameMaxHeight = 420;
+ const int StudentInfoFrameMinHeight = 40;
+ const int StudentInfoGridHeight = 315;
+ string InjuryDateInString = string.Empty;
+ /// <summary>
+ /// Raised when a section opens or closes, so the page can re-measure.
+ /// </summary>
+ public event EventAction AddOrRemoveHeight;
 
  public EMRNewInjuryPageModel(AthleteMobile student, NewInjuryViewModelFlow flow, InjuryInfo existingInjury = null) : base(false)
  {
@@ -290,7 +302,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
  if (justLookAtMe != null)
  {
  // The parsed list replaces App.InjuryRefDetailsPro for the whole app, not just for this page.
- App.InjuryRefDetailsPro = Newtonsoft.Json.JsonConvert.DeserializeObject<IEnumerable<InjuryRefDetail>>(CommonHelper.ConvertToString(justLookAtMe));
+ App.InjuryRefDetailsPro = Newtonsoft.Json.JsonConvert.DeserializeObject<List<InjuryRefDetail>>(CommonHelper.ConvertToString(justLookAtMe));
 
  // A null or empty reference list leaves the page as it is. InitValue and InitGetMethods run only
  // when the list has entries, and InitValue always runs first.
@@ -982,6 +994,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
 
         #region AT & PHYS Illness
 
+        private bool _injuryDateUnknown;
         public bool InjuryDateUnknown
         {
             get { return this._injuryDateUnknown; }
@@ -1000,6 +1013,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             get { return !InjuryDateUnknown; }
         }
 
+        private DateTime _injuryDate;
         public DateTime InjuryDate
         {
             get { return this._injuryDate; }
@@ -1010,6 +1024,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _injuryTimeUnknown;
         public bool InjuryTimeUnknown
         {
             get { return this._injuryTimeUnknown; }
@@ -1028,6 +1043,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             get { return !InjuryTimeUnknown; }
         }
 
+        private TimeSpan _injuryTime;
         public TimeSpan InjuryTime
         {
             get { return this._injuryTime; }
@@ -1053,6 +1069,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _isConcussion;
         public bool IsConcussion
         {
             get { return this._isConcussion; }
@@ -1091,6 +1108,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             get { return this.IsConcussion == false ? AppResources.No : AppResources.Yes; }
         }
 
+        private GridLength _concussionFieldsRowHeight;
         public GridLength ConcussionFieldsRowHeight
         {
             get { return this._concussionFieldsRowHeight; }
@@ -1101,6 +1119,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private DateTime _firstEvaluatedDateByAT;
         public DateTime FirstEvaluatedDateByAT
         {
             get { return this._firstEvaluatedDateByAT; }
@@ -1141,6 +1160,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _firstEvaluatedDateByPhysUnknown;
         public bool FirstEvaluatedDateByPhysUnknown
         {
             get { return this._firstEvaluatedDateByPhysUnknown; }
@@ -1157,6 +1177,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             get { return !FirstEvaluatedDateByPhysUnknown; }
         }
 
+        private DateTime _firstEvaluatedDateByPhys;
         public DateTime FirstEvaluatedDateByPhys
         {
             get { return this._firstEvaluatedDateByPhys; }
@@ -1175,6 +1196,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<InjuryRefDetailSelectedPro> _concussionLocList;
         public ObservableCollection<InjuryRefDetailSelectedPro> ConcussionLocList
         {
             get { return this._concussionLocList; }
@@ -1185,6 +1207,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private Command _concussionLocTap;
         public Command ConcussionLocTap
         {
             get
@@ -1205,13 +1228,14 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private Command _showGuardianMessageCommand;
         public Command ShowGuardianMessageCommand
         {
             get
             {
                 return _showGuardianMessageCommand ?? (_showGuardianMessageCommand = new Command((e) =>
                 {
-                    Application.Current.MainPage.DisplayAlert("Coming Soon", "Message to Guardian is currently under Development.", AppResources.Ok);
+                    Microsoft.Maui.Controls.Application.Current.MainPage.DisplayAlert("Coming Soon", "Message to Guardian is currently under Development.", AppResources.Ok);
                 }));
             }
         }
@@ -1238,6 +1262,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<InjuryRefDetailSelectedPro> _lossOfConsciousnessList;
         public ObservableCollection<InjuryRefDetailSelectedPro> LossOfConsciousnessList
         {
             get { return this._lossOfConsciousnessList; }
@@ -1248,6 +1273,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private Command _lossOfConsciousnessTap;
         public Command LossOfConsciousnessTap
         {
             get
@@ -1296,6 +1322,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private GridLength _yesForLossOfConsciousnessRowHeight;
         public GridLength YesForLossOfConsciousnessRowHeight
         {
             get { return this._yesForLossOfConsciousnessRowHeight; }
@@ -1306,6 +1333,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<InjuryRefDetail> _unconsciousLengthList;
         public ObservableCollection<InjuryRefDetail> UnconsciousLengthList
         {
             get { return this._unconsciousLengthList; }
@@ -1316,6 +1344,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private InjuryRefDetail _selectedUnconsciousLength;
         public InjuryRefDetail SelectedUnconsciousLength
         {
             get { return this._selectedUnconsciousLength; }
@@ -1342,6 +1371,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<InjuryRefDetailSelectedPro> _headContactItemList;
         public ObservableCollection<InjuryRefDetailSelectedPro> HeadContactItemList
         {
             get { return this._headContactItemList; }
@@ -1352,6 +1382,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _headContactsArrowRotation;
         public double HeadContactsArrowRotation
         {
             get { return this._headContactsArrowRotation; }
@@ -1362,6 +1393,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _headContactLVHeight;
         public double HeadContactLVHeight
         {
             get { return this._headContactLVHeight; }
@@ -1372,6 +1404,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private string _selectedHeadContacts = Constants.CLICK_TO_SELECT;
         public string SelectedHeadContacts
         {
             get { return this._selectedHeadContacts; }
@@ -1382,6 +1415,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private Color _selectedHeadContactsTextColor = AppColors.DISABLE_GRAY_COLOR;
         public Color SelectedHeadContactsTextColor
         {
             get { return this._selectedHeadContactsTextColor; }
@@ -1392,6 +1426,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _selectedHeadContactRowHeight = RowHeight;
         public double SelectedHeadContactRowHeight
         {
             get { return this._selectedHeadContactRowHeight; }
@@ -1402,6 +1437,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _selectedHeadContactsIsNotVisible;
         public bool SelectedHeadContactsIsNotVisible
         {
             get { return this._selectedHeadContactsIsNotVisible; }
@@ -1434,6 +1470,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             get { return this.Helmet == false ? AppResources.No : AppResources.Yes; }
         }
 
+        private bool _helmet;
         public bool Helmet
         {
             get { return this._helmet; }
@@ -1445,6 +1482,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private string _yearsPlayingSport;
         public string YearsPlayingSport
         {
             get { return this._yearsPlayingSport; }
@@ -1455,6 +1493,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<InjuryRefDetail> _teamLevelList;
         public ObservableCollection<InjuryRefDetail> TeamLevelList
         {
             get { return this._teamLevelList; }
@@ -1465,6 +1504,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private InjuryRefDetail _selectedTeamLevel;
         public InjuryRefDetail SelectedTeamLevel
         {
             get { return this._selectedTeamLevel; }
@@ -1490,6 +1530,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private string _height;
         /// <summary>
         /// Height, Weight, YearsPlayingSport and NumberOfConcussions are kept as raw text. No
         /// parsing or range check happens in these setters.
@@ -1504,6 +1545,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private string _weight;
         public string Weight
         {
             get { return this._weight; }
@@ -1514,6 +1556,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private string _numberOfConcussions;
         public string NumberOfConcussions
         {
             get { return this._numberOfConcussions; }
@@ -1524,6 +1567,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _showLossOfConsciousness;
         public bool ShowLossOfConsciousness
         {
             get { return this._showLossOfConsciousness; }
@@ -1534,6 +1578,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _hasForMostRecentConcussion;
         public bool HasForMostRecentConcussion
         {
             get { return this._hasForMostRecentConcussion; }
@@ -1544,6 +1589,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private GridLength _yesForMostRecentConcussionRowHeight;
         public GridLength YesForMostRecentConcussionRowHeight
         {
             get { return this._yesForMostRecentConcussionRowHeight; }
@@ -1554,6 +1600,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<InjuryRefDetailSelectedPro> _mostRecentLossOfConsciousnessRadBtnList;
         public ObservableCollection<InjuryRefDetailSelectedPro> MostRecentLossOfConsciousnessRadBtnList
         {
             get { return this._mostRecentLossOfConsciousnessRadBtnList; }
@@ -1564,6 +1611,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private Command _mostRecentLossOfConsciousnessRadBtnTap;
         public Command MostRecentLossOfConsciousnessRadBtnTap
         {
             get
@@ -1610,6 +1658,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
 
         }
 
+        private ObservableCollection<IDValuePair> _monthList;
         public ObservableCollection<IDValuePair> MonthList
         {
             get { return this._monthList; }
@@ -1620,6 +1669,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<IDValuePair> _yearList;
         public ObservableCollection<IDValuePair> YearList
         {
             get { return this._yearList; }
@@ -1630,6 +1680,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private IDValuePair _selectedMonthOfMostRecentConcussion;
         public IDValuePair SelectedMonthOfMostRecentConcussion
         {
             get { return this._selectedMonthOfMostRecentConcussion; }
@@ -1640,6 +1691,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private IDValuePair _selectedYearOfMostRecentConcussion;
         public IDValuePair SelectedYearOfMostRecentConcussion
         {
             get { return this._selectedYearOfMostRecentConcussion; }
@@ -1650,6 +1702,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<IDValuePair> _sportList;
         public ObservableCollection<IDValuePair> SportList
         {
             get { return this._sportList; }
@@ -1660,6 +1713,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private IDValuePair _selectedSport;
         public IDValuePair SelectedSport
         {
             get { return this._selectedSport; }
@@ -1670,6 +1724,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _sportPickerEnabled;
         public bool SportPickerEnabled
         {
             get { return this._sportPickerEnabled; }
@@ -1680,6 +1735,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private Color _sportPickerBGColor;
         public Color SportPickerBGColor
         {
             get { return this._sportPickerBGColor; }
@@ -1757,6 +1813,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<InjuryRefDetail> _surfaceTypeList;
         public ObservableCollection<InjuryRefDetail> SurfaceTypeList
         {
             get { return _surfaceTypeList; }
@@ -1767,6 +1824,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private InjuryRefDetail _selectedSurfaceType;
         public InjuryRefDetail SelectedSurfaceType
         {
             get { return _selectedSurfaceType; }
@@ -1876,7 +1934,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
                 {
                     return;
                 }
-                var data = await AthleteApiCallCoach.Get().GetAthleteNotificationStatus(_student.ID);
+                var data = CommonHelper.ConvertToString(await AthleteApiCallCoach.Get().GetAthleteNotificationStatus(_student.ID));
                 if (!string.IsNullOrEmpty(data))
                 {
                     // The match ignores case. An unknown or empty value leaves the current icon
@@ -1911,6 +1969,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<InjuryRefDetail> _injuryNatureList;
         public ObservableCollection<InjuryRefDetail> InjuryNatureList
         {
             get { return _injuryNatureList; }
@@ -1921,6 +1980,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private InjuryRefDetail _selectedInjuryNature;
         public InjuryRefDetail SelectedInjuryNature
         {
             get { return _selectedInjuryNature; }
@@ -1957,6 +2017,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private ObservableCollection<InjuryRefDetail> _whereInjuryOccurredList;
     public ObservableCollection<InjuryRefDetail> WhereInjuryOccurredList
     {
         get => _whereInjuryOccurredList;
@@ -1967,6 +2028,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private InjuryRefDetail _selectedWhereInjuryOccurred;
     public InjuryRefDetail SelectedWhereInjuryOccurred
     {
         get => _selectedWhereInjuryOccurred;
@@ -2014,6 +2076,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private Command _arrowClickedCmd;
     /// <summary>
     /// The command is created once and cached. The parameter is a string code that chooses which
     /// list to open or which section to toggle.
@@ -2260,6 +2323,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
     }
 
 
+    private Command _lVTapCommand;
     public Command LVTapCommand
     {
         get
@@ -2280,6 +2344,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private InjuryRefDetailSelectedPro _selectedAnatomicalSite;
     public InjuryRefDetailSelectedPro SelectedAnatomicalSite
     {
         get => _selectedAnatomicalSite;
@@ -2343,6 +2408,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
     }
 
 
+    private ObservableCollection<InjuryRefDetailSelectedPro> _anatomicalSites;
     public ObservableCollection<InjuryRefDetailSelectedPro> AnatomicalSites
     {
         get => _anatomicalSites;
@@ -2353,6 +2419,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private ObservableCollection<InjuryRefDetailSelectedPro> _allAnatomicalSites;
     public ObservableCollection<InjuryRefDetailSelectedPro> AllAnatomicalSites
     {
         get => _allAnatomicalSites;
@@ -2363,6 +2430,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private ObservableCollection<InjuryRefDetailSelectedPro> _anatomicalSubSites;
     public ObservableCollection<InjuryRefDetailSelectedPro> AnatomicalSubSites
     {
         get => _anatomicalSubSites;
@@ -2373,6 +2441,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private ObservableCollection<InjuryRefDetailSelectedPro> _allAnatomicalSubSites;
     public ObservableCollection<InjuryRefDetailSelectedPro> AllAnatomicalSubSites
     {
         get => _allAnatomicalSubSites;
@@ -2383,6 +2452,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+        private double _anatomicalSitesArrowRotation;
         /// <summary>
         /// The rotation of the expand arrow for the anatomical site list.
         /// </summary>
@@ -2396,6 +2466,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private GridLength _anatomicalSiteLVHeight;
         /// <summary>
         /// The height of the anatomical site list row, which can be changed to expand or collapse
         /// it.
@@ -2410,6 +2481,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private string _selectedAnaSites = Constants.CLICK_TO_SELECT;
         /// <summary>
         /// The summary text of the chosen sites shown in the collapsed row.
         /// </summary>
@@ -2423,6 +2495,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private string _selectedAnaSubSites;
         public string SelectedAnaSubSites
         {
             get => _selectedAnaSubSites;
@@ -2433,6 +2506,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private Color _selectedAnaSitesTextColor = AppColors.DISABLE_GRAY_COLOR;
         public Color SelectedAnaSitesTextColor
         {
             get => _selectedAnaSitesTextColor;
@@ -2443,6 +2517,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _selectedAnaSiteRowHeight = RowHeight;
         /// <summary>
         /// The row height set aside for the chosen-sites summary.
         /// </summary>
@@ -2456,6 +2531,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _selectedAnaSitesIsNotVisible;
         /// <summary>
         /// This flag is true when the summary should be hidden, the inverse of a visibility flag.
         /// </summary>
@@ -2552,6 +2628,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             return Constants.CLICK_TO_SELECT;
         }
 
+        private ObservableCollection<InjuryRefDetailSelectedPro> _injuryTypes;
         public ObservableCollection<InjuryRefDetailSelectedPro> InjuryTypes
         {
             get => _injuryTypes;
@@ -2562,6 +2639,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private GridLength _injuryTypeLVHeight;
         public GridLength InjuryTypeLVHeight
         {
             get => _injuryTypeLVHeight;
@@ -2572,6 +2650,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _injuryTypeArrowRotation;
         public double InjuryTypeArrowRotation
         {
             get => _injuryTypeArrowRotation;
@@ -2582,6 +2661,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private string _selectedInjuryTypes = Constants.CLICK_TO_SELECT;
         public string SelectedInjuryTypes
         {
             get => _selectedInjuryTypes;
@@ -2592,6 +2672,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private Color _selectedInjuryTypesTextColor = AppColors.DISABLE_GRAY_COLOR;
         public Color SelectedInjuryTypesTextColor
         {
             get => _selectedInjuryTypesTextColor;
@@ -2602,6 +2683,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _selectedInjuryTypesRowHeight = RowHeight;
         public double SelectedInjuryTypesRowHeight
         {
             get => _selectedInjuryTypesRowHeight;
@@ -2612,6 +2694,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _selectedInjuryTypesIsNotVisible;
         public bool SelectedInjuryTypesIsNotVisible
         {
             get => _selectedInjuryTypesIsNotVisible;
@@ -2637,6 +2720,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _modalityArrowRotation;
         public double ModalityArrowRotation
         {
             get => _modalityArrowRotation;
@@ -2647,6 +2731,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private GridLength _modalityLVHeight;
         public GridLength ModalityLVHeight
         {
             get => _modalityLVHeight;
@@ -2657,6 +2742,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<InjuryRefDetailSelectedPro> _modalities;
         public ObservableCollection<InjuryRefDetailSelectedPro> Modalities
         {
             get => _modalities;
@@ -2667,6 +2753,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private string _selectedModalities = Constants.CLICK_TO_SELECT;
         public string SelectedModalities
         {
             get => _selectedModalities;
@@ -2677,6 +2764,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private Color _selectedModalitiesTextColor = AppColors.DISABLE_GRAY_COLOR;
         public Color SelectedModalitiesTextColor
         {
             get => _selectedModalitiesTextColor;
@@ -2687,6 +2775,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _selectedModalitiesRowHeight = RowHeight;
         public double SelectedModalitiesRowHeight
         {
             get => _selectedModalitiesRowHeight;
@@ -2697,6 +2786,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _selectedModalitiesIsNotVisible;
         public bool SelectedModalitiesIsNotVisible
         {
             get => _selectedModalitiesIsNotVisible;
@@ -2722,6 +2812,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _therapeuticExerciseArrowRotation;
         public double TherapeuticExerciseArrowRotation
         {
             get => _therapeuticExerciseArrowRotation;
@@ -2732,6 +2823,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private GridLength _therapeuticExerciseLVHeight;
         public GridLength TherapeuticExerciseLVHeight
         {
             get => _therapeuticExerciseLVHeight;
@@ -2742,6 +2834,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<InjuryRefDetailSelectedPro> _therapeuticExercises;
         public ObservableCollection<InjuryRefDetailSelectedPro> TherapeuticExercises
         {
             get => _therapeuticExercises;
@@ -2752,6 +2845,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private string _selectedTherapeuticExercise = Constants.CLICK_TO_SELECT;
         public string SelectedTherapeuticExercise
         {
             get => _selectedTherapeuticExercise;
@@ -2762,6 +2856,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private Color _selectedTherapeuticExerciseTextColor = AppColors.DISABLE_GRAY_COLOR;
         public Color SelectedTherapeuticExerciseTextColor
         {
             get => _selectedTherapeuticExerciseTextColor;
@@ -2772,6 +2867,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _selectedTherapeuticExerciseRowHeight = RowHeight;
         public double SelectedTherapeuticExerciseRowHeight
         {
             get => _selectedTherapeuticExerciseRowHeight;
@@ -2782,6 +2878,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _selectedTherapeuticExerciseIsNotVisible;
         public bool SelectedTherapeuticExerciseIsNotVisible
         {
             get => _selectedTherapeuticExerciseIsNotVisible;
@@ -2807,8 +2904,10 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private GridLength _additionalInjuryFieldsRowHeight = 0;
         public GridLength AdditionalInjuryFieldsRowHeight { get => _additionalInjuryFieldsRowHeight; set { _additionalInjuryFieldsRowHeight = value; onPropChange(nameof(AdditionalInjuryFieldsRowHeight)); } }
 
+        private bool _optionalInjuryFieldsSelected;
         /// <summary>
         /// Switching the optional section on or off also changes its visibility and row height,
         /// then asks the view to recompute the layout.
@@ -2829,6 +2928,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<InjuryRefDetailSelectedPro> _bodysides;
         public ObservableCollection<InjuryRefDetailSelectedPro> BodySides
         {
             get => _bodysides;
@@ -2839,6 +2939,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _bodySidesArrowRotation;
         public double BodySidesArrowRotation
         {
             get => _bodySidesArrowRotation;
@@ -2849,6 +2950,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private GridLength _bodySidesLVHeight;
         public GridLength BodySidesLVHeight
         {
             get => _bodySidesLVHeight;
@@ -2859,6 +2961,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private string _selectedBodySides = Constants.CLICK_TO_SELECT;
         public string SelectedBodySides
         {
             get => _selectedBodySides;
@@ -2869,6 +2972,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private Color _selectedBodySidesTextColor = AppColors.DISABLE_GRAY_COLOR;
         public Color SelectedBodySidesTextColor
         {
             get => _selectedBodySidesTextColor;
@@ -2879,6 +2983,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _selectedBodySidesRowHeight = RowHeight;
         public double SelectedBodySidesRowHeight
         {
             get => _selectedBodySidesRowHeight;
@@ -2889,6 +2994,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _selectedBodySidesIsNotVisible;
         public bool SelectedBodySidesIsNotVisible
         {
             get => _selectedBodySidesIsNotVisible;
@@ -2913,6 +3019,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private ObservableCollection<InjuryRefDetailSelectedPro> _observations;
         public ObservableCollection<InjuryRefDetailSelectedPro> Observations
         {
             get => _observations;
@@ -2923,6 +3030,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _observationsArrowRotation;
         public double ObservationsArrowRotation
         {
             get => _observationsArrowRotation;
@@ -2933,6 +3041,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private GridLength _observationsLVHeight;
         public GridLength ObservationsLVHeight
         {
             get => _observationsLVHeight;
@@ -2943,6 +3052,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private string _selectedObservations = Constants.CLICK_TO_SELECT;
         public string SelectedObservations
         {
             get => _selectedObservations;
@@ -2953,6 +3063,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private Color _selectedObservationsTextColor = AppColors.DISABLE_GRAY_COLOR;
         public Color SelectedObservationsTextColor
         {
             get => _selectedObservationsTextColor;
@@ -2963,6 +3074,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _selectedObservationsRowHeight = RowHeight;
         public double SelectedObservationsRowHeight
         {
             get => _selectedObservationsRowHeight;
@@ -2973,6 +3085,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _selectedObservationsIsNotVisible;
         public bool SelectedObservationsIsNotVisible
         {
             get => _selectedObservationsIsNotVisible;
@@ -2997,6 +3110,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _noteToGuardianArrowRotation;
         public double NoteToGuardianArrowRotation
         {
             get => _noteToGuardianArrowRotation;
@@ -3007,6 +3121,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private double _guardianInnerNoteArrowRotation;
         public double GuardianInnerNoteArrowRotation
         {
             get => _guardianInnerNoteArrowRotation;
@@ -3017,6 +3132,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _showNoteToGuardians;
         public bool ShowNoteToGuardians
         {
             get => _showNoteToGuardians;
@@ -3027,6 +3143,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _showInnerNote;
         public bool ShowInnerNote
         {
             get => _showInnerNote;
@@ -3037,6 +3154,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _showGuardianNote;
         public bool ShowGuardianNote
         {
             get => _showGuardianNote;
@@ -3048,6 +3166,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
 
         
+        private bool _notifyToGuardian;
         public bool NotifyToGuardian
         {
             get => _notifyToGuardian;
@@ -3058,6 +3177,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _showGuardianSection;
         public bool ShowGuardianSection
         {
             get => _showGuardianSection;
@@ -3068,6 +3188,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _isYesChecked;
         public bool IsYesChecked
         {
             get => _isYesChecked;
@@ -3078,6 +3199,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _isNoChecked;
         public bool IsNoChecked
         {
             get => _isNoChecked;
@@ -3088,6 +3210,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _isOneWayMessagesChecked;
         public bool IsOneWayMessagesChecked
         {
             get => _isOneWayMessagesChecked;
@@ -3098,6 +3221,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _isTwoWayMessagesChecked;
         public bool IsTwoWayMessagesChecked
         {
             get => _isTwoWayMessagesChecked;
@@ -3108,13 +3232,16 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private NoteToGuardianDetailsModel _noteToGuardianDetailsModel;
         /// <summary>
         /// Created on first read, so bindings and the commands below never see a null model.
         /// </summary>
         public NoteToGuardianDetailsModel NoteToGuardianDetailsModel { get => _noteToGuardianDetailsModel ?? (_noteToGuardianDetailsModel = new NoteToGuardianDetailsModel()); set { _noteToGuardianDetailsModel = value; onPropChange(nameof(NoteToGuardianDetailsModel)); } }
 
+        private string _atheleteStatusImage;
         public string AtheleteStatusImage { get => _atheleteStatusImage; set { _atheleteStatusImage = value; onPropChange(nameof(AtheleteStatusImage)); } }
 
+        private Command<string> _notifyToGuardianCommand;
         public Command<string> NotifyToGuardianCommand => _notifyToGuardianCommand ?? (_notifyToGuardianCommand = new Command<string>(ExecuteNotifyToGuardianCommand));
 
         /// <summary>
@@ -3141,6 +3268,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             if (AddOrRemoveHeight != null) AddOrRemoveHeight();
         }
 
+        private Command<ToggledEventArgs> _showHideInnerNoteMsgCommand;
         public Command<ToggledEventArgs> ShowHideInnerNoteMsgCommand => _showHideInnerNoteMsgCommand ?? (_showHideInnerNoteMsgCommand = new Command<ToggledEventArgs>(ExecuteShowHideInnerNoteMsgCommand));
 
         /// <summary>
@@ -3153,6 +3281,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             ShowInnerNote = !ShowInnerNote;
         }
 
+        private Command<ToggledEventArgs> _pdfAttachedCommand;
         public Command<ToggledEventArgs> PdfAttachedCommand => _pdfAttachedCommand ?? (_pdfAttachedCommand = new Command<ToggledEventArgs>(ExecutePdfAttachedCommand));
 
         /// <summary>
@@ -3163,6 +3292,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             IsPdfAttached = args.Value;
         }
 
+    private Command<string> _hasTwoCommunicationCommand;
     /// <summary>
     /// The command is created on first access and cached, so the view always binds to the same
     /// instance.
@@ -3192,6 +3322,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         EnableTwoWayCommunication = IsTwoWayMessagesChecked;
     }
 
+    private Command<TextChangedEventArgs> _guardianTextChangedCommand;
     public Command<TextChangedEventArgs> GuardianTextChangedCommand =>
         _guardianTextChangedCommand ??
         (_guardianTextChangedCommand = new Command<TextChangedEventArgs>(ExecuteGuardianTextChangedCommand));
@@ -3224,6 +3355,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private Command<ToggledEventArgs> _threadCloseCheckedChangeCommand;
     public Command<ToggledEventArgs> ThreadCloseCheckedChangeCommand =>
         _threadCloseCheckedChangeCommand ??
         (_threadCloseCheckedChangeCommand = new Command<ToggledEventArgs>(ExecuteThreadCloseCheckedChangeCommand));
@@ -3238,6 +3370,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
     }
 
 
+    private ObservableCollection<InjuryRefDetailSelectedPro> _palpations;
     public ObservableCollection<InjuryRefDetailSelectedPro> Palpations
     {
         get { return _palpations; }
@@ -3248,6 +3381,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private double _palpationArrowRotation;
     public double PalpationArrowRotation
     {
         get { return _palpationArrowRotation; }
@@ -3258,6 +3392,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private GridLength _palpationLVHeight;
     public GridLength PalpationLVHeight
     {
         get { return _palpationLVHeight; }
@@ -3268,6 +3403,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private string _selectedPalpation = Constants.CLICK_TO_SELECT;
     public string SelectedPalpation
     {
         get { return _selectedPalpation; }
@@ -3278,6 +3414,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private Color _selectedPalpationTextColor = AppColors.DISABLE_GRAY_COLOR;
     public Color SelectedPalpationTextColor
     {
         get { return _selectedPalpationTextColor; }
@@ -3288,6 +3425,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private double _selectedPalpationRowHeight = RowHeight;
     public double SelectedPalpationRowHeight
     {
         get { return _selectedPalpationRowHeight; }
@@ -3298,6 +3436,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private bool _selectedPalpationIsNotVisible;
     public bool SelectedPalpationIsNotVisible
     {
         get { return _selectedPalpationIsNotVisible; }
@@ -3334,6 +3473,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private ObservableCollection<InjuryRefDetailSelectedPro> _initialTreatments;
     public ObservableCollection<InjuryRefDetailSelectedPro> InitialTreatments
     {
         get { return _initialTreatments; }
@@ -3344,6 +3484,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private double _initialTreatmentsArrowRotation;
     public double InitialTreatmentsArrowRotation
     {
         get { return _initialTreatmentsArrowRotation; }
@@ -3354,6 +3495,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private GridLength _initialTreatmentsLVHeight;
     public GridLength InitialTreatmentsLVHeight
     {
         get { return _initialTreatmentsLVHeight; }
@@ -3364,6 +3506,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private string _selectedInitialTreatments = Constants.CLICK_TO_SELECT;
     public string SelectedInitialTreatments
     {
         get { return _selectedInitialTreatments; }
@@ -3374,6 +3517,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private Color _selectedInitialTreatmentsTextColor = AppColors.DISABLE_GRAY_COLOR;
     public Color SelectedInitialTreatmentsTextColor
     {
         get { return _selectedInitialTreatmentsTextColor; }
@@ -3384,6 +3528,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private double _selectedInitialTreatmentsRowHeight = RowHeight;
     public double SelectedInitialTreatmentsRowHeight
     {
         get { return _selectedInitialTreatmentsRowHeight; }
@@ -3394,6 +3539,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private bool _selectedInitialTreatmentsIsNotVisible;
     public bool SelectedInitialTreatmentsIsNotVisible
     {
         get { return _selectedInitialTreatmentsIsNotVisible; }
@@ -3423,6 +3569,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private ObservableCollection<IDValuePairForCB> _referredTo;
     public ObservableCollection<IDValuePairForCB> ReferredTo
     {
         get { return _referredTo; }
@@ -3433,6 +3580,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private double _referredToArrowRotation;
     public double ReferredToArrowRotation
     {
         get { return _referredToArrowRotation; }
@@ -3443,6 +3591,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private GridLength _referredToLVHeight;
     public GridLength ReferredToLVHeight
     {
         get { return _referredToLVHeight; }
@@ -3453,6 +3602,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private string _selectedReferredTo = Constants.CLICK_TO_SELECT;
     public string SelectedReferredTo
     {
         get { return _selectedReferredTo; }
@@ -3463,6 +3613,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private Color _selectedReferredToTextColor = AppColors.DISABLE_GRAY_COLOR;
     public Color SelectedReferredToTextColor
     {
         get { return _selectedReferredToTextColor; }
@@ -3473,6 +3624,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private double _selectedReferredToRowHeight = RowHeight;
     public double SelectedReferredToRowHeight
     {
         get { return _selectedReferredToRowHeight; }
@@ -3483,6 +3635,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private bool _selectedReferredToIsNotVisible;
     public bool SelectedReferredToIsNotVisible
     {
         get { return _selectedReferredToIsNotVisible; }
@@ -3516,7 +3669,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
                         // A hash set keeps the match linear when many physicians and saved
                         // referrals exist. Duplicate saved ids tick an item once.
                         var referralIds = _existingInjury.PhysicianReferrals.Select(e => e.PhysicianReferralId).ToHashSet();
-                        foreach (var item in ReferredTo.Where(x => referralIds.Contains(x.Id)))
+                        foreach (var item in ReferredTo.Where(x => referralIds.Contains(x.ID)))
                         {
                             item.IsSelected = true;
                         }
@@ -3539,6 +3692,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private ObservableCollection<IDValuePairForCB> _referredLocation;
     public ObservableCollection<IDValuePairForCB> ReferredLocation
     {
         get { return _referredLocation; }
@@ -3549,6 +3703,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private double _referredLocationArrowRotation;
     public double ReferredLocationArrowRotation
     {
         get { return _referredLocationArrowRotation; }
@@ -3559,6 +3714,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private GridLength _referredLocationLVHeight;
     public GridLength ReferredLocationLVHeight
     {
         get { return _referredLocationLVHeight; }
@@ -3569,6 +3725,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private string _selectedReferredLocation = Constants.CLICK_TO_SELECT;
     public string SelectedReferredLocation
     {
         get { return _selectedReferredLocation; }
@@ -3579,6 +3736,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private Color _selectedReferredLocationTextColor = AppColors.DISABLE_GRAY_COLOR;
     public Color SelectedReferredLocationTextColor
     {
         get { return _selectedReferredLocationTextColor; }
@@ -3589,6 +3747,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private double _selectedReferredLocationRowHeight = RowHeight;
     public double SelectedReferredLocationRowHeight
     {
         get { return _selectedReferredLocationRowHeight; }
@@ -3599,6 +3758,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private bool _selectedReferredLocationIsNotVisible;
     public bool SelectedReferredLocationIsNotVisible
     {
         get { return _selectedReferredLocationIsNotVisible; }
@@ -3627,7 +3787,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
                         var referralIds = _existingInjury.FacilityReferrals.Select(e => e.FacilityReferralId)
                     .ToHashSet();
 
-                foreach (var item in ReferredLocation.Where(x => referralIds.Contains(x.Id)))
+                foreach (var item in ReferredLocation.Where(x => referralIds.Contains(x.ID)))
                 {
                     item.IsSelected = true;
                 }
@@ -3645,6 +3805,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private bool _requireSurgery;
     /// <summary>
     /// The setter also raises the derived Yes/No text so the label updates together with the
     /// switch.
@@ -3660,6 +3821,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private bool _playerAbleToParticipate;
     public bool PlayerAbleToParticipate
     {
         get { return _playerAbleToParticipate; }
@@ -3678,6 +3840,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
 
     public string PlayerAbleToParticipateText => PlayerAbleToParticipate == false ? AppResources.No : AppResources.Yes;
 
+    private DateTime _estimatedReturnToPlayDate;
     public DateTime EstimatedReturnToPlayDate
     {
         get { return _estimatedReturnToPlayDate; }
@@ -3688,6 +3851,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private ObservableCollection<InjuryRefDetail> _followUpPlans;
     public ObservableCollection<InjuryRefDetail> FollowUpPlans
     {
         get { return _followUpPlans; }
@@ -3698,6 +3862,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private InjuryRefDetail _selectedFollowUpPlan;
     public InjuryRefDetail SelectedFollowUpPlan
     {
         get { return _selectedFollowUpPlan; }
@@ -3727,6 +3892,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private ObservableCollection<SpecialTest> _specialTests;
     /// <summary>
     /// Null assignments are ignored, so the collection and the row height keep their previous
     /// values.
@@ -3746,6 +3912,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private GridLength _specialTestLVRowHeight;
     public GridLength SpecialTestLVRowHeight
     {
         get { return _specialTestLVRowHeight; }
@@ -3756,6 +3923,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private Command _deleteSpTestCommand;
     /// <summary>
     /// Only a SpecialTest parameter is acted on, and nothing is removed until the user confirms.
     /// The height is recomputed with the same 61-per-row rule used in the setter.
@@ -3776,6 +3944,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }));
 
 
+    private Command _addSpecialTestCommand;
     /// <summary>
     /// The modal page reports the chosen test through EMRFollowUpAction. The callback appends the
     /// test here and resizes the list, so nothing is added if the user never completes the modal.
@@ -3814,6 +3983,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }));
 
+    private string _medicalNoteEntry;
     public string MedicalNoteEntry
     {
         get { return _medicalNoteEntry; }
@@ -3824,6 +3994,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private string _noteToCochEntry;
     public string NoteToCochEntry
     {
         get { return _noteToCochEntry; }
@@ -3834,6 +4005,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         }
     }
 
+    private Command _saveCommand;
     public Command SaveCommand =>
         _saveCommand ??
         (_saveCommand = new Command(async () =>
@@ -3900,7 +4072,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         /// medical note and treatment and routes by _currentFlow. It is async void, so callers
         /// cannot await it; every exception ends in the catch below and is only logged.
         /// </summary>
-        private async void SaveInjury()
+        private async Task SaveInjury()
         {
             try
             {
@@ -4330,7 +4502,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
                         var injuryResult = JsonConvert.DeserializeObject<InjuryInfoModel>(CommonHelper.ConvertToString(result));
                         // The update event is sent whenever a result comes back, before InjuryID
                         // is checked, so listeners refresh even when the save reports failure.
-                        MessagingCenter.Instance.Send<object>(this, "EVENT_ON_INJURY_UPDATE");
+                        WeakReferenceMessenger.Default.Send<object, string>(this, "EVENT_ON_INJURY_UPDATE");
                         if (injuryResult.InjuryID > 0)
                         {
                             // The medical note is saved separately against the returned chat and
@@ -4542,6 +4714,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
         #endregion
         #region Treatment PROPERTIES
 
+        private GridLength _treatmentSectionRowHeight = 0;
         public GridLength TreatmentSectionRowHeight
         {
             get => _treatmentSectionRowHeight;
@@ -4552,6 +4725,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private bool _addTreatmentSelected;
         public bool AddTreatmentSelected
         {
             get => _addTreatmentSelected;
@@ -4588,6 +4762,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private string _currentAssessment;
         public string CurrentAssessment
         {
             get => _currentAssessment;
@@ -4598,6 +4773,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private DateTime _treatmentDate;
         public DateTime TreatmentDate
         {
             get => _treatmentDate;
@@ -4608,6 +4784,7 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             }
         }
 
+        private TimeSpan _treatmentTime;
         public TimeSpan TreatmentTime
         {
             get => _treatmentTime;
@@ -4748,202 +4925,6 @@ public partial class EMRNewInjuryPageModel : BasePageModel
 
         #endregion
 
-	/// <summary>
-	/// Saves physician, facility, circle and emergency plan referrals for the current injury. The
-	/// physician and facility selections are passed again with every selected circle, and no circle
-	/// save happens without a profile and a SignalR client.
-	/// </summary>
-	public async Task<bool> SaveExternalReferencesAsync(Guid ChatID, Guid districtId)
-	{
-		var PPR = PhysicianReferrals.Where(x => x.IsSelected).Select(x => x.ID).ToList();
-		var FCR = FacilityReferrals.Where(x => x.IsSelected).Select(x => x.ID).ToList();
-
-		// Injury back ground color Change 
-		InjuryImageBackgroundColor = Colors.White;
-
-		if (Profile != null && app != null && app.SignalRClient != null)
-		{
-			// Add new externalreferencetype
-			var selectedCircleIds = ExternalReferenceCircles.Where(x => x.IsSelected).Select(x => x.ID).ToList();
-			foreach (int circleID in selectedCircleIds)
-			{
-				int? circleItem = null;
-				// A circle not yet synced is created first; when creation returns an id, that id
-				// replaces the local circle id in the referral.
-				var isExist = await bl.IsCircleSyncronized(app.HealthCareUserID.ToBackendInstanceId(), circleID, LorvaRelConstants.emrList);
-				if (!isExist)
-				{
-					var createdSyncId = await bl.CreateAndSyncExternalReferenceCircleAsync(app.HealthCareUserID.ToBackendInstanceId(), circleID, LorvaRelConstants.emrList);
-					if (createdSyncId != null)
-					{
-						circleItem = createdSyncId;
-					}
-				}
-
-				await bl.SaveReferralAsync(app.PlayerId.ToBackendInstanceId(), app.HealthCareUserID.ToBackendInstanceId(), circleItem != null ? circleItem : (int?)circleID, InjuryId, PPR, FCR);
-			}
-		}
-
-		//save emergency plan
-
-		var array1 = ExternalReferenceInjuryRefInfo.Where(x => x.ID != 32 && x.IsSelected).Select(x => x.ID).ToList();
-		var emerg = ExternalReferenceInjuryRefInfo.Where(x => x.ID == 32 && x.IsSelected).Select(x => x.ID).ToList();
-
-		if (emerg.Count() == 0)
-		{
-			array1.Add(22);
-		}
-
-		var selectedEmergencyPlanitions = ExternalReferenceInjuryRefInfo.Where(x => x.IsSelected).Select(x => x.ID).ToList();
-		var deselectedEmergencyPlanitions = ExternalReferenceInjuryRefInfo.Where(x => x.IsSelected == false).Select(x => x.ID).ToList();
-
-		// Ref 22 is made sure to exist on the backend before the cross-reference save, since
-		// array1 may contain it.
-		var exist = await bl.IsInjuryRefSyncronized(app.HealthCareUserID.ToBackendInstanceId(), 22);
-		if (!exist)
-		{
-			await bl.CreateAndSyncInjuryRefAsync(app.HealthCareUserID.ToBackendInstanceId(), 22);
-		}
-
-		await bl.SaveInjuryRefXReferenceAsync(app.PlayerId.ToBackendInstanceId(), app.HealthCareUserID.ToBackendInstanceId(), selectedEmergencyPlanitions, deselectedEmergencyPlanitions, InjuryId, array1, ChatID, districtId);
-		return true;
-	}
-
-	/// <summary>
-	/// The model argument receives the result, but the reader and date format come from this
-	/// instance. UpdateDate must be parseable or DateTime.Parse throws.
-	/// </summary>
-	public async Task SetInjuryDetailName(EMRNewInjuryPageModel model)
-	{
-		var reader = Reader;
-		var dateFormat = this.DateFormat;
-		TimeFormat = await st.GetPlayerTimeFormat();
-		model.TimeFormat = TimeFormat;
-		model.LastUpdatedText = TimeFormat == EMRConstants.USER_HOUR_12
-			? DateTime.Parse(reader.GetStringValue("UpdateDate")).ToString(dateFormat + " " + EMRConstants.USER_DATETIME12)
-			: DateTime.Parse(reader.GetStringValue("UpdateDate")).ToString(dateFormat + " " + EMRConstants.USER_DATETIME24);
-	}
-
-	#region Load Referral Data
-
-
-    /// <summary>
-    /// Rebuilds all referral lists from scratch, so unsaved checkbox changes are lost. A single set
-    /// of referral ids marks physicians, facilities and circles selected, so any id shared across
-    /// these kinds checks all of them.
-    /// </summary>
-    public async Task GetInjuryExternalReferenceAsync(EMRNewInjuryPageModel model) 
-    {
-        var referralIds = new HashSet<int>(await bl.GetReferralIdFromInjuryId(InjuryId));
-		// These ref ids are left out of the emergency plan choices.
-		var excludeIds = new List<int>() { 83, 85, 53, 35, 31, 32 };
-        var referrals = await bl.GetPhysicianReferralPlayerAsync(app.PlayerId);
-        var facilityReferrals = await bl.GetFacilityReferralAsync(app.PlayerId);
-        PhysicianReferrals = referrals.OrderBy(pr => pr.PhysicianReferralId).Select(pr => new IDValuePairForCB()
-        {
-            ID = pr.PhysicianReferralId,
-            ValueText = $@"{pr.FirstName} {pr.LastName}, {pr.PhysicianSpecialtyDescr}"
-        }).ToList();
-        foreach (var physicianReferral in PhysicianReferrals.Where(x => referralIds.Contains(x.ID)))
-        {
-            physicianReferral.IsSelected = true;
-        }
-
-        FacilityReferrals = facilityReferrals.OrderBy(fr => fr.FacilityReferralId).Select(fr => new IDValuePairForCB()
-        {
-            ID = fr.FacilityReferralId,
-            ValueText = fr.Name
-        }).ToList();
-        foreach (var facilityReferral in FacilityReferrals.Where(x => referralIds.Contains(x.ID)))
-        {
-            facilityReferral.IsSelected = true;
-        }
-           
-        ExternalReferenceInjuryRefInfo = EMRDropDownHelper.TopInjuryRefInfos.Where(x => !excludeIds.Contains(x.InjuryRefId ?? 0)).Select(x => new InjuryRefDetailSelectedPro()
-        {
-	        ID = x.InjuryRefId ?? 0,
-	        Description = x.FullDescr,
-	        Subtype = x.SubtypeDescr
-        }).ToList();
-        
-        var cirlces = await bl.GetLorvaRelCircles(model.Profile.PlayerId.ToBackendInstanceId());
-		var toList = cirlces.ToList();
-
-		var circles = toList.Select(lorvaRelCircle => new InjuryRefDetailSelectedPro()
-		{
-			ID = lorvaRelCircle.Id,
-			Description = lorvaRelCircle.CircleName,
-			IsSelected = referralIds.Contains(lorvaRelCircle.Id)
-		}).ToList();
-		ExternalReferenceCircles = new ObservableCollection<InjuryRefDetailSelectedPro>(circles);
-
-		//Get injury emergency plan config
-		IsFirstResponseEmergencyPlanVisible = await st.GetHasEmergencyPlan() && ExternalReferenceCircles.Any();
-    }
-
-    
-    /// <summary>
-    /// Circles that are unchecked are detached first, then the selected ones are saved, then the
-    /// lists reload to reflect the backend state. The loader is hidden even when a step throws.
-    /// </summary>
-    public async Task SaveExternalReferenceCircleAsync(Guid ChatID, Guid districtId)
-    {
-        try
-        {
-            // Show loader
-            IsLoaderVisible = true;
-            var deletedCircleArray = ExternalReferenceCircles.Where(x => x.IsSelected == false).Select(x => x.ID).ToList();
-            await bl.UnassociateReferralFromCircleAsync(app.HealthCareUserID.ToBackendInstanceId(), InjuryId, deletedCircleArray);
-            
-            await SaveExternalReferencesAsync(ChatID, districtId);
-            await GetInjuryExternalReferenceAsync(this);
-        }
-        finally
-        {
-            IsLoaderVisible = false;
-        }
-    }
-
-	
-	/// <summary>
-	/// Waits for any queued sync transaction to finish before locking the database and saving. The
-	/// wake lock is released first so the loop below does not hold it while polling.
-	/// </summary>
-	public async Task RefreshReferralData(EMRNewInjuryPageModel model, Guid ChatID, Guid districtId)
-	{
-		await bl.ReleaseWakeLockAsync();
-		
-		try
-		{
-			// Check if there's an active transaction and wait for it to complete first
-			while (app.originalSyncQueue.Values.Contains(LorvaRel.Shared.DBSyncRequestType.Transaction))
-			{
-				await Task.Delay(2000);
-			}
-			
-			await bl.LockWakeLockAsync();
-			await bl.LockDBAsync();
-			
-			await SaveExternalReferencesAsync(ChatID, districtId);
-			await model.GetInjuryExternalReferenceAsync(model);
-		}
-		catch
-		{
-			// ignored
-		}
-		finally
-		{
-			// Runs on every exit path, including thrown errors, which the catch swallows, so the
-			// transaction count and database lock are always restored.
-			app.DecrementAsyncTransactionCount();
-			app.ResetDBSyncTransactionTime();
-			
-			await bl.ReleaseWakeLockAsync();
-			await bl.UnlockDBAsync();
-		}
-	}
-
-	#endregion
 
         #region Private Methods
 
