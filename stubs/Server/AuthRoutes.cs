@@ -46,6 +46,9 @@ namespace Server
 
         static object Forgot(int code, string message) => new { ResponseCode = code, ResponseMessage = message };
 
+        /// <summary>ASP.NET Web API's answer to an invalid model, as the app's sign-up reads it.</summary>
+        static object Invalid(string key, string message) => new { message = "The request is invalid.", modelState = new Dictionary<string, string[]> { [key] = new[] { message } } };
+
         public static void Map(RouteGroupBuilder coach, RouteGroupBuilder parent, RouteGroupBuilder chat)
         {
             // Coach (school user) sign-in: { username, pass }.
@@ -154,10 +157,10 @@ namespace Server
             {
                 var s = ctx.S(); var b = await Api.Body(ctx);
                 var email = b.Str("Email", "email", "UserName");
-                if (string.IsNullOrWhiteSpace(email)) return Api.Json(new { success = false, message = "Email is required." }, 400);
-                if (s.UserByEmail(email) != null) return Api.Json(new { success = false, message = "Email '" + email + "' is already taken." }, 400);
+                if (string.IsNullOrWhiteSpace(email)) return Api.Json(Invalid("userModel.UserName", "Email is required."), 400);
+                if (s.UserByEmail(email) != null) return Api.Json(Invalid("", "Email '" + email + "' is already taken."), 400);
                 var password = b.Str("Password", "password");
-                if (string.IsNullOrEmpty(password)) return Api.Json(new { success = false, message = "Password is required." }, 400);
+                if (string.IsNullOrEmpty(password)) return Api.Json(Invalid("userModel.Password", "Password is required."), 400);
                 int accountType = b.Int("AccountType", "accountType", "UserType");
                 var u = new UserRecord
                 {
@@ -169,7 +172,8 @@ namespace Server
                     DistrictId = s.Data.Districts.First().Id,
                 };
                 lock (s.Gate) s.Data.Users.Add(u);
-                return Api.Json(new { success = true, message = "success", userGuid = u.Guid });
+                // The app (SignUpPageModel) counts only a bare GUID as the new account.
+                return Api.Json(u.Guid);
             });
             // Sign-in with another provider: the stand-in knows no provider, so nobody is signed in.
             parent.MapPost("/Account/ExternalLogin", () => Api.Json(new { error = "invalid_grant", error_description = "External sign-in is not available.", message = "External sign-in is not available." }, 400));
@@ -207,11 +211,11 @@ namespace Server
                     var b = await Api.Body(ctx);
                     email = b.Type == JTokenType.Object ? b.Str("emailAddress", "Email", "email", "NewEmail") : b.ToString();
                 }
-                if (string.IsNullOrWhiteSpace(email) || !email.Contains('@')) return Api.Json(new { success = false, message = "Invalid email address." });
+                if (string.IsNullOrWhiteSpace(email) || !email.Contains('@')) return Api.Json(new { status = false, isEmailUpdated = false, message = "Invalid email address." });
                 var other = s.UserByEmail(email);
-                if (other != null && other != me) return Api.Json(new { success = false, message = "Email '" + email + "' is already taken." });
+                if (other != null && other != me) return Api.Json(new { status = false, isEmailUpdated = false, message = "Email '" + email + "' is already taken." });
                 lock (s.Gate) me.Email = email.Trim();
-                return Api.Json(new { success = true, message = "success", email = me.Email });
+                return Api.Json(new { status = true, isEmailUpdated = true, message = "Your email address has been updated to " + me.Email + "." });
             });
             parent.MapMethods("/Account/UpdateDeviceNotificationToken", new[] { "GET", "POST" }, async (HttpContext ctx) =>
             {
@@ -259,7 +263,8 @@ namespace Server
             if (who.Id != me.Id) return Api.Json(new { Message = "You can only delete your own account." });
             if (school != (Kinds.IsSchoolUser(who.Kind) || who.Kind == Kinds.Health))
                 return Api.Json(new { Message = school ? "This account is not a school account." : "This account is a school account." });
-            if (!b.Bool("IsDeleteRequest")) return Api.Json(false);
+            if (!b.Bool("IsDeleteRequest"))
+                return Api.Json(new { Total = new { Accounts = 1, PublicAccounts = Kinds.IsPublicUser(who.Kind) ? 1 : 0, Athletes = s.Data.Athletes.Count(a => a.GuardianIds.Contains(who.Id)) } });
             s.DeleteUser(who);
             Console.WriteLine($"[server] account deleted: {who.Email}");
             return Api.Json(true);

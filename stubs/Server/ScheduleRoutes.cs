@@ -47,10 +47,11 @@ namespace Server
                 var from = Bound(b.Date("StartDate", "Start")) ?? DateTime.Today.AddDays(-1); var to = Bound(b.Date("EndDate", "End")) ?? DateTime.Today.AddYears(1);
                 return Api.Json(s.Data.Practices.Where(p => teams.Contains(p.TeamId) && p.Start.Date >= from.Date && p.Start.Date <= to.Date).OrderBy(p => p.Start).Select(p => Shapes.Practice(s, p, me)).ToList());
             });
+            // Read as the app's Schedule (App.GetSingleGameMobileByGuid), whose GameType is the type's name.
             g.MapGet("/Schedule/GetSingleGameMobileByGuid/{user}/{game}", (HttpContext ctx, string user, string game) =>
             {
                 var s = ctx.S(); var x = GameOf(s, game);
-                return x == null ? Results.NotFound() : Api.Json(Shapes.Event(s, x, s.UserByIdOrGuid(user) ?? ctx.Me()));
+                return x == null ? Results.NotFound() : Api.Json(Shapes.AlertGame(s, x, s.UserByIdOrGuid(user) ?? ctx.Me()));
             });
             g.MapGet("/Schedule/GetSinglePracticeMobileByGuid/{user}/{practice}", (HttpContext ctx, string user, string practice) =>
             {

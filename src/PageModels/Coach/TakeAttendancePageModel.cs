@@ -248,17 +248,17 @@ namespace RalriVio.PageModels.Coach
                         if (item.PersentSelected)
                         {
                             SaveEnable = AppColors.SAVE_BUTTON_GREEN_COLOR;
-                            return;
+                            break;
                         }
                         else if (item.ExcusedSelected)
                         {
                             SaveEnable = AppColors.SAVE_BUTTON_GREEN_COLOR;
-                            return;
+                            break;
                         }
                         else if (item.UnexcusedSelected)
                         {
                             SaveEnable = AppColors.SAVE_BUTTON_GREEN_COLOR;
-                            return;
+                            break;
                         }
                     }
                 }

@@ -107,10 +107,6 @@ public partial class EMRNewInjuryPageModel : BasePageModel
  /// We need to fill out all the details by that injury
  ///</summary>
  InjuryInfo _existingInjury;
- /// <summary>
- /// The id of the injury being edited; 0 while a new injury is not saved yet.
- /// </summary>
- public int InjuryId => _existingInjury?.InjuryID ?? 0;
 
  #region Initialize
  const int RowHeight = 30;
