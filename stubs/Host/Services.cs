@@ -35,6 +35,7 @@ namespace StandIn.Host
             var preferences = new JsonPreferences(Path.Combine(dataDir, "preferences.json"));
             var appInfo = new HostAppInfo();
             Install(typeof(Preferences), "SetDefault", preferences);
+            DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new HostFontNamedSizes());
             Install(typeof(SecureStorage), "SetDefault", new JsonSecureStorage(Path.Combine(dataDir, "securestorage.json")));
             Install(typeof(FileSystem), "SetCurrent", new HostFileSystem(appData, cache));
             Install(typeof(AppInfo), "SetCurrent", appInfo);
@@ -571,5 +572,29 @@ namespace StandIn.Host
             var index = trail.IndexOf(current);
             return index > 0 ? trail[index - 1] : null;
         }
+    }
+}
+
+namespace StandIn.Host
+{
+    /// <summary>
+    /// Stands in for the Android platform's named font sizes (FontSize="Small" in XAML): the
+    /// sizes in device-independent units that Android's Material text styles use.
+    /// </summary>
+    sealed class HostFontNamedSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+    {
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            NamedSize.Micro => 10,
+            NamedSize.Small => 14,
+            NamedSize.Medium => 17,
+            NamedSize.Large => 22,
+            NamedSize.Body => 16,
+            NamedSize.Header => 96,
+            NamedSize.Title => 24,
+            NamedSize.Subtitle => 16,
+            NamedSize.Caption => 12,
+            _ => 14,
+        };
     }
 }
