@@ -334,7 +334,7 @@ namespace RalriVio
                     // Home is built and assigned on the main thread. The switch breaks before the
                     // assignment finishes.
                     MainThread.InvokeOnMainThreadAsync(async () => {
-                        NavigationPage navPage = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.HomePageModel", ViewFactory.GetPageByPageModel(".Parent.HomePageModel"), true, ConstructorObjects, OnAppearingObjects));
+                        NavigationPage navPage = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.HomePageModel", ViewFactory.GetPageByPageModel(".Parent.HomePageModel"), true, ConstructorObjects, OnAppearingObjects, null, true));
 
                         Application.Current.MainPage = navPage;});
                      

@@ -42,8 +42,8 @@ namespace RalriVio.CoachApiCall
 
             // Returns untyped JSON (JObject or JArray) instead of a model, so callers must read
             // fields by name.
-            return JsonConvert.DeserializeObject(await DataService.getDataFromService
-                (url));
+            return JsonConvert.DeserializeObject(CommonHelper.ConvertToString(await DataService.getDataFromService
+                (url)));
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stands in for the Android implementations of MAUI Essentials (Preferences, SecureStorage,
 // FileSystem, AppInfo, DeviceInfo, DeviceDisplay, Connectivity, Launcher, Browser, Email, Sms,
-// PhoneDialer, Map, Share, Clipboard, FilePicker, MediaPicker, VersionTracking): working ones for
-// this machine. Settings live in JSON files under the data folder; whatever would open another app
+// PhoneDialer, Map, Share, Clipboard, FilePicker, MediaPicker, VersionTracking, WebAuthenticator):
+// working ones for this machine (the web sign-in signs nobody in). Settings live in JSON files under the data folder; whatever would open another app
 // is shown through the text front (Kind "launch"); pickers take a path that the user answers.
 // Essentials' SetDefault/SetCurrent hooks are internal in the 10.0.100 assemblies, so they are
 // called through reflection (see Install).
@@ -11,6 +11,7 @@ using System.Text.Json;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.Communication;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
+using Microsoft.Maui.Authentication;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Media;
@@ -44,6 +45,7 @@ namespace StandIn.Host
             Install(typeof(Connectivity), "SetCurrent", new HostConnectivity());
             Install(typeof(Launcher), "SetDefault", new HostLauncher());
             Install(typeof(Browser), "SetDefault", new HostBrowser());
+            Install(typeof(WebAuthenticator), "SetDefault", new HostWebAuthenticator());
             Install(typeof(Email), "SetDefault", new HostEmail());
             Install(typeof(Sms), "SetDefault", new HostSms());
             Install(typeof(PhoneDialer), "SetDefault", new HostPhoneDialer());
@@ -352,6 +354,22 @@ namespace StandIn.Host
         {
             Services.Launch("browser", uri.ToString());
             return Task.FromResult(true);
+        }
+    }
+
+    /// <summary>
+    /// The web sign-in (Google, Facebook): shows the address it would open and comes back with an
+    /// empty result, no code and no token, so nobody is signed in.
+    /// </summary>
+    sealed class HostWebAuthenticator : IWebAuthenticator
+    {
+        public Task<WebAuthenticatorResult> AuthenticateAsync(WebAuthenticatorOptions webAuthenticatorOptions) =>
+            AuthenticateAsync(webAuthenticatorOptions, CancellationToken.None);
+
+        public Task<WebAuthenticatorResult> AuthenticateAsync(WebAuthenticatorOptions webAuthenticatorOptions, CancellationToken cancellationToken)
+        {
+            Services.Launch("sign-in", webAuthenticatorOptions?.Url?.ToString());
+            return Task.FromResult(new WebAuthenticatorResult());
         }
     }
 

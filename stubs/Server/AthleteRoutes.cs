@@ -245,6 +245,8 @@ namespace Server
             {
                 var s = ctx.S(); var d = DistrictOf(s, ctx.Q("districtId"), ctx.Me());
                 var list = RefValues(s).Where(r => ProHeader.ContainsKey(r.Header)).Select((r, n) => RefDetail(d, ProHeader[r.Header], r.Id, r.Value, n)).ToList();
+                // Where the injury occurred has no Pro header: the Pro page reads it under its own (12).
+                list.AddRange(RefValues(s).Where(r => r.Header == 12).Select(r => RefDetail(d, 12, r.Id, r.Value, list.Count)).ToList());
                 // The sub-sites (39) hang under each site.
                 foreach (var site in RefValues(s).Where(r => r.Header == 1))
                 {
@@ -497,7 +499,14 @@ namespace Server
             {
                 var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("mainItemId"));
                 if (a == null) return Api.Json(new object[0]);
-                return Api.Json(InjuriesOf(s, a).Select(i => InjuryOut(s, i)).ToList());
+                // The summary's Status is the injury's state as the tabs read it ("Open", "Close"), its DescriptiveStatus as the chats read it.
+                return Api.Json(InjuriesOf(s, a).Select(i =>
+                {
+                    var o = InjuryOut(s, i);
+                    o["Status"] = i.Bool("IsOpen") ? "Open" : "Close";
+                    o["DescriptiveStatus"] = i.Bool("IsOpen") ? "Injury Open" : "Injury Closed";
+                    return o;
+                }).ToList());
             });
             g.MapPost("/Athlete/CloseInjury/{id}", (HttpContext ctx, string id) =>
             {

@@ -98,7 +98,8 @@ namespace Server
             {
                 var s = ctx.S();
                 var sports = Teams(s, ctx.Me(), school).Select(t => t.SportId).Distinct().Select(s.Sport).OrderBy(x => x.Name);
-                return Api.Json(sports.Select(x => Shapes.Pair(x.Id, x.Name)));
+                // Each sport the user's teams play is active (the app keeps only active ones in its district mode).
+                return Api.Json(sports.Select(x => new LorvaRel.Objects.IDValuePair { ID = x.Id, Value = x.Name, Active = true }).ToList());
             });
             g.MapPost("/User/GetLevelsOfSelectedSchoolAndSport/{**rest}", async (HttpContext ctx) =>
             {

@@ -310,7 +310,7 @@ namespace Server
             bool starred = b.Bool("IsStarred", "HasToGetStarredMessages"), closed = b.Bool("IsClosed", "HasToGetClosedMessages"), archived = b.Bool("IsArchived", "HasToGetArchivedMessages");
             var text = b.Str("SearchMessageText", "SearchMessage", "Id") ?? "";
             var from = b.Date("FromDate", "StartingDate"); var to = b.Date("ToDate", "EndingDate");
-            var items = (sent ? ListFor(s, u, true) : ListFor(s, u, false).Concat(ListFor(s, u, true).Where(m => m.Replies.Count > 0)).Distinct().OrderByDescending(m => LastActivity(m, u)).ToList())
+            var items = (sent ? ListFor(s, u, true).Concat(Kinds.IsSchoolUser(u.Kind) ? new List<Message>() : ListFor(s, u, false).Where(m => m.Replies.Any(r => r.SenderId == u.Id))).ToList() : ListFor(s, u, false).Concat(ListFor(s, u, true).Where(m => m.Replies.Count > 0)).Distinct().OrderByDescending(m => LastActivity(m, u)).ToList())
                 .Where(m => (category == 1 ? m.IsAnnouncement : sent || !m.IsAnnouncement)
                     && (type <= 0 || type == 3 || (type == 1 ? !m.IsGroup : type == 2 ? m.IsGroup : true))
                     && (status <= 0 || (status == 1 ? IsRead(m, u) : !IsRead(m, u)))
@@ -434,12 +434,15 @@ namespace Server
         /// <summary>An alert's number: stable for its game or practice and change.</summary>
         public static int AlertId(Alert a) => (a.Game != null ? 800000000 + a.Game.Id * 10 : 900000000 + a.Practice.Id * 10) + (a.Key.EndsWith("Canceled") ? 1 : a.Key.EndsWith("Postponed") ? 2 : 3);
 
+        /// <summary>The app's alert types (AlertPageModel): 1 to 5 a game's (2 rescheduled, 3 canceled, 4 postponed), 14 and 15 a practice's (15 canceled).</summary>
+        public static int AlertType(Alert a) => a.Game == null ? 15 : a.Key.EndsWith("Canceled") ? 3 : a.Key.EndsWith("Postponed") ? 4 : 2;
+
         public static Dictionary<string, object> AlertItem(Store s, Alert a)
         {
             var t = s.Team(a.Game?.TeamId ?? a.Practice.TeamId);
             return new Dictionary<string, object>
             {
-                ["NotificationID"] = AlertId(a), ["NotifID"] = AlertId(a), ["ID"] = AlertId(a), ["RecordID"] = a.Game?.Guid ?? a.Practice.Guid, ["TypeID"] = a.Game != null ? 3 : 4,
+                ["NotificationID"] = AlertId(a), ["NotifID"] = AlertId(a), ["ID"] = AlertId(a), ["RecordID"] = a.Game?.Guid ?? a.Practice.Guid, ["TypeID"] = AlertType(a),
                 ["Type"] = a.Game != null ? "Game Alert" : "Practice Alert", ["Title"] = a.Title, ["Details"] = a.Details, ["NotificationDescription"] = a.Details,
                 ["DateCreated"] = a.Date, ["IsRead"] = a.Read, ["IsNew"] = !a.Read, ["CreatedByUser"] = s.School(t.SchoolId).Name, ["CreatedByEmail"] = "",
                 ["GameId"] = a.Game?.Id ?? 0, ["GameGuid"] = a.Game?.Guid, ["PracticeId"] = a.Practice?.Id ?? 0, ["PracticeGuid"] = a.Practice?.Guid,

@@ -139,14 +139,20 @@ namespace Server
             g.MapGet("/Account/GetDistricstByState/{state}", (HttpContext ctx, string state) =>
             {
                 var s = ctx.S(); var st = s.Data.States.FirstOrDefault(x => x.Id.ToString() == state || x.Abbreviation.Equals(state, StringComparison.OrdinalIgnoreCase) || x.Name.Equals(state, StringComparison.OrdinalIgnoreCase));
-                return Api.Json(s.Data.Districts.Where(d => st != null && d.StateId == st.Id).Select(d => new { ID = d.Id, DistrictID = d.Id, DistrictGuid = d.Guid, Guid = d.Guid, Name = d.Name, Value = d.Name, DistrictName = d.Name }));
+                return Api.Json(s.Data.Districts.Where(d => st != null && d.StateId == st.Id).Select(d => new { id = d.Guid, districtName = d.Name }));
             });
+            // The fields that a district asks for to claim a student: the app picks its claim form
+            // from { sid, lastName, dob } (first name, last name and birth date when neither pair fits).
             g.MapGet("/Account/GetDistrictRequirements/{district}", (HttpContext ctx, string district) =>
-                Api.Json(new[] { new { FieldName = "SID", Label = "Student ID", Required = true }, new { FieldName = "FirstName", Label = "First name", Required = true }, new { FieldName = "LastName", Label = "Last name", Required = true }, new { FieldName = "DOB", Label = "Date of birth", Required = true } }));
+            {
+                var d = ctx.S().Data.Districts.FirstOrDefault(x => x.Guid.ToString().Equals(district, StringComparison.OrdinalIgnoreCase) || x.Id.ToString() == district);
+                return d == null ? Api.Error("District not found.", 404) : Api.Json(new { sid = d.ClaimBySid, lastName = d.ClaimByLastName, dob = d.ClaimByDob });
+            });
             g.MapGet("/School/GetSchoolsByName", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var name = ctx.Q("SchoolName") ?? ""; int district = ctx.QInt("DistrictId");
-                var guid = ctx.QGuid("districtGuid");
+                // The app sends the district's guid as DistrictId.
+                var guid = ctx.QGuid("districtGuid", "DistrictId");
                 var list = s.Data.Schools.Where(x => (district <= 0 || x.DistrictId == district) && (guid == Guid.Empty || s.District(x.DistrictId).Guid == guid) && x.Name.Contains(name, StringComparison.OrdinalIgnoreCase));
                 return Api.Json(list.Select(x => SchoolMini(s, x)).ToList());
             });
@@ -169,7 +175,8 @@ namespace Server
             g.MapGet("/Group/GetTeams", (HttpContext ctx) =>
             {
                 var s = ctx.S(); int school = ctx.QInt("schoolId"), sport = ctx.QInt("sportId"), level = ctx.QInt("levelId");
-                return Api.Json(s.Data.Teams.Where(t => t.SchoolId == school && t.SportId == sport && (level <= 0 || t.LevelId == level)).Select(t => Shapes.Team(s, t)).ToList());
+                return Api.Json(s.Data.Teams.Where(t => t.SchoolId == school && t.SportId == sport && (level <= 0 || t.LevelId == level))
+                    .Select(t => { var d = Shapes.Team(s, t); d["Value"] = s.TeamTitle(t); return d; }).ToList());
             });
 
             // Claiming and removing a student.
@@ -226,24 +233,40 @@ namespace Server
                 var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("AthleteGuid"));
                 return a == null ? Results.NotFound() : Api.Json(new { Eligible = a.Eligible, IsEligible = a.Eligible, AthleteGuid = a.Guid, Message = a.Eligible ? "Eligible" : "Not eligible" });
             });
+            // The sports of the student's school in the app's SportActivities groups (Male, Female,
+            // Combined); a sport is selected when the student plays on one of its teams or the parent
+            // chose it (an activity { Kind: "sport", SportID }).
             g.MapGet("/Student/GetSchoolSports", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("StudentID"));
-                if (a == null) return Api.Json(new object[0]);
-                var sports = s.Data.Teams.Where(t => t.SchoolId == a.SchoolId).Select(t => s.Sport(t.SportId)).Distinct();
-                return Api.Json(sports.Select(x => new
+                if (a == null) return Results.NotFound();
+                List<Sport> sports; List<int> chosen;
+                lock (s.Gate)
                 {
-                    ID = x.Id, SportID = x.Id, Name = x.Name, SportName = x.Name, Value = x.Name,
-                    IsSelected = a.TeamIds.Any(t => s.Team(t)?.SportId == x.Id) || a.Activities.Any(act => act.Int("SportID", "ID") == x.Id),
-                }).ToList());
+                    sports = s.Data.Teams.Where(t => t.SchoolId == a.SchoolId).Select(t => s.Sport(t.SportId)).Distinct().OrderBy(x => x.Name).ToList();
+                    chosen = a.TeamIds.Select(t => s.Team(t)?.SportId ?? 0).Concat(a.Activities.Where(x => x.Str("Kind") == "sport").Select(x => x.Int("SportID"))).ToList();
+                }
+                object Item(Sport x) => new { Id = x.Id, SportName = x.Name, Gender = x.Gender, SportAbrv = x.Name.Substring(0, Math.Min(3, x.Name.Length)).ToUpperInvariant(), SortOrder = x.Id.ToString(), Active = true, IsSelected = chosen.Contains(x.Id) };
+                return Api.Json(new
+                {
+                    Male = sports.Where(x => x.Gender == "Boys").Select(Item).ToList(),
+                    Female = sports.Where(x => x.Gender == "Girls").Select(Item).ToList(),
+                    Combined = sports.Where(x => x.Gender != "Boys" && x.Gender != "Girls").Select(Item).ToList(),
+                    SelectedSportsName = sports.Where(x => chosen.Contains(x.Id)).Select(x => x.Name).ToList(),
+                });
             });
+            // { LoggedInStudentId, SchoolGUID, parentSelectedActvityID: [sport ids], parentNotSelectedActvityID: [sport ids] }.
             g.MapPost("/Student/SaveGeneralActivities", async (HttpContext ctx) =>
             {
                 var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
-                var a = s.AthleteByIdOrGuid(b.Str("StudentID", "AthleteGuid", "StudentGuid"));
+                var a = s.AthleteByIdOrGuid(b.Str("LoggedInStudentId"));
                 if (a == null || !me.StudentIds.Contains(a.Id)) return Api.Error("Student not found.", 404);
-                var list = (b.Get("Activities") ?? b.Get("Sports")) as JArray ?? new JArray();
-                lock (s.Gate) a.Activities = list.Children<JObject>().ToList();
+                var ids = (b.Get("parentSelectedActvityID") as JArray ?? new JArray()).Select(x => (int)x).ToList();
+                lock (s.Gate)
+                {
+                    a.Activities.RemoveAll(x => x.Str("Kind") == "sport");
+                    a.Activities.AddRange(ids.Where(id => s.Sport(id) != null).Select(id => new JObject { ["Kind"] = "sport", ["SportID"] = id }));
+                }
                 return Api.Json(true);
             });
             g.MapGet("/Student/GetWebViewAccess", () => Api.Json(new { isWebView = false }));
@@ -268,7 +291,7 @@ namespace Server
         public static object SchoolMini(Store s, School x)
         {
             var d = s.District(x.DistrictId);
-            return new { ID = x.Id, SchoolID = x.Id, Name = x.Name, SchoolName = x.Name, City = x.City, State = x.State, Address = x.Address, Zip = x.Zip, DistrictID = d.Id, DistrictGuid = d.Guid, DistrictName = d.Name, Mascot = x.Mascot, IsDefaultDateFormat = d.UsingMonthNameDateFormat };
+            return new { ID = x.Id, SchoolID = x.Id, SchoolID_Int = x.Id, SchoolGuid = x.Guid, Name = x.Name, SchoolName = x.Name, City = x.City, State = x.State, Address = x.Address, Zip = x.Zip, DistrictID = d.Id, DistrictGuid = d.Guid, DistrictName = d.Name, Mascot = x.Mascot, IsDefaultDateFormat = d.UsingMonthNameDateFormat };
         }
     }
 }

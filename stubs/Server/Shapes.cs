@@ -32,9 +32,13 @@ namespace Server
                 ["Location"] = g.LocationType == 2 ? "A" : "H", ["LocationID"] = g.LocationType,
                 // The game type as the app's IDValuePair (the entries of Schedule/GetAllGameTypes).
                 ["GameType"] = new LorvaRel.Objects.IDValuePair { ID = g.GameTypeId, Value = s.Data.GameTypes.FirstOrDefault(x => x.Id == g.GameTypeId)?.Name ?? "", Active = true }, ["GameTypeID"] = g.GameTypeId,
-                ["SpecialNotes"] = g.SpecialNotes ?? "", ["GameNotes"] = g.Notes ?? "", ["Notes"] = g.Notes ?? "", ["Details"] = g.Notes ?? "",
+                ["SpecialNotes"] = g.SpecialNotes ?? "", ["GameNotes"] = g.Notes ?? "", ["Notes"] = g.Notes ?? "",
+                // The coach's event editor shows Details and saves it back as SpecialNotes.
+                ["Details"] = g.SpecialNotes ?? "",
                 ["GameSummary"] = g.Summary ?? "", ["Summary"] = g.Summary ?? "", ["Televised"] = g.Televised,
-                ["Bus_Arrival_Time"] = g.BusArrival ?? "", ["Bus_Departure_Time"] = g.BusDeparture ?? "", ["Student_Dismissal_Time"] = g.Dismissal ?? "",
+                // Unset bus and dismissal times are null: the app parses any time it is given.
+                ["Bus_Arrival_Time"] = NullIfEmpty(g.BusArrival), ["Bus_Departure_Time"] = NullIfEmpty(g.BusDeparture), ["Student_Dismissal_Time"] = NullIfEmpty(g.Dismissal),
+                ["Group"] = new[] { Team(s, t) },
                 ["IsCanceledGame"] = g.Canceled, ["IsCanceled"] = g.Canceled, ["Canceled"] = g.Canceled, ["IsPostponed"] = g.Postponed, ["Postponed"] = g.Postponed,
                 ["RescheduledMessage"] = g.RescheduledMessage ?? "",
                 ["Type"] = g.Canceled ? "Canceled" : g.Postponed ? "Postponed" : string.IsNullOrEmpty(g.RescheduledMessage) ? "Game" : "Rescheduled", ["EventType"] = "Game", ["IsPractice"] = false, ["IsGame"] = true,
@@ -62,6 +66,7 @@ namespace Server
                 ["TeamID"] = t.Id, ["TeamGuid"] = t.Guid, ["TeamName"] = s.TeamTitle(t), ["SchoolID"] = school.Id, ["SchoolName"] = school.Name,
                 ["SportID"] = sport.Id, ["SportName"] = sport.Name, ["LevelID"] = level.Id, ["LevelName"] = level.Name, ["LevelShortName"] = level.ShortName,
                 ["DistrictID"] = district.Id, ["DistrictGuid"] = district.Guid, ["ModeType"] = (int)ModeOf(sport),
+                ["Gender"] = t.Gender, ["Group"] = new[] { Team(s, t) },
                 ["ParentId"] = p.ParentId, ["SchoolId"] = school.Id, ["SportId"] = sport.Id, ["LevelId"] = level.Id, ["TeamId"] = t.Id,
                 ["StartDate"] = p.Start, ["EndDate"] = p.End, ["Date"] = p.Start, ["StartTime"] = p.Start.ToString("HH:mm"), ["EndTime"] = p.End.ToString("HH:mm"),
                 ["StartTBD"] = false, ["EndTBD"] = false,
@@ -138,6 +143,8 @@ namespace Server
             }
             return d;
         }
+
+        static string NullIfEmpty(string value) => string.IsNullOrEmpty(value) ? null : value;
 
         public static object Pairs<T>(IEnumerable<T> items, Func<T, int> id, Func<T, string> value) => items.Select(x => Pair(id(x), value(x))).ToList();
     }

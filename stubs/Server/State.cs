@@ -23,6 +23,10 @@ namespace Server
         public bool AttendanceTrackMinutes { get; set; } = true;
         public bool AttendanceNoteToParent { get; set; }
         public int AttendanceDefaultMinutes { get; set; } = 90;
+        /// <summary>The fields that claiming a student asks for (Account/GetDistrictRequirements).</summary>
+        public bool ClaimBySid { get; set; } = true;
+        public bool ClaimByLastName { get; set; }
+        public bool ClaimByDob { get; set; } = true;
     }
 
     public class UsState

@@ -107,7 +107,7 @@ namespace RalriVio.PageModels.Coach
                 _selectedInjury = selectedInjuryObj;
             }
             // Comgin from Student Injuries Tab
-            else if (CommonHelper.AreStringsEqual(App.PkgDelivery.GetSender(), "StudentInjuriesTabPageModel"))
+            else if (CommonHelper.AreStringsEqual(App.PkgDelivery.GetSender(), "StudentInjuriesTabPageModel") || CommonHelper.AreStringsEqual(App.PkgDelivery.GetSender(), "StudentTreatmentsTabPageModel"))
             {
                 // Here [1] is a list of injuries. When no id in [2] matches, the "--/--"
                 // placeholder stays selected.
@@ -1317,7 +1317,7 @@ namespace RalriVio.PageModels.Coach
                             (childContent.BindingContext as NewInjuryOverviewPageModel).GetAllTreatments();
                             onPropChange("mm");
                         }
-                        if (CommonHelper.AreStringsEqual(childContent.GetType().Name, "StudentTreatmentsTabView"))
+                        if (CommonHelper.AreStringsEqual(childContent.GetType().Name, "StudentTreatmentsTabPage"))
                         {
                             (childContent.BindingContext as StudentTreatmentsTabPageModel).GetAllTreatments();
                             onPropChange("m");
@@ -1385,7 +1385,7 @@ namespace RalriVio.PageModels.Coach
                                 {
                                     (childContent.BindingContext as NewInjuryOverviewPageModel).GetAllTreatments();
                                 }
-                                if (CommonHelper.AreStringsEqual(childContent.GetType().Name, "StudentTreatmentsTabView"))
+                                if (CommonHelper.AreStringsEqual(childContent.GetType().Name, "StudentTreatmentsTabPage"))
                                 {
                                     (childContent.BindingContext as StudentTreatmentsTabPageModel).GetAllTreatments();
                                 }

@@ -339,7 +339,7 @@ namespace RalriVio.PageModels.Coach
             set
             {
                 _editEnable = value;
-                onPropChange("editEnable");
+                onPropChange("EditEnable");
             }
         }
 

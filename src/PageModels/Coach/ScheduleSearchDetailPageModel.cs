@@ -496,7 +496,7 @@ namespace RalriVio.PageModels.Coach
                             if (e != null)
                                 App.SelectedSchedule = (ScheduleMobile)e;
 
-                            var eventModel = App.ViewFactory.CreatePage(AppMode.Coach, ".Coach.EditEventPageModel", ".Coach.EditEventPage", true, new object[] { false }, null, null, true, false);
+                            var eventModel = App.ViewFactory.CreatePageWithGrid(AppMode.Coach, ".Coach.EditEventPageModel", ".Coach.EditEventPage", true, new object[] { false }, null, null, true, false);
 
                             Push(eventModel);
 
@@ -509,7 +509,7 @@ namespace RalriVio.PageModels.Coach
                             // Only this branch turns edit mode on. The branch above keeps whatever
                             // value it had before.
                             App.EditMode_Schedule = true;
-                            var eventModel = App.ViewFactory.CreatePage(AppMode.Coach, ".Coach.EditEventPageModel", ".Coach.EditEventPage", true, new object[] { false }, null, null, true, false);
+                            var eventModel = App.ViewFactory.CreatePageWithGrid(AppMode.Coach, ".Coach.EditEventPageModel", ".Coach.EditEventPage", true, new object[] { false }, null, null, true, false);
 
                             Push(eventModel);
                         }

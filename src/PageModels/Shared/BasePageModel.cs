@@ -341,6 +341,9 @@ namespace RalriVio.PageModels.Shared
                         case "Alert":
                             App.SwitchParentMainPage(ParentPageType.Alerts);
                             break;
+                        case "Message":
+                            App.SwitchParentMainPage(ParentPageType.Messages);
+                            break;
                         case "Setting":
                             App.SwitchParentMainPage(ParentPageType.Settings);
                             break;

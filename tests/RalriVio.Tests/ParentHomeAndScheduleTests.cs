@@ -1,0 +1,158 @@
+using Xunit;
+
+namespace RalriVio.Tests
+{
+    /// <summary>
+    /// The parent's and the fan's pages (issues 9 and 10): students, claiming a student, sport
+    /// activities, the fan's favorite schedules, the team search, the team schedule and the game and
+    /// practice details, through the host and the backend stand-in.
+    /// </summary>
+    [Collection("phone")]
+    public class ParentHomeAndScheduleTests
+    {
+        readonly Phone phone;
+
+        public ParentHomeAndScheduleTests(Phone phone) => this.phone = phone;
+
+        // The home page comes after the login's calls; the extra looks give a slow machine time.
+        static readonly string[] AsParent =
+        {
+            "tap \"I dont work at a school\"", "tap \"I am a parent\"", "tap Continue",
+            "type UserNameEntry parent@family.example", "type PasswordEntry Parent#2025", "tap LoginButton", "show", "show", "show",
+        };
+
+        static readonly string[] AsFan =
+        {
+            "tap \"I dont work at a school\"", "tap \"I am a fan\"", "tap Continue",
+            "type UserNameEntry fan@family.example", "type PasswordEntry Fan#2025", "tap LoginButton", "show", "show", "show",
+        };
+
+        static readonly string[] ToVarsityFootball =
+        {
+            "tap \"Search schedule\"", "pick StatePicker Texas", "row DistrictList 0", "row SchoolList 0",
+            "row SportList 0", "row LevelList 0", "row TeamList 0",
+        };
+
+        string Run(string[] login, params string[] commands) => phone.Run(Phone.NewData(), login.Concat(commands).ToArray());
+
+        [Fact]
+        public void AStudentsDetailShowsTheTeamAndTheNextEvents()
+        {
+            var screen = Phone.Last(Run(AsParent, "row StudentListView 0", "show"));
+            Assert.Contains("=== StudentDetailPage", screen);
+            Assert.Contains("Jordan Parker", screen);
+            Assert.Contains("Varsity Football | Football - Varsity", screen);
+            Assert.Contains("Cedar Valley Hawks @ Riverbend High School", screen);
+        }
+
+        [Fact]
+        public void AParentClaimsAStudentByIdAndBirthDateAndSeesThemAtHome()
+        {
+            var output = Run(AsParent, "tap \"Add a student\"", "pick StatePicker Texas", "row 0",
+                "type SID 100777", "pick DoBPicker 2010-05-20", "tap Claim", "answer OK", "answer Cancel", "show");
+            Assert.Contains("alert: \"Student claimed success\"", output);
+            var home = Phone.Last(output);
+            Assert.Contains("=== HomePage", home);
+            Assert.Contains("Riley Gomez | Riverbend High School", home);
+        }
+
+        [Fact]
+        public void AClaimThatMatchesNoStudentGetsTheServersMessage()
+        {
+            var output = Run(AsParent, "tap \"Add a student\"", "pick StatePicker Texas", "row 0",
+                "type SID 100777", "pick DoBPicker 2011-01-01", "tap Claim");
+            var screen = Phone.Last(output);
+            Assert.Contains("alert: \"No student records found with the provided information in Riverbend ISD.", screen);
+            Assert.Contains("=== AddStudent_ClaimPage", screen);
+        }
+
+        [Fact]
+        public void SportActivitiesListTheSchoolsSportsAndKeepTheParentsChoice()
+        {
+            var output = Run(AsParent, "row StudentListView 0", "tap \"Select activities\"", "tap FemaleSportsOrActivities",
+                "tap CombinedSportsOrActivities", "row CombinedCheckBoxList 0", "tap Save", "answer OK", "tap \"Select activities\"", "show");
+            Assert.Contains("[0] Volleyball", output);
+            Assert.Contains("alert: \"Selected sport saved\"", output);
+            var screen = Phone.Last(output);
+            Assert.Contains("=== SportActivitiesPage", screen);
+            Assert.Contains("School selected sports or activities Band, Football", screen);
+        }
+
+        [Fact]
+        public void AFansHomeListsTheFavoriteSchedules()
+        {
+            var home = Phone.Last(Run(AsFan, "show"));
+            Assert.Contains("=== HomePage", home);
+            Assert.Contains("Riverbend High School | Volleyball (Girls) - Varsity - Varsity Volleyball", home);
+        }
+
+        [Fact]
+        public void TheTeamSearchOpensTheTeamsGamesInDateOrder()
+        {
+            var screen = Phone.Last(Run(AsFan, ToVarsityFootball.Append("show").ToArray()));
+            Assert.Contains("=== TeamSchedulePage", screen);
+            Assert.Contains("Football - Varsity", screen);
+            var first = screen.IndexOf("Pine Ridge Rams @ Riverbend High School", StringComparison.Ordinal);
+            var second = screen.IndexOf("Cedar Valley Hawks @ Riverbend High School", StringComparison.Ordinal);
+            var third = screen.IndexOf("Riverbend High School @ Lakeside Lions", StringComparison.Ordinal);
+            Assert.True(first > 0 && first < second && second < third, screen);
+        }
+
+        [Fact]
+        public void ASchoolSearchThatMatchesNothingShowsTheEmptyState()
+        {
+            var screen = Phone.Last(Run(AsFan, "tap \"Search schedule\"", "pick StatePicker Texas", "row DistrictList 0",
+                "type SchoolSearchBar zzz", "show"));
+            Assert.Contains("list SchoolList (0 rows)", screen);
+            Assert.Contains("No result found", screen);
+        }
+
+        [Fact]
+        public void APlayedGameOfTheTeamScheduleShowsItsResult()
+        {
+            var screen = Phone.Last(Run(AsFan, ToVarsityFootball.Append("row GameList 0").Append("show").ToArray()));
+            Assert.Contains("=== NewGameDetailPage", screen);
+            Assert.Contains("Pine Ridge Rams @ Riverbend High School", screen);
+            Assert.Contains("Otter Stadium", screen);
+            Assert.Contains("W 28-14", screen);
+        }
+
+        [Fact]
+        public void AFanFollowsATeamAndTheHomePageListsIt()
+        {
+            var output = Run(AsFan, ToVarsityFootball.Concat(new[] { "tap \"Favorite schedule\"", "answer OK", "tap Home", "show" }).ToArray());
+            Assert.Contains("alert: \"Schedule has been favorited\"", output);
+            var home = Phone.Last(output);
+            Assert.Contains("=== HomePage", home);
+            Assert.Contains("Riverbend High School | Football (Boys) - Varsity - Varsity Football", home);
+        }
+
+        [Fact]
+        public void SyncCalendarGivesTheTeamsCalendarAddress()
+        {
+            var screen = Phone.Last(Run(AsFan, ToVarsityFootball.Concat(new[] { "tap \"Sync calendar\"", "tap Game", "tap OK", "show" }).ToArray()));
+            Assert.Contains("=== SyncCalendarInstructionPage", screen);
+            Assert.Contains("Schedules/iCalFeed.aspx?D=6d1f0c3a-8a41-4a52-b3f0-0c1d2e3f4a01&S=1&Sp=1&Tm=1", screen);
+        }
+
+        [Fact]
+        public void AStudentsGameShowsItsBusTimesAndAGameWithoutThemStillOpens()
+        {
+            var output = Run(AsParent, "row StudentListView 0", "row Next5EventsList 1", "back", "row Next5EventsList 3", "show");
+            Assert.Contains("=== GameDetailPage", output.Substring(output.IndexOf("> row Next5EventsList 1", StringComparison.Ordinal)));
+            var screen = Phone.Last(output);
+            Assert.Contains("=== GameDetailPage", screen);
+            Assert.Contains("Riverbend High School @ Lakeside Lions", screen);
+            Assert.Contains("Bus departure time: 16:30", screen);
+        }
+
+        [Fact]
+        public void APracticeOfTheHomePageOpensThePracticeDetail()
+        {
+            var screen = Phone.Last(Run(AsParent, "row Next5EventsList 0", "show"));
+            Assert.Contains("=== PracticeGameDetailPage", screen);
+            Assert.Contains("Varsity Football Practice", screen);
+            Assert.Contains("Full pads", screen);
+        }
+    }
+}

@@ -1,0 +1,85 @@
+using Xunit;
+
+namespace RalriVio.Tests
+{
+    /// <summary>The parent's alerts, messages, replies and message settings (issue 11), through the host and the backend stand-in.</summary>
+    [Collection("phone")]
+    public class ParentMessagesTests
+    {
+        static readonly string[] Login =
+        {
+            "tap \"I dont work at a school\"", "tap \"I am a parent\"", "tap Continue",
+            "type UserNameEntry parent@family.example", "type PasswordEntry Parent#2025", "tap LoginButton", "show",
+            // The host settles after 300 ms without work; a slow login may need another look.
+            "show", "show",
+        };
+
+        readonly Phone phone;
+
+        public ParentMessagesTests(Phone phone) => this.phone = phone;
+
+        string[] AsParent(params string[] commands) => Login.Concat(commands).ToArray();
+
+        [Fact]
+        public void TheAlertsOfTheParentsTeamsOpenTheirGameAndPracticeDetail()
+        {
+            var output = phone.Run(Phone.NewData(), AsParent("tap Alerts", "show"));
+            var alerts = Phone.Last(output);
+            Assert.Contains("=== AlertPage", alerts);
+            Assert.Contains("Practice Canceled: 8th Grade Volleyball", alerts);
+            Assert.Contains("Game Postponed: Varsity Football vs Lakeside Lions", alerts);
+
+            var practice = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Alerts", "row AlertList 0", "show")));
+            Assert.Contains("=== AlertPracticeDetailPage", practice);
+            Assert.Contains("RMS Gym", practice);
+
+            var game = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Alerts", "row AlertList 1", "show")));
+            Assert.Contains("=== AlertDetailPage", game);
+            Assert.Contains("Lakeside Lions", game);
+        }
+            [Fact]
+        public void TheInboxShowsTheCoachsMessageAndOpeningItMarksItRead()
+        {
+            var inbox = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "show")));
+            Assert.Contains("=== NewMessengerPage", inbox);
+            Assert.Contains("Dana Morales", inbox);
+            Assert.Contains("Varsity Football: senior night", inbox);
+
+            var detail = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "tap \"Varsity Football: senior night\"", "show")));
+            Assert.Contains("=== MessageDetailsAndReplyPage", detail);
+            Assert.Contains("Senior night is this week.", detail);
+
+            var again = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "show")));
+            var row = again.Split('\n').First(line => line.Contains("Varsity Football: senior night"));
+            Assert.DoesNotContain("| ● |", row);
+        }
+
+        [Fact]
+        public void AReplyReachesTheCoachsThreadAndAnEmptyOneIsRefused()
+        {
+            var text = "Reply " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var output = phone.Run(Phone.NewData(), AsParent("tap Messages", "tap \"Varsity Football: senior night\"", "tap send_white.png"));
+            Assert.Contains("alert: \"Warning\" \"Please enter a text enter message\"", Phone.Last(output));
+
+            var thread = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "tap \"Varsity Football: senior night\"",
+                "type messageContent " + text, "tap send_white.png", "show")));
+            Assert.Contains("Morgan Parker | " + text, thread);
+
+            var coach = Phone.Last(phone.Run(Phone.NewData(), "tap \"I work at a school\"", "type UserNameEntry coach@riverbend.example",
+                "type PasswordEntry Coach#2025", "tap LoginButton", "show", "show", "show", "tap Messages", "show"));
+            Assert.Contains("Morgan Parker | ", coach);
+            Assert.Contains("Varsity Football: senior night | " + text, coach);
+        }
+
+        [Fact]
+        public void TheParentsRepliesAreInTheSentMessages()
+        {
+            var text = "Sent " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            phone.Run(Phone.NewData(), AsParent("tap Messages", "tap \"Varsity Football: senior night\"", "type messageContent " + text, "tap send_white.png", "show"));
+
+            var sent = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "tap Messages", "tap \"Sent messages\"", "show")));
+            Assert.Contains("tap-area \"Sent messages\"", sent);
+            Assert.Contains("Varsity Football: senior night | " + text, sent);
+        }
+    }
+}
