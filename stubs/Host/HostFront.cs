@@ -25,7 +25,7 @@ namespace StandIn.Host
         /// <summary>Starts the app on the UI thread as the device does; set by AppStart.cs (or a test harness).</summary>
         public static Func<Launched> Launch { get; set; }
 
-        public const string Commands = "commands: tap <text|name> | type <name> <text> | pick <name> <item> | row <list> <n> | answer <button or text> (nothing = cancel) | back | notify <json> | show | quit";
+        public const string Commands = "commands: tap <text|name> | type <name> <text> | enter <name> | pick <name> <item> | row <list> <n> | answer <button or text> (nothing = cancel) | back | notify <json> | show | quit";
 
         static int started;
         readonly List<string> notes = new List<string>();
@@ -82,6 +82,7 @@ namespace StandIn.Host
                     "" or "show" => null,
                     "tap" => ui.Invoke(() => Tap(rest)),
                     "type" => ui.Invoke(() => Type(rest)),
+                    "enter" => ui.Invoke(() => Enter(rest)),
                     "pick" => ui.Invoke(() => Pick(rest)),
                     "row" => ui.Invoke(() => Row(rest)),
                     "answer" => Answer(rest),
@@ -222,6 +223,11 @@ namespace StandIn.Host
                     return null;
                 case RadioButton radio:
                     radio.IsChecked = true;
+                    // A tap gesture on the radio runs too, as on the device.
+                    if (radio.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer radioTap)
+                    {
+                        SendTapped(radioTap, radio);
+                    }
                     return null;
             }
             // A view with a tap gesture, or the nearest such view around it.
@@ -319,6 +325,18 @@ namespace StandIn.Host
                 default:
                     return $"{name} takes no text";
             }
+        }
+
+        /// <summary>The keyboard's return key in an entry: its Completed event and ReturnCommand.</summary>
+        string Enter(string name)
+        {
+            var target = Find(Read(), Split(name).first, "entry");
+            if (target?.Element is not Entry entry)
+            {
+                return $"no entry called {name}";
+            }
+            entry.SendCompleted();
+            return null;
         }
 
         string Pick(string args)

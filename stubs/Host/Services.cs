@@ -1,8 +1,9 @@
 // Stands in for the Android implementations of MAUI Essentials (Preferences, SecureStorage,
 // FileSystem, AppInfo, DeviceInfo, DeviceDisplay, Connectivity, Launcher, Browser, Email, Sms,
 // PhoneDialer, Map, Share, Clipboard, FilePicker, MediaPicker, VersionTracking, WebAuthenticator):
-// working ones for this machine (the web sign-in signs nobody in). Settings live in JSON files under the data folder; whatever would open another app
-// is shown through the text front (Kind "launch"); pickers take a path that the user answers.
+// working ones for this machine (the web sign-in signs nobody in). Settings live in JSON files
+// under the data folder; whatever would open another app is shown through the text front (Kind
+// "launch"); pickers take a path that the user answers.
 // Essentials' SetDefault/SetCurrent hooks are internal in the 10.0.100 assemblies, so they are
 // called through reflection (see Install).
 using System.Globalization;

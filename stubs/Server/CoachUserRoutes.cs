@@ -427,6 +427,9 @@ namespace Server
                         TrackedItemID = item, RecordResult = results.FirstOrDefault()?["RecordResult"]?.ToString() ?? "",
                         RecordDate = results.FirstOrDefault()?["RecordDate"], Date = results.FirstOrDefault()?["RecordDate"],
                         Trackers = results.Select(r => new { Date = (DateTime)r["RecordDate"], RecordDate = (DateTime)r["RecordDate"], RecordResult = (string)r["RecordResult"] }).ToList(),
+                        // The app's PerformanceTrackerListItemMobile: SID and TrackerEntryList (TrackerEntry: Date as MM/dd/yyyy, Value).
+                        SID = a.SID,
+                        TrackerEntryList = results.Select(r => new { Date = ((DateTime)r["RecordDate"]).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), Value = (string)r["RecordResult"] }).ToList(),
                     });
                 }
             }

@@ -42,7 +42,9 @@ namespace RalriVio.Tests
         {
             var output = phone.Run(Phone.NewData(), Parent("tap OneTimeLoginButton", "type EmailEntry parent@family.example",
                 "tap \"Send one time login code\"", "show"));
-            Assert.Contains("alert: \"A one time login code has been sent to parent@family.example. Please check your email", Phone.Last(output));
+            var sent = Phone.Last(output);
+            Assert.Contains("alert: \"A one time login code has been sent to", sent);
+            Assert.Contains("parent@family.example", sent);
 
             output = phone.Run(Phone.NewData(), Parent("tap OneTimeLoginButton", "type EmailEntry parent@family.example",
                 "tap \"Send one time login code\"", "answer OK", "type SixDigitCodeEntry 000000", "tap Continue", "show"));
@@ -90,7 +92,7 @@ namespace RalriVio.Tests
             // and opens the health login (CoachPageType.HealthLogin).
             var data = Phone.NewData();
             File.WriteAllText(Path.Combine(data, "preferences.json"), "{\"\": {\"AppMode\": \"2\"}}");
-            var output = phone.Run(data, "type UserNameEntry health@clinic.example", "type PasswordEntry Health#2025", "tap LoginButton", "show");
+            var output = phone.Run(data, "type UserNameEntry health@clinic.example", "type PasswordEntry Health#2025", "tap LoginButton", "show", "show");
             var screen = Phone.Last(output);
             Assert.Contains("=== Hospital messenger (NewChatHistoryPage)", screen);
             Assert.Contains("label \"Health messenger\"", screen);

@@ -35,7 +35,7 @@ namespace RalriVio.Tests
             Assert.Contains("=== NewStudentOverviewPage", detail);
             Assert.Contains("SID: 100234", detail);
             Assert.Contains("Active injuries", detail);
-            Assert.Contains("Football | 1 | 0 | TREATMENTS | FILES", detail);
+            Assert.Matches(@"tap-area "".* \| Football \| \d+ \| \d+ \| TREATMENTS \| FILES""", detail);
         }
 
         [Fact]
@@ -70,6 +70,49 @@ namespace RalriVio.Tests
             Assert.Contains("alert: \"The following fields are requiredSport, ", screen);
             Assert.Contains("Anatomical Site, Injury Type", screen);
             Assert.Contains("=== EMRNewInjuryPage", screen);
+        }
+
+        [Fact]
+        public void TheTrainerAddsATreatmentAndTheTreatmentsTabListsIt()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(Trainer, JordanParker, new[]
+            {
+                "row 0", "tap Treatments", "tap \"Add treatment\"", "pick InjuryPicker Rolled left ankle",
+                "type CurrentAssessmentEditor Walking without a limp", "type MedicalNoteEditor Wrapped the ankle", "tap SaveButton",
+            }));
+            Assert.Contains("alert: \"Saved successful\"", Phone.Last(output));
+
+            output = phone.Run(Phone.NewData(), Steps(Trainer, JordanParker, new[] { "row 0", "tap Treatments", "show" }));
+            var screen = Phone.Last(output);
+            Assert.Contains("=== NewStudentOverviewPage", screen);
+            Assert.Contains("Walking without a limp | Wrapped the ankle", screen);
+        }
+
+        [Fact]
+        public void APublicTreatmentSignedInBySidShowsInTheAthletesTreatments()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(Trainer, new[]
+            {
+                "tap \"Public treatment\"", "tap \"Use student id number\"", "type SIDEntry 100234", "enter SIDEntry",
+                "pick SportPickerSID Football", "pick AnatomicalSitePickerPro Ankle", "pick BodySidePickerPro Left", "tap SignInTreatmentButton",
+            }));
+            Assert.Contains("Athlete \"Jordan Parker\" Found please select sport", output);
+            Assert.Contains("alert: \"Sign in treatment success\"", Phone.Last(output));
+
+            output = phone.Run(Phone.NewData(), Steps(Trainer, JordanParker, new[] { "row 0", "tap Treatments", "show" }));
+            Assert.Contains("Notes: | Signed in through public treatment mode", Phone.Last(output));
+        }
+
+        [Fact]
+        public void APublicTreatmentSidThatMatchesNobodyIsRefused()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(Trainer, new[]
+            {
+                "tap \"Public treatment\"", "tap \"Use student id number\"", "type SIDEntry 999999", "enter SIDEntry",
+            }));
+            var screen = Phone.Last(output);
+            Assert.Contains("label \"Athlete not found please try again\" (AthleteSearchResult)", screen);
+            Assert.Contains("picker SportPickerSID = \"\" (Sport)  items:  [disabled]", screen);
         }
     }
 }

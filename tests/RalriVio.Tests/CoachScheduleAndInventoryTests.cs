@@ -18,7 +18,7 @@ namespace RalriVio.Tests
         static readonly string[] SearchVarsityFootball =
         {
             "tap Schedules", "pick SchoolPicker Riverbend High School", "pick SportPicker Football",
-            "pick LevelPicker Varsity", "tap SearchButton",
+            "pick LevelPicker Varsity", "tap SearchButton", "show",
         };
 
         readonly Phone phone;
@@ -54,8 +54,8 @@ namespace RalriVio.Tests
         {
             var output = Coach(SearchVarsityFootball.Concat(new[]
             {
-                "row 0", "pick ActionPicker Edit Event", "type DetailsEditor Bring white jerseys", "tap SaveButton",
-                "answer OK", "row 0", "show",
+                "row 0", "show", "pick ActionPicker Edit Event", "show", "type DetailsEditor Bring white jerseys", "tap SaveButton",
+                "show", "answer OK", "show", "row 0", "show",
             }).ToArray());
             Assert.Contains("alert: \"Update success\"", output);
             var again = Phone.Last(output);
@@ -68,7 +68,7 @@ namespace RalriVio.Tests
         {
             var output = Coach(SearchVarsityFootball.Concat(new[]
             {
-                "row 0", "pick ActionPicker Edit Event", "pick EndTimePicker 17:30", "show",
+                "row 0", "show", "pick ActionPicker Edit Event", "show", "pick EndTimePicker 17:30", "show",
             }).ToArray());
             var page = Phone.Last(output);
             Assert.Contains("time StartTimePicker = 17:30", page);
@@ -79,8 +79,8 @@ namespace RalriVio.Tests
         public void AttendanceIsSavedAndTheSavedMarksShowWhenReopened()
         {
             var output = Coach("tap AttendanceButton", "pick SchoolPicker Riverbend High School", "pick SportPicker_MS Football",
-                "pick LevelPicker Varsity", "tap TakeAttendanceButton", "tap TakeAttendanceButton", "tap AllPresentCheckBox",
-                "tap ExcusedCheckBox", "tap SaveButton", "answer OK", "tap TakeAttendanceButton", "show");
+                "pick LevelPicker Varsity", "show", "tap TakeAttendanceButton", "show", "tap TakeAttendanceButton", "show",
+                "tap AllPresentCheckBox", "tap ExcusedCheckBox", "tap SaveButton", "show", "answer OK", "show", "tap TakeAttendanceButton", "show");
             Assert.Contains("alert: \"Data saved\"", output);
             var saved = Phone.Last(output);
             Assert.Contains("=== TakeAttendancePage", saved);
@@ -93,8 +93,8 @@ namespace RalriVio.Tests
         public void AnInstrumentIsCheckedOutToAStudent()
         {
             var output = Coach("tap PerformanceButton", "tap Instruments", "pick SchoolPicker Riverbend High School",
-                "pick SportActivityPicker Band", "row 0", "tap Check Out", "type SearchEntry May", "row 0",
-                "tap CheckInOutButton", "answer OK", "show");
+                "pick SportActivityPicker Band", "show", "row 0", "show", "tap Check Out", "type SearchEntry May", "show", "row 0",
+                "show", "tap CheckInOutButton", "show", "answer OK", "show");
             Assert.Contains("[0] Trumpet | Riverbend High School - Instrument", output);
             Assert.Contains("alert: \"Equipment is checked out!\"", output);
             var list = Phone.Last(output);

@@ -120,9 +120,11 @@ namespace RalriVio.Tests
         [Fact]
         public void AFanFollowsATeamAndTheHomePageListsIt()
         {
-            var output = Run(AsFan, ToVarsityFootball.Concat(new[] { "tap \"Favorite schedule\"", "answer OK", "tap Home", "show" }).ToArray());
+            var data = Phone.NewData();
+            var output = phone.Run(data, AsFan.Concat(ToVarsityFootball).Append("tap \"Favorite schedule\"").ToArray());
             Assert.Contains("alert: \"Schedule has been favorited\"", output);
-            var home = Phone.Last(output);
+            // The app started again keeps the session and opens on the home page.
+            var home = Phone.Last(phone.Run(data, "show", "show"));
             Assert.Contains("=== HomePage", home);
             Assert.Contains("Riverbend High School | Football (Boys) - Varsity - Varsity Football", home);
         }
