@@ -60,6 +60,7 @@ namespace StandIn.Host
                 var context = new MauiContext(launched.Services);
                 window = (Window)launched.Application.CreateWindow(new ActivationState(context));
                 Alerts.Install(window);
+                window.Handler = new WindowHandler(launched.Services, ui);
                 // The activity's window comes up: created (the app's OnStart), then in front.
                 ((IWindow)window).Created();
                 ((IWindow)window).Activated();
