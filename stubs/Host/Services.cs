@@ -34,6 +34,12 @@ namespace StandIn.Host
             typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.Static | BindingFlags.NonPublic)
                 .Invoke(null, new object[] { (Func<bool>)(() => ui.IsUiThread), (Action<Action>)(a => ui.Dispatch(a)) });
 
+            // The device build has MAUI's compatibility package (MauiProgram's compatibility
+            // renderers), which is not served here; the legacy layouts that ViewFactory.CreatePage
+            // puts its top bar in (Compatibility.RelativeLayout) are let in as its UseMauiCompatibility does.
+            Type.GetType("Microsoft.Maui.Controls.Hosting.CompatibilityCheck, Microsoft.Maui.Controls", true)
+                .GetMethod("UseCompatibility", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, null);
+
             var preferences = new JsonPreferences(Path.Combine(dataDir, "preferences.json"));
             var appInfo = new HostAppInfo();
             Install(typeof(Preferences), "SetDefault", preferences);

@@ -17,6 +17,7 @@ namespace Server
             RecipientId = u.Guid, UserGuid = u.Guid, UserId = u.Id, Name = u.FullName, FullName = u.FullName, FirstName = u.FirstName, LastName = u.LastName, Email = u.Email,
             RecipientType = u.Kind == Kinds.Trainer ? 1 : u.Kind == Kinds.Health ? 2 : u.Kind == Kinds.Coach ? 3 : u.Kind == Kinds.AthleticDirector ? 4 : 5,
             UserTypeName = ((dynamic)CoachUserRoutes.UserCell(s, u)).UserTypeName,
+            RecipientName = u.FullName,
         };
 
         public static JObject Shape(Store s, Chat c, UserRecord viewer)
@@ -35,6 +36,10 @@ namespace Server
                 Recipients = users.Select(u => Recipient(s, u)).ToList(), Participants = users.Select(u => Recipient(s, u)).ToList(),
                 Messages = c.Messages, LastMessage = last?["MessageText"]?.ToString() ?? "", LastMessageDate = last?["CreatedDate"], UnreadCount = Math.Max(0, c.Messages.Count - read),
                 UnreadMessageCount = Math.Max(0, c.Messages.Count - read), HasUnread = c.Messages.Count > read,
+                // The chat list's row (ChatHistoryCell): whom it is about, the last message, read or not.
+                LinkFullName = athlete?.FullName ?? string.Join(", ", users.Where(u => u.Id != viewer.Id).Select(u => u.FullName)),
+                LinkInfo = s.District(c.DistrictId)?.Name ?? "", DisplayLastMessage = last?["MessageText"]?.ToString() ?? "",
+                LastMessageTimeStamp = last == null ? "" : ((DateTime)last["CreatedDate"]).ToString("g"), IsLastMessageRead = c.Messages.Count <= read,
             });
         }
 
@@ -213,9 +218,16 @@ namespace Server
             });
             g.MapGet("/Chat/GetApprovedProvidersBySchoolId", (HttpContext ctx) =>
             {
-                var s = ctx.S(); var me = ctx.Me(); int school = ctx.QInt("schoolId");
-                var list = s.Data.Users.Where(u => u.Id != me.Id && u.DistrictId == me.DistrictId && (u.Kind == Kinds.Health || u.Kind == Kinds.Trainer) && (school <= 0 || u.SchoolIds.Contains(school)));
-                return Api.Json(list.Select(u => Recipient(s, u)).ToList());
+                // The app reads a list of ProviderApproved, for the chat's district (DistrictGuid)
+                // or the caller's; a health user also gets the district's staff who use the health messenger.
+                var s = ctx.S(); var me = ctx.Me(); int school = ctx.QInt("schoolId"); var dg = ctx.QGuid("DistrictGuid");
+                var d = s.Data.Districts.FirstOrDefault(x => dg != Guid.Empty && x.Guid == dg) ?? s.DistrictOf(me);
+                var list = s.Data.Users.Where(u => !u.Deleted && u.Id != me.Id && u.DistrictId == d.Id && (u.Kind == Kinds.Health || u.Kind == Kinds.Trainer || (me.Kind == Kinds.Health && u.AllowHealthMessenger)) && (school <= 0 || u.SchoolIds.Contains(school)));
+                return Api.Json(list.Select(u => new
+                {
+                    ProviderGuid = u.Guid, ProviderName = u.FullName, ProviderTypeName = ((dynamic)CoachUserRoutes.UserCell(s, u)).UserTypeName, District_ID = d.Id,
+                    OrgGuid = u.Kind == Kinds.Health ? u.OrgGuid : d.Guid, OrgName = u.Kind == Kinds.Health ? d.HealthPartnerName : d.Name,
+                }).ToList());
             });
             g.MapPost("/Chat/UploadFile/{**rest}", async (HttpContext ctx) =>
             {

@@ -25,6 +25,9 @@ namespace RalriVio.PageModels.Health
     {
         private readonly Guid _districtIdOfChat;
         private readonly bool _addToExistingChat;
+        // The chat's kind of each offered user, from the server's ProviderTypeName (a general
+        // chat is linked to its trainer, see ChatPageModel.CreateNewChat).
+        private readonly Dictionary<Guid, ChatRecipientType> _types = new Dictionary<Guid, ChatRecipientType>();
 
         public SelectRecipientsForHealthUserPageModel(Guid districtIdOfChat, bool addToExistingChat) : base(true)
         {
@@ -106,6 +109,11 @@ namespace RalriVio.PageModels.Health
                     }
                 }
 
+                foreach (var x in providers)
+                {
+                    var typeName = x.ProviderTypeName ?? string.Empty;
+                    _types[x.ProviderGuid] = typeName.Contains("Trainer") ? ChatRecipientType.TRAINER : typeName.Contains("Health") ? ChatRecipientType.HealthProvider : ChatRecipientType.SportEmployee;
+                }
                 Recipients = new ObservableCollection<SelectedPerson>(providers
                     .Where(x => !taken.Contains(x.ProviderGuid))
                     .OrderBy(x => x.ProviderName)
@@ -173,7 +181,7 @@ namespace RalriVio.PageModels.Health
                         ChatId = Guid.Parse((string)chat.ChatID),
                         RecipientId = x.Id,
                         RecipientName = x.Name,
-                        RecipientType = ChatRecipientType.SportEmployee
+                        RecipientType = _types.GetValueOrDefault(x.Id, ChatRecipientType.SportEmployee)
                     }).ToList();
 
                     var result = await ChatApiCallCoach.Get().CreateChatRecipients(new
@@ -193,10 +201,11 @@ namespace RalriVio.PageModels.Health
                 {
                     // A new chat: the signed-in health user first, then everyone chosen.
                     // ChatPageModel(student, districtIdOfChat, injuryGuid, HaveParentalConsent,
-                    // HealthActionTaken, chatId, showNewChatHeader), built by name.
-                    var chatPage = App.ViewFactory.CreatePage(App.CurrentAppMode, ".Coach.ChatPageModel", ".Coach.ChatPage", true,
-                        new object[] { Guid.Empty, _districtIdOfChat, null, false, HealthAction.NULL, null, false });
-                    dynamic chatPageModel = chatPage.BindingContext;
+                    // HealthActionTaken, chatId, showNewChatHeader), with its page as the chat
+                    // list opens a chat (the chat page has no top bar of ViewFactory's).
+                    var chatPageModel = new Coach.ChatPageModel(Guid.Empty, _districtIdOfChat, null, false, HealthAction.NULL, null, false);
+                    var chatPage = new Pages.Coach.ChatPage { BindingContext = chatPageModel };
+                    chatPage.Appearing += (sender, ev) => chatPageModel.OnAppearing();
 
                     var participants = new List<ChatUser>
                     {
@@ -204,7 +213,7 @@ namespace RalriVio.PageModels.Health
                     };
                     foreach (var person in SelectedPeople)
                     {
-                        participants.Add(new ChatUser { RecipientId = person.Id, RecipientType = ChatRecipientType.SportEmployee, RecipientName = person.Name });
+                        participants.Add(new ChatUser { RecipientId = person.Id, RecipientType = _types.GetValueOrDefault(person.Id, ChatRecipientType.SportEmployee), RecipientName = person.Name });
                     }
 
                     chatPageModel.ChatParticipants = participants;
