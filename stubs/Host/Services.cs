@@ -33,6 +33,11 @@ namespace StandIn.Host
             // MainThread.SetCustomImplementation is internal.
             typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.Static | BindingFlags.NonPublic)
                 .Invoke(null, new object[] { (Func<bool>)(() => ui.IsUiThread), (Action<Action>)(a => ui.Dispatch(a)) });
+            // The app lays out pages with the Compatibility RelativeLayout (ViewFactory's top bar),
+            // whose constructor throws until compatibility is on; the Compatibility package that
+            // switches it on (UseMauiCompatibility) is not served here, so the host does as it does.
+            Type.GetType("Microsoft.Maui.Controls.Hosting.CompatibilityCheck, Microsoft.Maui.Controls", true)
+                .GetMethod("UseCompatibility", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
 
             var preferences = new JsonPreferences(Path.Combine(dataDir, "preferences.json"));
             var appInfo = new HostAppInfo();

@@ -171,14 +171,16 @@ namespace Server
                 {
                     foreach (var i in items)
                     {
-                        var x = GameOf(s, i.Str("GameID", "GameId"));
+                        // The app's GamesXref names its game CalendarGameID and has no id of its own.
+                        var x = GameOf(s, i.Str("GameID", "GameId", "CalendarGameID"));
                         if (x == null) continue;
                         int id = i.Int("ID", "XrefID", "GameXrefID");
                         var existing = id > 0 ? x.Xrefs.FirstOrDefault(r => r.Int("ID") == id) : null;
-                        if (existing == null) { i["ID"] = s.NextId(); x.Xrefs.Add(i); } else existing.Merge(i);
+                        if (existing == null) { i["ID"] = s.NextId(); i["Type"] = "Existing"; x.Xrefs.Add(i); } else existing.Merge(i);
                     }
                 }
-                return Api.Json(true);
+                // The app counts an answer holding "success" as saved.
+                return Api.Json("success");
             });
             g.MapPost("/Schedule/DeleteGameXref", async (HttpContext ctx) =>
             {
@@ -186,7 +188,9 @@ namespace Server
                 var items = b is JArray a ? a.Children().ToList() : new List<JToken> { b };
                 lock (s.Gate)
                     foreach (var i in items)
-                        GameOf(s, i.Str("GameID", "GameId"))?.Xrefs.RemoveAll(r => r.Int("ID") == i.Int("ID", "XrefID", "GameXrefID"));
+                        GameOf(s, i.Str("GameID", "GameId", "CalendarGameID"))?.Xrefs.RemoveAll(r => i.Int("ID", "XrefID", "GameXrefID") > 0
+                            ? r.Int("ID") == i.Int("ID", "XrefID", "GameXrefID")
+                            : r.Str("Description") == i.Str("Description") && r.Str("StartTime") == i.Str("StartTime"));
                 return Api.Json(true);
             });
             g.MapGet("/Schedule/GetGameAttachment", (HttpContext ctx) => Attachment(ctx.S(), ctx.QInt("GameAttachmentId")));

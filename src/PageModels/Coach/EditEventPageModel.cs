@@ -2840,7 +2840,7 @@ namespace RalriVio.PageModels.Coach
                     // before opening the file.
                     App.SelectedPDFURI = FileLocalLocation;
                     App.ReadyToCleanPdfTempFolder = false;
-                    Constants.OpenFile(FileLocalLocation, string.Empty, false);
+                    Constants.OpenFile(FileLocalLocation, Constants.GAME_ATTACHMENT_PDF, false);
 
 
                 }
