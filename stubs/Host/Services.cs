@@ -39,11 +39,6 @@ namespace StandIn.Host
             Type.GetType("Microsoft.Maui.Controls.Hosting.CompatibilityCheck, Microsoft.Maui.Controls", true)
                 .GetMethod("UseCompatibility", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
 
-            // The device build has MAUI's compatibility package (MauiProgram's compatibility
-            // renderers), which is not served here; the legacy layouts that ViewFactory.CreatePage
-            // puts its top bar in (Compatibility.RelativeLayout) are let in as its UseMauiCompatibility does.
-            Type.GetType("Microsoft.Maui.Controls.Hosting.CompatibilityCheck, Microsoft.Maui.Controls", true)
-                .GetMethod("UseCompatibility", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, null);
 
             var preferences = new JsonPreferences(Path.Combine(dataDir, "preferences.json"));
             var appInfo = new HostAppInfo();
