@@ -39,7 +39,6 @@ namespace StandIn.Host
             Type.GetType("Microsoft.Maui.Controls.Hosting.CompatibilityCheck, Microsoft.Maui.Controls", true)
                 .GetMethod("UseCompatibility", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
 
-
             var preferences = new JsonPreferences(Path.Combine(dataDir, "preferences.json"));
             var appInfo = new HostAppInfo();
             Install(typeof(Preferences), "SetDefault", preferences);
