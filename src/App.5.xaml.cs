@@ -345,34 +345,34 @@ namespace RalriVio
                     // and passes no constructor or appearing arguments.
                     if (Settings.GetShowNewUI())
                     {
-                        NavigationPage navPage = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.NewMessagerPageModel", ".Parent.NewMessengerPage", true));
+                        NavigationPage navPage = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.NewMessagerPageModel", ".Parent.NewMessengerPage", true, null, null, null, true));
                         Application.Current.MainPage = navPage;
                     }
                     else
                     {
-                        NavigationPage navPage = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.MessagePageModel", ViewFactory.GetPageByPageModel(".Parent.MessagePageModel"), true, ConstructorObjects, OnAppearingObjects));
+                        NavigationPage navPage = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.MessagePageModel", ViewFactory.GetPageByPageModel(".Parent.MessagePageModel"), true, ConstructorObjects, OnAppearingObjects, null, true));
                         Application.Current.MainPage = navPage;
                     }
                     break;
                 case RalriVio.Enums.ParentPageType.SentMessages:
 
-                    NavigationPage navPageSentMsgs = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.SentMessagesPageModel", ViewFactory.GetPageByPageModel(".Parent.SentMessagesPageModel"), true, ConstructorObjects, OnAppearingObjects));
+                    NavigationPage navPageSentMsgs = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.SentMessagesPageModel", ViewFactory.GetPageByPageModel(".Parent.SentMessagesPageModel"), true, ConstructorObjects, OnAppearingObjects, null, true));
                     Application.Current.MainPage = navPageSentMsgs;
 
                     break;
 
                 case RalriVio.Enums.ParentPageType.Alerts:
-                    NavigationPage navPage3 = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.AlertPageModel", ViewFactory.GetPageByPageModel(".Parent.AlertPageModel"), true, ConstructorObjects, OnAppearingObjects));
+                    NavigationPage navPage3 = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.AlertPageModel", ViewFactory.GetPageByPageModel(".Parent.AlertPageModel"), true, ConstructorObjects, OnAppearingObjects, null, true));
                     Application.Current.MainPage = navPage3;
                     break;
 
                 case RalriVio.Enums.ParentPageType.Schedules:
-                    NavigationPage navPage4 = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.SchedulePageModel", ViewFactory.GetPageByPageModel(".Parent.SchedulePageModel"), true, ConstructorObjects, OnAppearingObjects));
+                    NavigationPage navPage4 = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.SchedulePageModel", ViewFactory.GetPageByPageModel(".Parent.SchedulePageModel"), true, ConstructorObjects, OnAppearingObjects, null, true));
                     Application.Current.MainPage = navPage4;
                     break;
 
                 case RalriVio.Enums.ParentPageType.Settings:
-                    NavigationPage navPage5 = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.SettingPageModel", ViewFactory.GetPageByPageModel(".Parent.SettingPageModel"), true, ConstructorObjects, OnAppearingObjects));                                        
+                    NavigationPage navPage5 = new NavigationPage(ViewFactory.CreatePageWithGrid(AppMode.Parent, ".Parent.SettingPageModel", ViewFactory.GetPageByPageModel(".Parent.SettingPageModel"), true, ConstructorObjects, OnAppearingObjects, null, true));                                        
                     Application.Current.MainPage = navPage5;
                     break;
 

@@ -347,6 +347,9 @@ namespace RalriVio.PageModels.Shared
                         case "Setting":
                             App.SwitchParentMainPage(ParentPageType.Settings);
                             break;
+                        case "Schedule":
+                            App.SwitchParentMainPage(ParentPageType.Schedules);
+                            break;
                         default:
                             if (Enum.TryParse(option, out ParentPageType parentPage))
                             {
