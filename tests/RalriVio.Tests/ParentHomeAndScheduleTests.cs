@@ -35,6 +35,48 @@ namespace RalriVio.Tests
 
         string Run(string[] login, params string[] commands) => phone.Run(Phone.NewData(), login.Concat(commands).ToArray());
 
+        // Each entry tapped in the side menu of the page that the entry before it opened.
+        static string[] ThroughMenu(params string[] entries) => entries.SelectMany(e => new[] { "tap hamburgermenu.png", "tap " + e, "show" }).ToArray();
+
+        // What the screen showed from the entry's tap to the next opening of the menu.
+        static string After(string output, string entry)
+        {
+            int start = output.IndexOf("> tap " + entry + "\n", StringComparison.Ordinal);
+            int end = output.IndexOf("> tap hamburgermenu.png", start, StringComparison.Ordinal);
+            return output.Substring(start, (end < 0 ? output.Length : end) - start);
+        }
+
+        [Fact]
+        public void TheParentsMenuOpensEachPageItLists()
+        {
+            var output = Run(AsParent, ThroughMenu("Schedules", "Alerts", "Messages", "Settings", "\"Add a student\"").Append("back")
+                .Concat(ThroughMenu("About", "\"Contact us\"", "Home")).ToArray());
+            Assert.Contains("=== SchedulePage", After(output, "Schedules"));
+            Assert.Contains("Your students' schools", After(output, "Schedules"));
+            Assert.Contains("=== AlertPage", After(output, "Alerts"));
+            Assert.Contains("=== NewMessengerPage", After(output, "Messages"));
+            Assert.Contains("=== SettingPage", After(output, "Settings"));
+            Assert.Contains("=== AddStudent_SelectStateDistrictPage", After(output, "\"Add a student\""));
+            Assert.Contains("[launch] open https://www.sportsportal.example/", After(output, "About"));
+            Assert.Contains("[launch] open mailto:support@sportsportal.example", After(output, "\"Contact us\""));
+            var home = After(output, "Home");
+            Assert.Contains("=== HomePage", home);
+            Assert.Contains("Jordan Parker | Riverbend High School", home);
+            Assert.Contains("Cedar Valley Hawks @ Riverbend High School (Varsity Football)", home);
+        }
+
+        [Fact]
+        public void TheFansMenuOpensEachPageItLists()
+        {
+            var output = Run(AsFan, ThroughMenu("Alerts", "Settings", "About", "\"Contact us\"", "Home"));
+            Assert.Contains("=== AlertPage", After(output, "Alerts"));
+            Assert.Contains("=== SettingPage", After(output, "Settings"));
+            Assert.Contains("[launch] open https://www.sportsportal.example/", After(output, "About"));
+            Assert.Contains("[launch] open mailto:support@sportsportal.example", After(output, "\"Contact us\""));
+            Assert.Contains("=== HomePage", After(output, "Home"));
+            Assert.Contains("Varsity Volleyball", After(output, "Home"));
+        }
+
         [Fact]
         public void AStudentsDetailShowsTheTeamAndTheNextEvents()
         {
@@ -42,6 +84,7 @@ namespace RalriVio.Tests
             Assert.Contains("=== StudentDetailPage", screen);
             Assert.Contains("Jordan Parker", screen);
             Assert.Contains("Varsity Football | Football - Varsity", screen);
+            Assert.Contains("Jordan's next events", screen);
             Assert.Contains("Cedar Valley Hawks @ Riverbend High School", screen);
         }
 

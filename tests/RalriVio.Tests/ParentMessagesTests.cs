@@ -81,5 +81,43 @@ namespace RalriVio.Tests
             Assert.Contains("tap-area \"Sent messages\"", sent);
             Assert.Contains("Varsity Football: senior night | " + text, sent);
         }
+
+        [Fact]
+        public void TheMessagesCountPopupShowsTheCountsTheServerGives()
+        {
+            // A server of its own: the other tests read the seeded messages and alerts.
+            using var fresh = new Phone();
+            var output = fresh.Run(Phone.NewData(), AsParent("tap Messages", "show", "tap \"Messages | 1\"", "tap Announcements", "show"));
+            Assert.Contains("label \"Starred announcements\" [tap]", output);
+            var screen = Phone.Last(output);
+            // One unread announcement and the two unread alerts of the parent's teams.
+            Assert.Contains("tap-area \"Announcements | 3\"", screen);
+            Assert.Contains("Physical forms due", screen);
+        }
+
+        [Fact]
+        public void AStarredMessageIsStillStarredAfterANewStart()
+        {
+            var data = Phone.NewData();
+            string[] toSettings = { "tap Messages", "show", "tap \"Varsity Football: senior night\"", "show", "tap MoreOptionButton", "show" };
+            var starred = Phone.Last(phone.Run(data, AsParent(toSettings.Concat(new[] { "tap StarArchiveMuteView", "show" }).ToArray())));
+            Assert.Contains("label \"Unstar\" (StarLabel)", starred);
+            // A new start keeps the session and opens on the home page.
+            var again = Phone.Last(phone.Run(data, new[] { "show", "show", "show" }.Concat(toSettings).ToArray()));
+            Assert.Contains("=== MessageSettingPage", again);
+            Assert.Contains("label \"Unstar\" (StarLabel)", again);
+        }
+
+        [Fact]
+        public void ATurnedOffGameUpdateIsReadBackOffAfterANewStart()
+        {
+            var data = Phone.NewData();
+            var first = Phone.Last(phone.Run(data, AsParent("tap Settings", "show", "row 0", "show", "tap GamesUpdateSwitch", "show")));
+            Assert.Contains("switch GamesUpdateSwitch = off", first);
+            var again = Phone.Last(phone.Run(data, "show", "show", "show", "tap Settings", "show", "row 0", "show"));
+            Assert.Contains("=== SettingNotificationDetailPage", again);
+            Assert.Contains("switch GamesUpdateSwitch = off", again);
+            Assert.Contains("switch ScoreSummaryUpdatesSwitch = on", again);
+        }
     }
 }
