@@ -176,16 +176,18 @@ namespace Server
             g.MapMethods("/Chat/CreateChatRecipients", new[] { "POST" }, async (HttpContext ctx) =>
             {
                 var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
-                var c = FindChat(s, b.Guid("ChatId", "ChatID"));
-                if (!In(c, me)) return Api.Error("Chat not found.", 404);
                 var list = (b.Get("Recipients") as JArray) ?? (b as JArray) ?? new JArray();
+                // The app names the chat in each recipient (ChatRecipient.ChatId).
+                var c = FindChat(s, b is JObject && b.Guid("ChatId", "ChatID") != Guid.Empty ? b.Guid("ChatId", "ChatID") : list.FirstOrDefault()?.Guid("ChatId", "ChatID") ?? Guid.Empty);
+                if (!In(c, me)) return Api.Error("Chat not found.", 404);
                 lock (s.Gate)
                     foreach (var r in list)
                     {
                         var u = s.UserByIdOrGuid(r.Str("RecipientId", "UserGuid", "UserId", "ID") ?? r.ToString());
                         if (u != null && !c.ParticipantIds.Contains(u.Id)) c.ParticipantIds.Add(u.Id);
                     }
-                return Api.Json(Shape(s, c, me));
+                // The app (SelectProvidersPageModel) counts only the answer true as done.
+                return Api.Json(true);
             });
             g.MapMethods("/Chat/AttachStudentToGeneralChat", new[] { "GET", "POST" }, (HttpContext ctx) =>
             {
