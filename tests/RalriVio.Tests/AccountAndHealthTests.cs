@@ -14,6 +14,23 @@ namespace RalriVio.Tests
 
         static string[] Parent(params string[] commands) => ParentLogin.Concat(commands).ToArray();
 
+        static readonly string[] CoachLogin = { "tap \"I work at a school\"", "type Email coach@riverbend.example", "type Password Coach#2025", "tap Login", "show" };
+
+        /// <summary>A new parent signed up and logged in, then the commands.</summary>
+        static string[] NewParent(string email, params string[] commands) => Parent("tap SignUpButton", "type FirstNameEntry Sam", "type LastNameEntry Rivera",
+            $"type EmailEntry {email}", "type PasswordEntry Sam#2025", "type DoneEntry Sam#2025", "tap RegisterButton", "answer OK",
+            $"type UserNameEntry {email}", "type PasswordEntry Sam#2025", "tap LoginButton", "show").Concat(commands).ToArray();
+
+        /// <summary>A phone whose saved app mode is health (see the health login test), and the health user's login.</summary>
+        static string HealthData()
+        {
+            var data = Phone.NewData();
+            File.WriteAllText(Path.Combine(data, "preferences.json"), "{\"\": {\"AppMode\": \"2\"}}");
+            return data;
+        }
+
+        static readonly string[] HealthLogin = { "type UserNameEntry health@clinic.example", "type PasswordEntry Health#2025", "tap LoginButton", "show" };
+
         [Fact]
         public void ForgotPasswordSendsTheResetAndShowsTheMessageSentPage()
         {
@@ -97,6 +114,130 @@ namespace RalriVio.Tests
             Assert.Contains("=== Hospital messenger (NewChatHistoryPage)", screen);
             Assert.Contains("label \"Health messenger\"", screen);
             Assert.Contains("label \"health@clinic.example\"", screen);
+        }
+
+        [Fact]
+        public void OneTimeLoginWithTheSentCodeLandsOnTheHomePage()
+        {
+            var output = phone.Run(Phone.NewData(), OneTimeLogin("fan@family.example"));
+            var home = Phone.Last(output);
+            Assert.Contains("=== HomePage", home);
+            Assert.Contains("Currently logged in as / fan@family.example", home);
+        }
+
+        /// <summary>Asks for a code, waits until the server has sent it (its log), then logs in with it.</summary>
+        IEnumerable<string> OneTimeLogin(string email)
+        {
+            var pattern = new System.Text.RegularExpressions.Regex("one-time login token for " + System.Text.RegularExpressions.Regex.Escape(email) + ": (\\d+)");
+            int before = pattern.Matches(phone.ServerLog).Count;
+            foreach (var command in Parent("tap OneTimeLoginButton", $"type EmailEntry {email}", "tap \"Send one time login code\""))
+            {
+                yield return command;
+            }
+            var deadline = DateTime.UtcNow.AddSeconds(60);
+            while (pattern.Matches(phone.ServerLog).Count == before && DateTime.UtcNow < deadline)
+            {
+                Thread.Sleep(200);
+            }
+            var matches = pattern.Matches(phone.ServerLog);
+            yield return "answer OK";
+            yield return "type SixDigitCodeEntry " + (matches.Count > before ? matches[^1].Groups[1].Value : "none");
+            yield return "tap Continue";
+            yield return "show";
+        }
+
+        [Fact]
+        public void GoogleSignInReachesTheSignInAndSignsNobodyIn()
+        {
+            // The Apple button shows on iOS only (IsAppleSignInVisible), so an Android phone has Google and Facebook.
+            var output = phone.Run(Phone.NewData(), Parent("tap GoogleButton", "show"));
+            Assert.Contains("[launch] sign-in https://accounts.google.com/", output);
+            var screen = Phone.Last(output);
+            Assert.Contains("=== LoginPage", screen);
+            Assert.Contains("--- alert:", screen);
+            Assert.DoesNotContain("AppleButton", screen);
+        }
+
+        [Fact]
+        public void AParentUpdatesTheEmailAndAMalformedOneIsRefused()
+        {
+            var email = $"move{Guid.NewGuid():N}@family.example";
+            var moved = $"moved{Guid.NewGuid():N}@family.org";
+            var output = phone.Run(Phone.NewData(), NewParent(email, "tap hamburgermenu.png", "tap Settings", "show", "tap \"Update email\"",
+                "type NewEmailEntry bad@@family.org", "type VerifyEmailEntry bad@@family.org", "tap Save", "answer OK",
+                $"type NewEmailEntry {moved}", $"type VerifyEmailEntry {moved}", "tap Save", "show", "answer OK", "answer Cancel", "tap \"Update email\"", "show"));
+            Assert.Contains("alert: \"New email not correct\"", output);
+            Assert.Contains($"alert: \"Your email address has been updated to {moved}.\"", output);
+            Assert.Contains($"label \"Current email: {moved}\"", Phone.Last(output));
+
+            output = phone.Run(Phone.NewData(), Parent($"type UserNameEntry {moved}", "type PasswordEntry Sam#2025", "tap LoginButton", "show"));
+            Assert.Contains("=== HomePage", Phone.Last(output));
+        }
+
+        [Fact]
+        public void ACoachSeesTheSettingsAndLogsOutAndANewStartAsksToLogInAgain()
+        {
+            var data = Phone.NewData();
+            var output = phone.Run(data, CoachLogin.Concat(new[] { "tap hamburgermenu.png", "tap Settings", "show", "tap hamburgermenu.png", "tap Logout", "show" }).ToArray());
+            Assert.Contains("label \"Usernamecoach@riverbend.example\"", output);
+            Assert.Contains("=== EntryPage", Phone.Last(output));
+            Assert.Contains("=== EntryPage", Phone.Last(phone.Run(data, "show")));
+        }
+
+        [Fact]
+        public void AParentLogsOutAndANewStartAsksToLogInAgain()
+        {
+            var data = Phone.NewData();
+            var output = phone.Run(data, Parent("type UserNameEntry parent@family.example", "type PasswordEntry Parent#2025", "tap LoginButton", "show",
+                "tap hamburgermenu.png", "tap Logout", "show"));
+            Assert.Contains("Currently logged in as / parent@family.example", output);
+            Assert.Contains("=== EntryPage", Phone.Last(output));
+            Assert.Contains("=== EntryPage", Phone.Last(phone.Run(data, "show")));
+        }
+
+        [Fact]
+        public void ADeletedAccountReturnsToTheStartAndCanNoLongerLogIn()
+        {
+            var email = $"gone{Guid.NewGuid():N}@family.example";
+            var output = phone.Run(Phone.NewData(), NewParent(email, "tap hamburgermenu.png", "tap Settings", "show", "tap \"Delete account\"", "show",
+                "tap DeleteAccountButton", "answer Yes", "show"));
+            Assert.Contains("confirm: \"Delete account\" \"Are you sure you want to delete this account?\"", output);
+            Assert.Contains("=== EntryPage", Phone.Last(output));
+
+            output = phone.Run(Phone.NewData(), Parent($"type UserNameEntry {email}", "type PasswordEntry Sam#2025", "tap LoginButton", "show"));
+            Assert.Contains("alert: \"Error: The user name or password is incorrect.\"", Phone.Last(output));
+        }
+
+        [Fact]
+        public void TheHealthMenusAboutAndContactHandTheirAddressesToTheLauncher()
+        {
+            var output = phone.Run(HealthData(), HealthLogin.Concat(new[] { "tap hamburgermenu.png", "tap About", "tap hamburgermenu.png", "tap \"Contact us\"" }).ToArray());
+            Assert.Contains("[launch] open https://www.healthapp.example/", output);
+            Assert.Contains("[launch] open mailto:support@healthapp.example", output);
+        }
+
+        [Fact]
+        public void AHealthMessageIsSavedAndListedForTheHealthUserAndTheTrainer()
+        {
+            var text = $"Ankle check {Guid.NewGuid():N}";
+            var output = phone.Run(HealthData(), HealthLogin.Concat(new[] { "tap NewChatButton", "show", "row RecipientsList 2", "tap ContinueButton",
+                $"type MessageEntry {text}", "tap SendButton", "show", "tap BackButton", "show" }).ToArray());
+            Assert.Contains($"Robin Hale, Pat Okafor | {text}", Phone.Last(output));
+
+            output = phone.Run(Phone.NewData(), "tap \"I work at a school\"", "type Email trainer@riverbend.example", "type Password Trainer#2025", "tap Login", "show",
+                "tap hamburgermenu.png", "tap \"Health messenger\"", "show");
+            Assert.Contains($"Robin Hale, Pat Okafor | {text}", Phone.Last(output));
+        }
+
+        [Fact]
+        public void TheHealthRecipientsPageListsTheDistrictsUsersAndTheChosenOnesStartAndJoinTheChat()
+        {
+            var text = $"Knee check {Guid.NewGuid():N}";
+            var output = phone.Run(HealthData(), HealthLogin.Concat(new[] { "tap NewChatButton", "show", "row RecipientsList 2", "tap ContinueButton",
+                $"type MessageEntry {text}", "tap SendButton", "show", "tap AddPeopleButton", "show", "row RecipientsList 0", "tap ContinueButton", "show",
+                "tap BackButton", "show" }).ToArray());
+            Assert.Contains("[0] Chris Whitfield\n    [1] Dana Morales\n    [2] Pat Okafor", output);
+            Assert.Contains($"Robin Hale, Pat Okafor, Chris Whitfield | {text}", Phone.Last(output));
         }
     }
 }

@@ -14,7 +14,17 @@ namespace RalriVio.Tests
     {
         static readonly string Root = FindRoot();
         readonly Process server;
+        readonly System.Text.StringBuilder serverLog = new System.Text.StringBuilder();
         public string ServerUrl { get; }
+
+        /// <summary>What the server printed so far (it prints what it would send by email).</summary>
+        public string ServerLog
+        {
+            get
+            {
+                lock (serverLog) return serverLog.ToString();
+            }
+        }
 
         public Phone()
         {
@@ -29,7 +39,10 @@ namespace RalriVio.Tests
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
             });
-            server.OutputDataReceived += (_, _) => { };
+            server.OutputDataReceived += (_, e) =>
+            {
+                lock (serverLog) serverLog.AppendLine(e.Data);
+            };
             server.ErrorDataReceived += (_, _) => { };
             server.BeginOutputReadLine();
             server.BeginErrorReadLine();
@@ -52,8 +65,9 @@ namespace RalriVio.Tests
         /// <summary>A new phone: an empty data folder.</summary>
         public static string NewData() => Directory.CreateTempSubdirectory("ralrivio-test").FullName;
 
-        /// <summary>Runs the host with the commands, one a line, and gives what it printed.</summary>
-        public string Run(string data, params string[] commands)
+        /// <summary>Runs the host with the commands, one a line, and gives what it printed; a lazy
+        /// sequence may wait for what an earlier command brought (it is read as the host goes).</summary>
+        public string Run(string data, params IEnumerable<string> commands)
         {
             var info = new ProcessStartInfo("dotnet", $"{Built("stubs/Host", "RalriVio.Host.dll")} --data {data}")
             {
@@ -64,12 +78,12 @@ namespace RalriVio.Tests
             info.Environment["RALRIVIO_SERVER"] = ServerUrl;
             using var host = Process.Start(info);
             var error = host.StandardError.ReadToEndAsync();
+            var output = host.StandardOutput.ReadToEndAsync();
             foreach (var command in commands)
             {
                 host.StandardInput.WriteLine(command);
             }
             host.StandardInput.Close();
-            var output = host.StandardOutput.ReadToEndAsync();
             Assert.True(host.WaitForExit(120_000), "the host did not end");
             _ = error.Result;
             return output.Result;
