@@ -3,7 +3,7 @@
 // PhoneDialer, Map, Share, Clipboard, FilePicker, MediaPicker, VersionTracking, WebAuthenticator):
 // working ones for this machine (the web sign-in signs nobody in). Settings live in JSON files
 // under the data folder; whatever would open another app is shown through the text front (Kind
-// "launch"); pickers take a path that the user answers.
+// "launch"); pickers take a path that the user answers, and a picked file reads as on the device.
 // Essentials' SetDefault/SetCurrent hooks are internal in the 10.0.100 assemblies, so they are
 // called through reflection (see Install).
 using System.Globalization;
@@ -40,6 +40,12 @@ namespace StandIn.Host
             Type.GetType("Microsoft.Maui.Controls.Hosting.CompatibilityCheck, Microsoft.Maui.Controls", true)
                 .GetMethod("UseCompatibility", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(null, null);
 
+            // A picked file (FileResult) is read through FileBase.PlatformOpenReadAsync, which has a
+            // body only in Essentials' device builds (it throws here) and is internal: it is given
+            // the device's, the file at FullPath opened for reading.
+            new HarmonyLib.Harmony("StandIn.Host").Patch(typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic),
+                prefix: new HarmonyLib.HarmonyMethod(typeof(Services).GetMethod(nameof(OpenRead), BindingFlags.Static | BindingFlags.NonPublic)));
+
             var preferences = new JsonPreferences(Path.Combine(dataDir, "preferences.json"));
             var appInfo = new HostAppInfo();
             Install(typeof(Preferences), "SetDefault", preferences);
@@ -62,6 +68,13 @@ namespace StandIn.Host
             Install(typeof(FilePicker), "SetDefault", new HostFilePicker());
             Install(typeof(MediaPicker), "SetDefault", new HostMediaPicker());
             Install(typeof(VersionTracking), "SetDefault", new HostVersionTracking(preferences, appInfo));
+        }
+
+        /// <summary>The device's FileBase.PlatformOpenReadAsync (a Harmony prefix that replaces the body).</summary>
+        static bool OpenRead(FileBase __instance, ref Task<Stream> __result)
+        {
+            __result = Task.FromResult<Stream>(File.OpenRead(__instance.FullPath));
+            return false;
         }
 
         /// <summary>Calls Essentials' internal static setter of a service (reflection: not public in 10.0.100).</summary>

@@ -29,7 +29,7 @@ namespace Server
             return JObject.FromObject(new
             {
                 ChatId = c.Id, Name = c.Name ?? string.Join(", ", users.Where(u => u.Id != viewer.Id).Select(u => u.FullName)),
-                CreatedByRecipientId = s.UserById(c.CreatorId)?.Guid, CreatedDate = c.Created, IsOpen = c.IsOpen, Status = c.IsOpen, IsActive = c.IsOpen,
+                CreatedByRecipientId = s.UserById(c.CreatorId)?.Guid, CreatedDate = c.Created, IsOpen = c.IsOpen, Status = c.IsOpen, IsActive = c.IsOpen, Active = c.IsOpen,
                 IsHealth = c.IsHealth, DistrictId = s.District(c.DistrictId)?.Guid, DistrictGuid = s.District(c.DistrictId)?.Guid,
                 AthleteGUID = c.AthleteGuid ?? Guid.Empty, AthleteName = athlete?.FullName ?? "", HaveParentalConsent = athlete?.HaveParentalConsent ?? true,
                 LinkType = c.InjuryId.HasValue ? 2 : c.AthleteGuid.HasValue ? 1 : 0, LinkId = c.InjuryId ?? c.AthleteGuid ?? Guid.Empty, InjuryId = c.InjuryId,

@@ -281,6 +281,7 @@ namespace Server
         public List<JObject> Messages { get; set; } = new List<JObject>();
         public List<JObject> Treatments { get; set; } = new List<JObject>();
         public List<JObject> Forms { get; set; } = new List<JObject>();
+        public List<Chat> Chats { get; set; } = new List<Chat>();
     }
 
     /// <summary>
@@ -331,6 +332,7 @@ namespace Server
             foreach (var i in store.Data.Injuries) store.Injuries.Add(i);
             foreach (var t in store.Data.Treatments) store.Treatments.Add(t);
             foreach (var m in store.Data.Messages) store.Messages.Add(Server.Messages.FromSeed(store, m));
+            foreach (var c in store.Data.Chats) store.Chats.Add(c);
             // Seeded events are placed relative to today, so "upcoming" stays upcoming.
             foreach (var g in store.Data.Games.Where(g => g.Start == default))
             {

@@ -111,8 +111,10 @@ namespace RalriVio.PageModels.Health
                 }
 
                 // The overview below this page (NewInjuryOverviewPageModel or
-                // EMRNewInjuryOverviewPageModel, matched by name) lists the injury's files.
-                var overview = Navigation.NavigationStack.Reverse().Select(x => x.BindingContext)
+                // EMRNewInjuryOverviewPageModel, matched by name) lists the injury's files; it is
+                // a page of its own, or the selected view of a student's overview.
+                var overview = Navigation.NavigationStack.Reverse()
+                    .Select(x => x.BindingContext is Coach.NewStudentOverviewPageModel student ? student.SelectedView?.BindingContext : x.BindingContext)
                     .FirstOrDefault(x => x != null && (x.GetType().Name == "NewInjuryOverviewPageModel" || x.GetType().Name == "EMRNewInjuryOverviewPageModel"));
                 if (overview != null)
                 {
