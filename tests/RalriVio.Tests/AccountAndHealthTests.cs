@@ -239,5 +239,21 @@ namespace RalriVio.Tests
             Assert.Contains("[0] Chris Whitfield\n    [1] Dana Morales\n    [2] Pat Okafor", output);
             Assert.Contains($"Robin Hale, Pat Okafor, Chris Whitfield | {text}", Phone.Last(output));
         }
+
+        [Fact]
+        public void AHealthUserUploadsAMedicalDocumentFromTheInjurysOverviewAndNoFileIsRefused()
+        {
+            var name = $"Xray{Guid.NewGuid():N}";
+            var file = Path.Combine(Phone.NewData(), "scan.pdf");
+            File.WriteAllText(file, "scan");
+            // The seeded chat of the trainer and the health user about Jordan's ankle, found by its text.
+            var output = phone.Run(HealthData(), HealthLogin.Concat(new[] { "show", "type SearchEntry rolled", "enter SearchEntry", "row ChatHistoryLV 0", "show",
+                "tap \"Jordan Parker\"", "show", "tap CloseInjuryButton", "tap UploadButton", "answer OK", "tap SelectFileButton", $"answer {file}",
+                $"type DocumentNameEntry {name}", "tap UploadButton", "show" }).ToArray());
+            Assert.Contains("alert: \"Select files\"", output);
+            var overview = Phone.Last(output);
+            Assert.Contains("=== NewStudentOverviewPage", overview);
+            Assert.Contains($"{name}.pdf", overview);
+        }
     }
 }
