@@ -242,7 +242,8 @@ namespace Server
         static LorvaRel.Objects.FAEquipment EquipmentCell(Store s, EquipmentRecord e) => new LorvaRel.Objects.FAEquipment
         {
             ID = e.Id, EquipName = e.Name, SchoolName = s.School(e.SchoolId)?.Name ?? "", ProgramName = e.Type ?? "",
-            Quantity = e.Items.Count, CountOfChecked = e.Items.Count(i => i.AthleteId.HasValue || i.LoanedSchoolId.HasValue),
+            // The list shows CountOfChecked as the count available: the items not checked out.
+            Quantity = e.Items.Count, CountOfChecked = e.Items.Count(i => !i.AthleteId.HasValue && !i.LoanedSchoolId.HasValue && !i.OutOfService),
         };
 
         /// <summary>An equipment item as the app's FAEquipmentItem (FAEquipmentItemCell).</summary>
@@ -253,7 +254,8 @@ namespace Server
             {
                 ID = i.Id, ItemNumber = i.Number, Make = e.Name, Model = e.Type ?? "", Vendor = "", SizeName = i.Size ?? "",
                 Serial = i.Number, SerialNumber = i.Number, ImageName = "", IsChecked = a != null || loan != null,
-                AvailableForCheckout = a == null && loan == null, LoanedStatus = loan != null, SchoolStudentName = a?.FullName ?? loan?.Name ?? "",
+                // The app offers checking out or in (by IsChecked) only for an item available for checkout.
+                AvailableForCheckout = !i.OutOfService, LoanedStatus = loan != null, SchoolStudentName = a?.FullName ?? loan?.Name ?? "",
             };
         }
 
@@ -309,6 +311,7 @@ namespace Server
                 var e = s.Data.Equipment.FirstOrDefault(x => x.Id == ctx.QInt("instrumentId", "equipmentId"));
                 var item = e?.Items.FirstOrDefault(i => i.Id == ctx.QInt("itemId"));
                 if (item == null) return Api.Json("Item not found.");
+                if (item.OutOfService) return Api.Json("This item is out of service.");
                 bool checkingOut = ctx.QBool("isCheckingOut");
                 lock (s.Gate)
                 {

@@ -247,6 +247,8 @@ namespace Server
         public int? AthleteId { get; set; }
         public int? LoanedSchoolId { get; set; }
         public DateTime? CheckedOutOn { get; set; }
+        /// <summary>Out of service (in repair, lost): not to be checked in or out.</summary>
+        public bool OutOfService { get; set; }
     }
 
     public class IdName

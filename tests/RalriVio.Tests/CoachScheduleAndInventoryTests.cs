@@ -90,16 +90,110 @@ namespace RalriVio.Tests
         }
 
         [Fact]
-        public void AnInstrumentIsCheckedOutToAStudent()
+        public void AnInstrumentIsCheckedOutAndInAgainAndTheCountsFollow()
         {
             var output = Coach("tap PerformanceButton", "tap Instruments", "pick SchoolPicker Riverbend High School",
                 "pick SportActivityPicker Band", "show", "row 0", "show", "tap Check Out", "type SearchEntry May", "show", "row 0",
-                "show", "tap CheckInOutButton", "show", "answer OK", "show");
-            Assert.Contains("[0] Trumpet | Riverbend High School - Instrument", output);
+                "show", "tap CheckInOutButton", "show", "answer OK", "show", "answer Cancel", "back", "show",
+                "row 0", "show", "row 1", "show", "tap \"Check In\"", "tap CheckInOutButton", "show", "answer OK", "show");
+            Assert.Contains("[0] Trumpet | Riverbend High School - Instrument | Quantity | 2 | Available | 1", output);
             Assert.Contains("alert: \"Equipment is checked out!\"", output);
+            Assert.Contains("[0] Trumpet | Riverbend High School - Instrument | Quantity | 2 | Available | 0", output);
+            Assert.Contains("[0] Serial # TR-114 | Trumpet | Instrument | Maya Chen | Check In", output);
+            // The piece in repair is not available for checkout: tapping it opens nothing.
+            Assert.Contains("> row 1\n=== InventoryListPage", output);
+            Assert.Contains("alert: \"Equipment is checked in!\"", output);
             var list = Phone.Last(output);
-            Assert.Contains("=== InventoryListPage", list);
-            Assert.Contains("Serial # TR-114 | Trumpet | Instrument | NOT AVAILABLE", list);
+            Assert.Contains("[0] Serial # TR-114 | Trumpet | Instrument | AVAILABLE | Check Out", list);
+            Assert.Contains("[1] Serial # TR-115 | Trumpet | Instrument | NOT AVAILABLE | NOT AVAILABLE FOR CHECKOUT", list);
+        }
+
+        [Fact]
+        public void EachMenuEntryOpensItsPageAndAboutAndContactGoToTheLauncher()
+        {
+            var output = Coach("pick TimeFramePicker Seven days", "show", "tap hamburgermenu.png", "tap Inventory", "show",
+                "tap hamburgermenu.png", "tap \"Take attendance\"", "show", "tap hamburgermenu.png", "tap About",
+                "tap hamburgermenu.png", "tap \"Contact us\"", "tap hamburgermenu.png", "tap Home", "show");
+            Assert.Contains("Cedar Valley Hawks @ Riverbend High School | Tue", output);
+            Assert.Contains("Fall Marching Contest @ Riverbend High School | Sat", output);
+            Assert.Contains("=== EquipmentTrackerPage", output);
+            Assert.Contains("=== SearchRosterPage", output);
+            Assert.Contains("[launch] open https://www.coachapp.example/", output);
+            Assert.Contains("[launch] open mailto:support@coachapp.example", output);
+            Assert.Contains("=== MainPage", Phone.Last(output));
+        }
+
+        [Fact]
+        public void ASearchWithNothingFoundShowsNoResults()
+        {
+            var output = Coach("tap Schedules", "tap PracticeRadio", "pick SchoolPicker Riverbend High School", "pick SportPicker Football",
+                "pick LevelPicker Junior Varsity", "tap SearchButton", "show");
+            var results = Phone.Last(output);
+            Assert.Contains("=== ScheduleSearchResultPage", results);
+            Assert.Contains("label \"0  Result found\"", results);
+            Assert.DoesNotContain("[0]", results);
+        }
+
+        [Fact]
+        public void APracticeOpensThePracticePage()
+        {
+            var output = Coach("tap Schedules", "tap PracticeRadio", "pick SchoolPicker Riverbend High School", "pick SportPicker Football",
+                "pick LevelPicker Varsity", "tap SearchButton", "show", "row 0", "show");
+            var page = Phone.Last(output);
+            Assert.Contains("=== PracticePage", page);
+            Assert.Contains("editor SpecialNotesEditor = \"Full pads\"", page);
+        }
+
+        [Fact]
+        public void AGamesAttachmentIsDownloadedFromTheServerAndHandedToAViewer()
+        {
+            var data = Phone.NewData();
+            var output = phone.Run(data, Login.Concat(SearchVarsityFootball).Concat(new[] { "row 1", "show", "tap OpenAttachmentButton", "show" }).ToArray());
+            Assert.Contains("[intent] android.intent.action.VIEW", output);
+            Assert.Contains("GameAttachment.pdf application/pdf", output);
+            var file = Directory.GetFiles(data, "GameAttachment.pdf", SearchOption.AllDirectories).Single();
+            Assert.Contains("Bus leaves 4:30 PM", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void AnItineraryItemIsSavedAndShownWhenTheEventIsReopened()
+        {
+            var output = Coach(SearchVarsityFootball.Concat(new[]
+            {
+                "row 1", "show", "pick ActionPicker Edit Event", "tap Itinerary", "tap AddItineraryButton", "pick XrefTimePicker 16:15",
+                "type XrefDescriptionEditor Bus leaves the school", "tap Save", "tap SaveButton", "show", "answer Confirm", "show", "answer OK",
+                "show", "row 1", "show", "tap Itinerary", "show",
+            }).ToArray());
+            Assert.Contains("alert: \"Update success\"", output);
+            var again = Phone.Last(output);
+            Assert.Contains("=== EditEventPage", again);
+            Assert.Contains("label \"Bus leaves the school\"\n  label \"16:15\"", again);
+        }
+
+        [Fact]
+        public void TheParticipantsOfAMessageAreListed()
+        {
+            var output = Coach("tap MessengerButton", "show", "tap \"Staff meeting\"", "show", "tap veclipse", "show", "tap EditParticipantsLabel", "show");
+            var page = Phone.Last(output);
+            Assert.Contains("=== UpcomingWeekParticipantsPage", page);
+            Assert.Contains("label \"3 Participants\" (ParticipantLabel)", page);
+            Assert.Contains("label \"Lee Tran\"", page);
+        }
+
+        [Fact]
+        public void AGameAlertOpensItsAttachmentInThePdfViewer()
+        {
+            var data = Phone.NewData();
+            var output = phone.Run(data, Login.Concat(new[]
+            {
+                "notify {\"TypeID\":\"2\",\"NotificationId\":\"0\",\"RecordID\":\"b0000000-0000-4000-8000-000000009001\",\"HistoryID\":\"0\",\"Title\":\"Game edited\"}",
+                "show", "tap GameAttachmentButton", "show",
+            }).ToArray());
+            Assert.Contains("label \"Cedar Valley Hawks @ Riverbend High School (Varsity Football)\"", output);
+            var viewer = Phone.Last(output);
+            Assert.Contains("=== GameAttachment.pdf (GameAttachmentPDFViewer)", viewer);
+            var file = viewer.Substring(viewer.IndexOf("web file://", StringComparison.Ordinal) + "web file://".Length).Split(' ')[0];
+            Assert.Contains("Bus leaves 4:30 PM", File.ReadAllText(file));
         }
     }
 }

@@ -63,6 +63,9 @@ namespace RalriVio.PageModels.Coach
             // word.
             SelectedTimeFrame = TimeFrame.Where(x => x.Contains("Upcoming")).FirstOrDefault();
             IsOtherDistrict = otherDistrict;
+            // Empty until the search below fills it: set first, so a search that ends before the
+            // constructor does keeps its results.
+            ScheduleList = new ObservableCollection<ScheduleMobile>();
             // Passing search info turns this into a results-only view: the time frame picker is
             // hidden and the search button reads Back, which makes SearchCmd pop instead of
             // opening the search page.
@@ -77,7 +80,6 @@ namespace RalriVio.PageModels.Coach
                 CalSyncVisible = !CommonHelper.AreStringsEqual(currentSSInfo.TeamName, string.Empty);
                 SearchScheduleTask();
             }
-            ScheduleList = new ObservableCollection<ScheduleMobile>();
             CalSyncVisible = false;
         }
 
