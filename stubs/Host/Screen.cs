@@ -481,6 +481,11 @@ namespace StandIn.Host
                     }
                     return;
                 case Entry entry:
+                    if (targets)
+                    {
+                        // An entry of a row: typed into by its name, or by the row's words before it.
+                        Add("entry", entry, name, string.Join(" | ", parts));
+                    }
                     parts.Add($"{name ?? "entry"}={Q(entry.Text)}");
                     return;
                 case Switch toggle:

@@ -362,8 +362,8 @@ namespace Server
                         return new
                         {
                             ID = f.Int("Id"), FAID = saved?.Int("FAID") ?? 0, SeasonId = season?.Id ?? 0, SchoolYear = year, StartDate = saved?.Date("StartDate"), EndDate = saved?.Date("EndDate"),
-                            Ineligible = f.Bool("Required") && !active, HasDateStart = saved?.Date("StartDate") != null, HasDateEnd = saved?.Date("EndDate") != null, isShowPopup = false,
-                            FormValueStringDisplay = active ? "On file" : "Missing", FormName = f.Str("Name"), Active = active, IsEditable = !f.Bool("Required"), IsCheckboxVisible = !f.Bool("Required"),
+                            Ineligible = f.Bool("Required"), HasDateStart = saved?.Date("StartDate") != null, HasDateEnd = saved?.Date("EndDate") != null, isShowPopup = false,
+                            FormValueStringDisplay = active ? "green_check.png" : "x_check.png", FormName = f.Str("Name"), Active = active, IsEditable = !f.Bool("Required"), IsCheckboxVisible = !f.Bool("Required"),
                             Required = f.Bool("Required"), Link = f.Str("Link"), FromDateTimeForDatePicker = saved?.Date("StartDate"), ToDateTimeForDatePicker = saved?.Date("EndDate"),
                         };
                     }).ToList());

@@ -75,7 +75,8 @@ namespace Server
             g.MapGet("/User/GetUserAthleticFormsPermission/{id}", (HttpContext ctx, string id) =>
             {
                 var u = ctx.S().UserByIdOrGuid(id) ?? ctx.Me();
-                return Api.Json(new { CanViewAthleticForms = u.CanViewConfidential, CanEditAthleticForms = u.CanViewConfidential, HasPermission = u.CanViewConfidential });
+                bool on = u.CanViewConfidential;
+                return Api.Json(new { IsAthleticsFormsEnabled = on, IsFormsEnabledForDistrict = on, IsFineArtsFormsEnabled = on, IsAlternateAthleticsFormsEnabled = on, IsAlternateFineArtsFormsEnabled = on });
             });
             g.MapGet("/User/CanUserViewConfidentialForms", (HttpContext ctx) =>
             {
@@ -202,8 +203,8 @@ namespace Server
             // Default school year.
             g.MapGet("/User/GetUsersDefaultYear", (HttpContext ctx) =>
             {
-                var s = ctx.S(); var me = ctx.Me(); int y = me.DefaultYear ?? s.Data.Seasons.Max(x => x.Year);
-                return Api.Json(new { DefaultYear = y, DefaultYearText = $"{y}-{y + 1}", Year = y });
+                var s = ctx.S(); var me = ctx.Me(); int c = s.Data.Seasons.Max(x => x.Year); int y = me.DefaultYear ?? c;
+                return Api.Json(new { DefaultYear = y, DefaultYearText = $"{y}-{y + 1}", Year = y, CurrentYear = c, CurrentYearText = $"{c}-{c + 1}", FutureYear = c + 1, FutureYearText = $"{c + 1}-{c + 2}" });
             });
             g.MapMethods("/User/UpdateDefaultYear/{**rest}", new[] { "PUT", "POST" }, async (HttpContext ctx, string rest) =>
             {
@@ -427,9 +428,11 @@ namespace Server
                         TrackedItemID = item, RecordResult = results.FirstOrDefault()?["RecordResult"]?.ToString() ?? "",
                         RecordDate = results.FirstOrDefault()?["RecordDate"], Date = results.FirstOrDefault()?["RecordDate"],
                         Trackers = results.Select(r => new { Date = (DateTime)r["RecordDate"], RecordDate = (DateTime)r["RecordDate"], RecordResult = (string)r["RecordResult"] }).ToList(),
-                        // The app's PerformanceTrackerListItemMobile: SID and TrackerEntryList (TrackerEntry: Date as MM/dd/yyyy, Value).
+                        // The app's PerformanceTrackerListItemMobile: SID and TrackerEntryList (TrackerEntry: Date as MM/dd/yyyy, Value),
+                        // led by the item's own entry (Date "ItemDate"), which the app leaves out of the rows; then the results, oldest first.
                         SID = a.SID,
-                        TrackerEntryList = results.Select(r => new { Date = ((DateTime)r["RecordDate"]).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), Value = (string)r["RecordResult"] }).ToList(),
+                        TrackerEntryList = results.AsEnumerable().Reverse().Select(r => new { Date = ((DateTime)r["RecordDate"]).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), Value = (string)r["RecordResult"] })
+                            .Prepend(new { Date = "ItemDate", Value = "" }).ToList(),
                     });
                 }
             }
