@@ -149,7 +149,8 @@ namespace StandIn.Host
             return targets.FirstOrDefault(t => string.Equals(t.Name, key, StringComparison.OrdinalIgnoreCase))
                 ?? targets.FirstOrDefault(t => string.Equals(t.Text?.Trim(), key, StringComparison.OrdinalIgnoreCase))
                 ?? targets.FirstOrDefault(t => StartsAWord(t.Name, key))
-                ?? targets.FirstOrDefault(t => StartsAWord(t.Text, key));
+                ?? targets.FirstOrDefault(t => StartsAWord(t.Text, key))
+                ?? (key == "?" ? targets.FirstOrDefault(t => string.IsNullOrEmpty(t.Name)) : null);
         }
 
         /// <summary>The key begins one of the words of the text ("pass" finds "Forgot password?", "go" doesn't).</summary>

@@ -141,6 +141,13 @@ namespace Server
             return null;
         }
 
+        /// <summary>An injury's words in a chat's header: its chief complaint.</summary>
+        public static string InjuryTitle(Store s, Guid injury)
+        {
+            var i = FindInjury(s, injury.ToString());
+            return i == null ? "" : InjuryOut(s, i).Str("ChiefComplaint") ?? "";
+        }
+
         static JObject FindTreatment(Store s, int id)
         {
             lock (s.Gate) return s.Treatments.FirstOrDefault(t => t.Int("InjuryTreatmentId") == id);
@@ -418,7 +425,8 @@ namespace Server
             {
                 var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("mainItemId"));
                 if (a == null) return Api.Json(new object[0]);
-                return Api.Json(FilesWhere(s, f => f.Str("Kind") == "athlete" && f.Int("AthleteId") == a.Id).Select(File).ToList());
+                // The athlete's files: those sent to the athlete and the notes and forms uploaded on the files tab.
+                return Api.Json(FilesWhere(s, f => (f.Str("Kind") == "athlete" || f.Str("Kind") == "note") && f.Int("AthleteId") == a.Id).Select(File).ToList());
             });
             g.MapGet("/Athlete/GetRegularNotesList", (HttpContext ctx) =>
             {
@@ -440,7 +448,7 @@ namespace Server
             g.MapGet("/Athlete/DeleteAthleteFile", (HttpContext ctx) =>
             {
                 var s = ctx.S(); int id = ctx.QInt("athleteFileId"); int n;
-                lock (s.Gate) n = s.Files.RemoveAll(f => f.Int("FileId") == id && f.Str("Kind") == "athlete");
+                lock (s.Gate) n = s.Files.RemoveAll(f => f.Int("FileId") == id && (f.Str("Kind") == "athlete" || f.Str("Kind") == "note"));
                 return Api.Json(n > 0);
             });
 

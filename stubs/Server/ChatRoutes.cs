@@ -14,7 +14,7 @@ namespace Server
 
         static object Recipient(Store s, UserRecord u) => new
         {
-            RecipientId = u.Guid, UserGuid = u.Guid, UserId = u.Id, Name = u.FullName, FullName = u.FullName, FirstName = u.FirstName, LastName = u.LastName, Email = u.Email,
+            RecipientId = u.Guid, UserGuid = u.Guid, UserId = u.Id, Name = u.FullName, RecipientName = u.FullName, FullName = u.FullName, FirstName = u.FirstName, LastName = u.LastName, Email = u.Email,
             RecipientType = u.Kind == Kinds.Trainer ? 1 : u.Kind == Kinds.Health ? 2 : u.Kind == Kinds.Coach ? 3 : u.Kind == Kinds.AthleticDirector ? 4 : 5,
             UserTypeName = ((dynamic)CoachUserRoutes.UserCell(s, u)).UserTypeName,
         };
@@ -35,6 +35,9 @@ namespace Server
                 Recipients = users.Select(u => Recipient(s, u)).ToList(), Participants = users.Select(u => Recipient(s, u)).ToList(),
                 Messages = c.Messages, LastMessage = last?["MessageText"]?.ToString() ?? "", LastMessageDate = last?["CreatedDate"], UnreadCount = Math.Max(0, c.Messages.Count - read),
                 UnreadMessageCount = Math.Max(0, c.Messages.Count - read), HasUnread = c.Messages.Count > read,
+                // The lists' header (ChatHistoryCell): the athlete and the injury, or "No Injury Attached".
+                LinkFullName = athlete?.FullName ?? c.Name ?? "", LinkInfo = c.InjuryId.HasValue ? AthleteRoutes.InjuryTitle(s, c.InjuryId.Value) : "No Injury Attached",
+                DisplayLastMessage = last?["MessageText"]?.ToString() ?? "", LastMessageTimeStamp = last == null ? "" : ((DateTime)last["CreatedDate"]).ToString("MM/dd/yyyy hh:mm tt"),
             });
         }
 
