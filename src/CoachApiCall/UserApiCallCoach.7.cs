@@ -61,7 +61,7 @@ namespace RalriVio.CoachApiCall
                 Year = DateTime.UtcNow.Year;
 
             return await DataService.putDataFromService(UserEndPointCoach.USER_UPDATE_DEFAULT_YEAR +
-                Year, null);
+                CoachAttribute.SLASH + Year, null);
         }
 
         public async Task<object> GetUserCompliance(string UserGUID)

@@ -187,12 +187,18 @@ namespace Server
                 var s = ctx.S(); var u = s.UserByIdOrGuid(guid);
                 if (u == null) return Results.NotFound();
                 var d = s.DistrictOf(u);
-                return Api.Json(new { UserGuid = u.Guid, OrgGuid = u.OrgGuid, OrganizationName = d.HealthPartnerName, Name = u.FullName, FirstName = u.FirstName, LastName = u.LastName, Email = u.Email, IsProvider = u.Kind == Kinds.Health });
+                return Api.Json(new
+                {
+                    UserGuid = u.Guid, OrgGuid = u.OrgGuid, OrganizationName = d.HealthPartnerName, Name = u.FullName, FirstName = u.FirstName, LastName = u.LastName, Email = u.Email, IsProvider = u.Kind == Kinds.Health,
+                    // The app's Provider: its role, organisation, phone and specialties.
+                    RoleType = ((dynamic)UserCell(s, u)).UserTypeName, OrgName = d.HealthPartnerName, PhoneNumber = u.Phone, SecondarySpecialties = new object[0],
+                });
             });
             g.MapGet("/User/Info/{guid}", (HttpContext ctx, string guid) =>
             {
                 var s = ctx.S(); var u = s.UserByIdOrGuid(guid);
-                return u == null ? Results.NotFound() : Api.Json(UserCell(s, u));
+                // The user's info as the details page reads it (firstName, lastName, cellPhone, email, accessLevel).
+                return u == null ? Results.NotFound() : Api.Json(new { firstName = u.FirstName, lastName = u.LastName, cellPhone = u.Phone, email = u.Email, accessLevel = ((dynamic)UserCell(s, u)).UserTypeName });
             });
             g.MapGet("/User/GetEmployeeDeletionMessage", (HttpContext ctx) =>
             {

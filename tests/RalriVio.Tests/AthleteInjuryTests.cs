@@ -15,6 +15,18 @@ namespace RalriVio.Tests
             "tap \"I work at a school\"", "type UserNameEntry trainer@riverbend.example", "type PasswordEntry Trainer#2025", "tap LoginButton",
         };
 
+        static readonly string[] Coach =
+        {
+            "tap \"I work at a school\"", "type UserNameEntry coach@riverbend.example", "type PasswordEntry Coach#2025", "tap LoginButton",
+        };
+
+        static readonly string[] RecordAShoulderStrain =
+        {
+            "tap Injuries", "tap \"Add injury\"", "pick SportPicker Football", "pick SurfaceTypePicker Grass", "pick InjuryNaturePicker Acute",
+            "pick WhereInjuryOccurredPicker Practice", "type MechanismEntry Landed on a foot", "pick AnatomicalSitePicker Shoulder",
+            "tap InjuryTypesButton", "tap Strain", "tap Continue", "tap SaveButton", "answer Cancel",
+        };
+
         static readonly string[] JordanParker =
         {
             "tap Athlete", "pick SchoolPicker Riverbend High School", "type AthleteNameOrSIDEntry Parker", "tap SearchButton",
@@ -36,6 +48,73 @@ namespace RalriVio.Tests
             Assert.Contains("SID: 100234", detail);
             Assert.Contains("Active injuries", detail);
             Assert.Matches(@"tap-area "".* \| Football \| \d+ \| \d+ \| TREATMENTS \| FILES""", detail);
+        }
+
+        [Fact]
+        public void TheCoachFindsAnAthleteBySidAndATeamsAthletesAndANameOfNobodyFindsNone()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(Coach, new[]
+            {
+                "tap Athlete", "type AthleteNameOrSIDEntry 100234", "tap SearchButton", "show", "back", "type AthleteNameOrSIDEntry",
+                "pick SportPicker Football", "pick LevelPicker Varsity", "pick TeamPicker Varsity Football", "tap SearchButton", "show", "back",
+                "type AthleteNameOrSIDEntry Nobody", "tap SearchButton", "show",
+            }));
+            Assert.Contains("1 Result found", output);
+            Assert.Contains("[0] Jordan Parker | Riverbend High School | 100234 | 10th", output);
+            Assert.Contains("2 Results found", output);
+            Assert.Contains("[0] Sam Lee | Riverbend High School | 100891 | 11th", output);
+            Assert.Contains("label \"No result found\"", Phone.Last(output));
+        }
+
+        [Fact]
+        public void TheChosenSchoolYearIsSearchedAndKeptAsTheUsersDefault()
+        {
+            string[] Director(params string[] steps) => Steps(new[]
+            {
+                "tap \"I work at a school\"", "type UserNameEntry ad@riverbend.example", "type PasswordEntry Director#2025", "tap LoginButton", "tap Athlete",
+            }, steps, new[] { "pick SchoolPicker Riverbend High School", "type AthleteNameOrSIDEntry Parker", "tap SearchButton", "show" });
+            var next = DateTime.Today.Month >= 8 ? DateTime.Today.Year + 1 : DateTime.Today.Year;
+            var future = $"label \"{next}-{next + 1}\"";
+            Assert.Contains(future, Phone.Last(phone.Run(Phone.NewData(), Director($"tap {next}-{next + 1}"))));
+            Assert.Contains(future, Phone.Last(phone.Run(Phone.NewData(), Director())));
+        }
+
+        [Fact]
+        public void TheStudentDetailShowsTheProfileAndTheForms()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(Coach, new[] { "tap Athlete", "type AthleteNameOrSIDEntry Parker", "tap SearchButton", "row 0", "show", "tap Forms", "show" }));
+            Assert.Contains("label \"parent@family.example\" [tap]", output);
+            Assert.Contains("label \"Football\"\n  label \"Eligible\"", output);
+            var forms = Phone.Last(output);
+            Assert.Contains("label \"REQUIRED FORMS\"", forms);
+            Assert.Contains("[0] PRE-PARTICIPATION PHYSICAL", forms);
+            Assert.Contains("[0] EMERGENCY CONTACT FORM | checkbox=off", forms);
+        }
+
+        [Fact]
+        public void AFileUploadedToTheAthleteIsListedAndOpens()
+        {
+            var picture = Path.Combine(Phone.NewData(), "knee.png");
+            File.WriteAllBytes(picture, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
+            var output = phone.Run(Phone.NewData(), Steps(Coach, new[]
+            {
+                "tap Athlete", "type AthleteNameOrSIDEntry Sam Lee", "tap SearchButton", "row 0", "tap Files", "tap \"Add a file\"",
+                "answer \"Choose from gallery\"", "answer " + picture, "type ? Knee xray", "tap UPLOAD", "show", "tap VIEW",
+            }));
+            Assert.Contains("[0] Knee xray | VIEW", output);
+            Assert.Matches(@"\[intent\] android.intent.action.VIEW \S+\.jpg image/jpeg", output);
+        }
+
+        [Fact]
+        public void TheMessagesTabListsTheChatOfARecordedInjuryAndAParticipantsDetailsOpen()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(Trainer, new[] { "tap Athlete", "pick SchoolPicker Riverbend High School", "type AthleteNameOrSIDEntry Riley", "tap SearchButton", "row 0" },
+                RecordAShoulderStrain, new[] { "tap Messages", "show", "row ChatHistoryLV 0", "tap ParticipantsButton", "row SportList 0", "show" }));
+            Assert.Contains("[0] Riley Gomez: Shoulder Strain | ", output);
+            var details = Phone.Last(output);
+            Assert.Contains("=== UserDetailsPage", details);
+            Assert.Contains("label \"Assistant Coach\"", details);
+            Assert.Contains("label \"assistant@riverbend.example\"", details);
         }
 
         [Fact]
@@ -101,6 +180,43 @@ namespace RalriVio.Tests
 
             output = phone.Run(Phone.NewData(), Steps(Trainer, JordanParker, new[] { "row 0", "tap Treatments", "show" }));
             Assert.Contains("Notes: | Signed in through public treatment mode", Phone.Last(output));
+        }
+
+        [Fact]
+        public void APublicTreatmentSignedInByNameAndBirthDateIsSaved()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(Trainer, new[]
+            {
+                "tap \"Public treatment\"", "tap \"Use name and birth date\"", "pick DoBPicker 2008-11-30", "type LastNameEntry Lee",
+                "pick SportPickerNameAndDoB Football", "pick AnatomicalSitePickerPro Knee", "pick BodySidePickerPro Right", "tap SignInTreatmentButton",
+            }));
+            Assert.Contains("Athlete \"Sam Lee\" Found please select sport", output);
+            Assert.Contains("alert: \"Sign in treatment success\"", Phone.Last(output));
+        }
+
+        [Fact]
+        public void AnEmptyPublicTreatmentSidIsRefusedByTheAppsCheck()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(Trainer, new[] { "tap \"Public treatment\"", "tap \"Use student id number\"", "enter SIDEntry", "tap SignInTreatmentButton" }));
+            var screen = Phone.Last(output);
+            Assert.Contains("alert: \"Sport must be selected\"", screen);
+            Assert.Contains("=== PublicTreatmentModeDetailPage", screen);
+        }
+
+        [Fact]
+        public void APerformanceResultIsSavedAndTheItemsHistoryListsIt()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(Trainer, new[]
+            {
+                "tap hamburgermenu.png", "tap \"Performance tracker\"", "pick SchoolPicker Riverbend High School", "pick SportPicker Football",
+                "pick LevelPicker Varsity", "pick TeamPicker Varsity Football", "show", "pick TrackedItemPicker Bench Press (lbs)", "tap AddNewEntryButton",
+                "type \"Sam Lee\" 215", "tap \"Save data\"", "answer OK", "answer Cancel", "tap ViewHistoryButton", "show",
+            }));
+            Assert.Contains("items: Pick an item | 40 Yard Dash (sec) | Bench Press (lbs)", output);
+            Assert.Contains("alert: \"Save data success\"", output);
+            var history = Phone.Last(output);
+            Assert.Contains("=== PublicPerformanceTrackerDetailPage", history);
+            Assert.Matches(@"\[\d\] Sam Lee\n\s+\[\d\] \d\d/\d\d/\d{4} \| entry=""215""", history);
         }
 
         [Fact]
