@@ -141,6 +141,13 @@ namespace Server
             return null;
         }
 
+        /// <summary>An injury's words in a chat's header: its chief complaint.</summary>
+        public static string InjuryTitle(Store s, Guid injury)
+        {
+            var i = FindInjury(s, injury.ToString());
+            return i == null ? "" : InjuryOut(s, i).Str("ChiefComplaint") ?? "";
+        }
+
         static JObject FindTreatment(Store s, int id)
         {
             lock (s.Gate) return s.Treatments.FirstOrDefault(t => t.Int("InjuryTreatmentId") == id);
@@ -362,8 +369,8 @@ namespace Server
                         return new
                         {
                             ID = f.Int("Id"), FAID = saved?.Int("FAID") ?? 0, SeasonId = season?.Id ?? 0, SchoolYear = year, StartDate = saved?.Date("StartDate"), EndDate = saved?.Date("EndDate"),
-                            Ineligible = f.Bool("Required") && !active, HasDateStart = saved?.Date("StartDate") != null, HasDateEnd = saved?.Date("EndDate") != null, isShowPopup = false,
-                            FormValueStringDisplay = active ? "On file" : "Missing", FormName = f.Str("Name"), Active = active, IsEditable = !f.Bool("Required"), IsCheckboxVisible = !f.Bool("Required"),
+                            Ineligible = f.Bool("Required"), HasDateStart = saved?.Date("StartDate") != null, HasDateEnd = saved?.Date("EndDate") != null, isShowPopup = false,
+                            FormValueStringDisplay = active ? "green_check.png" : "x_check.png", FormName = f.Str("Name"), Active = active, IsEditable = !f.Bool("Required"), IsCheckboxVisible = !f.Bool("Required"),
                             Required = f.Bool("Required"), Link = f.Str("Link"), FromDateTimeForDatePicker = saved?.Date("StartDate"), ToDateTimeForDatePicker = saved?.Date("EndDate"),
                         };
                     }).ToList());
@@ -418,7 +425,8 @@ namespace Server
             {
                 var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("mainItemId"));
                 if (a == null) return Api.Json(new object[0]);
-                return Api.Json(FilesWhere(s, f => f.Str("Kind") == "athlete" && f.Int("AthleteId") == a.Id).Select(File).ToList());
+                // The athlete's files: those sent to the athlete and the notes and forms uploaded on the files tab.
+                return Api.Json(FilesWhere(s, f => (f.Str("Kind") == "athlete" || f.Str("Kind") == "note") && f.Int("AthleteId") == a.Id).Select(File).ToList());
             });
             g.MapGet("/Athlete/GetRegularNotesList", (HttpContext ctx) =>
             {
@@ -440,7 +448,7 @@ namespace Server
             g.MapGet("/Athlete/DeleteAthleteFile", (HttpContext ctx) =>
             {
                 var s = ctx.S(); int id = ctx.QInt("athleteFileId"); int n;
-                lock (s.Gate) n = s.Files.RemoveAll(f => f.Int("FileId") == id && f.Str("Kind") == "athlete");
+                lock (s.Gate) n = s.Files.RemoveAll(f => f.Int("FileId") == id && (f.Str("Kind") == "athlete" || f.Str("Kind") == "note"));
                 return Api.Json(n > 0);
             });
 
