@@ -214,8 +214,10 @@ namespace Server
             g.MapGet("/Chat/GetApprovedProvidersBySchoolId", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var me = ctx.Me(); int school = ctx.QInt("schoolId");
-                var list = s.Data.Users.Where(u => u.Id != me.Id && u.DistrictId == me.DistrictId && (u.Kind == Kinds.Health || u.Kind == Kinds.Trainer) && (school <= 0 || u.SchoolIds.Contains(school)));
-                return Api.Json(list.Select(u => Recipient(s, u)).ToList());
+                // The district's health partner's providers (ProviderApproved in the app); staff come from the user search.
+                var d = s.District(me.DistrictId);
+                var list = s.Data.Users.Where(u => u.Id != me.Id && u.DistrictId == me.DistrictId && u.Kind == Kinds.Health && (school <= 0 || u.SchoolIds.Contains(school)));
+                return Api.Json(list.Select(u => new { ProviderGuid = u.Guid, ProviderName = u.FullName, ProviderTypeName = "Health provider", District_ID = u.DistrictId, OrgGuid = u.OrgGuid, OrgName = d?.HealthPartnerName ?? "", OrgSort = 0 }).ToList());
             });
             g.MapPost("/Chat/UploadFile/{**rest}", async (HttpContext ctx) =>
             {

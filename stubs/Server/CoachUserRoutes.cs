@@ -177,8 +177,9 @@ namespace Server
             g.MapGet("/User/SearchByName", (HttpContext ctx) =>
             {
                 var s = ctx.S(); int school = ctx.QInt("schoolId"); var name = ctx.Q("Name") ?? "";
-                var found = s.Data.Athletes.Where(a => (school <= 0 || a.SchoolId == school) && a.FullName.Contains(name, StringComparison.OrdinalIgnoreCase))
-                    .Select(a => new { ID = a.Id, AthleteID = a.Id, AthleteGuid = a.Guid, FullName = a.FullName, FirstName = a.FirstName, LastName = a.LastName, SchoolName = s.School(a.SchoolId)?.Name, IsAthlete = true, Grade = a.Grade });
+                // The school's staff (UserFullNameSearchResult in the app), for a chat's sport employees.
+                var found = s.Data.Users.Where(u => Kinds.IsSchoolUser(u.Kind) && (school <= 0 || u.SchoolIds.Contains(school)) && u.FullName.Contains(name, StringComparison.OrdinalIgnoreCase))
+                    .Select(u => new { UserId = u.Guid, FullName = u.FullName, UserType = ((dynamic)UserCell(s, u)).UserTypeName });
                 return Api.Json(found);
             });
             g.MapGet("/User/Provider/{guid}", (HttpContext ctx, string guid) =>

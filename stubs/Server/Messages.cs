@@ -273,7 +273,7 @@ namespace Server
                     ID = x.Id, Title = first ? m.Subject : "", Details = x.Body, DateCreated = x.Sent.ToString("yyyy-MM-ddTHH:mm:ss"), Name = by?.FullName,
                     SenderType = x.SenderId == u.Id ? "Author" : by != null && Kinds.IsSchoolUser(by.Kind) ? "SchoolHead" : "Parent",
                     FileName = files.Count > 0 ? ((dynamic)files[0]).FileName : null, FileTitle = files.Count > 0 ? ((dynamic)files[0]).FileTitle : null,
-                    AttachmentList = files, IsCloseThreadEnabled = !m.ThreadOpen,
+                    AttachmentList = files, IsCloseThreadEnabled = m.TwoWay && m.SenderId == u.Id,
                     SenderGuid = by?.Guid, IsTwoWay = m.TwoWay,
                 };
             }

@@ -253,7 +253,7 @@ namespace RalriVio.PageModels.Coach
                 Page page1;
                 // isRestrictedProviders is false here because the coach chose no injury to limit
                 // the provider choice.
-                page1 = App.ViewFactory.CreatePageWithGrid(AppMode.Coach, ".Coach.SelectProvidersPageModel", ".Coach.SelectProvidersPage", addBackOption: true, _student, _currentFlow, false, approvedSchoolList);
+                page1 = App.ViewFactory.CreatePageWithGrid(AppMode.Coach, ".Coach.SelectProvidersPageModel", ".Coach.SelectProvidersPage", addBackOption: true, _student, _currentFlow, false, approvedSchoolList, null);
                 await Push(page1);
             }
         }));

@@ -305,6 +305,7 @@ public partial class MessengerPage : ContentPage
 
             var filterFrame = new Frame
             {
+                StyleId = "FilterFrame",
                 Padding = new Thickness(15, 10),
                 HeightRequest = 38,
                 CornerRadius = 4,
