@@ -14,7 +14,7 @@ namespace Server
 
         static object Recipient(Store s, UserRecord u) => new
         {
-            RecipientId = u.Guid, UserGuid = u.Guid, UserId = u.Id, Name = u.FullName, FullName = u.FullName, FirstName = u.FirstName, LastName = u.LastName, Email = u.Email,
+            RecipientId = u.Guid, RecipientName = u.FullName, UserGuid = u.Guid, UserId = u.Id, Name = u.FullName, FullName = u.FullName, FirstName = u.FirstName, LastName = u.LastName, Email = u.Email,
             RecipientType = u.Kind == Kinds.Trainer ? 1 : u.Kind == Kinds.Health ? 2 : u.Kind == Kinds.Coach ? 3 : u.Kind == Kinds.AthleticDirector ? 4 : 5,
             UserTypeName = ((dynamic)CoachUserRoutes.UserCell(s, u)).UserTypeName,
         };
@@ -28,13 +28,16 @@ namespace Server
             return JObject.FromObject(new
             {
                 ChatId = c.Id, Name = c.Name ?? string.Join(", ", users.Where(u => u.Id != viewer.Id).Select(u => u.FullName)),
-                CreatedByRecipientId = s.UserById(c.CreatorId)?.Guid, CreatedDate = c.Created, IsOpen = c.IsOpen, Status = c.IsOpen, IsActive = c.IsOpen,
+                CreatedByRecipientId = s.UserById(c.CreatorId)?.Guid, CreatedDate = c.Created, IsOpen = c.IsOpen, Status = c.IsOpen, IsActive = c.IsOpen, Active = c.IsOpen,
                 IsHealth = c.IsHealth, DistrictId = s.District(c.DistrictId)?.Guid, DistrictGuid = s.District(c.DistrictId)?.Guid,
                 AthleteGUID = c.AthleteGuid ?? Guid.Empty, AthleteName = athlete?.FullName ?? "", HaveParentalConsent = athlete?.HaveParentalConsent ?? true,
                 LinkType = c.InjuryId.HasValue ? 2 : c.AthleteGuid.HasValue ? 1 : 0, LinkId = c.InjuryId ?? c.AthleteGuid ?? Guid.Empty, InjuryId = c.InjuryId,
                 Recipients = users.Select(u => Recipient(s, u)).ToList(), Participants = users.Select(u => Recipient(s, u)).ToList(),
                 Messages = c.Messages, LastMessage = last?["MessageText"]?.ToString() ?? "", LastMessageDate = last?["CreatedDate"], UnreadCount = Math.Max(0, c.Messages.Count - read),
-                UnreadMessageCount = Math.Max(0, c.Messages.Count - read), HasUnread = c.Messages.Count > read,
+                UnreadMessageCount = Math.Max(0, c.Messages.Count - read), HasUnread = c.Messages.Count > read, IsLastMessageRead = c.Messages.Count <= read,
+                // The chat list's row (ChatHistoryCell): whom or what the chat is about, and its last message.
+                LinkFullName = athlete?.FullName ?? string.Join(", ", users.Where(u => u.Id != viewer.Id).Select(u => u.FullName)), LinkInfo = athlete?.SID ?? "",
+                DisplayLastMessage = last?["MessageText"]?.ToString() ?? "",
             });
         }
 
@@ -87,7 +90,7 @@ namespace Server
                     if (!string.IsNullOrEmpty(m.Str("MessageText")) || m.Get("Files") is JArray { Count: > 0 }) AddMessage(s, c, me, m);
                 var shaped = Shape(s, c, me);
                 if (c.Messages.Count > 0)
-                    await hub.Clients.Groups(c.ParticipantIds.Where(i => i != me.Id).Select(MessageHub.Group).ToList()).SendAsync("NewMessage", c.Messages.Last());
+                    await hub.Clients.Groups(c.ParticipantIds.Where(i => i != me.Id).Select(MessageHub.Group).ToList()).SendAsync("NewMessage", MessageHub.Wire(c.Messages.Last()));
                 return Api.Json(shaped);
             });
             g.MapPost("/Chat/CreateChatMessage", async (HttpContext ctx) =>

@@ -34,6 +34,9 @@ namespace Server
 
         int Me => Context.Items.TryGetValue("user", out var v) ? (int)v : 0;
 
+        /// <summary>A saved message as the hub's JSON protocol (System.Text.Json) writes it: a JObject would go out as nested empty arrays.</summary>
+        public static System.Text.Json.JsonElement Wire(JObject o) => System.Text.Json.JsonDocument.Parse(o.ToString(Newtonsoft.Json.Formatting.None)).RootElement;
+
         static JObject Parse(object payload) => payload == null ? new JObject() : JObject.Parse(payload.ToString());
 
         IEnumerable<string> Others(Chat chat) => chat.ParticipantIds.Where(id => id != Me).Select(Group);
@@ -51,7 +54,7 @@ namespace Server
                 msg = chat.Messages.LastOrDefault(m => id == null || m.Str("ChatMessageId") == id) ?? chat.Messages.LastOrDefault();
             }
             if (msg == null) return;
-            await Clients.Groups(Others(chat).ToList()).SendAsync("NewMessage", msg);
+            await Clients.Groups(Others(chat).ToList()).SendAsync("NewMessage", Wire(msg));
         }
 
         public async Task BroadcastNewChat(System.Text.Json.JsonElement payload)
@@ -60,7 +63,7 @@ namespace Server
             var chat = ChatRoutes.FindChat(_store, p.Guid("ChatId"));
             if (chat == null) return;
             var msg = chat.Messages.LastOrDefault();
-            if (msg != null) await Clients.Groups(Others(chat).ToList()).SendAsync("NewMessage", msg);
+            if (msg != null) await Clients.Groups(Others(chat).ToList()).SendAsync("NewMessage", Wire(msg));
         }
 
         public async Task BroadcastChangeChatStatus(System.Text.Json.JsonElement payload)

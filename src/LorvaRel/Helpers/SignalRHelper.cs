@@ -133,9 +133,9 @@ namespace LorvaRel.Helpers
                 return bearerToken;
             }
 
-            // In a mode other than Full or Health, the method returns an empty string and leaves
-            // the cache unchanged.
-            if (RalriVio.App.CurrentAppMode == RalriVio.Enums.AppMode.Full)
+            // The coach signs in as Full does. In another mode (Parent) the method returns an empty
+            // string and leaves the cache unchanged.
+            if (RalriVio.App.CurrentAppMode == RalriVio.Enums.AppMode.Full || RalriVio.App.CurrentAppMode == RalriVio.Enums.AppMode.Coach)
             {
                 // HttpClient refuses BaseAddress changes after its first request, so the address
                 // is set only once. Both modes send absolute URIs, so this value does not steer
