@@ -93,7 +93,7 @@ namespace Server
                     if (!string.IsNullOrEmpty(m.Str("MessageText")) || m.Get("Files") is JArray { Count: > 0 }) AddMessage(s, c, me, m);
                 var shaped = Shape(s, c, me);
                 if (c.Messages.Count > 0)
-                    await hub.Clients.Groups(c.ParticipantIds.Where(i => i != me.Id).Select(MessageHub.Group).ToList()).SendAsync("NewMessage", c.Messages.Last());
+                    await hub.Clients.Groups(c.ParticipantIds.Where(i => i != me.Id).Select(MessageHub.Group).ToList()).SendAsync("NewMessage", MessageHub.Wire(c.Messages.Last()));
                 return Api.Json(shaped);
             });
             g.MapPost("/Chat/CreateChatMessage", async (HttpContext ctx) =>
@@ -229,7 +229,7 @@ namespace Server
                 return Api.Json(list.Select(u => new
                 {
                     ProviderGuid = u.Guid, ProviderName = u.FullName, ProviderTypeName = ((dynamic)CoachUserRoutes.UserCell(s, u)).UserTypeName, District_ID = d.Id,
-                    OrgGuid = u.Kind == Kinds.Health ? u.OrgGuid : d.Guid, OrgName = u.Kind == Kinds.Health ? d.HealthPartnerName : d.Name,
+                    OrgGuid = u.Kind == Kinds.Health ? u.OrgGuid : d.Guid, OrgName = u.Kind == Kinds.Health ? d.HealthPartnerName : d.Name, OrgSort = 0,
                 }).ToList());
             });
             g.MapPost("/Chat/UploadFile/{**rest}", async (HttpContext ctx) =>
