@@ -245,8 +245,8 @@ namespace Server
             {
                 var s = ctx.S(); var d = DistrictOf(s, ctx.Q("districtId"), ctx.Me());
                 var list = RefValues(s).Where(r => ProHeader.ContainsKey(r.Header)).Select((r, n) => RefDetail(d, ProHeader[r.Header], r.Id, r.Value, n)).ToList();
-                // Where the injury occurred has no Pro header: the Pro page reads it under its own (12).
-                list.AddRange(RefValues(s).Where(r => r.Header == 12).Select(r => RefDetail(d, 12, r.Id, r.Value, list.Count)).ToList());
+                // Where the injury occurred and the special tests have no Pro header: the Pro pages read them under their own (12, 10).
+                list.AddRange(RefValues(s).Where(r => r.Header == 12 || r.Header == 10).Select(r => RefDetail(d, r.Header, r.Id, r.Value, list.Count)).ToList());
                 // The sub-sites (39) hang under each site.
                 foreach (var site in RefValues(s).Where(r => r.Header == 1))
                 {
@@ -462,6 +462,7 @@ namespace Server
                     {
                         inj = (JObject)b.DeepClone();
                         inj["InjuryID"] = s.NextId(); inj["InjuryGuid"] = Guid.NewGuid(); inj["IsOpen"] = true;
+                        inj["IsPro"] = me.SoftwareVersionPro;
                         s.Injuries.Add(inj);
                     }
                     else
@@ -505,6 +506,8 @@ namespace Server
                     var o = InjuryOut(s, i);
                     o["Status"] = i.Bool("IsOpen") ? "Open" : "Close";
                     o["DescriptiveStatus"] = i.Bool("IsOpen") ? "Injury Open" : "Injury Closed";
+                    // An injury is edited in the software version (Pro or basic) it was recorded in.
+                    o["IsAllowedToEdit"] = i.Bool("IsPro") == ctx.Me().SoftwareVersionPro;
                     return o;
                 }).ToList());
             });

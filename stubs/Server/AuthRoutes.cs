@@ -24,7 +24,7 @@ namespace Server
                 orgGuid = u.OrgGuid,
                 userTypeIdAthletics = u.UserTypeIdAthletics,
                 userTypeIdFA = u.UserTypeIdFA,
-                IsSoftwareVersionPRO = true,
+                IsSoftwareVersionPRO = u.SoftwareVersionPro,
                 DefaultYear = year,
                 DefaultYearText = $"{year}-{year + 1}",
                 CurrentYear = year,

@@ -134,6 +134,8 @@ namespace Server
         public bool InventoryPermission { get; set; }
         public bool AllowHealthMessenger { get; set; }
         public bool CanViewConfidential { get; set; }
+        /// <summary>The Pro (EMR) software version: the login answer's IsSoftwareVersionPRO.</summary>
+        public bool SoftwareVersionPro { get; set; } = true;
         public bool Compliant { get; set; } = true;
         public Guid OrgGuid { get; set; }
         public List<int> StudentIds { get; set; } = new List<int>();
