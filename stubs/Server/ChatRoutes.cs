@@ -114,6 +114,23 @@ namespace Server
                 }
                 return Api.Json(m);
             });
+            // The medical notes of an injury (messages of its chat): a note with its id is edited, one without is added.
+            g.MapPost("/Chat/UpdateMedicalNotes", async (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me(); int n = 0;
+                foreach (var note in b.Get("messages") as JArray ?? new JArray())
+                {
+                    var c = FindChat(s, note.Guid("ChatId"));
+                    if (!In(c, me) || string.IsNullOrWhiteSpace(note.Str("MessageText"))) continue;
+                    var id = note.Guid("ChatMessageId");
+                    JObject m;
+                    lock (s.Gate) m = id == Guid.Empty ? null : c.Messages.FirstOrDefault(x => x.Guid("ChatMessageId") == id);
+                    if (m == null) AddMessage(s, c, me, note);
+                    else lock (s.Gate) m["MessageText"] = note.Str("MessageText");
+                    n++;
+                }
+                return Api.Json(n > 0 ? (object)true : "Error");
+            });
             g.MapGet("/Chat/GetChat", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var me = ctx.Me(); var c = FindChat(s, ctx.QGuid("chatId"));

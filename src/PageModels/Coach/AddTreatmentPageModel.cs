@@ -1122,7 +1122,7 @@ namespace RalriVio.PageModels.Coach
             }));
         }
 
-        async Task SaveTreatment()
+        protected async Task SaveTreatment()
         {
             try
             {

@@ -1476,6 +1476,8 @@ namespace RalriVio.PageModels.Emr.Injury
     {
         try
         {
+            // The note belongs to this injury's chat, which a new note does not name yet.
+            e.ChatId = _injuryInfo.ChatId;
             var messages = new ObservableCollection<MedNote>();
             messages.Add(e);
             var request = new { messages = messages, districtId = Convert.ToString(_injuryInfo.districtId) };

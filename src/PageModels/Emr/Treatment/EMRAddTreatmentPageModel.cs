@@ -1,4 +1,5 @@
 using RalriVio.Helpers;
+using RalriVio.Models;
 using RalriVio.PageModels.Coach;
 
 namespace RalriVio.PageModels.Emr.Treatment
@@ -14,6 +15,28 @@ namespace RalriVio.PageModels.Emr.Treatment
         public EMRAddTreatmentPageModel(bool isPublicTreatment = false) : base(Readdress(isPublicTreatment))
         {
         }
+
+        Command _emrAddTreatmentSave;
+        /// <summary>
+        /// Saves as AddTreatmentPageModel does. A save that closed the page tells the page that
+        /// opened it through App.CrossCom ("TreatmentAddEdit", BoolVal true), which reloads its
+        /// treatments; a channel opened for another page is left alone.
+        /// </summary>
+        public Command EMRAddTreatmentSave => _emrAddTreatmentSave ??= new Command(async () =>
+        {
+            int depth = Navigation.NavigationStack.Count;
+            await SaveTreatment();
+            if (Navigation.NavigationStack.Count < depth)
+            {
+                try
+                {
+                    App.CrossCom?.TriggerEvent(nameof(EMRAddTreatmentPageModel), "TreatmentAddEdit", new List<object> { new MessageModel { BoolVal = true } });
+                }
+                catch (Exception)
+                {
+                }
+            }
+        });
 
         /// <summary>
         /// Readdresses a package sent to this page model to AddTreatmentPageModel, under the sender
