@@ -418,7 +418,8 @@ namespace Server
             {
                 var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("mainItemId"));
                 if (a == null) return Api.Json(new object[0]);
-                return Api.Json(FilesWhere(s, f => f.Str("Kind") == "athlete" && f.Int("AthleteId") == a.Id).Select(File).ToList());
+                // The athlete's files: those uploaded as files and the forms and documents uploaded as notes.
+                return Api.Json(FilesWhere(s, f => (f.Str("Kind") == "athlete" || f.Str("Kind") == "note") && f.Int("AthleteId") == a.Id).Select(File).ToList());
             });
             g.MapGet("/Athlete/GetRegularNotesList", (HttpContext ctx) =>
             {

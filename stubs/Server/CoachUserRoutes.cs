@@ -75,7 +75,9 @@ namespace Server
             g.MapGet("/User/GetUserAthleticFormsPermission/{id}", (HttpContext ctx, string id) =>
             {
                 var u = ctx.S().UserByIdOrGuid(id) ?? ctx.Me();
-                return Api.Json(new { CanViewAthleticForms = u.CanViewConfidential, CanEditAthleticForms = u.CanViewConfidential, HasPermission = u.CanViewConfidential });
+                // The forms rights as the app reads them (AthleticAlternateFormPermission).
+                bool forms = u.CanViewConfidential;
+                return Api.Json(new { IsAthleticsFormsEnabled = forms, IsDistrictFormsEnabled = forms, IsFineArtsFormsEnabled = forms, IsAlternateAthleticsFormsEnabled = forms, IsAlternateFineArtsFormsEnabled = forms });
             });
             g.MapGet("/User/CanUserViewConfidentialForms", (HttpContext ctx) =>
             {
