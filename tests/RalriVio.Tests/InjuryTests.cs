@@ -1,0 +1,98 @@
+using Xunit;
+
+namespace RalriVio.Tests
+{
+    /// <summary>The trainer's injury overview (EMR pages): notes, treatments, special tests, files, closing (issue 15).</summary>
+    [Collection("phone")]
+    public class InjuryTests
+    {
+        readonly Phone phone;
+
+        public InjuryTests(Phone phone) => this.phone = phone;
+
+        static readonly string[] JordansInjuries =
+        {
+            "tap \"I work at a school\"", "type UserNameEntry trainer@riverbend.example", "type PasswordEntry Trainer#2025", "tap LoginButton", "show",
+            "tap Athlete", "pick SchoolPicker Riverbend High School", "type AthleteNameOrSIDEntry Parker", "tap SearchButton", "show", "row 0", "tap Injuries",
+        };
+
+        static string[] Steps(params string[] steps) => JordansInjuries.Concat(steps).ToArray();
+
+        /// <summary>Records an injury at the site, with the required choices.</summary>
+        static string[] NewInjury(string site, params string[] more) => new[]
+        {
+            "tap \"Add injury\"", "pick SportPicker Football", "pick SurfaceTypePicker Grass", "pick InjuryNaturePicker Acute",
+            "pick WhereInjuryOccurredPicker Practice", "type MechanismEntry Fell", $"pick AnatomicalSitePicker {site}",
+            "tap InjuryTypesButton", "tap Strain", "tap Continue",
+        }.Concat(more).Concat(new[] { "tap SaveButton", "answer Cancel", $"tap {site}" }).ToArray();
+
+        [Fact]
+        public void ANoteAddedOnTheOverviewIsListedAndEdited()
+        {
+            var output = phone.Run(Phone.NewData(), Steps("tap Hamstring", "tap AddNoteButton", "pick NoteTypePicker Medical note",
+                "type NoteEditor Ice twice a day", "tap Save", "row MedicalNotesList 0", "type NoteEditor Ice three times a day", "tap Save",
+                "row MedicalNotesList 0"));
+            Assert.Contains("list MedicalNotesList (1 rows)", output);
+            Assert.Contains("editor NoteEditor = \"Ice three times a day\"", Phone.Last(output));
+        }
+
+        [Fact]
+        public void ANoteWithoutItsTypeIsRefused()
+        {
+            var output = phone.Run(Phone.NewData(), Steps("tap Hamstring", "tap AddNoteButton", "type NoteEditor Ice", "tap Save"));
+            var screen = Phone.Last(output);
+            Assert.Contains("alert: \"Please select note type\"", screen);
+            Assert.Contains("=== EditNotePopup", screen);
+        }
+
+        [Fact]
+        public void ATreatmentAddedOnTheOverviewIsListedThere()
+        {
+            var output = phone.Run(Phone.NewData(), Steps("tap Hamstring", "tap AddTreatmentButton", "type CurrentAssessmentEditor Tight when sprinting",
+                "tap SaveButton", "answer OK", "show"));
+            Assert.Contains("alert: \"Saved successful\"", output);
+            Assert.Contains("list TreatmentsList (1 rows)", Phone.Last(output));
+        }
+
+        [Fact]
+        public void ASpecialTestIsSavedWithTheInjury()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(NewInjury("Knee", "tap OptionalFieldsSwitch", "tap AddSpecialTestButton", "tap \"Add special test\"",
+                "answer OK", "pick SpecialTestPicker Lachman", "type ResultEditor Positive", "tap \"Add special test\"")).Append("tap ModifyButton").ToArray());
+            Assert.Contains("alert: \"Please select a special test and enter result\"", output);
+            var screen = Phone.Last(output);
+            Assert.Contains("=== EMRNewInjuryPage", screen);
+            Assert.Contains("list SpecialTestsList (1 rows)", screen);
+        }
+
+        [Fact]
+        public void AClosedInjuryShowsUnderClosedInjuries()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(NewInjury("Wrist").Concat(new[] { "tap CloseInjuryButton", "answer Yes", "show" }).ToArray()));
+            Assert.Contains("confirm: \"Notice\" \"Are you sure you want to close this injury?\"", output);
+            var screen = Phone.Last(output);
+            Assert.Matches(@"label ""Closed injuries""\s+tap-area ""Wrist \|", screen);
+        }
+
+        [Fact]
+        public void AFileUploadedOnTheOverviewIsListedThere()
+        {
+            var photo = Path.Combine(Phone.NewData(), "photo.png");
+            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
+            var output = phone.Run(Phone.NewData(), Steps("tap Hamstring", "tap AddFileButton", "answer Choose from gallery", $"answer {photo}", "tap UPLOAD", "show"));
+            Assert.Contains("=== NewInjuryFileUploadPage", output);
+            Assert.Contains("list InjuryFilesList (1 rows)", Phone.Last(output));
+        }
+
+        [Fact]
+        public void AFormUploadedInTheFilesTabIsListedThere()
+        {
+            var photo = Path.Combine(Phone.NewData(), "form.png");
+            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
+            var output = phone.Run(Phone.NewData(), Steps("tap Files", "tap \"Add a file\"", "answer Choose from gallery", $"answer {photo}",
+                "tap UPLOAD", "answer OK", "pick FormPicker Concussion Acknowledgement", "tap UPLOAD", "show"));
+            Assert.Contains("alert: \"Please select eligibility or alternate form\"", output);
+            Assert.Contains("Concussion Acknowledgement | VIEW", Phone.Last(output));
+        }
+    }
+}
