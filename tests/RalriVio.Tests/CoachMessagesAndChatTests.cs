@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.Text;
 using Xunit;
 
 namespace RalriVio.Tests
@@ -83,6 +85,134 @@ namespace RalriVio.Tests
             var screen = Phone.Last(output);
             Assert.Contains("Please select at least one participant", screen);
             Assert.Contains("=== ComposeMessageSearchResultPage", screen);
+        }
+
+        /// <summary>The sent folder of the messenger: chosen in the message-type popup.</summary>
+        static readonly string[] SentFolder = { "tap Messages", "tap Messages", "tap \"Sent messages\"", "show" };
+
+        [Fact]
+        public void SentMessagesListWhatTheCoachSent()
+        {
+            var screen = Phone.Last(phone.Run(Phone.NewData(), AsCoach(SentFolder)));
+            Assert.Contains("tap-area \"Sent messages\"", screen);
+            Assert.Contains("Varsity Football: senior night | Senior night is this week.", screen);
+            Assert.DoesNotContain("Staff meeting", screen);
+        }
+
+        [Fact]
+        public void ClosingAThreadStopsRepliesAndOpeningItAgainAllowsThem()
+        {
+            var output = phone.Run(Phone.NewData(), AsCoach(SentFolder.Concat(new[]
+            {
+                "tap \"Senior night is\"", "show", "tap veclipse", "show", "tap LockSwitch", "show", "tap backButton", "show",
+                "tap veclipse", "show", "tap LockSwitch", "show", "tap backButton", "show",
+            }).ToArray()));
+            var closed = output.Substring(output.IndexOf("> tap backButton", StringComparison.Ordinal));
+            closed = closed.Substring(0, closed.IndexOf("> tap veclipse", StringComparison.Ordinal));
+            Assert.Contains("Conversation closed", output);
+            Assert.Contains("You cant reply to this conversation", closed);
+            Assert.DoesNotContain("(Send a message)", closed);
+            var reopened = Phone.Last(output);
+            Assert.Contains("(Send a message)", reopened);
+            Assert.DoesNotContain("You cant reply", reopened);
+        }
+
+        static readonly string[] TrainerLogin =
+        {
+            "tap \"I work at a school\"", "type UserNameEntry trainer@riverbend.example", "type PasswordEntry Trainer#2025", "tap LoginButton", "show",
+        };
+
+        /// <summary>A new chat from the coach's health messenger: the athlete, no injury, the trainer from the staff, a first message.</summary>
+        static string[] NewChatWithTheTrainer(string text) => AsCoach(
+            "tap HealthMessengerButton", "tap NewChatButton", "type Student Jordan", "tap SEARCH", "show", "row 0", "tap SkipButton", "show",
+            "tap StaffRadio", "type SearchEntry Okafor", "show", "tap SELECT", "tap Continue", "show", $"type MessageEntry {text}", "tap SendButton", "show");
+
+        [Fact]
+        public void AChatStartedWithTheTrainerIsListedAndItsMessagesArriveLiveInTheTrainersOpenChat()
+        {
+            var first = "Jordan twisted an ankle " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var started = Phone.Last(phone.Run(Phone.NewData(), NewChatWithTheTrainer(first)));
+            Assert.Contains("=== ChatPage", started);
+            Assert.Contains($"[0] {first} | Today", started);
+
+            // The trainer opens the chat and stays on it while the coach writes again.
+            using var trainer = new OpenHost(phone);
+            trainer.Send(TrainerLogin.Concat(new[] { "tap HealthMessengerButton", "show", "row ChatHistoryLV 0", "show" }).ToArray());
+            var list = trainer.WaitFor("=== ChatPage");
+            Assert.Contains($"[0] Jordan Parker: 100234 | Dana Morales, Pat Okafor | {first}", list);
+
+            var second = "Ice it for 20 minutes " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var sent = Phone.Last(phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "row ChatHistoryLV 0", "show",
+                $"type MessageEntry {second}", "tap SendButton", "show")));
+            Assert.Contains($"{second} | Today", sent);
+
+            var live = Phone.Last(trainer.WaitFor($"Dana Morales | {second}", "show"));
+            Assert.Contains($"Dana Morales | {first}", live);
+            Assert.Contains($"Dana Morales | {second}", live);
+        }
+
+        /// <summary>A host kept running while another phone works: commands go in as the test goes on.</summary>
+        sealed class OpenHost : IDisposable
+        {
+            readonly Process host;
+            readonly StringBuilder printed = new StringBuilder();
+
+            public OpenHost(Phone phone)
+            {
+                var info = new ProcessStartInfo("dotnet", $"{Phone.Built("stubs/Host", "RalriVio.Host.dll")} --data {Phone.NewData()}")
+                {
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true,
+                };
+                info.Environment["RALRIVIO_SERVER"] = phone.ServerUrl;
+                host = Process.Start(info);
+                host.OutputDataReceived += (_, e) => { lock (printed) printed.AppendLine(e.Data); };
+                host.ErrorDataReceived += (_, _) => { };
+                host.BeginOutputReadLine();
+                host.BeginErrorReadLine();
+            }
+
+            public void Send(params string[] commands)
+            {
+                foreach (var command in commands)
+                {
+                    host.StandardInput.WriteLine(command);
+                }
+                host.StandardInput.Flush();
+            }
+
+            /// <summary>Waits until the host has printed the text, sending the command again each second; gives all it printed.</summary>
+            public string WaitFor(string text, string again = null)
+            {
+                for (int i = 0; i < 90; i++)
+                {
+                    lock (printed)
+                    {
+                        if (printed.ToString().Contains(text))
+                        {
+                            break;
+                        }
+                    }
+                    if (again != null)
+                    {
+                        Send(again);
+                    }
+                    Thread.Sleep(1000);
+                }
+                Send("show");
+                Thread.Sleep(1000);
+                lock (printed) return printed.ToString();
+            }
+
+            public void Dispose()
+            {
+                host.StandardInput.Close();
+                if (!host.WaitForExit(30_000))
+                {
+                    host.Kill(true);
+                }
+            }
         }
     }
 }

@@ -78,7 +78,7 @@ namespace RalriVio.Tests
         /// <summary>The screen printed after the last command (the end of input ends the host).</summary>
         public static string Last(string output) => output.Substring(output.LastIndexOf("\n> ", StringComparison.Ordinal) + 1);
 
-        static string Built(string project, string file)
+        internal static string Built(string project, string file)
         {
             var config = AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug";
             return Path.Combine(Root, project, "bin", config, "net10.0", file);
