@@ -164,9 +164,10 @@ namespace Server
             g.MapPost("/Chat/ChangeChatStatus", async (HttpContext ctx, IHubContext<MessageHub> hub) =>
             {
                 var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
-                var c = FindChat(s, b.Guid("ChatId", "ChatID"));
+                // The chat list sends { Id, IsClosed } where IsClosed carries the new open state (WillOpen).
+                var c = FindChat(s, b.Guid("ChatId", "ChatID", "Id"));
                 if (!In(c, me)) return Api.Error("Chat not found.", 404);
-                bool open = b.Bool("Status", "IsOpen", "WillOpen");
+                bool open = b.Bool("Status", "IsOpen", "WillOpen", "IsClosed");
                 lock (s.Gate) c.IsOpen = open;
                 await hub.Clients.Groups(c.ParticipantIds.Where(i => i != me.Id).Select(MessageHub.Group).ToList()).SendAsync("ChangeChatStatus", c.Id, open);
                 return Api.Json(true);
