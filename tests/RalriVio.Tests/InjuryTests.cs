@@ -85,6 +85,23 @@ namespace RalriVio.Tests
         }
 
         [Fact]
+        public void TheBasicVersionRecordsAnInjuryOnItsOwnPagesAndOpensIt()
+        {
+            var director = JordansInjuries.Select(s => s.Replace("trainer@", "ad@").Replace("Trainer#2025", "Director#2025"));
+            var today = DateTime.Today.ToString("MMM dd, yyyy", System.Globalization.CultureInfo.InvariantCulture);
+            var output = phone.Run(Phone.NewData(), director.Concat(new[]
+            {
+                "tap \"Add injury\"", "pick SportPicker Football", "pick SurfaceTypePicker Court", "pick InjuryNaturePicker Acute",
+                "pick WhereInjuryOccurredPicker Game", "type MechanismEntry Collision", "tap InjuryTypesButton", "tap Contusion", "tap Continue",
+                "tap AnatomicalSitesButton", "tap Head", "tap Continue", "tap SaveButton", "show", $"tap \"N/A | {today} | Football | 0 | 0 | TREATMENTS | FILES\"",
+            }).ToArray());
+            Assert.Contains("=== NewInjuryPage", output);
+            var screen = Phone.Last(output);
+            Assert.Contains("label \"Head\"", screen);
+            Assert.Contains("list TreatmentsListView (0 rows)", screen);
+        }
+
+        [Fact]
         public void AFormUploadedInTheFilesTabIsListedThere()
         {
             var photo = Path.Combine(Phone.NewData(), "form.png");
