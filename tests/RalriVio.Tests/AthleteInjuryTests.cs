@@ -67,6 +67,15 @@ namespace RalriVio.Tests
         }
 
         [Fact]
+        public void ANewHealthChatFindsItsStudentByNameAndRefusesAnEmptySearch()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(Trainer, new[] { "tap \"Health messenger\"", "tap NewChatButton", "tap SEARCH", "answer OK", "type ? Gomez", "tap SEARCH", "show", "row 0" }));
+            Assert.Contains("alert: \"Please enter at least", output);
+            Assert.Contains("[0] Riley Gomez | DOB: 05/20/2010 | 100777 | 9th | Riverbend High School", output);
+            Assert.Contains("=== AttachInjuryPage", Phone.Last(output));
+        }
+
+        [Fact]
         public void TheChosenSchoolYearIsSearchedAndKeptAsTheUsersDefault()
         {
             string[] Director(params string[] steps) => Steps(new[]

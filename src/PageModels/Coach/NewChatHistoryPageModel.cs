@@ -989,9 +989,9 @@ namespace RalriVio.PageModels.Coach
                            ".Coach.SearchStudentDetailPageModel",
                            ".Coach.SearchStudentDetailPage",
                            true,
-                           (object)null,
-                           (object)null,
-                           (object)null,
+                           (object[])null,
+                           (object[])null,
+                           (string)null,
                            false,
                            false);
                             await this.Push(page);
