@@ -729,6 +729,7 @@ namespace Server
             int school = b.Int("SchoolID"), team = b.Int("TeamID"), sport = b.Int("SportID");
             return Visible(s, me).Where(a => (school <= 0 || a.SchoolId == school) && (team <= 0 || a.TeamIds.Contains(team))
                     && (sport <= 0 || a.TeamIds.Any(t => s.Team(t)?.SportId == sport))
+                    && (!b.Bool("IsFlagged") || !string.IsNullOrEmpty(AthleteCell(s, a)["WarningNotes"] as string))
                     && (text.Length == 0 || a.SID == text || a.FullName.Contains(text, StringComparison.OrdinalIgnoreCase) || (a.LastName + ", " + a.FirstName).Contains(text, StringComparison.OrdinalIgnoreCase)))
                 .OrderBy(a => a.LastName).ThenBy(a => a.FirstName).Select(a => AthleteCell(s, a)).ToList();
         }
