@@ -2,7 +2,7 @@ using Xunit;
 
 namespace RalriVio.Tests
 {
-    /// <summary>Athletes and their detail (issue 14), injuries and treatments (issue 15), the public treatment mode (issue 16).</summary>
+    /// <summary>Athletes and their detail (issue 14), injuries and treatments (issue 15), the public treatment mode and performance tracker (issue 16).</summary>
     [Collection("phone")]
     public class AthleteInjuryTests
     {
@@ -64,6 +64,15 @@ namespace RalriVio.Tests
             Assert.Contains("2 Results found", output);
             Assert.Contains("[0] Sam Lee | Riverbend High School | 100891 | 11th", output);
             Assert.Contains("label \"No result found\"", Phone.Last(output));
+        }
+
+        [Fact]
+        public void ANewHealthChatFindsItsStudentByNameAndRefusesAnEmptySearch()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(Trainer, new[] { "tap \"Health messenger\"", "tap NewChatButton", "tap SEARCH", "answer OK", "type ? Gomez", "tap SEARCH", "show", "row 0" }));
+            Assert.Contains("alert: \"Please enter at least", output);
+            Assert.Contains("[0] Riley Gomez | DOB: 05/20/2010 | 100777 | 9th | Riverbend High School", output);
+            Assert.Contains("=== AttachInjuryPage", Phone.Last(output));
         }
 
         [Fact]
