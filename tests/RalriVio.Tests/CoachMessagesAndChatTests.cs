@@ -117,6 +117,21 @@ namespace RalriVio.Tests
             Assert.DoesNotContain("You cant reply", reopened);
         }
 
+        [Fact]
+        public void AThreadsSettingsListItsParticipantsAndKeepAStarAfterANewStart()
+        {
+            string[] settings = { "tap Messages", "show", "tap \"Staff meeting\"", "show", "tap veclipse", "show" };
+            var starred = phone.Run(Phone.NewData(), AsCoach(settings.Concat(new[] { "tap View", "show", "tap backButton", "tap StarArchiveMuteView", "show" }).ToArray()));
+            Assert.Contains("3 Participants", starred);
+            Assert.Contains("label \"Lee Tran\"", starred);
+            Assert.Contains("label \"Unstar\" (StarLabel)", Phone.Last(starred));
+
+            var again = phone.Run(Phone.NewData(), AsCoach(settings.Concat(new[] { "tap StarArchiveMuteView", "show" }).ToArray()));
+            var before = again.Substring(0, again.LastIndexOf("> tap StarArchiveMuteView", StringComparison.Ordinal));
+            Assert.Contains("label \"Unstar\" (StarLabel)", Phone.Last(before));
+            Assert.Contains("label \"Star\" (StarLabel)", Phone.Last(again));
+        }
+
         static readonly string[] TrainerLogin =
         {
             "tap \"I work at a school\"", "type UserNameEntry trainer@riverbend.example", "type PasswordEntry Trainer#2025", "tap LoginButton", "show",
@@ -151,6 +166,25 @@ namespace RalriVio.Tests
             Assert.Contains($"Dana Morales | {second}", live);
         }
 
+        [Fact]
+        public void ClosingAChatFromTheListLocksItOnTheTrainersOpenPageAndReopeningUnlocksIt()
+        {
+            var first = "Knee check " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Assert.Contains("=== ChatPage", Phone.Last(phone.Run(Phone.NewData(), NewChatWithTheTrainer(first))));
+
+            using var trainer = new OpenHost(phone);
+            trainer.Send(TrainerLogin.Concat(new[] { "tap HealthMessengerButton", "show", "row ChatHistoryLV 0", "show" }).ToArray());
+            Assert.Contains($"Dana Morales | {first}", Phone.Last(trainer.WaitFor($"Dana Morales | {first}")));
+
+            var closed = Phone.Last(phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "show", "tap ChatStatusButton", "show", "tap Yes", "show", "tap ClosedChatsButton", "show")));
+            Assert.Contains($"[0] Jordan Parker: 100234 | Dana Morales, Pat Okafor | {first} | [Open Chat]", closed);
+            Assert.Contains("button \"Send\" (SendButton) [disabled]", Phone.Last(trainer.WaitFor("(SendButton) [disabled]", "show")));
+
+            phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "show", "tap ClosedChatsButton", "show", "tap ChatStatusButton", "answer Yes", "show"));
+            var reopened = Phone.Last(trainer.WaitFor("(SendButton)\n", "show"));
+            Assert.Contains("button \"Send\" (SendButton)\n", reopened.Replace("\r", ""));
+        }
+
         /// <summary>A host kept running while another phone works: commands go in as the test goes on.</summary>
         sealed class OpenHost : IDisposable
         {
@@ -182,14 +216,16 @@ namespace RalriVio.Tests
                 host.StandardInput.Flush();
             }
 
-            /// <summary>Waits until the host has printed the text, sending the command again each second; gives all it printed.</summary>
+            /// <summary>Waits until the host prints the text from now on, sending the command again each second; gives all it printed.</summary>
             public string WaitFor(string text, string again = null)
             {
+                int from;
+                lock (printed) from = printed.Length;
                 for (int i = 0; i < 90; i++)
                 {
                     lock (printed)
                     {
-                        if (printed.ToString().Contains(text))
+                        if (printed.ToString(from, printed.Length - from).Replace("\r", "").Contains(text))
                         {
                             break;
                         }
