@@ -85,7 +85,7 @@ namespace RalriVio.Tests
         }
 
         [Fact]
-        public void TheBasicVersionRecordsAnInjuryOnItsOwnPagesAndOpensIt()
+        public void TheBasicVersionRecordsAnInjuryWithASpecialTestOnItsOwnPagesAndTreatsIt()
         {
             var director = JordansInjuries.Select(s => s.Replace("trainer@", "ad@").Replace("Trainer#2025", "Director#2025"));
             var today = DateTime.Today.ToString("MMM dd, yyyy", System.Globalization.CultureInfo.InvariantCulture);
@@ -93,12 +93,15 @@ namespace RalriVio.Tests
             {
                 "tap \"Add injury\"", "pick SportPicker Football", "pick SurfaceTypePicker Court", "pick InjuryNaturePicker Acute",
                 "pick WhereInjuryOccurredPicker Game", "type MechanismEntry Collision", "tap InjuryTypesButton", "tap Contusion", "tap Continue",
-                "tap AnatomicalSitesButton", "tap Head", "tap Continue", "tap SaveButton", "show", $"tap \"N/A | {today} | Football | 0 | 0 | TREATMENTS | FILES\"",
+                "tap AnatomicalSitesButton", "tap Head", "tap Continue", "tap OptionalFieldsSwitch", "tap AddSpecialTestButton",
+                "pick SpecialTestPicker McMurray", "type ResultEditor Negative", "tap \"Add special test\"", "show", "tap SaveButton", "show",
+                $"tap \"N/A | {today} | Football | 0 | 0 | TREATMENTS | FILES\"", "tap AddTreatmentButton", "type CurrentAssessmentEditor Better", "tap SaveButton", "answer OK", "show",
             }).ToArray());
             Assert.Contains("=== NewInjuryPage", output);
+            Assert.Contains("list SpecialTestsList (1 rows)", output);
             var screen = Phone.Last(output);
             Assert.Contains("label \"Head\"", screen);
-            Assert.Contains("list TreatmentsListView (0 rows)", screen);
+            Assert.Contains("| Current assessment | Better |", screen);
         }
 
         [Fact]

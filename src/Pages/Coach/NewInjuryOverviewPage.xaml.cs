@@ -208,6 +208,8 @@ public partial class NewInjuryOverviewPage : ContentView
     public NewInjuryOverviewPage()
     {
         InitializeComponent();
+        // The treatment rows are built by LoadTreatmentDataTemplate.
+        TreatmentsListView.ItemTemplate = new DataTemplate(LoadTreatmentDataTemplate);
 
         InjuryTypePicker.SelectedIndex = 0;
         InjuryLocationPicker.SelectedIndex = 0;
