@@ -95,7 +95,7 @@ namespace RalriVio.Tests
         {
             var screen = Phone.Last(phone.Run(Phone.NewData(), AsCoach(SentFolder)));
             Assert.Contains("tap-area \"Sent messages\"", screen);
-            Assert.Contains("Varsity Football: senior night | Senior night is this week.", screen);
+            Assert.Contains("| Varsity Football: senior night |", screen);
             Assert.DoesNotContain("Staff meeting", screen);
         }
 
@@ -104,7 +104,7 @@ namespace RalriVio.Tests
         {
             var output = phone.Run(Phone.NewData(), AsCoach(SentFolder.Concat(new[]
             {
-                "tap \"Senior night is\"", "show", "tap veclipse", "show", "tap LockSwitch", "show", "tap backButton", "show",
+                "tap \"Varsity Football: senior night\"", "show", "tap veclipse", "show", "tap LockSwitch", "show", "tap backButton", "show",
                 "tap veclipse", "show", "tap LockSwitch", "show", "tap backButton", "show",
             }).ToArray()));
             var closed = output.Substring(output.IndexOf("> tap backButton", StringComparison.Ordinal));
