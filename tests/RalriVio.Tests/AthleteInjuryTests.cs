@@ -108,7 +108,7 @@ namespace RalriVio.Tests
             var output = phone.Run(Phone.NewData(), Steps(Coach, new[]
             {
                 "tap Athlete", "type AthleteNameOrSIDEntry Sam Lee", "tap SearchButton", "row 0", "tap Files", "tap \"Add a file\"",
-                "answer \"Choose from gallery\"", "answer " + picture, "type ? Knee xray", "tap UPLOAD", "show", "tap VIEW",
+                "answer \"Choose from gallery\"", "answer " + picture, "type FileNameEntry Knee xray", "tap UPLOAD", "show", "tap VIEW",
             }));
             Assert.Contains("[0] Knee xray | VIEW", output);
             Assert.Matches(@"\[intent\] android.intent.action.VIEW \S+\.jpg image/jpeg", output);
