@@ -154,7 +154,7 @@ namespace RalriVio.Tests
             using var trainer = new OpenHost(phone);
             trainer.Send(TrainerLogin.Concat(new[] { "tap HealthMessengerButton", "show", "row ChatHistoryLV 0", "show" }).ToArray());
             var list = trainer.WaitFor("=== ChatPage");
-            Assert.Contains($"[0] Jordan Parker: 100234 | Dana Morales, Pat Okafor | {first}", list);
+            Assert.Contains($"[0] Jordan Parker: No Injury Attached | Dana Morales, Pat Okafor | {first}", list);
 
             var second = "Ice it for 20 minutes " + Guid.NewGuid().ToString("N").Substring(0, 6);
             var sent = Phone.Last(phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "row ChatHistoryLV 0", "show",
@@ -177,7 +177,7 @@ namespace RalriVio.Tests
             Assert.Contains($"Dana Morales | {first}", Phone.Last(trainer.WaitFor($"Dana Morales | {first}")));
 
             var closed = Phone.Last(phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "show", "tap ChatStatusButton", "show", "tap Yes", "show", "tap ClosedChatsButton", "show")));
-            Assert.Contains($"[0] Jordan Parker: 100234 | Dana Morales, Pat Okafor | {first} | [Open Chat]", closed);
+            Assert.Contains($"[0] Jordan Parker: No Injury Attached | Dana Morales, Pat Okafor | {first} | [Open Chat]", closed);
             Assert.Contains("button \"Send\" (SendButton) [disabled]", Phone.Last(trainer.WaitFor("(SendButton) [disabled]", "show")));
 
             phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "show", "tap ClosedChatsButton", "show", "tap ChatStatusButton", "answer Yes", "show"));
