@@ -29,6 +29,9 @@ namespace StandIn.Host
             Directory.CreateDirectory(dataDir);
             var appData = Directory.CreateDirectory(Path.Combine(dataDir, "files")).FullName;
             var cache = Directory.CreateDirectory(Path.Combine(dataDir, "cache")).FullName;
+            // On the device Environment.SpecialFolder.MyDocuments (Personal) is the app's files
+            // folder; here .NET reads it from XDG_DOCUMENTS_DIR (else ~/Documents, "" if missing).
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", appData);
 
             // MainThread.SetCustomImplementation is internal.
             typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.Static | BindingFlags.NonPublic)

@@ -252,14 +252,24 @@ namespace Server
             });
             g.MapPost("/Chat/UploadFile/{**rest}", async (HttpContext ctx) =>
             {
-                var s = ctx.S(); var b = await Api.Body(ctx);
+                var s = ctx.S(); var (uploaded, _) = await Api.Files(ctx);
                 var files = new JArray();
+                // The route is Chat/UploadFile/{ChatMessageId}/{district}: the files join that message.
+                var msgId = ((string)ctx.Request.RouteValues["rest"] ?? "").Split('/')[0];
                 lock (s.Gate)
-                    foreach (var f in (b.Get("__files") as JArray ?? new JArray()))
+                {
+                    var m = s.Chats.SelectMany(c => c.Messages).FirstOrDefault(x => string.Equals((string)x["ChatMessageId"], msgId, StringComparison.OrdinalIgnoreCase));
+                    foreach (var f in uploaded)
                     {
-                        var id = Guid.NewGuid(); ((JObject)f)["FileId"] = id; s.Files.Add((JObject)f);
+                        var id = Guid.NewGuid(); f["FileId"] = id; s.Files.Add(f);
                         files.Add(new JObject { ["FileId"] = id, ["FileName"] = f["fileName"], ["FilePath"] = "Chat/File/" + id, ["ContentType"] = f["contentType"] });
+                        if (m != null)
+                        {
+                            if (!(m["Files"] is JArray mf)) m["Files"] = mf = new JArray();
+                            mf.Add(new JObject { ["FileId"] = id, ["FilePath"] = "Chat/File/" + id, ["ThumbnailFilePath"] = "Chat/File/" + id, ["MimeType"] = f["contentType"] });
+                        }
                     }
+                }
                 return Api.Json(files.Count == 1 ? files[0] : files);
             });
             g.MapGet("/Chat/File/{id}/{**rest}", (HttpContext ctx, Guid id) =>
