@@ -138,9 +138,24 @@ namespace RalriVio.Tests
         };
 
         /// <summary>A new chat from the coach's health messenger: the athlete, no injury, the trainer from the staff, a first message.</summary>
-        static string[] NewChatWithTheTrainer(string text) => AsCoach(
+        static string[] NewChatWithTheTrainer(string text, params string[] first) => AsCoach(new[] {
             "tap HealthMessengerButton", "tap NewChatButton", "type Student Jordan", "tap SEARCH", "show", "row 0", "tap SkipButton", "show",
-            "tap StaffRadio", "type SearchEntry Okafor", "show", "tap SELECT", "tap Continue", "show", $"type MessageEntry {text}", "tap SendButton", "show");
+            "tap StaffRadio", "type SearchEntry Okafor", "show", "tap SELECT", "tap Continue", "show" }.Concat(first).Concat(new[] {
+            $"type MessageEntry {text}", "tap SendButton", "show" }).ToArray());
+
+        [Fact]
+        public void AFileAttachedToTheFirstMessageIsSentWithItAndTheTrainerSeesIt()
+        {
+            // 8x8: the preview is a quarter of each side, and a 1x1 picture has none.
+            var photo = Path.Combine(Phone.NewData(), "ankle.png");
+            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEUlEQVR42mM4oKCAFTEMLQkAKj9AAQUJSn0AAAAASUVORK5CYII="));
+            var text = "Swelling photo " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Assert.Contains($"[0] {text} | Today", Phone.Last(phone.Run(Phone.NewData(),
+                NewChatWithTheTrainer(text, "tap AttachFileButton", "answer \"Choose from library\"", $"answer {photo}", "show"))));
+
+            var seen = Phone.Last(phone.Run(Phone.NewData(), TrainerLogin.Concat(new[] { "tap HealthMessengerButton", "show", "row ChatHistoryLV 0", "show" }).ToArray()));
+            Assert.Contains($"Dana Morales | {text} | image/jpeg | Today", seen);
+        }
 
         [Fact]
         public void AChatStartedWithTheTrainerIsListedAndItsMessagesArriveLiveInTheTrainersOpenChat()
