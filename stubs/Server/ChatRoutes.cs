@@ -25,9 +25,10 @@ namespace Server
             var users = c.ParticipantIds.Select(s.UserById).Where(u => u != null).ToList();
             int read = c.ReadCount.TryGetValue(viewer.Id, out var r) ? r : 0;
             var last = c.Messages.LastOrDefault();
+            var others = string.Join(", ", users.Where(u => u.Id != viewer.Id).Select(u => u.FullName));
             return JObject.FromObject(new
             {
-                ChatId = c.Id, Name = c.Name ?? string.Join(", ", users.Where(u => u.Id != viewer.Id).Select(u => u.FullName)),
+                ChatId = c.Id, Name = c.Name ?? others,
                 CreatedByRecipientId = s.UserById(c.CreatorId)?.Guid, CreatedDate = c.Created, IsOpen = c.IsOpen, Status = c.IsOpen, IsActive = c.IsOpen, Active = c.IsOpen,
                 IsHealth = c.IsHealth, DistrictId = s.District(c.DistrictId)?.Guid, DistrictGuid = s.District(c.DistrictId)?.Guid,
                 AthleteGUID = c.AthleteGuid ?? Guid.Empty, AthleteName = athlete?.FullName ?? "", HaveParentalConsent = athlete?.HaveParentalConsent ?? true,
@@ -37,7 +38,7 @@ namespace Server
                 UnreadMessageCount = Math.Max(0, c.Messages.Count - read), HasUnread = c.Messages.Count > read,
                 // The chat list's row and the lists' header (ChatHistoryCell): whom it is about, the athlete's
                 // injury or "No Injury Attached", the last message, read or not.
-                LinkFullName = athlete?.FullName ?? string.Join(", ", users.Where(u => u.Id != viewer.Id).Select(u => u.FullName)),
+                LinkFullName = athlete?.FullName ?? others,
                 LinkInfo = c.InjuryId.HasValue ? AthleteRoutes.InjuryTitle(s, c.InjuryId.Value) : "No Injury Attached",
                 DisplayLastMessage = last?["MessageText"]?.ToString() ?? "", LastMessageTimeStamp = last == null ? "" : ((DateTime)last["CreatedDate"]).ToString("MM/dd/yyyy hh:mm tt"),
                 IsLastMessageRead = c.Messages.Count <= read,
