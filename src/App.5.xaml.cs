@@ -149,14 +149,16 @@ namespace RalriVio
 
         public static async Task InjuryAttachedCallback(Guid chatId, Guid injuryId, Guid athleteGuid, bool haveParentalConsent)
         {
-            // The open chat is loaded again, so the attached injury shows in it.
+            // The open chat's header shows the athlete and the attached injury.
             if (CurrentChatPageMatchesChatID(CommonHelper.ConvertToString(chatId)))
             {
                 await MainThread.InvokeOnMainThreadAsync(async () =>
                 {
                     if (Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault()?.BindingContext is PageModels.Coach.ChatPageModel chatPageModel)
                     {
-                        await chatPageModel.GetChatHistory();
+                        chatPageModel._haveParentalConsent = haveParentalConsent;
+                        await chatPageModel.GetStudentData(athleteGuid, CommonHelper.ConvertToString(injuryId));
+                        chatPageModel.RefreshStudentBubleThing();
                     }
                 });
             }

@@ -131,6 +131,23 @@ namespace Server
             return o;
         }
 
+        /// <summary>The athlete and the injury of the key (none: the first open one) as the chat header reads them (AthleteAndInjuryMini).</summary>
+        public static Dictionary<string, object> Mini(Store s, Athlete a, string key)
+        {
+            var d = Detail(s, a);
+            var inj = string.IsNullOrEmpty(key) ? InjuriesOf(s, a).FirstOrDefault(i => i.Bool("IsOpen")) : FindInjury(s, key);
+            if (inj != null)
+            {
+                var io = InjuryOut(s, inj);
+                var refs = (inj["InjuryReferences"] as JArray ?? new JArray()).Children<JObject>();
+                string Ref(int h) => string.Join(", ", refs.Where(r => r.Int("InjuryRefHeader") == h || (ProHeader.TryGetValue(h, out var p) && r.Int("InjuryRefHeader") == p)).Select(r => r.Str("RefValue") ?? RefName(s, r.Int("InjuryRefDetailId"))));
+                d["InjuryGuid"] = inj.Guid("InjuryGuid"); d["InjuryID"] = inj.Int("InjuryID"); d["DateTimeOfInjury"] = inj["InjuryDateOffset"];
+                d["InjuryStatus"] = inj.Str("Status"); d["InjuryType"] = io["InjuryType"]; d["AnatomicalSite"] = io["AnatomicalSite"]; d["BodySide"] = io["BodySide"];
+                d["Observation"] = Ref(5); d["Palpation"] = Ref(6);
+            }
+            return d;
+        }
+
         static JObject FindInjury(Store s, string key)
         {
             lock (s.Gate)
@@ -296,20 +313,7 @@ namespace Server
             g.MapGet("/Athlete/GetAthleteAndInjuryMini", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("athleteGuid"));
-                if (a == null) return Api.Error("Athlete not found.", 404);
-                var d = Detail(s, a);
-                var key = ctx.Q("injuryGuid");
-                var inj = string.IsNullOrEmpty(key) ? InjuriesOf(s, a).FirstOrDefault(i => i.Bool("IsOpen")) : FindInjury(s, key);
-                if (inj != null)
-                {
-                    var io = InjuryOut(s, inj);
-                    var refs = (inj["InjuryReferences"] as JArray ?? new JArray()).Children<JObject>();
-                    string Ref(int h) => string.Join(", ", refs.Where(r => r.Int("InjuryRefHeader") == h || (ProHeader.TryGetValue(h, out var p) && r.Int("InjuryRefHeader") == p)).Select(r => r.Str("RefValue") ?? RefName(s, r.Int("InjuryRefDetailId"))));
-                    d["InjuryGuid"] = inj.Guid("InjuryGuid"); d["InjuryID"] = inj.Int("InjuryID"); d["DateTimeOfInjury"] = inj["InjuryDateOffset"];
-                    d["InjuryStatus"] = inj.Str("Status"); d["InjuryType"] = io["InjuryType"]; d["AnatomicalSite"] = io["AnatomicalSite"]; d["BodySide"] = io["BodySide"];
-                    d["Observation"] = Ref(5); d["Palpation"] = Ref(6);
-                }
-                return Api.Json(d);
+                return a == null ? Api.Error("Athlete not found.", 404) : Api.Json(Mini(s, a, ctx.Q("injuryGuid")));
             });
             g.MapGet("/Athlete/SearchAthleteByExactSIDAndYear", (HttpContext ctx) =>
             {

@@ -215,14 +215,19 @@ namespace Server
                 var a = s.AthleteByIdOrGuid(ctx.Q("studentID"));
                 if (!In(c, me) || a == null) return Api.Error("Chat or student not found.", 404);
                 lock (s.Gate) c.AthleteGuid = a.Guid;
-                return Api.Json(true);
+                // The app (ChatPageModel.AttachStudentToChat) counts only the answer "success" as done.
+                return Api.Json("success");
             });
-            g.MapMethods("/Chat/AttachInjuryToGeneralChat", new[] { "GET", "POST" }, (HttpContext ctx) =>
+            g.MapMethods("/Chat/AttachInjuryToGeneralChat", new[] { "GET", "POST" }, async (HttpContext ctx, IHubContext<MessageHub> hub) =>
             {
                 var s = ctx.S(); var me = ctx.Me(); var c = FindChat(s, ctx.QGuid("chatId"));
-                if (!In(c, me)) return Api.Error("Chat not found.", 404);
-                lock (s.Gate) { c.InjuryId = ctx.QGuid("injuryId"); var ag = ctx.QGuid("athleteGuid"); if (ag != Guid.Empty) c.AthleteGuid = ag; }
-                return Api.Json(true);
+                var a = s.AthleteByIdOrGuid(ctx.Q("athleteGuid"));
+                if (!In(c, me) || a == null) return Api.Error("Chat or athlete not found.", 404);
+                var injuryId = ctx.QGuid("injuryId");
+                lock (s.Gate) { c.InjuryId = injuryId; c.AthleteGuid = a.Guid; }
+                // The others' open chat shows the injury (App.InjuryAttachedCallback); the app reads the answer as AthleteAndInjuryMini.
+                await hub.Clients.Groups(c.ParticipantIds.Where(i => i != me.Id).Select(MessageHub.Group).ToList()).SendAsync("InjuryAttached", c.Id, injuryId, a.Guid, ctx.QBool("HaveParentalConsent"));
+                return Api.Json(AthleteRoutes.Mini(s, a, injuryId.ToString()));
             });
             g.MapMethods("/Chat/UpdateHealthActionRequired", new[] { "GET", "POST" }, (HttpContext ctx) =>
             {

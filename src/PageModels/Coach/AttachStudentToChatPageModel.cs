@@ -118,7 +118,7 @@ namespace RalriVio.PageModels.Coach
                             SimpleAlert(AppResources.PleaseSendThisMessageFirstAdditionalRecipients);
                             return;
                         }
-                        bool parentConsent = await Confirm("Does " + athlete.Name + " " + athlete.LastName + " have parental consent?", "Attach Athlete", AppResources.Yes, AppResources.No);
+                        bool parentConsent = await Confirm("Does " + athlete.Name + " have parental consent?", "Attach Athlete", AppResources.Yes, AppResources.No);
                         ShowLoading();
                         bool attached = await chatPageModel.AttachStudentToChat(athlete.AthleteGuid, parentConsent);
                         HideLoading();
