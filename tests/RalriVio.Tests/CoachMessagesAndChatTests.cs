@@ -201,7 +201,7 @@ namespace RalriVio.Tests
         }
 
         /// <summary>A host kept running while another phone works: commands go in as the test goes on.</summary>
-        sealed class OpenHost : IDisposable
+        internal sealed class OpenHost : IDisposable
         {
             readonly Process host;
             readonly StringBuilder printed = new StringBuilder();

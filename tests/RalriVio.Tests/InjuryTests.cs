@@ -114,5 +114,26 @@ namespace RalriVio.Tests
             Assert.Contains("alert: \"Please select eligibility or alternate form\"", output);
             Assert.Contains("Concussion Acknowledgement | VIEW", Phone.Last(output));
         }
+
+        [Fact]
+        public void AnAthleteAndThenHisInjuryAttachedToAGeneralChatShowInTheTrainersOpenChat()
+        {
+            string[] generalChat = { "tap HealthMessengerButton", "type SearchEntry Taping", "enter SearchEntry", "row ChatHistoryLV 0" };
+            string[] coach = { "tap \"I work at a school\"", "type UserNameEntry coach@riverbend.example", "type PasswordEntry Coach#2025", "tap LoginButton", "show" };
+            using var trainer = new CoachMessagesAndChatTests.OpenHost(phone);
+            trainer.Send(JordansInjuries.Take(5).Concat(generalChat).Append("show").ToArray());
+            Assert.DoesNotContain("Jordan Parker", Phone.Last(trainer.WaitFor("=== ChatPage")));
+
+            var athlete = phone.Run(Phone.NewData(), coach.Concat(generalChat).Concat(new[] { "tap AttachStudentButton", "type StudentNameOrIDEntry Parker",
+                "tap SearchButton", "row StudentsLV 0", "answer Yes", "show" }));
+            Assert.Contains("confirm: \"Attach Athlete\" \"Does Jordan Parker have parental consent?\"", athlete);
+            Assert.Contains("label \"Jordan Parker\"", Phone.Last(athlete));
+
+            var injury = phone.Run(Phone.NewData(), coach.Concat(generalChat).Concat(new[] { "tap AttachStudentButton", "tap ExistingInjuryButton",
+                "row PreExistingInjuryListView 0", "tap SaveButton", "show" }));
+            Assert.Contains("=== PreExistingInjuryListPage", injury);
+            Assert.Contains("=== ChatPage", Phone.Last(injury));
+            Assert.Contains("tap-area \"Jordan Parker | Strain\"", Phone.Last(trainer.WaitFor("Jordan Parker | Strain", "show")));
+        }
     }
 }
