@@ -88,7 +88,8 @@ namespace RalriVio.Tests
         public void TheBasicVersionRecordsAnInjuryWithASpecialTestOnItsOwnPagesAndTreatsIt()
         {
             var director = JordansInjuries.Select(s => s.Replace("trainer@", "ad@").Replace("Trainer#2025", "Director#2025"));
-            var today = DateTime.Today.ToString("MMM dd, yyyy", System.Globalization.CultureInfo.InvariantCulture);
+            // The app dates a new injury in US Central time (Constants.GetDateTimeWithCSTOffSet).
+            var today = TimeZoneInfo.ConvertTimeBySystemTimeZoneId(DateTime.Now, "US/Central").ToString("MMM dd, yyyy", System.Globalization.CultureInfo.InvariantCulture);
             var output = phone.Run(Phone.NewData(), director.Concat(new[]
             {
                 "tap \"Add injury\"", "pick SportPicker Football", "pick SurfaceTypePicker Court", "pick InjuryNaturePicker Acute",
