@@ -14,7 +14,7 @@ namespace Server
 
         public static readonly object[] Types = { new { ID = TypeGeneral, Type = "General" }, new { ID = TypeAthleticDepartment, Type = "Athletic Department" } };
 
-        /// <summary>A seeded message: { Id, SenderId, Subject, Body, SendType, TwoWay, TypeId, DaysAgo, RecipientIds, ReadBy, Replies: [{ SenderId, Body, DaysAgo, ToUserId }] }.</summary>
+        /// <summary>A seeded message: { Id, SenderId, Subject, Body, SendType, TwoWay, TypeId, DaysAgo, RecipientIds, ReadBy, Replies: [{ SenderId, Body, DaysAgo, ToUserId }], Attachments: [{ NotificationAttachmentId, FileName, MIMEType, data (base64) }] }.</summary>
         public static Message FromSeed(Store s, JObject m)
         {
             var sent = DateTime.Now.AddDays(-m.Int("DaysAgo")).AddMinutes(-m.Int("MinutesAgo"));
@@ -35,6 +35,11 @@ namespace Server
                     Sent = DateTime.Now.AddDays(-r.Int("DaysAgo")).AddMinutes(-r.Int("MinutesAgo")), ParentMessageId = msg.Id,
                     ToUserId = r.Int("ToUserId") > 0 ? r.Int("ToUserId") : null, DistrictId = msg.DistrictId,
                 });
+            foreach (var a in (m.Get("Attachments") as JArray ?? new JArray()).Children<JObject>())
+            {
+                a["NotificationID"] = msg.Id; a["FileTitle"] ??= Path.GetFileNameWithoutExtension(a.Str("FileName")); a["CreatedDate"] = sent; a["CreatedBy"] = msg.SenderId;
+                s.MessageAttachments.Add(a);
+            }
             return msg;
         }
 
