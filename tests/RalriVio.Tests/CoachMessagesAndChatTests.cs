@@ -36,24 +36,69 @@ namespace RalriVio.Tests
             Assert.Contains("Pat Okafor | I will bring the injury report.", thread);
         }
 
-        [Fact]
-        public void AMessageComposedToATeamsParentsReachesTheParentsInbox()
+        static readonly string[] ParentLogin =
         {
+            "tap \"I dont work at a school\"", "tap \"I am a parent\"", "tap Continue",
+            "type UserNameEntry parent@family.example", "type PasswordEntry Parent#2025", "tap LoginButton", "show",
+        };
+
+        [Fact]
+        public void AnAnnouncementsFileOpensFromItsDetailAndItsAttachmentPageAndOpeningItMarksItRead()
+        {
+            var data = Phone.NewData();
+            var output = phone.Run(data, AsCoach("tap Messages", "tap Messages", "tap Announcements", "tap \"Physical forms due\"", "show",
+                "tap PhysicalForm", "tap veclipse", "tap AttachmentViewLabel", "show", "tap PhysicalForm.pdf", "back", "back", "back", "show"));
+            Assert.Contains("Chris Whitfield | All athletes need a current physical on file before the first game. Forms are in the district portal. | PhysicalForm | ", output);
+            Assert.Contains("label \"1 Attachments\"\n  tap-area \"PhysicalForm.pdf\"", output.Replace("\r", ""));
+            Assert.Equal(2, output.Split("[intent] android.intent.action.VIEW").Length - 1);
+            Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(data, "files/external/files/Downloads/PhysicalForm")));
+            Assert.DoesNotContain("●", Phone.Last(output).Split('\n').First(l => l.Contains("| Physical forms due |")));
+        }
+
+        [Fact]
+        public void AMessageComposedToATeamsParentsWithAFileReachesTheParentsInboxWithIt()
+        {
+            var file = Path.Combine(Phone.NewData(), "Roster.pdf");
+            File.WriteAllText(file, "%PDF-1.4 roster");
             var subject = "Bus time " + Guid.NewGuid().ToString("N").Substring(0, 6);
             var sent = phone.Run(Phone.NewData(), AsCoach(ComposeSearch.Concat(new[]
             {
                 "pick SportPicker Football", "pick LevelPicker Varsity", "tap SearchButton", "tap Next",
-                "pick SchoolPicker Direct message", "tap Next",
-                $"type \"Enter subject\" {subject}", "type \"Start messaging\" The bus leaves at 4 PM.", "tap Send",
+                "pick SchoolPicker Direct Message", "tap Next", $"type \"Enter subject\" {subject}", "type \"Start messaging\" The bus leaves at 4 PM.",
+                "tap \"Add attachments\"", "answer Choose from files", $"answer {file}", "show", "tap Send",
             }).ToArray()));
+            Assert.Contains("list AttachmentsList (1 rows)\n    [0] Roster.pdf", sent.Replace("\r", ""));
             Assert.Contains("=== SentMessageSuccessfullyPage", Phone.Last(sent));
             Assert.Contains("Message successful", Phone.Last(sent));
 
-            var inbox = phone.Run(Phone.NewData(), "tap \"I dont work at a school\"", "tap \"I am a parent\"", "tap Continue",
-                "type UserNameEntry parent@family.example", "type PasswordEntry Parent#2025", "tap LoginButton", "show", "tap Messages", "show");
-            Assert.Contains("=== NewMessengerPage", Phone.Last(inbox));
-            Assert.Contains($"Dana Morales | ", Phone.Last(inbox));
-            Assert.Contains($"{subject} | The bus leaves at 4 PM.", Phone.Last(inbox));
+            var data = Phone.NewData();
+            var inbox = phone.Run(data, ParentLogin.Concat(new[] { "tap Messages", "show", $"tap \"{subject}\"", "show", "tap Roster" }));
+            var list = inbox.Substring(0, inbox.IndexOf($"> tap \"{subject}\"", StringComparison.Ordinal));
+            Assert.Contains("=== NewMessengerPage", Phone.Last(list));
+            Assert.Contains($"Dana Morales | ", Phone.Last(list));
+            Assert.Contains($"{subject} | The bus leaves at 4 PM.", Phone.Last(list));
+            Assert.Contains("Dana Morales | The bus leaves at 4 PM. | Roster | ", Phone.Last(inbox));
+            Assert.Equal("%PDF-1.4 roster", File.ReadAllText(Path.Combine(data, "files/external/files/Downloads/Roster")));
+        }
+
+        [Fact]
+        public void AGroupMessageToASportTakesTheParentsReplyAndTheCoachSeesIt()
+        {
+            var subject = "Film night " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Assert.Contains("Message successful", Phone.Last(phone.Run(Phone.NewData(), AsCoach(ComposeSearch.Concat(new[]
+            {
+                "pick SportPicker Football", "tap SearchButton", "tap Next", "pick SchoolPicker Group Message", "tap Next",
+                $"type \"Enter subject\" {subject}", "type \"Start messaging\" Film session Thursday after practice.", "tap Send",
+            }).ToArray()))));
+
+            var reply = "Jordan leaves at 5 " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var parent = Phone.Last(phone.Run(Phone.NewData(), ParentLogin.Concat(new[] { "tap Messages", $"tap \"{subject}\"", $"type messageContent {reply}", "tap send_white.png", "show" })));
+            Assert.Contains("image \"multi_users_white.png\" (TitleIcon)", parent);
+            Assert.Contains($"Morgan Parker | {reply} | ", parent);
+
+            var coach = Phone.Last(phone.Run(Phone.NewData(), AsCoach("tap Messages", $"tap \"{subject}\"", "show")));
+            Assert.Contains("Dana Morales | Film session Thursday after practice. | ", coach);
+            Assert.Contains($"Morgan Parker | {reply} | ", coach);
         }
 
         [Fact]
@@ -62,7 +107,7 @@ namespace RalriVio.Tests
             var subject = "Ankle check " + Guid.NewGuid().ToString("N").Substring(0, 6);
             var sent = phone.Run(Phone.NewData(), AsCoach(ComposeSearch.Take(1).Concat(new[] { "tap StaffOnlyRadio" }).Concat(ComposeSearch.Skip(1)).Concat(new[]
             {
-                "tap SearchButton", "row CheckBoxList 0", "row CheckBoxList 1", "tap Next", "pick SchoolPicker Direct message", "tap Next",
+                "tap SearchButton", "row CheckBoxList 0", "row CheckBoxList 1", "tap Next", "pick SchoolPicker Direct Message", "tap Next",
                 $"type \"Enter subject\" {subject}", "type \"Start messaging\" Please look at Jordan today.", "tap Send",
             }).ToArray()));
             Assert.Contains("Pat Okafor(Staff)", sent);
