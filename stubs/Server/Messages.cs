@@ -375,6 +375,22 @@ namespace Server
         public static List<object> Participants(Store s, Message m)
         {
             var list = new List<object>();
+            // A thread to parents is kept on the roster: the sender's teams' athletes and those its recipients stand for, each
+            // row selected when a guardian of that athlete is a participant (RecipientType "parent").
+            var on = m.Recipients.Where(r => r.Status != 3).ToList();
+            if (on.Any(r => s.UserById(r.UserId) is UserRecord p && Kinds.IsPublicUser(p.Kind)))
+            {
+                bool For(Recipient r, Athlete a) => a.GuardianIds.Contains(r.UserId) && (r.AthleteId == null || r.AthleteId == a.Id);
+                var roster = s.TeamsOf(s.UserById(m.SenderId)).SelectMany(t => s.AthletesOfTeam(t.Id)).Concat(s.Data.Athletes.Where(a => on.Any(r => For(r, a))));
+                foreach (var a in roster.Distinct().OrderBy(a => a.LastName).ThenBy(a => a.FirstName))
+                {
+                    var row = JObject.FromObject(NotificationRoutes.ComposeAthlete(s, a));
+                    var r = on.FirstOrDefault(x => For(x, a));
+                    row["RecipientType"] = "parent"; row["IsSelected"] = false; row["IsParentSelected"] = r != null; row["IsRead"] = r?.Status == 1; row["ReadOn"] = r?.ReadOn;
+                    list.Add(row);
+                }
+                return list;
+            }
             foreach (var r in m.Recipients.Where(r => r.Status != 3))
             {
                 var u = s.UserById(r.UserId);

@@ -31,7 +31,7 @@ namespace Server
             NotificationStatus = string.IsNullOrEmpty(u.DeviceToken) ? "email" : "mobile", RecipientType = "staff", Type = "Employee",
         };
 
-        static object ComposeAthlete(Store s, Athlete a)
+        internal static object ComposeAthlete(Store s, Athlete a)
         {
             var guardians = a.GuardianIds.Select(s.UserById).Where(x => x != null).ToList();
             var first = guardians.FirstOrDefault();
