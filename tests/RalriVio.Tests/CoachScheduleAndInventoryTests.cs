@@ -181,6 +181,21 @@ namespace RalriVio.Tests
         }
 
         [Fact]
+        public void AParentAddedFromTheRosterIsKeptAsAParticipantOfTheGroup()
+        {
+            var output = Coach("tap Messages", "tap Messages", "tap \"Sent messages\"", "tap \"Varsity Football: team dinner\"", "tap veclipse",
+                "tap EditParticipantsImage", "show", "row CheckBoxList 4", "tap \"Add participants\"", "show");
+            Assert.Contains("[4] Morgan Parker(Jordan Parker)", output);
+            Assert.Contains("label \"2 Participants\"", Phone.Last(output));
+
+            var parent = Phone.Last(phone.Run(Phone.NewData(), "tap \"I dont work at a school\"", "tap \"I am a parent\"", "tap Continue",
+                "type UserNameEntry parent@family.example", "type PasswordEntry Parent#2025", "tap LoginButton", "show", "tap Messages",
+                "tap \"Varsity Football: team dinner\"", "tap MoreOptionButton", "tap View", "show"));
+            Assert.Contains("label \"2 Participants\" (ParticipantLabel)", parent);
+            Assert.Contains("label \"Sam Lee\"\n  label \"Jordan Parker\"", parent);
+        }
+
+        [Fact]
         public void AGameAlertOpensItsAttachmentInThePdfViewer()
         {
             var data = Phone.NewData();
