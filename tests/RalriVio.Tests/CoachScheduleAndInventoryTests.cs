@@ -114,8 +114,10 @@ namespace RalriVio.Tests
             var output = Coach("pick TimeFramePicker Seven days", "show", "tap hamburgermenu.png", "tap Inventory", "show",
                 "tap hamburgermenu.png", "tap \"Take attendance\"", "show", "tap hamburgermenu.png", "tap About",
                 "tap hamburgermenu.png", "tap \"Contact us\"", "tap hamburgermenu.png", "tap Home", "show");
-            Assert.Contains("Cedar Valley Hawks @ Riverbend High School | Tue", output);
-            Assert.Contains("Fall Marching Contest @ Riverbend High School | Sat", output);
+            // The seed dates these games two and six days from today.
+            string Weekday(int days) => DateTime.Today.AddDays(days).ToString("ddd", System.Globalization.CultureInfo.InvariantCulture);
+            Assert.Contains($"Cedar Valley Hawks @ Riverbend High School | {Weekday(2)}", output);
+            Assert.Contains($"Fall Marching Contest @ Riverbend High School | {Weekday(6)}", output);
             Assert.Contains("=== EquipmentTrackerPage", output);
             Assert.Contains("=== SearchRosterPage", output);
             Assert.Contains("[launch] open https://www.coachapp.example/", output);
