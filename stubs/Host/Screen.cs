@@ -375,7 +375,7 @@ namespace StandIn.Host
                 case EntryCell entryCell:
                     return $"{entryCell.Label} = {Q(entryCell.Text)}";
                 case ViewCell viewCell:
-                    return RowText(viewCell.View, true);
+                    return RowText(viewCell.View, true) + Pictures(viewCell.View);
                 default:
                     return cell?.BindingContext?.ToString();
             }
@@ -513,6 +513,11 @@ namespace StandIn.Host
                 Collect(child as Element, parts, targets);
             }
         }
+
+        /// <summary>The pictures shown in a list's row (an unread mark), after its words: ` (unread_circle.png)`.</summary>
+        static string Pictures(Element element) => element is null or VisualElement { IsVisible: false } ? ""
+            : (element is Image image && !string.IsNullOrEmpty(Source(image.Source)) ? $" ({Source(image.Source)})" : "")
+                + string.Concat(((IVisualTreeElement)element).GetVisualChildren().Select(c => Pictures(c as Element)));
 
         void Add(string kind, object element, string name, string words)
         {

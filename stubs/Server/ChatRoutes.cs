@@ -23,7 +23,7 @@ namespace Server
         {
             var athlete = c.AthleteGuid.HasValue ? s.AthleteByGuid(c.AthleteGuid.Value) : null;
             var users = c.ParticipantIds.Select(s.UserById).Where(u => u != null).ToList();
-            int read = c.ReadCount.TryGetValue(viewer.Id, out var r) ? r : 0;
+            int unread = Unread(c, viewer);
             var last = c.Messages.LastOrDefault();
             var others = string.Join(", ", users.Where(u => u.Id != viewer.Id).Select(u => u.FullName));
             return JObject.FromObject(new
@@ -34,16 +34,20 @@ namespace Server
                 AthleteGUID = c.AthleteGuid ?? Guid.Empty, AthleteName = athlete?.FullName ?? "", HaveParentalConsent = athlete?.HaveParentalConsent ?? true,
                 LinkType = c.InjuryId.HasValue ? 2 : c.AthleteGuid.HasValue ? 1 : 0, LinkId = c.InjuryId ?? c.AthleteGuid ?? Guid.Empty, InjuryId = c.InjuryId,
                 Recipients = users.Select(u => Recipient(s, u)).ToList(), Participants = users.Select(u => Recipient(s, u)).ToList(),
-                Messages = c.Messages, LastMessage = last?["MessageText"]?.ToString() ?? "", LastMessageDate = last?["CreatedDate"], UnreadCount = Math.Max(0, c.Messages.Count - read),
-                UnreadMessageCount = Math.Max(0, c.Messages.Count - read), HasUnread = c.Messages.Count > read,
+                Messages = c.Messages, LastMessage = last?["MessageText"]?.ToString() ?? "", LastMessageDate = last?["CreatedDate"], UnreadCount = unread,
+                UnreadMessageCount = unread, HasUnread = unread > 0,
                 // The chat list's row and the lists' header (ChatHistoryCell): whom it is about, the athlete's
                 // injury or "No Injury Attached", the last message, read or not.
                 LinkFullName = athlete?.FullName ?? others,
                 LinkInfo = c.InjuryId.HasValue ? AthleteRoutes.InjuryTitle(s, c.InjuryId.Value) : "No Injury Attached",
                 DisplayLastMessage = last?["MessageText"]?.ToString() ?? "", LastMessageTimeStamp = last == null ? "" : ((DateTime)last["CreatedDate"]).ToString("MM/dd/yyyy hh:mm tt"),
-                IsLastMessageRead = c.Messages.Count <= read,
+                IsLastMessageRead = unread == 0,
             });
         }
+
+        /// <summary>The messages of others after the user last opened the chat (or wrote in it).</summary>
+        static int Unread(Chat c, UserRecord u) =>
+            c.Messages.Skip(c.ReadCount.TryGetValue(u.Id, out var r) ? r : 0).Count(m => m.Guid("CreatedByRecipientId") != u.Guid);
 
         static IEnumerable<Chat> ChatsOf(Store s, UserRecord u, bool? open, string search = null) =>
             s.Chats.Where(c => c.ParticipantIds.Contains(u.Id) && (open == null || c.IsOpen == open)
@@ -161,7 +165,7 @@ namespace Server
                 lock (s.Gate)
                 {
                     var chats = ChatsOf(s, me, open).ToList();
-                    int unread = chats.Sum(c => Math.Max(0, c.Messages.Count - (c.ReadCount.TryGetValue(me.Id, out var r) ? r : 0)));
+                    int unread = chats.Sum(c => Unread(c, me));
                     return Api.Json(new { Count = chats.Count, ChatCount = chats.Count, UnreadCount = unread, TotalUnread = unread });
                 }
             });
@@ -173,7 +177,7 @@ namespace Server
             g.MapGet("/Chat/GetOpenHealthUnreadChatCountByUserGuid", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var me = s.UserByIdOrGuid(ctx.Q("RecipientId")) ?? ctx.Me();
-                lock (s.Gate) return Api.Json(ChatsOf(s, me, true).Where(c => c.IsHealth).Count(c => c.Messages.Count > (c.ReadCount.TryGetValue(me.Id, out var r) ? r : 0)));
+                lock (s.Gate) return Api.Json(ChatsOf(s, me, true).Where(c => c.IsHealth).Count(c => Unread(c, me) > 0));
             });
             g.MapMethods("/Chat/MarkChatAsRead", new[] { "GET", "POST" }, (HttpContext ctx) =>
             {

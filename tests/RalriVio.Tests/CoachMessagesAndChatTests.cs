@@ -200,6 +200,18 @@ namespace RalriVio.Tests
             Assert.Contains("button \"Send\" (SendButton)\n", reopened.Replace("\r", ""));
         }
 
+        [Fact]
+        public void ATrainersReplyIsUnreadInTheCoachsChatListUntilTheCoachOpensTheChat()
+        {
+            Assert.Contains("=== ChatPage", Phone.Last(phone.Run(Phone.NewData(), NewChatWithTheTrainer("Can you see Jordan today?"))));
+            var reply = "After lunch " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            phone.Run(Phone.NewData(), TrainerLogin.Concat(new[] { "tap HealthMessengerButton", "row ChatHistoryLV 0", $"type MessageEntry {reply}", "tap SendButton", "show" }).ToArray());
+
+            var output = phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "show", "row ChatHistoryLV 0", "tap BackButton", "show")).Replace("\r", "");
+            Assert.Contains($"[0] Jordan Parker: No Injury Attached | Dana Morales, Pat Okafor | {reply} | [Close Chat] (unread_circle.png)\n", output);
+            Assert.Contains($"[0] Jordan Parker: No Injury Attached | Dana Morales, Pat Okafor | {reply} | [Close Chat]\n", Phone.Last(output));
+        }
+
         /// <summary>A host kept running while another phone works: commands go in as the test goes on.</summary>
         sealed class OpenHost : IDisposable
         {
