@@ -15,11 +15,11 @@ namespace RalriVio.Models
         {
             get
             {
-                // A null or empty fullName gives empty initials.
-                if (string.IsNullOrEmpty(this.fullName)) return string.Empty;
+                // A null or empty RecipientName (the name every chat user comes with) gives empty initials.
+                if (string.IsNullOrEmpty(this.RecipientName)) return string.Empty;
                 // RemoveEmptyEntries drops the blank pieces that repeated spaces would otherwise
                 // produce.
-                var nameSections = this.fullName.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
+                var nameSections = this.RecipientName.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
                 return RalriVio.Helpers.Constants.InitialCapital(nameSections);
             }
         }

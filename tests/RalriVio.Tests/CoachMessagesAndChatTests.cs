@@ -212,6 +212,21 @@ namespace RalriVio.Tests
             Assert.Contains($"[0] Jordan Parker: No Injury Attached | Dana Morales, Pat Okafor | {reply} | [Close Chat]\n", Phone.Last(output));
         }
 
+        [Fact]
+        public void AChatsParticipantsShowWithTheirInitialsAndOpenTheirDetails()
+        {
+            var text = "Team huddle " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "tap NewChatButton", "type Student Jordan", "tap SEARCH", "row 0", "tap SkipButton",
+                "tap StaffRadio", "type SearchEntry Tran", "tap SELECT", "type SearchEntry Okafor", "tap SELECT", "tap Continue", $"type MessageEntry {text}", "tap SendButton", "show"));
+
+            var output = phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "row ChatHistoryLV 0", "tap ParticipantsButton", "show", "tap \"Lee Tran\"", "show"));
+            var list = output.Substring(output.LastIndexOf("=== 3 People (ChatParticipantsListPage)", StringComparison.Ordinal));
+            Assert.Contains("[0] DM | Dana Morales", list);
+            Assert.Contains("[1] LT | Lee Tran", list);
+            Assert.Contains("=== UserDetailsPage", Phone.Last(output));
+            Assert.Contains("label \"assistant@riverbend.example\"", Phone.Last(output));
+        }
+
         /// <summary>A host kept running while another phone works: commands go in as the test goes on.</summary>
         sealed class OpenHost : IDisposable
         {
