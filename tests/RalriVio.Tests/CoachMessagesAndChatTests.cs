@@ -227,6 +227,19 @@ namespace RalriVio.Tests
             Assert.Contains("label \"assistant@riverbend.example\"", Phone.Last(output));
         }
 
+        [Fact]
+        public void AFileSentLaterInAnOpenChatReachesTheTrainer()
+        {
+            var photo = Path.Combine(Phone.NewData(), "knee.png");
+            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEUlEQVR42mM4oKCAFTEMLQkAKj9AAQUJSn0AAAAASUVORK5CYII="));
+            var text = "Knee photo " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Assert.Contains($"[1] {text} | Today", Phone.Last(phone.Run(Phone.NewData(), NewChatWithTheTrainer("Knee check").Concat(new[] {
+                "tap AttachFileButton", "answer \"Choose from library\"", $"answer {photo}", $"type MessageEntry {text}", "tap SendButton", "show" }).ToArray())));
+
+            var seen = Phone.Last(phone.Run(Phone.NewData(), TrainerLogin.Concat(new[] { "tap HealthMessengerButton", "row ChatHistoryLV 0", "show" }).ToArray()));
+            Assert.Contains($"[1] Dana Morales | {text} | image/jpeg | Today", seen);
+        }
+
         /// <summary>A host kept running while another phone works: commands go in as the test goes on.</summary>
         sealed class OpenHost : IDisposable
         {
