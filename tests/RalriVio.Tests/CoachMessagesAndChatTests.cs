@@ -245,6 +245,46 @@ namespace RalriVio.Tests
             Assert.Contains("button \"Send\" (SendButton)\n", reopened.Replace("\r", ""));
         }
 
+        [Fact]
+        public void ATrainersReplyIsUnreadInTheCoachsChatListUntilTheCoachOpensTheChat()
+        {
+            Assert.Contains("=== ChatPage", Phone.Last(phone.Run(Phone.NewData(), NewChatWithTheTrainer("Can you see Jordan today?"))));
+            var reply = "After lunch " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            phone.Run(Phone.NewData(), TrainerLogin.Concat(new[] { "tap HealthMessengerButton", "row ChatHistoryLV 0", $"type MessageEntry {reply}", "tap SendButton", "show" }).ToArray());
+
+            var output = phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "show", "row ChatHistoryLV 0", "tap BackButton", "show")).Replace("\r", "");
+            Assert.Contains($"[0] Jordan Parker: No Injury Attached | Dana Morales, Pat Okafor | {reply} | [Close Chat] (unread_circle.png)\n", output);
+            Assert.Contains($"[0] Jordan Parker: No Injury Attached | Dana Morales, Pat Okafor | {reply} | [Close Chat]\n", Phone.Last(output));
+        }
+
+        [Fact]
+        public void AChatsParticipantsShowWithTheirInitialsAndOpenTheirDetails()
+        {
+            var text = "Team huddle " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "tap NewChatButton", "type Student Jordan", "tap SEARCH", "row 0", "tap SkipButton",
+                "tap StaffRadio", "type SearchEntry Tran", "tap SELECT", "type SearchEntry Okafor", "tap SELECT", "tap Continue", $"type MessageEntry {text}", "tap SendButton", "show"));
+
+            var output = phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "row ChatHistoryLV 0", "tap ParticipantsButton", "show", "tap \"Lee Tran\"", "show"));
+            var list = output.Substring(output.LastIndexOf("=== 3 People (ChatParticipantsListPage)", StringComparison.Ordinal));
+            Assert.Contains("[0] DM | Dana Morales", list);
+            Assert.Contains("[1] LT | Lee Tran", list);
+            Assert.Contains("=== UserDetailsPage", Phone.Last(output));
+            Assert.Contains("label \"assistant@riverbend.example\"", Phone.Last(output));
+        }
+
+        [Fact]
+        public void AFileSentLaterInAnOpenChatReachesTheTrainer()
+        {
+            var photo = Path.Combine(Phone.NewData(), "knee.png");
+            File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEUlEQVR42mM4oKCAFTEMLQkAKj9AAQUJSn0AAAAASUVORK5CYII="));
+            var text = "Knee photo " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Assert.Contains($"[1] {text} | Today", Phone.Last(phone.Run(Phone.NewData(), NewChatWithTheTrainer("Knee check").Concat(new[] {
+                "tap AttachFileButton", "answer \"Choose from library\"", $"answer {photo}", $"type MessageEntry {text}", "tap SendButton", "show" }).ToArray())));
+
+            var seen = Phone.Last(phone.Run(Phone.NewData(), TrainerLogin.Concat(new[] { "tap HealthMessengerButton", "row ChatHistoryLV 0", "show" }).ToArray()));
+            Assert.Contains($"[1] Dana Morales | {text} | image/jpeg | Today", seen);
+        }
+
         /// <summary>A host kept running while another phone works: commands go in as the test goes on.</summary>
         internal sealed class OpenHost : IDisposable
         {
