@@ -255,6 +255,8 @@ namespace StandIn.Host
                     break;
                 case RadioButton radio:
                     var radioText = radio.Content as string ?? RowText(radio.Content as Element);
+                    // A radio with no words of its own is named by the words beside it in its layout (a filter's "Unread").
+                    radioText = radioText.Length == 0 && radio.Parent is Layout beside ? RowText(beside) : radioText;
                     Add("switch", radio, name, radioText);
                     Line($"radio {Q(radioText)}{N(name)} = {(radio.IsChecked ? "on" : "off")}{disabled}");
                     walkChildren = false;

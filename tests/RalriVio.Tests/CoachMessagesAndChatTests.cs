@@ -36,6 +36,28 @@ namespace RalriVio.Tests
             Assert.Contains("Pat Okafor | I will bring the injury report.", thread);
         }
 
+        [Fact]
+        public void TheFilterPopupsReadAndUnreadChoicesListOnlyThoseMessages()
+        {
+            var output = phone.Run(Phone.NewData(), AsCoach("tap Messages", "tap \"Staff meeting\"", "back", "tap FilterFrame", "tap Unread", "tap \"Apply filters\"", "show",
+                "tap FilterFrame", "tap Read", "tap \"Apply filters\"", "show"));
+            var unread = Phone.Last(output.Substring(0, output.LastIndexOf("> tap FilterFrame", StringComparison.Ordinal)));
+            Assert.DoesNotContain("Staff meeting", unread);
+            Assert.DoesNotContain("Weekly bulletin", unread);
+            Assert.Contains("| Staff meeting | I will bring the injury report.", Phone.Last(output));
+            Assert.Contains("| Weekly bulletin 1 | ", Phone.Last(output));
+        }
+
+        [Fact]
+        public void LoadMoreBringsTheInboxsNextPage()
+        {
+            var output = phone.Run(Phone.NewData(), AsCoach("tap Messages", "show", "tap \"Load More\"", "show"));
+            var first = Phone.Last(output.Substring(0, output.LastIndexOf("> tap \"Load More\"", StringComparison.Ordinal)));
+            Assert.Contains("button \"Load More\"", first);
+            Assert.DoesNotContain("Weekly bulletin 10", first);
+            Assert.Contains("| Weekly bulletin 10 | Athletics office notes for week 10.", Phone.Last(output));
+        }
+
         static readonly string[] ParentLogin =
         {
             "tap \"I dont work at a school\"", "tap \"I am a parent\"", "tap Continue",
