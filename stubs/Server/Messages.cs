@@ -396,7 +396,7 @@ namespace Server
                 }
                 return list;
             }
-            foreach (var r in m.Recipients.Where(r => r.Status != 3))
+            foreach (var r in on)
             {
                 var u = s.UserById(r.UserId);
                 if (u == null) continue;
