@@ -179,7 +179,7 @@ namespace RalriVio.Tests
         {
             var data = Phone.NewData();
             var output = phone.Run(data, CoachLogin.Concat(new[] { "tap hamburgermenu.png", "tap Settings", "show", "tap hamburgermenu.png", "tap Logout", "show" }).ToArray());
-            Assert.Contains("label \"Usernamecoach@riverbend.example\"", output);
+            Assert.Contains("label \"Username: coach@riverbend.example\"", output);
             Assert.Contains("=== EntryPage", Phone.Last(output));
             Assert.Contains("=== EntryPage", Phone.Last(phone.Run(data, "show")));
         }

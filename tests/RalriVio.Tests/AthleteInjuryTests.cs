@@ -155,7 +155,7 @@ namespace RalriVio.Tests
         {
             var output = phone.Run(Phone.NewData(), Steps(Trainer, JordanParker, new[] { "row 0", "tap Injuries", "tap \"Add injury\"", "tap SaveButton" }));
             var screen = Phone.Last(output);
-            Assert.Contains("alert: \"The following fields are requiredSport, ", screen);
+            Assert.Contains("alert: \"The following fields are required: Sport, ", screen);
             Assert.Contains("Anatomical Site, Injury Type", screen);
             Assert.Contains("=== EMRNewInjuryPage", screen);
         }
@@ -184,8 +184,8 @@ namespace RalriVio.Tests
                 "tap \"Public treatment\"", "tap \"Use student id number\"", "type SIDEntry 100234", "enter SIDEntry",
                 "pick SportPickerSID Football", "pick AnatomicalSitePickerPro Ankle", "pick BodySidePickerPro Left", "tap SignInTreatmentButton",
             }));
-            Assert.Contains("Athlete \"Jordan Parker\" Found please select sport", output);
-            Assert.Contains("alert: \"Sign in treatment success\"", Phone.Last(output));
+            Assert.Contains("Athlete \"Jordan Parker\" found, please select a sport.", output);
+            Assert.Contains("alert: \"The treatment has been signed in.\"", Phone.Last(output));
 
             output = phone.Run(Phone.NewData(), Steps(Trainer, JordanParker, new[] { "row 0", "tap Treatments", "show" }));
             Assert.Contains("Notes: | Signed in through public treatment mode", Phone.Last(output));
@@ -222,7 +222,7 @@ namespace RalriVio.Tests
                 "type \"Sam Lee\" 215", "tap \"Save data\"", "answer OK", "answer Cancel", "tap ViewHistoryButton", "show",
             }));
             Assert.Contains("items: Pick an item | 40 Yard Dash (sec) | Bench Press (lbs)", output);
-            Assert.Contains("alert: \"Save data success\"", output);
+            Assert.Contains("alert: \"The data has been saved.\"", output);
             var history = Phone.Last(output);
             Assert.Contains("=== PublicPerformanceTrackerDetailPage", history);
             Assert.Matches(@"\[\d\] Sam Lee\n\s+\[\d\] \d\d/\d\d/\d{4} \| entry=""215""", history);

@@ -166,7 +166,7 @@ namespace RalriVio.Tests
                 "type XrefDescriptionEditor Bus leaves the school", "tap Save", "tap SaveButton", "show", "answer Confirm", "show", "answer OK",
                 "show", "row 1", "show", "tap Itinerary", "show",
             }).ToArray());
-            Assert.Contains("alert: \"Update success\"", output);
+            Assert.Contains("alert: \"Updated successfully.\"", output);
             var again = Phone.Last(output);
             Assert.Contains("=== EditEventPage", again);
             Assert.Contains("label \"Bus leaves the school\"\n  label \"16:15\"", again);

@@ -93,7 +93,7 @@ namespace RalriVio.Tests
         {
             var output = Run(AsParent, "tap \"Add a student\"", "pick StatePicker Texas", "row 0",
                 "type SID 100777", "pick DoBPicker 2010-05-20", "tap Claim", "answer OK", "answer Cancel", "show");
-            Assert.Contains("alert: \"Student claimed success\"", output);
+            Assert.Contains("alert: \"The student has been claimed.\"", output);
             var home = Phone.Last(output);
             Assert.Contains("=== HomePage", home);
             Assert.Contains("Riley Gomez | Riverbend High School", home);
@@ -118,7 +118,7 @@ namespace RalriVio.Tests
             Assert.Contains("alert: \"Selected sport saved\"", output);
             var screen = Phone.Last(output);
             Assert.Contains("=== SportActivitiesPage", screen);
-            Assert.Contains("School selected sports or activities Band, Football", screen);
+            Assert.Contains("Chosen by the school: Band, Football", screen);
         }
 
         [Fact]
