@@ -119,6 +119,8 @@ namespace RalriVio.Tests
         {
             var output = phone.Run(Phone.NewData(), Steps(Trainer, new[] { "tap Athlete", "pick SchoolPicker Riverbend High School", "type AthleteNameOrSIDEntry Riley", "tap SearchButton", "row 0" },
                 RecordAShoulderStrain, new[] { "tap Messages", "show", "row ChatHistoryLV 0", "tap ParticipantsButton", "row SportList 0", "show" }));
+            Assert.Contains("=== NewStudentOverviewPage", output);
+            Assert.Contains("Shoulder | ", output);
             Assert.Contains("[0] Riley Gomez: Shoulder Strain | ", output);
             var details = Phone.Last(output);
             Assert.Contains("=== UserDetailsPage", details);
@@ -133,21 +135,6 @@ namespace RalriVio.Tests
             var screen = Phone.Last(output);
             Assert.Contains("alert: \"Please select school\"", screen);
             Assert.Contains("=== AthleteSearchPage", screen);
-        }
-
-        [Fact]
-        public void TheTrainerRecordsAnInjuryAndItShowsInTheAthletesInjuries()
-        {
-            var output = phone.Run(Phone.NewData(), Steps(Trainer, JordanParker, new[]
-            {
-                "row 0", "tap Injuries", "tap \"Add injury\"",
-                "pick SportPicker Football", "pick SurfaceTypePicker Grass", "pick InjuryNaturePicker Acute",
-                "pick WhereInjuryOccurredPicker Practice", "type MechanismEntry Landed on a foot", "pick AnatomicalSitePicker Shoulder",
-                "tap InjuryTypesButton", "tap Strain", "tap Continue", "tap SaveButton", "answer Cancel", "show",
-            }));
-            var screen = Phone.Last(output);
-            Assert.Contains("=== NewStudentOverviewPage", screen);
-            Assert.Contains("Shoulder | ", screen);
         }
 
         [Fact]

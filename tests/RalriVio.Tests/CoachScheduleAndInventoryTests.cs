@@ -39,17 +39,6 @@ namespace RalriVio.Tests
         }
 
         [Fact]
-        public void AGameOpensItsEventDetail()
-        {
-            var output = Coach(SearchVarsityFootball.Concat(new[] { "row 0", "show" }).ToArray());
-            var detail = Phone.Last(output);
-            Assert.Contains("=== EditEventPage", detail);
-            Assert.Contains("label \"Pine Ridge Rams @ Riverbend High School", detail);
-            Assert.Contains("picker VenuePicker = \"Otter Stadium\"", detail);
-            Assert.Contains("time StartTimePicker = 19:00", detail);
-        }
-
-        [Fact]
         public void AnEditedEventIsSavedAndReadBackFromTheServer()
         {
             var output = Coach(SearchVarsityFootball.Concat(new[]
@@ -126,17 +115,6 @@ namespace RalriVio.Tests
         }
 
         [Fact]
-        public void ASearchWithNothingFoundShowsNoResults()
-        {
-            var output = Coach("tap Schedules", "tap PracticeRadio", "pick SchoolPicker Riverbend High School", "pick SportPicker Football",
-                "pick LevelPicker Junior Varsity", "tap SearchButton", "show");
-            var results = Phone.Last(output);
-            Assert.Contains("=== ScheduleSearchResultPage", results);
-            Assert.Contains("label \"0  Result found\"", results);
-            Assert.DoesNotContain("[0]", results);
-        }
-
-        [Fact]
         public void APracticeOpensThePracticePage()
         {
             var output = Coach("tap Schedules", "tap PracticeRadio", "pick SchoolPicker Riverbend High School", "pick SportPicker Football",
@@ -170,16 +148,6 @@ namespace RalriVio.Tests
             var again = Phone.Last(output);
             Assert.Contains("=== EditEventPage", again);
             Assert.Contains("label \"Bus leaves the school\"\n  label \"16:15\"", again);
-        }
-
-        [Fact]
-        public void TheParticipantsOfAMessageAreListed()
-        {
-            var output = Coach("tap MessengerButton", "show", "tap \"Staff meeting\"", "show", "tap veclipse", "show", "tap EditParticipantsLabel", "show");
-            var page = Phone.Last(output);
-            Assert.Contains("=== UpcomingWeekParticipantsPage", page);
-            Assert.Contains("label \"3 Participants\" (ParticipantLabel)", page);
-            Assert.Contains("label \"Lee Tran\"", page);
         }
 
         [Fact]

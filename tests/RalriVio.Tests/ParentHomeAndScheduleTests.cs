@@ -122,14 +122,6 @@ namespace RalriVio.Tests
         }
 
         [Fact]
-        public void AFansHomeListsTheFavoriteSchedules()
-        {
-            var home = Phone.Last(Run(AsFan, "show"));
-            Assert.Contains("=== HomePage", home);
-            Assert.Contains("Riverbend High School | Volleyball (Girls) - Varsity - Varsity Volleyball", home);
-        }
-
-        [Fact]
         public void TheTeamSearchOpensTheTeamsGamesInDateOrder()
         {
             var screen = Phone.Last(Run(AsFan, ToVarsityFootball.Append("show").ToArray()));
@@ -170,6 +162,7 @@ namespace RalriVio.Tests
             var home = Phone.Last(phone.Run(data, "show", "show"));
             Assert.Contains("=== HomePage", home);
             Assert.Contains("Riverbend High School | Football (Boys) - Varsity - Varsity Football", home);
+            Assert.Contains("Riverbend High School | Volleyball (Girls) - Varsity - Varsity Volleyball", home);
         }
 
         [Fact]

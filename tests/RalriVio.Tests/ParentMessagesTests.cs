@@ -83,16 +83,23 @@ namespace RalriVio.Tests
         }
 
         [Fact]
-        public void TheMessagesCountPopupShowsTheCountsTheServerGives()
+        public void TheMessagesCountsFollowTheUnreadMessages()
         {
-            // A server of its own: the other tests read the seeded messages and alerts.
+            // A server of its own: the messages read here stay unread for the other tests.
             using var fresh = new Phone();
-            var output = fresh.Run(Phone.NewData(), AsParent("tap Messages", "show", "tap \"Messages | 1\"", "tap Announcements", "show"));
+            var output = fresh.Run(Phone.NewData(), AsParent("tap Messages", "show", "tap \"Varsity Football: senior night\"", "back",
+                "tap \"Messages | 1\"", "tap Announcements", "show", "tap \"Physical forms due\"", "show"));
+            Assert.Contains("tap-area \"Messages | 1\"", output);
             Assert.Contains("label \"Starred announcements\" [tap]", output);
-            var screen = Phone.Last(output);
             // One unread announcement and the two unread alerts of the parent's teams.
-            Assert.Contains("tap-area \"Announcements | 3\"", screen);
-            Assert.Contains("Physical forms due", screen);
+            Assert.Contains("tap-area \"Announcements | 3\"", output);
+            Assert.Contains("=== MessageDetailsAndReplyPage", Phone.Last(output));
+
+            // The message and the announcement read: the counts of a new start drop by one each.
+            var again = fresh.Run(Phone.NewData(), AsParent("tap Messages", "show", "tap Messages", "tap Announcements", "show"));
+            Assert.Contains("tap-area \"Messages\"\n", again);
+            Assert.DoesNotContain("Messages | 1", again);
+            Assert.Contains("tap-area \"Announcements | 2\"", Phone.Last(again));
         }
 
         [Fact]
