@@ -624,11 +624,6 @@ namespace Server
                 var s = ctx.S(); var t = FindTreatment(s, id);
                 return t == null ? Api.Error("Treatment not found.", 404) : Api.Json(TreatmentOut(s, t));
             });
-            g.MapGet("/Athlete/InjuryTreatmentInformationByIdForPro/{id:int}/{**rest}", (HttpContext ctx, int id) =>
-            {
-                var s = ctx.S(); var t = FindTreatment(s, id);
-                return t == null ? Api.Error("Treatment not found.", 404) : Api.Json(TreatmentOut(s, t));
-            });
             g.MapPost("/Athlete/DeleteInjuryTreatment/{id:int}", (HttpContext ctx, int id) =>
             {
                 var s = ctx.S(); int n;
@@ -643,13 +638,6 @@ namespace Server
                 List<JObject> list;
                 lock (s.Gate) list = s.Treatments.Where(t => t.Int("AthleteId") == a.Id && (start <= 0 || SchoolYear(t.Date("TreatmentDate") ?? DateTime.Today) >= start)).ToList();
                 return Api.Json(list.OrderByDescending(t => t.Date("TreatmentDate")).Select(t => TreatmentOut(s, t)).ToList());
-            });
-            g.MapGet("/Athlete/GetTreatmentAutoFill", (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("athleteId"));
-                JObject last = null;
-                if (a != null) lock (s.Gate) last = s.Treatments.Where(t => t.Int("AthleteId") == a.Id).OrderByDescending(t => t.Date("TreatmentDate")).FirstOrDefault();
-                return Api.Json(last == null ? new JObject() : TreatmentOut(s, last));
             });
 
             // Public treatment mode: the athlete by SID, or by last name and birth date; his sports; the treatment.

@@ -63,15 +63,6 @@ namespace Server
                     return Api.Json(Refused("This account is not a school account. Please use the parent or fan login."));
                 return Api.Json(LoginAnswer(s, u, s.IssueToken(u)));
             });
-            coach.MapPost("/Auth/HealthValidateUser/{**rest}", async (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var b = await Api.Body(ctx);
-                var u = s.UserByEmail(b.Str("username", "userName", "email"));
-                if (u == null) return Api.Json(Refused("User not found."));
-                if (u.Password != b.Str("pass", "password")) return Api.Json(Refused(WrongLogin));
-                if (u.Kind != Kinds.Health && !u.AllowHealthMessenger) return Api.Json(Refused("This account is not a health account."));
-                return Api.Json(LoginAnswer(s, u, s.IssueToken(u)));
-            });
             // The signed-in health user asks for a chat hub token.
             coach.MapPost("/Auth/HealthCreateRemoteLogin", (HttpContext ctx) =>
             {
@@ -113,12 +104,6 @@ namespace Server
                 return Api.Json(new { value = d?.LoginMessage ?? "", active = d?.LoginMessageActive ?? false });
             });
             parent.MapPost("/Account/ResetParentPasswordCode", async Task<IResult> (HttpContext ctx) => Api.Json(IssueResetCode(ctx.S(), (await Api.Body(ctx)).Str("Email", "email"), false)));
-            parent.MapPost("/Account/SendForgotEmail", async (HttpContext ctx) =>
-            {
-                var b = await Api.Body(ctx);
-                var email = b.Type == JTokenType.Object ? b.Str("Email", "email", "emailAddress") : b.ToString();
-                return Api.Json(IssueResetCode(ctx.S(), email ?? ctx.Q("Email", "email", "emailAddress"), false));
-            });
             parent.MapPost("/Account/CheckTokenAndUpdateParentPassword", async Task<IResult> (HttpContext ctx) => Api.Json(UseResetCode(ctx.S(), await Api.Body(ctx))));
 
             // One-time login: the server records a token for the email, then signs in with it.
@@ -178,11 +163,8 @@ namespace Server
             // Sign-in with another provider: the stand-in knows no provider, so nobody is signed in.
             parent.MapPost("/Account/ExternalLogin", () => Api.Json(new { error = "invalid_grant", error_description = "External sign-in is not available.", message = "External sign-in is not available." }, 400));
             parent.MapPost("/Account/ExternalAppleLogin", () => Api.Json(new { error = "invalid_grant", error_description = "Apple sign-in is not available.", message = "Apple sign-in is not available." }, 400));
-            parent.MapGet("/Account/GetUserLoginProvider", (HttpContext ctx) => Api.Json("Traditional"));
-            parent.MapGet("/Account/GetAdUnitId", () => Api.Json(""));
             // The app's NewRelicSettingsModel; crash reporting is a stand-in here, so it stays off.
             parent.MapGet("/Account/GetSystemNewRelicSettings", () => Api.Json(new { IsNewRelicEnabled = false }));
-            coach.MapGet("/User/GetSystemNewRelicSettings", () => Api.Json(new { IsNewRelicEnabled = false }));
             // The store's latest version of the app for each platform: the version that runs here
             // (the host's app info, 1.0 unless --appversion says otherwise), with no forced upgrade.
             parent.MapGet("/Auth/GetVersionDetails", (HttpContext ctx) =>

@@ -159,16 +159,6 @@ namespace Server
                     return Api.Json(chats.Select(c => Shape(s, c, me)).ToList());
                 }
             });
-            g.MapGet("/Chat/GetChatListCount", (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var me = ctx.Me(); bool open = !bool.TryParse(ctx.Q("IsActive"), out var o) || o;
-                lock (s.Gate)
-                {
-                    var chats = ChatsOf(s, me, open).ToList();
-                    int unread = chats.Sum(c => Unread(c, me));
-                    return Api.Json(new { Count = chats.Count, ChatCount = chats.Count, UnreadCount = unread, TotalUnread = unread });
-                }
-            });
             g.MapGet("/Chat/GetChatListForRecipientCount", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var me = ctx.Me(); bool open = !bool.TryParse(ctx.Q("active"), out var o) || o;

@@ -340,51 +340,7 @@ namespace Server
             });
             g.MapGet("/User/GetFAEquipmentImage", () => Results.NotFound());
 
-            // The equipment logs shared with the website (CommonContstant); the criteria come in the body.
-            g.MapPost("/User/GetSportEquipmentLogByEquipmentCount", async (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
-                int school = b.Int("SchoolId");
-                var desc = b.Str("Description") ?? "";
-                return Api.Json(EquipmentCounts(s.Data.Equipment.Where(e => me.SchoolIds.Contains(e.SchoolId) && (school <= 0 || e.SchoolId == school)
-                    && (desc.Length == 0 || e.Name.Contains(desc, StringComparison.OrdinalIgnoreCase)))));
-            });
-            g.MapPost("/User/GetFASportEquipmentLogByEquipmentCount", async (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
-                int school = b.Int("SchoolId"); var desc = b.Str("Description") ?? "";
-                var eq = s.Data.Equipment.Where(e => me.SchoolIds.Contains(e.SchoolId) && (school <= 0 || e.SchoolId == school)
-                    && (desc.Length == 0 || e.Name.Equals(desc, StringComparison.OrdinalIgnoreCase)));
-                lock (s.Gate) return Api.Json(Page(eq.SelectMany(e => e.Items.Select(i => ItemCell(s, e, i))), b.Int("PageNumber")));
-            });
-            g.MapPost("/User/GetFASportEquipmentLog", async (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
-                int school = b.Int("SchoolId");
-                var eq = s.Data.Equipment.Where(e => me.SchoolIds.Contains(e.SchoolId) && (school <= 0 || e.SchoolId == school));
-                lock (s.Gate) return Api.Json(Page(eq.Select(e => EquipmentCell(s, e)), b.Int("PageNumber")));
-            });
-            // Extra equipment for the athletes at the chosen schools, sports and positions:
-            // { UserGUID, SchoolIDs, SportIDs, PositionIDs, EquipmentItem }.
-            g.MapPost("/User/UpdateExtraEquipmentAtSchoolSportPositions", async (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
-                if (!me.InventoryPermission) return Api.Error("You do not have permission to change equipment.", 403);
-                var schools = Ids(b.Str("SchoolIDs")).ToList(); var sports = Ids(b.Str("SportIDs")).ToList(); var positions = Ids(b.Str("PositionIDs")).ToList();
-                if (schools.Any(x => !me.SchoolIds.Contains(x))) return Api.Error("You cannot change equipment at that school.", 403);
-                lock (s.Gate)
-                    s.ExtraEquipment.Add(new JObject
-                    {
-                        ["Id"] = s.NextId(), ["By"] = me.Id, ["SchoolIDs"] = new JArray(schools), ["SportIDs"] = new JArray(sports),
-                        ["PositionIDs"] = new JArray(positions), ["EquipmentItem"] = b.Get("EquipmentItem")?.DeepClone() ?? new JObject(), ["On"] = DateTime.Now,
-                    });
-                return Api.Json(true);
-            });
         }
-
-        const int PageSize = 50;
-        /// <summary>Page n (from 1; 0 is the first too) of a list, as the website's paged logs give.</summary>
-        static List<T> Page<T>(IEnumerable<T> items, int page) => items.Skip(Math.Max(0, page - 1) * PageSize).Take(PageSize).ToList();
 
         static void PerformanceRoutes(RouteGroupBuilder g)
         {
@@ -553,94 +509,6 @@ namespace Server
                 }
                 return Api.Json(true);
             });
-
-            // The calls shared with the website; their criteria come in the posted body.
-            g.MapPost("/User/GetAttendanceTrackerSettingsWebsite", (HttpContext ctx) => Api.Json(AttendanceSettings(ctx.S(), ctx.Me())));
-            // { SchoolId, AttendingSportIds, PositionIds, MEntryDate, Year }: the athletes as the app's
-            // StudentAttendanceInfo, with their mark of that day.
-            g.MapPost("/User/GetStudentInformationToTrackAttendance", async Task<IResult> (HttpContext ctx) => Api.Json(WebsiteStudents(ctx.S(), ctx.Me(), await Api.Body(ctx))));
-            g.MapPost("/User/GetStudentInformationToTrackAttendances", async Task<IResult> (HttpContext ctx) => Api.Json(WebsiteStudents(ctx.S(), ctx.Me(), await Api.Body(ctx))));
-            // { AttendanceEntryList: [{ StudentLinkId, AttendanceDate, AttendanceStatus, Entry }], Description, IsUnexcusedChecked ("Y"/"N") }:
-            // an entry without a status counts as unexcused when IsUnexcusedChecked is "Y".
-            g.MapPost("/User/SaveAttendanceTrackerEntries", async (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
-                if (!me.AttendancePermission) return Api.Error("You do not have permission to take attendance.", 403);
-                var mine = AttendanceAthletes(s, me, null, null).Select(a => a.Id).ToHashSet();
-                bool unexcused = string.Equals(b.Str("IsUnexcusedChecked"), "Y", StringComparison.OrdinalIgnoreCase);
-                int n = 0;
-                lock (s.Gate)
-                {
-                    foreach (var x in (b.Get("AttendanceEntryList") as JArray)?.Children() ?? Enumerable.Empty<JToken>())
-                    {
-                        int athlete = x.Int("StudentLinkId", "AthleteID", "StudentID");
-                        if (!mine.Contains(athlete)) continue;
-                        var date = (x.Date("AttendanceDate", "MEntryDate", "Date") ?? DateTime.Today).Date;
-                        int entry = Math.Max(1, x.Int("Entry", "AttendanceLevelRepeatEntry"));
-                        var status = (x.Str("AttendanceStatus", "AttendanceStatusForDate", "Status") ?? (unexcused ? "U" : "")).Trim().ToUpperInvariant();
-                        if (status != "P" && status != "U" && status != "E") continue;
-                        s.Attendance.RemoveAll(r => (int)r["AthleteID"] == athlete && ((DateTime)r["Date"]).Date == date && (int)r["Entry"] == entry);
-                        s.Attendance.Add(new JObject { ["AthleteID"] = athlete, ["Date"] = date, ["Entry"] = entry, ["LevelType"] = (int)LorvaRel.Objects.Enums.AttendanceType.Regular, ["Status"] = status, ["Duration"] = "", ["SchoolID"] = s.Athlete(athlete)?.SchoolId ?? 0, ["SportID"] = 0, ["By"] = me.Id });
-                        n++;
-                    }
-                }
-                return Api.Json(n > 0);
-            });
-            // The school years as id/value pairs: the seasons' years, newest first.
-            g.MapPost("/User/GetYearWebsiteList", (HttpContext ctx) => Api.Json(Years(ctx.S().Data.Seasons.Select(x => x.Year))));
-            // The school years in which attendance was taken (athletics, or fine arts for the FA route).
-            g.MapPost("/User/SearchAttendanceYear", (HttpContext ctx) => Api.Json(AttendanceYears(ctx.S(), ctx.Me(), false)));
-            g.MapPost("/User/SearchFAAttendanceYear", (HttpContext ctx) => Api.Json(AttendanceYears(ctx.S(), ctx.Me(), true)));
-            // { GroupId (school), SportIds, PositionIds, EventCategoryId, Year }: the games and practices
-            // of the matching teams in that school year, with the days attendance was taken.
-            g.MapPost("/User/GetEventAttendanceFilter", async (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
-                int school = b.Int("GroupId"); var sports = Ids(b.Str("SportIds")).ToHashSet(); int year = b.Int("Year");
-                var season = s.Data.Seasons.FirstOrDefault(x => x.Year == year);
-                var teams = s.TeamsOf(me).Where(t => (school <= 0 || t.SchoolId == school) && (sports.Count == 0 || sports.Contains(t.SportId))).Select(t => t.Id).ToHashSet();
-                bool InYear(DateTime d) => season == null || (d >= season.Start && d <= season.End);
-                var events = s.Data.Games.Where(x => teams.Contains(x.TeamId) && InYear(x.Start)).Select(x => new { ID = x.Id, EventType = "Game", Date = x.Start, Title = Shapes.Event(s, x)["GameTitle"] })
-                    .Concat(s.Data.Practices.Where(p => teams.Contains(p.TeamId) && InYear(p.Start)).Select(p => new { ID = p.Id, EventType = "Practice", Date = p.Start, Title = Shapes.Practice(s, p)["EventTitle"] }))
-                    .OrderBy(x => x.Date).ToList();
-                List<DateTime> days;
-                lock (s.Gate) days = s.Attendance.Select(r => ((DateTime)r["Date"]).Date).Where(InYear).Distinct().OrderBy(d => d).ToList();
-                return Api.Json(new { Events = events, AttendanceDates = days });
-            });
-        }
-
-        static List<LorvaRel.Objects.IDValuePair> Years(IEnumerable<int> years) =>
-            years.Distinct().OrderByDescending(y => y).Select(y => new LorvaRel.Objects.IDValuePair { ID = y, Value = $"{y}-{y + 1}", Active = true }).ToList();
-
-        static List<LorvaRel.Objects.IDValuePair> AttendanceYears(Store s, UserRecord me, bool fineArts)
-        {
-            var mine = AttendanceAthletes(s, me, null, null).Select(a => a.Id).ToHashSet();
-            lock (s.Gate)
-            {
-                var years = s.Attendance.Where(r => mine.Contains((int)r["AthleteID"]) && (fineArts == ((int)r["SportID"] > 0 && s.Sport((int)r["SportID"])?.ModeType == 2)))
-                    .Select(r => (DateTime)r["Date"]).Select(d => d.Month >= 8 ? d.Year : d.Year - 1);
-                return Years(years);
-            }
-        }
-
-        static List<object> WebsiteStudents(Store s, UserRecord me, JToken b)
-        {
-            if (!me.AttendancePermission) return new List<object>();
-            var date = (b.Date("MEntryDate") ?? DateTime.Today).Date;
-            var school = b.Str("SchoolId");
-            lock (s.Gate)
-                return AttendanceAthletes(s, me, school, b.Str("AttendingSportIds"), positionIds: b.Str("PositionIds")).Select(a =>
-                {
-                    var sc = s.School(a.SchoolId); var d = s.District(sc.DistrictId); var status = Mark(s, a.Id, date, 0)?["Status"]?.ToString();
-                    return (object)new
-                    {
-                        ID = a.Guid, MaintItem_ID = a.MainItemId, Name = a.FullName, SchoolName = sc.Name, Eligible = a.Eligible, DefaultDateFormat = d.UsingMonthNameDateFormat,
-                        DistrictID = d.Id, DistrictModeType = d.ModeType, GUID = a.Guid,
-                        StudentLinkId = a.Id, StudentFirstName = a.FirstName, StudentMiddleName = "", StudentLastName = a.LastName,
-                        FullName = $"{a.LastName} {a.FirstName} ", Grade = a.Grade.ToString(), Gender = a.Gender, AttendanceStatusForDate = status,
-                        PersentSelected = status == "P", UnexcusedSelected = status == "U", ExcusedSelected = status == "E",
-                    };
-                }).ToList();
         }
 
         static DateTime? ParseRange(string range)

@@ -290,36 +290,6 @@ namespace Server
                 var x = int.TryParse(id, out var i) ? s.Data.Practices.FirstOrDefault(v => v.Id == i) : Guid.TryParse(id, out var gu) ? s.Data.Practices.FirstOrDefault(v => v.Guid == gu) : null;
                 return x == null ? Results.NotFound() : Api.Json(Shapes.AlertPractice(s, x));
             });
-
-            // Video call signals: the call itself is a device service; the server records who was called and when it ended.
-            g.MapPost("/Notification/SendVideoCallVoIPForIncomingCall", async (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
-                var call = b as JObject ?? new JObject { ["payload"] = b };
-                call["CallerId"] = me.Id; call["StartedOn"] = DateTime.Now; call["CallRecordId"] = s.NextId();
-                var room = call.Str("ChatGuid", "ChatId", "RoomId") ?? Guid.NewGuid().ToString();
-                call["ChatId"] = room;
-                lock (s.Gate) s.VideoCalls.Add(call);
-                // The app takes the answer as the call's room id.
-                return Api.Json(room);
-            });
-            g.MapPost("/Notification/SendVideoCallVoIPForEndingCall", async (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
-                var chat = b.Str("ChatId", "chatId");
-                lock (s.Gate)
-                    foreach (var c in s.VideoCalls.Where(c => c.Int("CallerId") == me.Id || (chat != null && c.Str("ChatId", "chatId") == chat)).Where(c => c["EndedOn"] == null))
-                        c["EndedOn"] = DateTime.Now;
-                return Api.Json(true);
-            });
-            g.MapGet("/Notification/UpdateVideoCallEndTime", (HttpContext ctx) =>
-            {
-                var s = ctx.S(); var chat = ctx.Q("chatId");
-                int n = 0;
-                lock (s.Gate)
-                    foreach (var c in s.VideoCalls.Where(c => c.Str("ChatId", "chatId") == chat && c["EndedOn"] == null)) { c["EndedOn"] = DateTime.Now; n++; }
-                return Api.Json(true);
-            });
         }
 
         static List<Message> Sent(Store s, UserRecord me, int type, int kind) =>

@@ -217,21 +217,6 @@ namespace Server
                 }
                 return Api.Json(true);
             });
-            // Calendar feed of a team (the address that the calendar sync hands on).
-            g.MapGet("/Schedules/iCalFeed.aspx", (HttpContext ctx) => ICal(ctx.S(), ctx.QInt("Tm")));
-        }
-
-        public static IResult ICal(Store s, int teamId)
-        {
-            var t = s.Team(teamId);
-            if (t == null) return Results.NotFound();
-            var sb = new System.Text.StringBuilder("BEGIN:VCALENDAR\r\nVERSION:2.0\r\nPRODID:-//RalriVio stand-in//EN\r\n");
-            foreach (var x in s.Data.Games.Where(x => x.TeamId == t.Id && !x.Canceled))
-                sb.Append($"BEGIN:VEVENT\r\nUID:{x.Guid}\r\nDTSTART:{x.Start:yyyyMMddTHHmmss}\r\nDTEND:{x.End:yyyyMMddTHHmmss}\r\nSUMMARY:{s.TeamTitle(t)} vs {x.Opponent}\r\nLOCATION:{s.Venue(x.VenueId)?.Name}\r\nEND:VEVENT\r\n");
-            foreach (var p in s.Data.Practices.Where(p => p.TeamId == t.Id && !p.Canceled))
-                sb.Append($"BEGIN:VEVENT\r\nUID:{p.Guid}\r\nDTSTART:{p.Start:yyyyMMddTHHmmss}\r\nDTEND:{p.End:yyyyMMddTHHmmss}\r\nSUMMARY:{s.TeamTitle(t)} Practice\r\nLOCATION:{p.Facility}\r\nEND:VEVENT\r\n");
-            sb.Append("END:VCALENDAR\r\n");
-            return Results.Text(sb.ToString(), "text/calendar");
         }
 
         public static IResult Attachment(Store s, int id)

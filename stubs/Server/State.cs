@@ -145,7 +145,6 @@ namespace Server
         public string OneTimeToken { get; set; }
         public int? DefaultYear { get; set; }
         public JObject NotificationSettings { get; set; }
-        public JObject MessageSettings { get; set; }
         /// <summary>Set when the account was deleted: it can no longer sign in or be found by email.</summary>
         public bool Deleted { get; set; }
         [JsonIgnore]
@@ -306,10 +305,6 @@ namespace Server
         public readonly List<JObject> PerformanceResults = new List<JObject>();
         /// <summary>Attendance marks: { AthleteID, Date, Entry, LevelType, Status ("P", "U" or "E"), Duration, SchoolID, SportID, By }.</summary>
         public readonly List<JObject> Attendance = new List<JObject>();
-        /// <summary>Extra equipment handed to the athletes of schools, sports and positions.</summary>
-        public readonly List<JObject> ExtraEquipment = new List<JObject>();
-        public readonly List<JObject> VideoCalls = new List<JObject>();
-        public readonly List<JObject> SpecialTests = new List<JObject>();
         public readonly List<JObject> MessageAttachments = new List<JObject>();
         /// <summary>Game and practice alerts (by their key) that a user has read.</summary>
         public readonly HashSet<string> ReadAlerts = new HashSet<string>();
