@@ -117,7 +117,7 @@ namespace Server
                 if (id == 0 && ctx.Request.Method == "POST") id = (await Api.Body(ctx)).Int("FavoriteScheduleID", "favoriteScheduleId", "TeamID");
                 bool removed;
                 lock (s.Gate) removed = me.FavoriteTeamIds.Remove(id);
-                return Api.Json(removed);
+                return Api.Json(removed ? "success" : "Favorite schedule not found.");
             });
             g.MapMethods("/Event/UpdateFavoriteSchedulePreference", new[] { "GET", "POST" }, async (HttpContext ctx) =>
             {
@@ -221,17 +221,25 @@ namespace Server
                 var a = s.Data.Athletes.FirstOrDefault(x => x.MainItemId == main || x.Id == main);
                 if (a == null || !me.StudentIds.Contains(a.Id)) return Api.Json("Student not found.");
                 lock (s.Gate) { me.StudentIds.Remove(a.Id); a.GuardianIds.Remove(me.Id); }
-                return Api.Json("success");
+                return Api.Json(true);
             });
             g.MapGet("/Student/GetDistrictModetype", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var d = s.Data.Districts.FirstOrDefault(x => x.Guid == ctx.QGuid("districtGuid"));
                 return Api.Json(d?.ModeType ?? 1);
             });
+            // The app's list of AthleteEligibilityModel: fine arts first, then sports, the sports one
+            // with a row per team of the student (SportLevelEligibility).
             g.MapGet("/Student/GetStudentEligibility", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("AthleteGuid"));
-                return a == null ? Results.NotFound() : Api.Json(new { Eligible = a.Eligible, IsEligible = a.Eligible, AthleteGuid = a.Guid, Message = a.Eligible ? "Eligible" : "Not eligible" });
+                if (a == null) return Results.NotFound();
+                if (s.District(s.School(a.SchoolId).DistrictId).Guid != ctx.QGuid("districtGuid")) return Api.Json("Invalid District GUID!");
+                var season = s.Data.Seasons.OrderByDescending(x => x.Year).FirstOrDefault();
+                var levels = a.TeamIds.Select(s.Team).Where(t => t != null)
+                    .Select(t => new LorvaRel.Objects.AthleteSport { AthleteId = a.Id, SeasonId = t.SeasonId, SportName = s.Sport(t.SportId).Name + " - " + s.Level(t.LevelId).Name, Eligible = a.Eligible }).ToList();
+                object Record(List<LorvaRel.Objects.AthleteSport> rows) => new { GeneralEligible = a.Eligible, OnlineFormYear = season?.Year ?? 0, OnlineFormYearText = season?.YearText ?? "", SportLevelEligibility = rows };
+                return Api.Json(new[] { Record(new List<LorvaRel.Objects.AthleteSport>()), Record(levels) });
             });
             // The sports of the student's school in the app's SportActivities groups (Male, Female,
             // Combined); a sport is selected when the student plays on one of its teams or the parent
@@ -284,8 +292,28 @@ namespace Server
                     DistrictValue = d.Id.ToString(), IsDistrictSelected = true,
                 });
             });
-            g.MapGet("/Student/GetStudentFormsByID", (HttpContext ctx) => Api.Json(new object[0]));
-            g.MapGet("/Student/GetStudentStateForms", (HttpContext ctx) => Api.Json(new object[0]));
+            // The district's forms (seed Forms) as the app's StudentFormMiniCell, paper forms of the
+            // forms location (1); a form is in when the coach checked it, or by default when required.
+            g.MapGet("/Student/GetStudentFormsByID", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("StudentID"));
+                if (a == null) return Results.NotFound();
+                var d = s.District(s.School(a.SchoolId).DistrictId);
+                lock (s.Gate)
+                    return Api.Json(s.Data.Forms.Select(f =>
+                    {
+                        var saved = a.Activities.FirstOrDefault(x => x.Str("Kind") == "form" && x.Int("FormId") == f.Int("Id"));
+                        bool done = saved != null ? saved.Bool("Active") : f.Bool("Required");
+                        return new
+                        {
+                            ID = new Guid($"f0000000-0000-4000-8000-{f.Int("Id"):D12}"), AthFormID = f.Int("Id"), FormName = f.Str("Name"),
+                            FormStatus = done ? "Approved" : "Missing", FormStatusDisplay = done ? "Approved" : "Missing", IsOnlineForm = false, UrlPrefix = f.Str("Link"),
+                            FormLocation = 1, DistrictGuid = d.Guid,
+                        };
+                    }).ToList());
+            });
+            // The app's StudentStateFormsResponse: no state forms are kept here, so none is shown.
+            g.MapGet("/Student/GetStudentStateForms", (HttpContext ctx) => Api.Json(new { isShowStateForms = false, message = "No state forms for this student." }));
         }
 
         public static object SchoolMini(Store s, School x)
