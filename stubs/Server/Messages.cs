@@ -236,7 +236,7 @@ namespace Server
             return new Dictionary<string, object>
             {
                 ["NotificationId"] = m.Id, ["messsageTypeID"] = m.MessageType, ["historyId"] = last?.Id, ["Subject"] = m.Subject, ["Details"] = last?.Body ?? m.Body,
-                ["IsGroupMessage"] = m.IsGroup, ["SentDate"] = LastActivity(m, u).ToString("yyyy-MM-ddTHH:mm:ss"), ["SenderName"] = m.SenderId == u.Id ? (m.IsGroup ? $"{m.Recipients.Count} recipients" : other?.FullName) : sender?.FullName,
+                ["IsGroupMessage"] = m.IsGroup, ["SentDate"] = LastActivity(m, u).ToString("MM/dd/yyyy h:mm tt", System.Globalization.CultureInfo.InvariantCulture), ["SenderName"] = m.SenderId == u.Id ? (m.IsGroup ? $"{m.Recipients.Count} recipients" : other?.FullName) : sender?.FullName,
                 ["senderID"] = other?.Guid.ToString(), ["IsMessageRead"] = IsRead(m, u), ["IsAttachmentAvailable"] = hasFiles,
                 ["isTwoWayCommunicationEnabled"] = m.TwoWay, ["isShowDetailUI"] = true, ["isPracticeSchedule"] = false, ["IsGameSchedule"] = m.GameId.HasValue,
                 ["PracticeEventGUID"] = Guid.Empty, ["GameGUID"] = m.GameId.HasValue ? s.Data.Games.FirstOrDefault(g => g.Id == m.GameId)?.Guid ?? Guid.Empty : Guid.Empty,
@@ -275,7 +275,7 @@ namespace Server
                 var files = AttachmentsOf(s, x.Id).Select(Attachment).ToList();
                 return new
                 {
-                    ID = x.Id, Title = first ? m.Subject : "", Details = x.Body, DateCreated = x.Sent.ToString("yyyy-MM-ddTHH:mm:ss"), Name = by?.FullName,
+                    ID = x.Id, Title = first ? m.Subject : "", Details = x.Body, DateCreated = x.Sent.ToString("MM/dd/yyyy h:mm tt", System.Globalization.CultureInfo.InvariantCulture), Name = by?.FullName,
                     SenderType = x.SenderId == u.Id ? "Author" : by != null && Kinds.IsSchoolUser(by.Kind) ? "SchoolHead" : "Parent",
                     FileName = files.Count > 0 ? ((dynamic)files[0]).FileName : null, FileTitle = files.Count > 0 ? ((dynamic)files[0]).FileTitle : null,
                     AttachmentList = files, IsCloseThreadEnabled = m.TwoWay && m.SenderId == u.Id,
@@ -449,7 +449,7 @@ namespace Server
                     });
                 }
             }
-            return list.OrderByDescending(a => a.Date).ToList();
+            return list.Where(a => !s.DeletedAlerts.Contains(u.Id + ":" + a.Key)).OrderByDescending(a => a.Date).ToList();
         }
 
         /// <summary>An alert's number: stable for its game or practice and change.</summary>
@@ -465,7 +465,7 @@ namespace Server
             {
                 ["NotificationID"] = AlertId(a), ["NotifID"] = AlertId(a), ["ID"] = AlertId(a), ["RecordID"] = a.Game?.Guid ?? a.Practice.Guid, ["TypeID"] = AlertType(a),
                 ["Type"] = a.Game != null ? "Game Alert" : "Practice Alert", ["Title"] = a.Title, ["Details"] = a.Details, ["NotificationDescription"] = a.Details,
-                ["DateCreated"] = a.Date, ["IsRead"] = a.Read, ["IsNew"] = !a.Read, ["CreatedByUser"] = s.School(t.SchoolId).Name, ["CreatedByEmail"] = "",
+                ["DateCreated"] = a.Date.ToString("MM/dd/yyyy h:mm tt", System.Globalization.CultureInfo.InvariantCulture), ["IsRead"] = a.Read, ["IsNew"] = !a.Read, ["CreatedByUser"] = s.School(t.SchoolId).Name, ["CreatedByEmail"] = "",
                 ["GameId"] = a.Game?.Id ?? 0, ["GameGuid"] = a.Game?.Guid, ["PracticeId"] = a.Practice?.Id ?? 0, ["PracticeGuid"] = a.Practice?.Guid,
                 ["IsGameSchedule"] = a.Game != null, ["isPracticeSchedule"] = a.Practice != null, ["TeamID"] = t.Id, ["TeamName"] = s.TeamTitle(t),
                 ["DistrictGuid"] = s.District(s.School(t.SchoolId).DistrictId)?.Guid, ["MessageType"] = 6, ["EnableTwoWayCommunication"] = false,
@@ -482,7 +482,7 @@ namespace Server
             {
                 if (alerts.TryGetValue(id, out var a))
                 {
-                    lock (s.Gate) { if (status == 1 || status == 3) s.ReadAlerts.Add(u.Id + ":" + a.Key); else s.ReadAlerts.Remove(u.Id + ":" + a.Key); }
+                    lock (s.Gate) { if (status == 3) s.DeletedAlerts.Add(u.Id + ":" + a.Key); else if (status == 1) s.ReadAlerts.Add(u.Id + ":" + a.Key); else s.ReadAlerts.Remove(u.Id + ":" + a.Key); }
                     n++;
                     continue;
                 }

@@ -313,6 +313,8 @@ namespace Server
         public readonly List<JObject> MessageAttachments = new List<JObject>();
         /// <summary>Game and practice alerts (by their key) that a user has read.</summary>
         public readonly HashSet<string> ReadAlerts = new HashSet<string>();
+        /// <summary>Alerts a user deleted ("user id:alert key").</summary>
+        public readonly HashSet<string> DeletedAlerts = new HashSet<string>();
         int _nextId = 100000;
 
         public static Store Load(string path)
