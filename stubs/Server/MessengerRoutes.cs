@@ -25,9 +25,11 @@ namespace Server
         {
             var key = "student-" + a.MainItemId;
             var saved = me.NotificationSettings?[key] as JObject;
+            var school = s.School(a.SchoolId); var team = a.TeamIds.Select(s.Team).FirstOrDefault(t => t != null);
             return new
             {
-                ParentID = me.Guid, StudentMainItemID = a.MainItemId, StudentName = a.FullName, SchoolName = s.School(a.SchoolId)?.Name,
+                ParentID = me.Guid, StudentMainItemID = a.MainItemId, StudentName = a.FullName, SchoolName = school?.Name,
+                TeamID = team?.Id ?? 0, TeamName = team == null ? "" : s.TeamTitle(team), SchoolAddress = school == null ? "" : $"{school.Address}, {school.City}, {school.State} {school.Zip}",
                 SendGameUpdate = saved == null || saved.Bool("SendGameUpdate"), SendGameScoreSummaryUpdate = saved == null || saved.Bool("SendGameScoreSummaryUpdate"),
             };
         }
