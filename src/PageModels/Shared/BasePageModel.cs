@@ -870,16 +870,17 @@ namespace RalriVio.PageModels.Shared
         }
 
         /// <summary>
-        /// Shows the rate-the-app popup once when a successful action has marked it due
-        /// (AppPreferences.SetAppRatePopupShow).
+        /// Shows the rate-the-app popup once, when a successful action has first marked it due
+        /// (AppPreferences.SetAppRatePopupShow); later successes don't bring it back.
         /// </summary>
         public void ShowRatePopup()
         {
-            if (!Preferences.Default.Get("AppRatePopupShow", false))
+            if (!Preferences.Default.Get("AppRatePopupShow", false) || Preferences.Default.Get("AppRatePopupShown", false))
             {
                 return;
             }
             App.Settings.SetAppRatePopupShow(false);
+            Preferences.Default.Set("AppRatePopupShown", true);
             _ = Mopups.Services.MopupService.Instance.PushAsync(new RalriVio.Pages.Shared.RateAppPopup { BindingContext = this });
         }
 
