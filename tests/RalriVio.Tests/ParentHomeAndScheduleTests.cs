@@ -86,6 +86,24 @@ namespace RalriVio.Tests
             Assert.Contains("Varsity Football | Football - Varsity", screen);
             Assert.Contains("Jordan's next events", screen);
             Assert.Contains("Cedar Valley Hawks @ Riverbend High School", screen);
+            Assert.Contains("list EligibilityList (1 rows)\n    [0] Football - Varsity", screen);
+            Assert.Contains("Pre-participation Physical | Approved", screen);
+            Assert.Contains("Concussion Acknowledgement | Missing", screen);
+        }
+
+        [Fact]
+        public void AParentRemovesAStudentAndTheHomePageNoLongerListsThem()
+        {
+            var email = $"remove{Guid.NewGuid():N}@family.example";
+            var output = phone.Run(Phone.NewData(), "tap \"I dont work at a school\"", "tap \"I am a parent\"", "tap Continue", "tap SignUpButton",
+                "type FirstNameEntry Kim", "type LastNameEntry Gomez", $"type EmailEntry {email}", "type PasswordEntry Kim#2025", "type DoneEntry Kim#2025",
+                "tap RegisterButton", "answer OK", $"type UserNameEntry {email}", "type PasswordEntry Kim#2025", "tap LoginButton", "show",
+                "tap \"Add a student\"", "pick StatePicker Texas", "row 0", "type SID 100777", "pick DoBPicker 2010-05-20", "tap Claim", "answer OK", "answer Cancel",
+                "row StudentListView 0", "tap \"Remove student\"", "answer Confirm", "answer OK", "show");
+            Assert.Contains("alert: \"This student has been removed from your account\"", output);
+            var home = Phone.Last(output);
+            Assert.Contains("=== HomePage", home);
+            Assert.DoesNotContain("Riley Gomez", home);
         }
 
         [Fact]
@@ -112,8 +130,8 @@ namespace RalriVio.Tests
         [Fact]
         public void SportActivitiesListTheSchoolsSportsAndKeepTheParentsChoice()
         {
-            var output = Run(AsParent, "row StudentListView 0", "tap \"Select activities\"", "tap FemaleSportsOrActivities",
-                "tap CombinedSportsOrActivities", "row CombinedCheckBoxList 0", "tap Save", "answer OK", "tap \"Select activities\"", "show");
+            var output = Run(AsParent, "row StudentListView 0", "tap \"Select activities\"", "tap \"Female sports or activities\"",
+                "tap \"Combined sports or activities\"", "row CombinedCheckBoxList 0", "tap Save", "answer OK", "tap \"Select activities\"", "show");
             Assert.Contains("[0] Volleyball", output);
             Assert.Contains("alert: \"Selected sport saved\"", output);
             var screen = Phone.Last(output);
@@ -132,9 +150,13 @@ namespace RalriVio.Tests
         [Fact]
         public void TheTeamSearchOpensTheTeamsGamesInDateOrder()
         {
-            var screen = Phone.Last(Run(AsFan, ToVarsityFootball.Append("show").ToArray()));
+            var output = Run(AsFan, ToVarsityFootball.Append("show").Append("tap \"Click to view Full schedule\"").ToArray());
+            // The current schedule leaves out last week's game; the full one has it.
+            Assert.DoesNotContain("Pine Ridge Rams", output.Substring(0, output.IndexOf("> tap \"Click to view Full schedule\"", StringComparison.Ordinal)));
+            var screen = Phone.Last(output);
             Assert.Contains("=== TeamSchedulePage", screen);
             Assert.Contains("Football - Varsity", screen);
+            Assert.Contains("button \"Click to view current schedule\"", screen);
             var first = screen.IndexOf("Pine Ridge Rams @ Riverbend High School", StringComparison.Ordinal);
             var second = screen.IndexOf("Cedar Valley Hawks @ Riverbend High School", StringComparison.Ordinal);
             var third = screen.IndexOf("Riverbend High School @ Lakeside Lions", StringComparison.Ordinal);
@@ -153,7 +175,7 @@ namespace RalriVio.Tests
         [Fact]
         public void APlayedGameOfTheTeamScheduleShowsItsResult()
         {
-            var screen = Phone.Last(Run(AsFan, ToVarsityFootball.Append("row GameList 0").Append("show").ToArray()));
+            var screen = Phone.Last(Run(AsFan, ToVarsityFootball.Append("tap \"Click to view Full schedule\"").Append("row GameList 0").Append("show").ToArray()));
             Assert.Contains("=== NewGameDetailPage", screen);
             Assert.Contains("Pine Ridge Rams @ Riverbend High School", screen);
             Assert.Contains("Otter Stadium", screen);
@@ -170,6 +192,11 @@ namespace RalriVio.Tests
             var home = Phone.Last(phone.Run(data, "show", "show"));
             Assert.Contains("=== HomePage", home);
             Assert.Contains("Riverbend High School | Football (Boys) - Varsity - Varsity Football", home);
+
+            output = phone.Run(data, new[] { "show", "show" }.Concat(ToVarsityFootball).Concat(new[] { "tap \"Remove favorite\"", "answer OK", "show" }));
+            Assert.Contains("alert: \"Favorite schedule has been removed\"", output);
+            Assert.DoesNotContain("Remove favorite", Phone.Last(output));
+            Assert.DoesNotContain("Football (Boys) - Varsity", Phone.Last(phone.Run(data, "show", "show")));
         }
 
         [Fact]
@@ -184,7 +211,9 @@ namespace RalriVio.Tests
         public void AStudentsGameShowsItsBusTimesAndAGameWithoutThemStillOpens()
         {
             var output = Run(AsParent, "row StudentListView 0", "row Next5EventsList 1", "back", "row Next5EventsList 3", "show");
-            Assert.Contains("=== GameDetailPage", output.Substring(output.IndexOf("> row Next5EventsList 1", StringComparison.Ordinal)));
+            var senior = output.Substring(output.IndexOf("> row Next5EventsList 1", StringComparison.Ordinal));
+            Assert.Contains("=== GameDetailPage", senior);
+            Assert.Contains("Senior night", senior.Substring(0, senior.IndexOf("> back", StringComparison.Ordinal)));
             var screen = Phone.Last(output);
             Assert.Contains("=== GameDetailPage", screen);
             Assert.Contains("Riverbend High School @ Lakeside Lions", screen);

@@ -28,6 +28,7 @@ namespace RalriVio.Tests
             Assert.Contains("=== AlertPage", alerts);
             Assert.Contains("Practice Canceled: 8th Grade Volleyball", alerts);
             Assert.Contains("Game Postponed: Varsity Football vs Lakeside Lions", alerts);
+            Assert.Matches(@"\| \d\d/\d\d/\d{4} \d{1,2}:\d\d [AP]M\n", alerts);
 
             var practice = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Alerts", "row AlertList 0", "show")));
             Assert.Contains("=== AlertPracticeDetailPage", practice);
@@ -44,10 +45,12 @@ namespace RalriVio.Tests
             Assert.Contains("=== NewMessengerPage", inbox);
             Assert.Contains("Dana Morales", inbox);
             Assert.Contains("Varsity Football: senior night", inbox);
+            Assert.Matches(@"Dana Morales \| \d\d/\d\d/\d{4} \d{1,2}:\d\d [AP]M \|", inbox);
 
             var detail = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "tap \"Varsity Football: senior night\"", "show")));
             Assert.Contains("=== MessageDetailsAndReplyPage", detail);
             Assert.Contains("Senior night is this week.", detail);
+            Assert.Matches(@"in game uniform\. \| \d\d/\d\d/\d{4} \d{1,2}:\d\d [AP]M\n", detail);
 
             var again = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "show")));
             var row = again.Split('\n').First(line => line.Contains("Varsity Football: senior night"));
@@ -116,8 +119,36 @@ namespace RalriVio.Tests
             Assert.Contains("switch GamesUpdateSwitch = off", first);
             var again = Phone.Last(phone.Run(data, "show", "show", "show", "tap Settings", "show", "row 0", "show"));
             Assert.Contains("=== SettingNotificationDetailPage", again);
+            Assert.Contains("label \"100 River Rd, Riverbend, TX 75001\"", again);
+            Assert.Contains("label \"Varsity Football\"", again);
             Assert.Contains("switch GamesUpdateSwitch = off", again);
             Assert.Contains("switch ScoreSummaryUpdatesSwitch = on", again);
+        }
+
+        [Fact]
+        public void DeletedAlertsStayDeletedAfterANewStart()
+        {
+            // The second parent, so the other tests keep the first parent's alerts.
+            string[] login = { "tap \"I dont work at a school\"", "tap \"I am a parent\"", "tap Continue",
+                "type UserNameEntry lee@family.example", "type PasswordEntry Lee#2025", "tap LoginButton", "show", "show", "show" };
+            var data = Phone.NewData();
+            var deleted = Phone.Last(phone.Run(data, login.Concat(new[] { "tap Alerts", "show", "tap Edit", "tap ?", "tap Delete", "answer Confirm", "show" })));
+            Assert.Contains("list AlertList (0 rows)", deleted);
+            var again = Phone.Last(phone.Run(data, "show", "show", "show", "tap Alerts", "show"));
+            Assert.Contains("=== AlertPage", again);
+            Assert.Contains("list AlertList (0 rows)", again);
+        }
+
+        [Fact]
+        public void TheRatingPopupShowsOnceNotAfterEverySettingsChange()
+        {
+            var output = phone.Run(Phone.NewData(), AsParent("tap Settings", "show", "row 1", "tap ScoreSummaryUpdatesSwitch", "back", "show", "answer Cancel",
+                "row 1", "tap ScoreSummaryUpdatesSwitch", "back", "show"));
+            var first = output.Substring(output.IndexOf("> back", StringComparison.Ordinal));
+            Assert.Contains("button \"Rate LorvaRel\"", first.Substring(0, first.IndexOf("> answer Cancel", StringComparison.Ordinal)));
+            var second = output.Substring(output.LastIndexOf("> back", StringComparison.Ordinal));
+            Assert.Contains("=== SettingPage", second);
+            Assert.DoesNotContain("--- popup:", second);
         }
     }
 }
