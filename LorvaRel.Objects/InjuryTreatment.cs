@@ -15,6 +15,9 @@ namespace LorvaRel.Objects
         public string CurrentAssessment { get; set; }
         public string SiteOfInjury { get; set; }
         public string BodySide { get; set; }
+        /// <summary>The modalities and therapeutic exercises given, by name (the treatments tab's lines).</summary>
+        public string Modality { get; set; }
+        public string TherapeuticExercise { get; set; }
         public string NoteToGuardians { get; set; }
         public List<InjuryTreatmentRefXref> TreatmentReferences { get; set; } = new List<InjuryTreatmentRefXref>();
         public List<InjuryTreatmentNote> Notes { get; set; } = new List<InjuryTreatmentNote>();
