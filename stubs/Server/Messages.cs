@@ -295,10 +295,21 @@ namespace Server
             var inbox = ListFor(s, u, false).Concat(ListFor(s, u, true).Where(m => m.Replies.Count > 0)).Distinct().Where(m => !IsRead(m, u) && !m.ArchivedBy.Contains(u.Id)).ToList();
             int direct = inbox.Count(m => !m.IsAnnouncement && !m.IsGroup), group = inbox.Count(m => !m.IsAnnouncement && m.IsGroup), ann = inbox.Count(m => m.IsAnnouncement);
             int alerts = AlertsFor(s, u).Count(a => !a.Read);
+            // A school user's injury alerts are the open injuries of his teams' athletes, his treatment alerts their treatments of
+            // today (in US Central time, as the app dates a treatment).
+            var today = TimeZoneInfo.ConvertTimeBySystemTimeZoneId(DateTime.UtcNow, "US/Central").Date;
+            var teams = Kinds.IsSchoolUser(u.Kind) ? s.TeamsOf(u).Select(t => t.Id).ToHashSet() : new HashSet<int>();
+            var athletes = s.Data.Athletes.Where(a => a.TeamIds.Any(teams.Contains)).Select(a => a.Id).ToHashSet();
+            int injuries, treatments;
+            lock (s.Gate)
+            {
+                injuries = s.Injuries.Count(i => athletes.Contains(i.Int("AthleteID")) && i.Bool("IsOpen"));
+                treatments = s.Treatments.Count(t => athletes.Contains(t.Int("AthleteId")) && t.Date("TreatmentDate")?.Date == today);
+            }
             return new
             {
                 AllMessagesCount = direct + group, DirectMessageCount = direct, GroupMessageCount = group, AllAnnouncementsCount = ann,
-                Alerts = alerts, InjuryAlerts = 0, TreatmentAlerts = 0, TotalUnreadAlerts = ann + alerts, TotalUnread = direct + group + ann,
+                Alerts = alerts, InjuryAlerts = injuries, TreatmentAlerts = treatments, TotalUnreadAlerts = ann + alerts, TotalUnread = direct + group + ann,
             };
         }
 
