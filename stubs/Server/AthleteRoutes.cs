@@ -94,7 +94,7 @@ namespace Server
                 ["SchoolID"] = a.SchoolId, ["SportDisplay"] = string.Join(", ", sports), ["PerformanceSports"] = new object[0],
                 ["Injured"] = Injured(s, a) ? "Yes" : "No", ["Eligible"] = a.Eligible ? "Yes" : "No", ["PHY"] = a.Eligible ? "Yes" : "No",
                 ["EnableConTexForInjuryInfo"] = false, ["IsFormsEligible"] = a.Eligible, ["IsInjuredUnableToParticipate"] = OutOfPlay(s, a),
-                ["EnterYear"] = SchoolYear(DateTime.Today) - (a.Grade - 9), ["Position"] = a.Position, ["Jersey"] = a.Jersey, ["WarningNotes"] = "",
+                ["EnterYear"] = SchoolYear(DateTime.Today) - (a.Grade - 9), ["Position"] = a.Position, ["Jersey"] = a.Jersey, ["WarningNotes"] = a.WarningNotes ?? "",
             };
         }
 
@@ -104,7 +104,7 @@ namespace Server
             var d = AthleteCell(s, a);
             var guardians = a.GuardianIds.Select(s.UserById).Where(x => x != null).ToList();
             d["Birthdate"] = a.DOB; d["SchoolId"] = a.SchoolId; d["SchoolName"] = s.School(a.SchoolId)?.Name; d["Transfered"] = false;
-            d["MedicalConditions"] = ""; d["ListMedications"] = "";
+            d["MedicalConditions"] = a.MedicalConditions ?? ""; d["ListMedications"] = a.Medications ?? "";
             d["DistrictGuid"] = s.District(s.School(a.SchoolId).DistrictId).Guid;
             d["Guardians"] = guardians.Select(g => new { Name = g.FullName, Email = g.Email, Phone = g.Phone, Guid = g.Guid }).ToList();
             d["Guardian1Name"] = guardians.FirstOrDefault()?.FullName ?? ""; d["Guardian1Email"] = guardians.FirstOrDefault()?.Email ?? "";
@@ -225,10 +225,10 @@ namespace Server
             if (xref.Bool("IsMessageThreadClosed")) m.ThreadOpen = false;
         }
 
-        static object File(JObject f) => new
+        static object File(JObject f, UserRecord me) => new
         {
             ID = f.Int("FileId"), AthleteID = f.Int("AthleteId"), LabelName = f.Str("LabelName"), FileName = f.Str("Key"), RealName = f.Str("fileName"),
-            ContentType = f.Str("contentType"), IsConfidential = f.Bool("IsConfidential"), CreatedDate = f.Date("CreatedDate"), IsAllowViewConfidentialForms = true,
+            ContentType = f.Str("contentType"), IsConfidential = f.Bool("IsConfidential"), CreatedDate = f.Date("CreatedDate"), IsAllowViewConfidentialForms = me.CanViewConfidential,
         };
 
         static object InjuryFile(JObject f) => new
@@ -358,7 +358,14 @@ namespace Server
             });
 
             // Forms.
-            g.MapGet("/Athlete/GetAthletesFormsByCriteria", (HttpContext ctx) => Api.Json(ctx.S().Data.Forms.Select(f => new { ID = f.Int("Id"), FormName = f.Str("Name") }).ToList()));
+            // The forms of the district for the user of it in the app's mode (0 athletics, 1 fine arts; a form without a ModeType is an athletics one).
+            g.MapGet("/Athlete/GetAthletesFormsByCriteria", (HttpContext ctx) =>
+            {
+                var s = ctx.S(); var d = DistrictOf(s, ctx.Q("districtGuid") ?? ctx.Q("districtId"), ctx.Me());
+                var user = s.UserByIdOrGuid(ctx.Q("UserId")) ?? ctx.Me(); bool fineArts = ctx.QInt("ModeType") == 1;
+                var forms = user.DistrictId != d.Id ? new List<JObject>() : s.Data.Forms.Where(f => (f.Int("DistrictId") == 0 || f.Int("DistrictId") == d.Id) && (f.Int("ModeType") == 2) == fineArts).ToList();
+                return Api.Json(forms.Select(f => new { ID = f.Int("Id"), FormName = f.Str("Name") }).ToList());
+            });
             g.MapGet("/Athlete/GetAthleteFormMobile/{user}/{athlete}/{**mode}", (HttpContext ctx, string athlete) =>
             {
                 var s = ctx.S(); var a = s.AthleteByIdOrGuid(athlete);
@@ -427,10 +434,11 @@ namespace Server
             });
             g.MapGet("/Athlete/AthleteFileList", (HttpContext ctx) =>
             {
-                var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("mainItemId"));
+                var s = ctx.S(); var me = ctx.Me(); var a = s.AthleteByIdOrGuid(ctx.Q("mainItemId"));
                 if (a == null) return Api.Json(new object[0]);
-                // The athlete's files: those sent to the athlete and the notes and forms uploaded on the files tab.
-                return Api.Json(FilesWhere(s, f => (f.Str("Kind") == "athlete" || f.Str("Kind") == "note") && f.Int("AthleteId") == a.Id).Select(File).ToList());
+                // The athlete's files: those sent to the athlete and the notes and forms uploaded on the files tab. A confidential
+                // one is listed to all; whether the user may open or delete it is his permission (IsAllowViewConfidentialForms).
+                return Api.Json(FilesWhere(s, f => (f.Str("Kind") == "athlete" || f.Str("Kind") == "note") && f.Int("AthleteId") == a.Id).Select(f => File(f, me)).ToList());
             });
             g.MapGet("/Athlete/GetRegularNotesList", (HttpContext ctx) =>
             {
@@ -451,8 +459,8 @@ namespace Server
             });
             g.MapGet("/Athlete/DeleteAthleteFile", (HttpContext ctx) =>
             {
-                var s = ctx.S(); int id = ctx.QInt("athleteFileId"); int n;
-                lock (s.Gate) n = s.Files.RemoveAll(f => f.Int("FileId") == id && (f.Str("Kind") == "athlete" || f.Str("Kind") == "note"));
+                var s = ctx.S(); var me = ctx.Me(); int id = ctx.QInt("athleteFileId"); int n;
+                lock (s.Gate) n = s.Files.RemoveAll(f => f.Int("FileId") == id && (f.Str("Kind") == "athlete" || f.Str("Kind") == "note") && (!f.Bool("IsConfidential") || me.CanViewConfidential));
                 return Api.Json(n > 0);
             });
 
@@ -687,7 +695,7 @@ namespace Server
                 {
                     ["InjuryTreatmentId"] = s.NextId(), ["InjuryTreatmentGuid"] = Guid.NewGuid(), ["InjuryId"] = 0, ["AthleteId"] = a.Id, ["SportId"] = b.Int("SportId"),
                     ["TreatmentDate"] = b.Date("TreatmentDate") ?? DateTime.Now, ["SiteOfInjury"] = RefName(s, b.Int("AnatomicalSiteId")) ?? "", ["BodySide"] = RefName(s, b.Int("SubBodyPartId")) ?? "",
-                    ["AnatomicalSubLevel"] = b.Str("AnatomicalSubLevel") ?? "", ["CurrentAssessment"] = "Signed in through public treatment mode", ["IsPublicTreatment"] = true,
+                    ["AnatomicalSubLevel"] = b.Str("AnatomicalSubLevel") ?? "", ["CurrentAssessment"] = b.Str("CurrentAssessment") ?? "", ["IsPublicTreatment"] = true,
                     ["TreatmentReferences"] = refs, ["Notes"] = new JArray(), ["ModifiedBy"] = me.Id,
                 };
                 lock (s.Gate) s.Treatments.Add(t);

@@ -172,6 +172,10 @@ namespace Server
         public List<int> TeamIds { get; set; } = new List<int>();
         public string Position { get; set; }
         public string Jersey { get; set; }
+        /// <summary>The athlete's flag (WarningNotes: an athlete with one is flagged), medical conditions and medications.</summary>
+        public string WarningNotes { get; set; }
+        public string MedicalConditions { get; set; }
+        public string Medications { get; set; }
         public List<JObject> Activities { get; set; } = new List<JObject>();
         [JsonIgnore]
         public string FullName => (FirstName + " " + LastName).Trim();
@@ -237,6 +241,8 @@ namespace Server
         public string Name { get; set; }
         public string Type { get; set; }
         public int InventoryType { get; set; }
+        /// <summary>The equipment's picture (PNG, base64), shown on each of its items; none: the app's placeholder.</summary>
+        public string Image { get; set; }
         public List<EquipmentItem> Items { get; set; } = new List<EquipmentItem>();
     }
 
@@ -285,6 +291,8 @@ namespace Server
         public List<JObject> Messages { get; set; } = new List<JObject>();
         public List<JObject> Treatments { get; set; } = new List<JObject>();
         public List<JObject> Forms { get; set; } = new List<JObject>();
+        /// <summary>The athletes' files (Kind "note" or "athlete"; data in base64).</summary>
+        public List<JObject> Files { get; set; } = new List<JObject>();
         public List<Chat> Chats { get; set; } = new List<Chat>();
     }
 
@@ -335,6 +343,7 @@ namespace Server
                 t["TreatmentDate"] = new DateTimeOffset(today.AddDays(-(int)t["DaysAgo"]).AddHours(15));
             foreach (var i in store.Data.Injuries) store.Injuries.Add(i);
             foreach (var t in store.Data.Treatments) store.Treatments.Add(t);
+            foreach (var f in store.Data.Files) store.Files.Add(f);
             foreach (var m in store.Data.Messages) store.Messages.Add(Server.Messages.FromSeed(store, m));
             foreach (var c in store.Data.Chats) store.Chats.Add(c);
             // Seeded events are placed relative to today, so "upcoming" stays upcoming.
