@@ -203,8 +203,10 @@ namespace Server
             });
             g.MapGet("/User/GetEmployeeDeletionMessage", (HttpContext ctx) =>
             {
-                var u = ctx.S().UserByEmail(ctx.Q("email")) ?? ctx.Me();
-                return Api.Json(new { Message = $"Deleting the account of {u.FullName} removes the sign-in for {u.Email}. Your school records stay with the district.", CanDelete = true });
+                var s = ctx.S(); var u = s.UserByEmail(ctx.Q("email")) ?? ctx.Me(); var d = s.DistrictOf(u);
+                // The app's GetSchoolEmployeeDeleteModel: the district that manages the account and its athletic director's email.
+                var ad = s.UserById(d.AthleticDirectorId);
+                return Api.Json(new { IsRequestByAd = ad != null && ad.Id == u.Id, DistrictName = d.Name, AdEmail = ad?.Email, ErrorMessage = ad == null ? "The district has no athletic director." : null });
             });
 
             // Default school year.
@@ -261,11 +263,13 @@ namespace Server
             return new LorvaRel.Objects.FAEquipmentItem
             {
                 ID = i.Id, ItemNumber = i.Number, Make = e.Name, Model = e.Type ?? "", Vendor = "", SizeName = i.Size ?? "",
-                Serial = i.Number, SerialNumber = i.Number, ImageName = "", IsChecked = a != null || loan != null,
+                Serial = i.Number, SerialNumber = i.Number, ImageName = string.IsNullOrEmpty(e.Image) ? "" : ImageName(e), IsChecked = a != null || loan != null,
                 // The app offers checking out or in (by IsChecked) only for an item available for checkout.
                 AvailableForCheckout = !i.OutOfService, LoanedStatus = loan != null, SchoolStudentName = a?.FullName ?? loan?.Name ?? "",
             };
         }
+
+        static string ImageName(EquipmentRecord e) => "equipment-" + e.Id;
 
         /// <summary>The app's EquipmentCountInfo: the items of each fine arts inventory type (FAEquipmentType).</summary>
         static object EquipmentCounts(IEnumerable<EquipmentRecord> eq)
@@ -338,7 +342,12 @@ namespace Server
                 // The app counts an answer that holds "success" as done.
                 return Api.Json("success");
             });
-            g.MapGet("/User/GetFAEquipmentImage", () => Results.NotFound());
+            // An item's picture: the equipment of the inventory type whose ImageName the item carried (fName).
+            g.MapGet("/User/GetFAEquipmentImage", (HttpContext ctx) =>
+            {
+                var e = ctx.S().Data.Equipment.FirstOrDefault(x => x.InventoryType == ctx.QInt("inventoryType") && !string.IsNullOrEmpty(x.Image) && ImageName(x) == ctx.Q("fName"));
+                return e == null ? Results.NotFound() : Results.File(Convert.FromBase64String(e.Image), "image/png");
+            });
 
             // The equipment logs shared with the website (CommonContstant); the criteria come in the body.
             g.MapPost("/User/GetSportEquipmentLogByEquipmentCount", async (HttpContext ctx) =>
@@ -388,16 +397,19 @@ namespace Server
 
         static void PerformanceRoutes(RouteGroupBuilder g)
         {
-            g.MapGet("/User/GetPerformanceTrackedItems/{team:int}/{**rest}", (HttpContext ctx, int team) =>
+            // The team's items ("true", the Team option) or those its athletes track for themselves ("false", the Athlete option: Individual).
+            g.MapGet("/User/GetPerformanceTrackedItems/{team:int}/{**rest}", (HttpContext ctx, int team, string rest) =>
             {
-                var s = ctx.S(); var t = s.Team(team);
-                var items = s.Data.PerformanceTrackers.Where(p => t == null || (int)p["SportId"] == t.SportId);
+                var s = ctx.S(); var t = s.Team(team); bool individual = string.Equals(rest, "false", StringComparison.OrdinalIgnoreCase);
+                var items = s.Data.PerformanceTrackers.Where(p => (t == null || (int)p["SportId"] == t.SportId) && p.Bool("Individual") == individual);
                 return Api.Json(items.Select(p => Shapes.Pair((int)p["Id"], (string)p["Name"] + " (" + (string)p["Unit"] + ")")));
             });
+            // The year is the app's season of the tracker: 1 July of the year to 30 June of the next. The last part is the Team option's flag.
             g.MapGet("/User/GetAthlete_PerformanceTrackerList/{team:int}/{year:int}/{item:int}/{**athletes}", (HttpContext ctx, int team, int year, int item, string athletes) =>
-                Api.Json(TrackerList(ctx.S(), team, item, athletes, null, null)));
+                Api.Json(TrackerList(ctx.S(), team, item, athletes, new DateTime(year, 7, 1), new DateTime(year + 1, 6, 30), !string.Equals(athletes, "false", StringComparison.OrdinalIgnoreCase))));
             g.MapGet("/User/GetAthlete_PerformanceTrackerListByDate", (HttpContext ctx) =>
-                Api.Json(TrackerList(ctx.S(), ctx.QInt("teamId"), ctx.QInt("itemId"), ctx.Q("athleteId"), DateTime.TryParse(ctx.Q("startDate"), out var a) ? a : null, DateTime.TryParse(ctx.Q("endDate"), out var b) ? b : null)));
+                Api.Json(TrackerList(ctx.S(), ctx.QInt("teamId"), ctx.QInt("itemId"), ctx.Q("athleteId"), DateTime.TryParse(ctx.Q("startDate"), out var a) ? a : null, DateTime.TryParse(ctx.Q("endDate"), out var b) ? b : null,
+                    !string.Equals(ctx.Q("IsAthlete"), "false", StringComparison.OrdinalIgnoreCase))));
             g.MapPost("/User/ModifyPerformanceTrackerItem", async (HttpContext ctx) =>
             {
                 var s = ctx.S(); var b = await Api.Body(ctx);
@@ -421,7 +433,7 @@ namespace Server
             });
         }
 
-        static List<object> TrackerList(Store s, int team, int item, string athletes, DateTime? from, DateTime? to)
+        static List<object> TrackerList(Store s, int team, int item, string athletes, DateTime? from, DateTime? to, bool teamOption)
         {
             var wanted = Ids(athletes).ToHashSet();
             var list = new List<object>();
@@ -438,16 +450,21 @@ namespace Server
                         TrackedItemID = item, RecordResult = results.FirstOrDefault()?["RecordResult"]?.ToString() ?? "",
                         RecordDate = results.FirstOrDefault()?["RecordDate"], Date = results.FirstOrDefault()?["RecordDate"],
                         Trackers = results.Select(r => new { Date = (DateTime)r["RecordDate"], RecordDate = (DateTime)r["RecordDate"], RecordResult = (string)r["RecordResult"] }).ToList(),
-                        // The app's PerformanceTrackerListItemMobile: SID and TrackerEntryList (TrackerEntry: Date as MM/dd/yyyy, Value),
-                        // led by the item's own entry (Date "ItemDate"), which the app leaves out of the rows; then the results, oldest first.
+                        // The app's PerformanceTrackerListItemMobile: SID and TrackerEntryList (TrackerEntry: Date as MM/dd/yyyy, Value).
+                        // The Team option's list is led by the item's own entry (Date "ItemDate"), which the app leaves out of the rows,
+                        // then the results, oldest first. The Athlete option shows an athlete's first entry only: his latest result, or
+                        // today's to enter.
                         SID = a.SID,
-                        TrackerEntryList = results.AsEnumerable().Reverse().Select(r => new { Date = ((DateTime)r["RecordDate"]).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), Value = (string)r["RecordResult"] })
-                            .Prepend(new { Date = "ItemDate", Value = "" }).ToList(),
+                        TrackerEntryList = teamOption
+                            ? results.AsEnumerable().Reverse().Select(r => Entry((DateTime)r["RecordDate"], (string)r["RecordResult"])).Prepend(new { Date = "ItemDate", Value = "" }).ToList()
+                            : results.Count > 0 ? results.Select(r => Entry((DateTime)r["RecordDate"], (string)r["RecordResult"])).ToList() : new[] { Entry(DateTime.Today, "") }.ToList(),
                     });
                 }
             }
             return list;
         }
+
+        static object Entry(DateTime date, string value) => new { Date = date.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), Value = value };
 
         /// <summary>The app's AttendanceTrackerSettingsResponse, from the district's attendance settings.</summary>
         static object AttendanceSettings(Store s, UserRecord me)

@@ -131,7 +131,7 @@ namespace Server
                 ["SchoolID"] = school.Id.ToString(), ["SchoolIDInt"] = school.Id, ["SchoolName"] = school.Name,
                 ["TeamName"] = s.TeamTitle(t), ["SportName"] = sport.Name, ["SportID"] = sport.Id, ["SportIDInt"] = sport.Id,
                 ["LevelName"] = level.Name, ["LevelID"] = level.Id, ["LevelShortName"] = level.ShortName, ["Gender"] = t.Gender,
-                ["Record"] = Record(s, t), ["DistrictGuid"] = district.Guid, ["DistrictID"] = district.Id, ["IsDefaultDateFormat"] = true,
+                ["Record"] = Record(s, t), ["DistrictGuid"] = district.Guid, ["DistrictID"] = district.Id, ["IsDefaultDateFormat"] = district.UsingMonthNameDateFormat,
                 ["FullAddress"] = $"{school.Address}, {school.City} {school.State} {school.Zip}",
                 ["ScheduleYear"] = (season?.Year ?? DateTime.Now.Year).ToString(), ["ScheduleYearText"] = season?.YearText ?? "",
                 ["Logo"] = "", ["LogoThumbnail"] = "", ["BrushfireURL"] = "",
