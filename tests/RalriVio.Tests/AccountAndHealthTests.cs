@@ -178,8 +178,10 @@ namespace RalriVio.Tests
         public void ACoachSeesTheSettingsAndLogsOutAndANewStartAsksToLogInAgain()
         {
             var data = Phone.NewData();
-            var output = phone.Run(data, CoachLogin.Concat(new[] { "tap hamburgermenu.png", "tap Settings", "show", "tap hamburgermenu.png", "tap Logout", "show" }).ToArray());
+            var output = phone.Run(data, CoachLogin.Concat(new[] { "tap hamburgermenu.png", "tap Settings", "show", "tap \"Delete account\"", "answer OK", "tap hamburgermenu.png", "tap Logout", "show" }).ToArray());
             Assert.Contains("label \"Usernamecoach@riverbend.example\"", output);
+            // The account is the district's: the request goes to its athletic director.
+            Assert.Contains("alert: \"This account is managed by Riverbend ISD. / Please forward your request to ad@riverbend.example.\"", output);
             Assert.Contains("=== EntryPage", Phone.Last(output));
             Assert.Contains("=== EntryPage", Phone.Last(phone.Run(data, "show")));
         }

@@ -94,10 +94,37 @@ namespace RalriVio.Tests
             var output = phone.Run(Phone.NewData(), Steps(Coach, new[] { "tap Athlete", "type AthleteNameOrSIDEntry Parker", "tap SearchButton", "row 0", "show", "tap Forms", "show" }));
             Assert.Contains("label \"parent@family.example\" [tap]", output);
             Assert.Contains("label \"Football\"\n  label \"Eligible\"", output);
+            Assert.Contains("label \"Asthma\"\n  label \"Medications:\"\n  label \"Albuterol inhaler\"", output);
             var forms = Phone.Last(output);
             Assert.Contains("label \"REQUIRED FORMS\"", forms);
             Assert.Contains("[0] PRE-PARTICIPATION PHYSICAL", forms);
             Assert.Contains("[0] EMERGENCY CONTACT FORM | checkbox=off", forms);
+            Assert.DoesNotContain("CEDAR VALLEY", forms);
+        }
+
+        [Fact]
+        public void TheFlaggedOnlySearchFindsTheAthleteWithAWarningNote()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(Coach, new[]
+            {
+                "show", "tap Athlete", "pick SchoolPicker Riverbend High School", "tap \"Flagged students only\"", "tap SearchButton", "show",
+            }));
+            var results = Phone.Last(output);
+            Assert.Contains("label \"1 Result found\"", results);
+            Assert.Contains("[0] Jordan Parker | Riverbend High School | 100234", results);
+        }
+
+        [Fact]
+        public void AConfidentialFileOpensAndDeletesOnlyForAUserAllowedConfidentialForms()
+        {
+            string[] Files(string email, string password) =>
+                new[] { "tap \"I work at a school\"", $"type UserNameEntry {email}", $"type PasswordEntry {password}", "tap LoginButton", "show" }
+                    .Concat(JordanParker).Concat(new[] { "row 0", "tap Files", "show" }).ToArray();
+            var coach = Phone.Last(phone.Run(Phone.NewData(), Files("coach@riverbend.example", "Coach#2025")));
+            Assert.Contains("[0] Cardiology clearance | VIEW (black_files.png) (delete_icon.png)", coach);
+            var assistant = Phone.Last(phone.Run(Phone.NewData(), Files("assistant@riverbend.example", "Assist#2025")));
+            Assert.Contains("[0] Cardiology clearance (black_files.png)\n", assistant);
+            Assert.Contains("[1] Sports physical | VIEW (black_files.png)", assistant);
         }
 
         [Fact]
@@ -110,6 +137,8 @@ namespace RalriVio.Tests
                 "tap Athlete", "type AthleteNameOrSIDEntry Sam Lee", "tap SearchButton", "row 0", "tap Files", "tap \"Add a file\"",
                 "answer \"Choose from gallery\"", "answer " + picture, "type FileNameEntry Knee xray", "tap UPLOAD", "show", "tap VIEW",
             }));
+            // The form picker lists the district's forms, not another district's.
+            Assert.Contains("items: Pre-participation Physical | Concussion Acknowledgement | Emergency Contact Form\n", output);
             Assert.Contains("[0] Knee xray | VIEW", output);
             Assert.Matches(@"\[intent\] android.intent.action.VIEW \S+\.jpg image/jpeg", output);
         }
@@ -174,6 +203,15 @@ namespace RalriVio.Tests
             var screen = Phone.Last(output);
             Assert.Contains("=== NewStudentOverviewPage", screen);
             Assert.Contains("Walking without a limp | Wrapped the ankle", screen);
+            // The seeded treatment's modalities and exercise.
+            Assert.Contains("Ice, Taping | Range of motion | Mild swelling, improving.", screen);
+        }
+
+        /// <summary>A treatment of today (US Central, as the app dates it) whose assessment and notes are empty, as the treatments tab shows it.</summary>
+        static string EmptyTreatmentOfToday()
+        {
+            var today = TimeZoneInfo.ConvertTimeBySystemTimeZoneId(DateTime.UtcNow, "US/Central");
+            return $"tap-area \"{today.ToString("MMM | dd", System.Globalization.CultureInfo.InvariantCulture)} | MODALITY: | EXERCISE: | ASSESSMENT: | Notes:\"";
         }
 
         [Fact]
@@ -187,8 +225,9 @@ namespace RalriVio.Tests
             Assert.Contains("Athlete \"Jordan Parker\" Found please select sport", output);
             Assert.Contains("alert: \"Sign in treatment success\"", Phone.Last(output));
 
+            // The app sends no assessment: the treatment is listed without one.
             output = phone.Run(Phone.NewData(), Steps(Trainer, JordanParker, new[] { "row 0", "tap Treatments", "show" }));
-            Assert.Contains("Notes: | Signed in through public treatment mode", Phone.Last(output));
+            Assert.Contains(EmptyTreatmentOfToday(), Phone.Last(output));
         }
 
         [Fact]
@@ -201,13 +240,20 @@ namespace RalriVio.Tests
             }));
             Assert.Contains("Athlete \"Sam Lee\" Found please select sport", output);
             Assert.Contains("alert: \"Sign in treatment success\"", Phone.Last(output));
+
+            output = phone.Run(Phone.NewData(), Steps(Trainer, new[]
+            {
+                "show", "tap Athlete", "pick SchoolPicker Riverbend High School", "type AthleteNameOrSIDEntry Sam Lee", "tap SearchButton", "row 0", "tap Treatments", "show",
+            }));
+            Assert.Contains(EmptyTreatmentOfToday(), Phone.Last(output));
         }
 
         [Fact]
-        public void AnEmptyPublicTreatmentSidIsRefusedByTheAppsCheck()
+        public void AnEmptyPublicTreatmentSidFindsNobodyAndSavingAsksForASport()
         {
             var output = phone.Run(Phone.NewData(), Steps(Trainer, new[] { "tap \"Public treatment\"", "tap \"Use student id number\"", "enter SIDEntry", "tap SignInTreatmentButton" }));
             var screen = Phone.Last(output);
+            Assert.Contains("label \"Athlete not found please try again\" (AthleteSearchResult)", screen);
             Assert.Contains("alert: \"Sport must be selected\"", screen);
             Assert.Contains("=== PublicTreatmentModeDetailPage", screen);
         }
@@ -226,6 +272,21 @@ namespace RalriVio.Tests
             var history = Phone.Last(output);
             Assert.Contains("=== PublicPerformanceTrackerDetailPage", history);
             Assert.Matches(@"\[\d\] Sam Lee\n\s+\[\d\] \d\d/\d\d/\d{4} \| entry=""215""", history);
+        }
+
+        [Fact]
+        public void TheAthleteOptionsOwnItemsResultIsSavedAndShownAgain()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(Trainer, new[]
+            {
+                "show", "tap hamburgermenu.png", "tap \"Performance tracker\"", "tap IndividualOption", "pick SchoolPicker Riverbend High School",
+                "pick SportPicker Football", "pick LevelPicker Varsity", "pick TeamPicker Varsity Football", "show", "tap ViewHistoryButton",
+                "type \"Sam Lee\" 6:40", "tap \"Save data\"", "answer OK", "answer Cancel", "tap ViewHistoryButton", "show",
+            }));
+            // The Athlete option's items are the athletes' own, apart from the team's.
+            Assert.Contains("items: Pick an item | Mile Run (min)\n", output);
+            Assert.Contains("alert: \"Save data success\"", output);
+            Assert.Contains("[1] Sam Lee | entry=\"6:40\"", Phone.Last(output));
         }
 
         [Fact]

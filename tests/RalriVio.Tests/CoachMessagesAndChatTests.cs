@@ -26,6 +26,19 @@ namespace RalriVio.Tests
         };
 
         [Fact]
+        public void TheInjuryAndDailyTreatmentCountsAreTheTeamsOpenInjuriesAndTodaysTreatments()
+        {
+            // A server of its own: the other tests add injuries and treatments.
+            using var fresh = new Phone();
+            fresh.Run(Phone.NewData(), "tap \"I work at a school\"", "type UserNameEntry trainer@riverbend.example", "type PasswordEntry Trainer#2025", "tap LoginButton", "show",
+                "tap \"Public treatment\"", "tap \"Use student id number\"", "type SIDEntry 100234", "enter SIDEntry", "pick SportPickerSID Football", "pick AnatomicalSitePickerPro Ankle", "pick BodySidePickerPro Left", "tap SignInTreatmentButton");
+            var output = fresh.Run(Phone.NewData(), AsCoach("tap MessengerButton", "show", "tap Edit", "tap Done", "tap Messages", "tap Injury", "show", "tap Injury", "tap \"Daily treatment\"", "show"));
+            // Done (after Edit) fetches the counts. Jordan Parker's two seeded open injuries, and the treatment signed in today.
+            Assert.Contains("tap-area \"Injury | 2\"", output);
+            Assert.Contains("tap-area \"Daily treatment | 1\"", Phone.Last(output));
+        }
+
+        [Fact]
         public void TheCoachsMessengerListsTheThreadAndOpensItsReplies()
         {
             var output = phone.Run(Phone.NewData(), AsCoach("tap Messages", "tap \"Staff meeting\"", "show"));

@@ -100,6 +100,8 @@ namespace RalriVio.Tests
             Assert.Contains("alert: \"Equipment is checked out!\"", output);
             Assert.Contains("[0] Trumpet | Riverbend High School - Instrument | Quantity | 2 | Available | 0", output);
             Assert.Contains("[0] Serial # TR-114 | Trumpet | Instrument | Maya Chen | Check In", output);
+            // The trumpet's picture is fetched for its items.
+            Assert.Matches(@"TR-114 \| Trumpet .*\(\S*equipment-303\.png\)", output);
             // The piece in repair is not available for checkout: tapping it opens nothing.
             Assert.Contains("> row 1\n=== InventoryListPage", output);
             Assert.Contains("alert: \"Equipment is checked in!\"", output);
