@@ -1,9 +1,12 @@
-// Stands in for the Android device's launcher: `dotnet run --project stubs/Host [--data DIR] [--settle SECONDS]`
+// Stands in for the Android device's launcher: `dotnet run --project stubs/Host [--data DIR] [--settle SECONDS] [--health]`
 // starts the app and reads the user's commands from standard input, printing the screen after each.
+// --health stands in for the phone with the health app installed: this app whose install holds the
+// stored app mode Health (a data folder with no stored mode yet gets it, as that install's first start).
 using StandIn.Host;
 
 var dataDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".ralrivio-host");
 var settle = TimeSpan.FromSeconds(10);
+var health = false;
 for (var i = 0; i < args.Length; i++)
 {
     if (args[i] == "--data" && i + 1 < args.Length)
@@ -14,11 +17,25 @@ for (var i = 0; i < args.Length; i++)
     {
         settle = TimeSpan.FromSeconds(double.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture));
     }
+    else if (args[i] == "--health")
+    {
+        health = true;
+    }
     else
     {
-        Console.Error.WriteLine("usage: RalriVio.Host [--data DIR] [--settle SECONDS]");
+        Console.Error.WriteLine("usage: RalriVio.Host [--data DIR] [--settle SECONDS] [--health]");
         Console.Error.WriteLine(HostFront.Commands);
         return 2;
+    }
+}
+
+if (health)
+{
+    Directory.CreateDirectory(dataDir);
+    var preferences = new JsonPreferences(Path.Combine(dataDir, "preferences.json"));
+    if (!preferences.ContainsKey("AppMode"))
+    {
+        preferences.Set("AppMode", (int)RalriVio.Enums.AppMode.Health);
     }
 }
 

@@ -21,14 +21,7 @@ namespace RalriVio.Tests
             $"type EmailEntry {email}", "type PasswordEntry Sam#2025", "type DoneEntry Sam#2025", "tap RegisterButton", "answer OK",
             $"type UserNameEntry {email}", "type PasswordEntry Sam#2025", "tap LoginButton", "show").Concat(commands).ToArray();
 
-        /// <summary>A phone whose saved app mode is health (see the health login test), and the health user's login.</summary>
-        static string HealthData()
-        {
-            var data = Phone.NewData();
-            File.WriteAllText(Path.Combine(data, "preferences.json"), "{\"\": {\"AppMode\": \"2\"}}");
-            return data;
-        }
-
+        /// <summary>The health user's login (on a phone with the health app: Phone.RunHealth).</summary>
         static readonly string[] HealthLogin = { "type UserNameEntry health@clinic.example", "type PasswordEntry Health#2025", "tap LoginButton", "show" };
 
         [Fact]
@@ -105,11 +98,8 @@ namespace RalriVio.Tests
         [Fact]
         public void AHealthUserLogsInToTheHealthMessagesWithTheHealthMenu()
         {
-            // Nothing in the app sets health mode: the start reads the saved AppMode (2, health)
-            // and opens the health login (CoachPageType.HealthLogin).
-            var data = Phone.NewData();
-            File.WriteAllText(Path.Combine(data, "preferences.json"), "{\"\": {\"AppMode\": \"2\"}}");
-            var output = phone.Run(data, "type UserNameEntry health@clinic.example", "type PasswordEntry Health#2025", "tap LoginButton", "show", "show");
+            // The health app's start reads its stored AppMode (health) and opens the health login.
+            var output = phone.RunHealth(Phone.NewData(), "type UserNameEntry health@clinic.example", "type PasswordEntry Health#2025", "tap LoginButton", "show", "show");
             var screen = Phone.Last(output);
             Assert.Contains("=== Hospital messenger (NewChatHistoryPage)", screen);
             Assert.Contains("label \"Health messenger\"", screen);
@@ -211,7 +201,7 @@ namespace RalriVio.Tests
         [Fact]
         public void TheHealthMenusAboutAndContactHandTheirAddressesToTheLauncher()
         {
-            var output = phone.Run(HealthData(), HealthLogin.Concat(new[] { "tap hamburgermenu.png", "tap About", "tap hamburgermenu.png", "tap \"Contact us\"" }).ToArray());
+            var output = phone.RunHealth(Phone.NewData(), HealthLogin.Concat(new[] { "tap hamburgermenu.png", "tap About", "tap hamburgermenu.png", "tap \"Contact us\"" }).ToArray());
             Assert.Contains("[launch] open https://www.healthapp.example/", output);
             Assert.Contains("[launch] open mailto:support@healthapp.example", output);
         }
@@ -220,7 +210,7 @@ namespace RalriVio.Tests
         public void AHealthMessageIsSavedAndListedForTheHealthUserAndTheTrainer()
         {
             var text = $"Ankle check {Guid.NewGuid():N}";
-            var output = phone.Run(HealthData(), HealthLogin.Concat(new[] { "tap NewChatButton", "show", "row RecipientsList 2", "tap ContinueButton",
+            var output = phone.RunHealth(Phone.NewData(), HealthLogin.Concat(new[] { "tap NewChatButton", "show", "row RecipientsList 2", "tap ContinueButton",
                 $"type MessageEntry {text}", "tap SendButton", "show", "tap BackButton", "show" }).ToArray());
             Assert.Contains($"Robin Hale, Pat Okafor | {text}", Phone.Last(output));
 
@@ -233,7 +223,7 @@ namespace RalriVio.Tests
         public void TheHealthRecipientsPageListsTheDistrictsUsersAndTheChosenOnesStartAndJoinTheChat()
         {
             var text = $"Knee check {Guid.NewGuid():N}";
-            var output = phone.Run(HealthData(), HealthLogin.Concat(new[] { "tap NewChatButton", "show", "row RecipientsList 2", "tap ContinueButton",
+            var output = phone.RunHealth(Phone.NewData(), HealthLogin.Concat(new[] { "tap NewChatButton", "show", "row RecipientsList 2", "tap ContinueButton",
                 $"type MessageEntry {text}", "tap SendButton", "show", "tap AddPeopleButton", "show", "row RecipientsList 0", "tap ContinueButton", "show",
                 "tap BackButton", "show" }).ToArray());
             Assert.Contains("[0] Chris Whitfield\n    [1] Dana Morales\n    [2] Pat Okafor", output);
@@ -247,7 +237,7 @@ namespace RalriVio.Tests
             var file = Path.Combine(Phone.NewData(), "scan.pdf");
             File.WriteAllText(file, "scan");
             // The seeded chat of the trainer and the health user about Jordan's ankle, found by its text.
-            var output = phone.Run(HealthData(), HealthLogin.Concat(new[] { "show", "type SearchEntry rolled", "enter SearchEntry", "row ChatHistoryLV 0", "show",
+            var output = phone.RunHealth(Phone.NewData(), HealthLogin.Concat(new[] { "show", "type SearchEntry rolled", "enter SearchEntry", "row ChatHistoryLV 0", "show",
                 "tap \"Jordan Parker\"", "show", "tap CloseInjuryButton", "tap UploadButton", "answer OK", "tap SelectFileButton", $"answer {file}",
                 $"type DocumentNameEntry {name}", "tap UploadButton", "show" }).ToArray());
             Assert.Contains("alert: \"Select files\"", output);

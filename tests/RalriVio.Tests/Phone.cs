@@ -67,9 +67,14 @@ namespace RalriVio.Tests
 
         /// <summary>Runs the host with the commands, one a line, and gives what it printed; a lazy
         /// sequence may wait for what an earlier command brought (it is read as the host goes).</summary>
-        public string Run(string data, params IEnumerable<string> commands)
+        public string Run(string data, params IEnumerable<string> commands) => Run(data, "", commands);
+
+        /// <summary>Runs the host as the phone with the health app installed (its --health start).</summary>
+        public string RunHealth(string data, params IEnumerable<string> commands) => Run(data, " --health", commands);
+
+        string Run(string data, string options, IEnumerable<string> commands)
         {
-            var info = new ProcessStartInfo("dotnet", $"{Built("stubs/Host", "RalriVio.Host.dll")} --data {data}")
+            var info = new ProcessStartInfo("dotnet", $"{Built("stubs/Host", "RalriVio.Host.dll")} --data {data}{options}")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
