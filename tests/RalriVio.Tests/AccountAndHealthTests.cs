@@ -96,14 +96,18 @@ namespace RalriVio.Tests
         }
 
         [Fact]
-        public void AHealthUserLogsInToTheHealthMessagesWithTheHealthMenu()
+        public void AHealthUserLogsInToTheHealthMessagesWithTheHealthMenuAndLogsOutToTheHealthLogin()
         {
             // The health app's start reads its stored AppMode (health) and opens the health login.
-            var output = phone.RunHealth(Phone.NewData(), "type UserNameEntry health@clinic.example", "type PasswordEntry Health#2025", "tap LoginButton", "show", "show");
-            var screen = Phone.Last(output);
+            var data = Phone.NewData();
+            var output = phone.RunHealth(data, "type UserNameEntry health@clinic.example", "type PasswordEntry Health#2025", "tap LoginButton", "show", "show",
+                "tap hamburgermenu.png", "tap Logout", "show");
+            var screen = output.Substring(0, output.IndexOf("> tap hamburgermenu.png", StringComparison.Ordinal));
             Assert.Contains("=== Hospital messenger (NewChatHistoryPage)", screen);
             Assert.Contains("label \"Health messenger\"", screen);
             Assert.Contains("label \"health@clinic.example\"", screen);
+            Assert.Contains("=== LoginPage (LoginPage)\n", Phone.Last(output).Replace("\r", ""));
+            Assert.Contains("=== LoginPage (LoginPage)\n", Phone.Last(phone.RunHealth(data, "show")).Replace("\r", ""));
         }
 
         [Fact]

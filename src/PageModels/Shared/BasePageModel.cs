@@ -404,7 +404,7 @@ namespace RalriVio.PageModels.Shared
         /// <summary>
         /// Ends the session: the device token is removed on the server, the stored token and its
         /// time are cleared (the start then shows the entry page), the chat hub is left and the
-        /// entry page is shown.
+        /// entry page (the health login in health mode) is shown.
         /// </summary>
         private async void LogOut()
         {
@@ -429,6 +429,10 @@ namespace RalriVio.PageModels.Shared
             if (App.CurrentAppMode == AppMode.Parent)
             {
                 App.SwitchParentMainPage(ParentPageType.Entry);
+            }
+            else if (App.CurrentAppMode == AppMode.Health)
+            {
+                App.SwitchHealthMainPage(CoachPageType.HealthLogin);
             }
             else
             {
