@@ -132,7 +132,8 @@ namespace Server
                     email = b.Type == JTokenType.Object ? b.Str("Email", "email", "emailAddress") : b.ToString();
                 }
                 var u = s.UserByEmail(email);
-                if (u == null) return Api.Json(new { success = false, message = "No account was found with that email address." });
+                // The app (OneTimeLoginPageModel) counts any answer with "success" in it as sent.
+                if (u == null) return Api.Json(new { message = "No account was found with that email address." }, 400);
                 lock (s.Gate) u.OneTimeToken = Random.Shared.Next(100000, 999999).ToString();
                 Console.WriteLine($"[server] one-time login token for {u.Email}: {u.OneTimeToken}");
                 return Api.Json(new { success = true, message = "A one-time login code has been sent to " + u.Email + "." });

@@ -48,13 +48,16 @@ namespace RalriVio.Tests
         }
 
         [Fact]
-        public void OneTimeLoginSendsTheCodeAndAWrongCodeIsRefused()
+        public void OneTimeLoginSendsTheCodeAndRefusesAnUnknownEmailAndAWrongCode()
         {
             var output = phone.Run(Phone.NewData(), Parent("tap OneTimeLoginButton", "type EmailEntry parent@family.example",
                 "tap \"Send one time login code\"", "show"));
             var sent = Phone.Last(output);
             Assert.Contains("alert: \"A one time login code has been sent to", sent);
             Assert.Contains("parent@family.example", sent);
+
+            output = phone.Run(Phone.NewData(), Parent("tap OneTimeLoginButton", "type EmailEntry nobody@family.example", "tap \"Send one time login code\"", "show"));
+            Assert.Contains("alert: \"An error occurred please try again or use a different email\"", Phone.Last(output));
 
             output = phone.Run(Phone.NewData(), Parent("tap OneTimeLoginButton", "type EmailEntry parent@family.example",
                 "tap \"Send one time login code\"", "answer OK", "type SixDigitCodeEntry 000000", "tap Continue", "show"));
