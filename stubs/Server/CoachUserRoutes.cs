@@ -203,8 +203,10 @@ namespace Server
             });
             g.MapGet("/User/GetEmployeeDeletionMessage", (HttpContext ctx) =>
             {
-                var u = ctx.S().UserByEmail(ctx.Q("email")) ?? ctx.Me();
-                return Api.Json(new { Message = $"Deleting the account of {u.FullName} removes the sign-in for {u.Email}. Your school records stay with the district.", CanDelete = true });
+                var s = ctx.S(); var u = s.UserByEmail(ctx.Q("email")) ?? ctx.Me();
+                // The app (SettingPageModel) names the district that manages the account and its athletic director's email.
+                var d = s.DistrictOf(u); var ad = s.Data.Users.FirstOrDefault(x => x.Id == d.AthleticDirectorId);
+                return Api.Json(new { IsRequestByAd = ad != null && ad.Id == u.Id, DistrictName = d.Name, AdEmail = ad?.Email, ErrorMessage = (string)null });
             });
 
             // Default school year.

@@ -206,6 +206,14 @@ namespace RalriVio.Tests
         }
 
         [Fact]
+        public void AStaffMembersDeleteAccountNamesTheDistrictAndItsAthleticDirector()
+        {
+            var output = phone.Run(Phone.NewData(), "tap \"I work at a school\"", "type Email assistant@riverbend.example", "type Password Assist#2025", "tap Login", "show",
+                "tap hamburgermenu.png", "tap Settings", "tap \"Delete account\"", "show");
+            Assert.Contains("alert: \"This account is managed by Riverbend ISD. / Please forward your request to ad@riverbend.example.\"", Phone.Last(output));
+        }
+
+        [Fact]
         public void TheHealthMenusAboutAndContactHandTheirAddressesToTheLauncher()
         {
             var output = phone.RunHealth(Phone.NewData(), HealthLogin.Concat(new[] { "tap hamburgermenu.png", "tap About", "tap hamburgermenu.png", "tap \"Contact us\"" }).ToArray());
