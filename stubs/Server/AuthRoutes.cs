@@ -289,7 +289,8 @@ namespace Server
         {
             if (string.IsNullOrWhiteSpace(email)) return Forgot(400, "Please enter your email address.");
             var u = s.UserByEmail(email);
-            if (u == null || (school ? !Kinds.IsSchoolUser(u.Kind) && u.Kind != Kinds.Health : !Kinds.IsPublicUser(u.Kind)))
+            // A health user's reset comes by either route: the app sends it to the public one (ForgotPasswordPageModel).
+            if (u == null || (school ? !Kinds.IsSchoolUser(u.Kind) : !Kinds.IsPublicUser(u.Kind)) && u.Kind != Kinds.Health)
                 return Forgot(404, "No account was found with that email address.");
             lock (s.Gate) u.ResetCode = Random.Shared.Next(100000, 999999).ToString();
             Console.WriteLine($"[server] password reset code for {u.Email}: {u.ResetCode}");

@@ -214,6 +214,41 @@ namespace RalriVio.Tests
         }
 
         [Fact]
+        public void AHealthUserResetsThePasswordWithTheEmailedCodeAndLogsIn()
+        {
+            // The seeded password is set again, so the other tests still log in with it.
+            var output = phone.RunHealth(Phone.NewData(), HealthReset());
+            Assert.Contains("label \"Password changed successfully\"", output);
+            Assert.Contains("=== Hospital messenger (NewChatHistoryPage)", Phone.Last(output));
+        }
+
+        /// <summary>Asks for the health user's reset code, waits until the server has sent it (its log), then resets with it and logs in.</summary>
+        IEnumerable<string> HealthReset()
+        {
+            var pattern = new System.Text.RegularExpressions.Regex("password reset code for health@clinic.example: (\\d+)");
+            int before = pattern.Matches(phone.ServerLog).Count;
+            foreach (var command in new[] { "tap \"Forgot password\"", "type EmailEntry health@clinic.example", "type ConfirmEmailEntry health@clinic.example", "tap \"Reset password\"" })
+            {
+                yield return command;
+            }
+            var deadline = DateTime.UtcNow.AddSeconds(60);
+            while (pattern.Matches(phone.ServerLog).Count == before && DateTime.UtcNow < deadline)
+            {
+                Thread.Sleep(200);
+            }
+            var matches = pattern.Matches(phone.ServerLog);
+            yield return "type CodeEntry " + (matches.Count > before ? matches[^1].Groups[1].Value : "none");
+            foreach (var command in new[] { "type NewPasswordEntry Health#2025", "type ConfirmPasswordEntry Health#2025", "tap Submit", "show", "tap \"Go back\"" })
+            {
+                yield return command;
+            }
+            foreach (var command in HealthLogin)
+            {
+                yield return command;
+            }
+        }
+
+        [Fact]
         public void TheHealthMenusAboutAndContactHandTheirAddressesToTheLauncher()
         {
             var output = phone.RunHealth(Phone.NewData(), HealthLogin.Concat(new[] { "tap hamburgermenu.png", "tap About", "tap hamburgermenu.png", "tap \"Contact us\"" }).ToArray());
