@@ -312,8 +312,13 @@ namespace Server
             });
             g.MapGet("/Athlete/GetAthleteAndInjuryMini", (HttpContext ctx) =>
             {
-                var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("athleteGuid"));
-                return a == null ? Api.Error("Athlete not found.", 404) : Api.Json(Mini(s, a, ctx.Q("injuryGuid")));
+                var s = ctx.S(); var a = s.AthleteByIdOrGuid(ctx.Q("athleteGuid")); var key = ctx.Q("injuryGuid"); var me = ctx.Me();
+                // An opened injury chat's page asks by its district without the injury (NewChatHistoryPageModel
+                // sends none): the injury of the user's latest injury chat about the athlete.
+                if (a != null && string.IsNullOrEmpty(key) && ctx.Q("districtId") != null && me != null)
+                    lock (s.Gate) key = s.Chats.Where(c => c.ParticipantIds.Contains(me.Id) && c.AthleteGuid == a.Guid && c.InjuryId.HasValue)
+                        .OrderByDescending(c => c.Messages.Count > 0 ? (DateTime)c.Messages.Last()["CreatedDate"] : c.Created).FirstOrDefault()?.InjuryId.ToString();
+                return a == null ? Api.Error("Athlete not found.", 404) : Api.Json(Mini(s, a, key));
             });
             g.MapGet("/Athlete/SearchAthleteByExactSIDAndYear", (HttpContext ctx) =>
             {

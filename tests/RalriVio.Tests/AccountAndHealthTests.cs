@@ -293,6 +293,7 @@ namespace RalriVio.Tests
             Assert.Contains("alert: \"Select files\"", output);
             var overview = Phone.Last(output);
             Assert.Contains("=== NewStudentOverviewPage", overview);
+            Assert.Contains("label \"/ 801\"", overview);
             Assert.Contains($"{name}.pdf", overview);
         }
     }
