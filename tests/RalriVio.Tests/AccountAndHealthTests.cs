@@ -165,6 +165,7 @@ namespace RalriVio.Tests
                 $"type NewEmailEntry {moved}", $"type VerifyEmailEntry {moved}", "tap Save", "show", "answer OK", "answer Cancel", "tap \"Update email\"", "show"));
             Assert.Contains("alert: \"New email not correct\"", output);
             Assert.Contains($"alert: \"Your email address has been updated to {moved}.\"", output);
+            Assert.Contains($"label \"Currently logged in as / {moved} /", output);
             Assert.Contains($"label \"Current email: {moved}\"", Phone.Last(output));
 
             output = phone.Run(Phone.NewData(), Parent($"type UserNameEntry {moved}", "type PasswordEntry Sam#2025", "tap LoginButton", "show"));

@@ -42,6 +42,9 @@ namespace RalriVio.PageModels.Shared
             {
                 _ = GetMessengerVersion();
             }
+            // The side menu's email follows an update of it (UpdateEmailPageModel sends the new one).
+            CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Register<BasePageModel, string, string>(this, Constants.EVENT_ON_UPDATE_EMAIL,
+                (model, email) => model.OnPropertyChanged(nameof(CurrentUserName)));
         }
 
         private readonly bool showLoadingText;
