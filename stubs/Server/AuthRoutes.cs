@@ -117,7 +117,8 @@ namespace Server
                     email = b.Type == JTokenType.Object ? b.Str("Email", "email", "emailAddress") : b.ToString();
                 }
                 var u = s.UserByEmail(email);
-                if (u == null) return Api.Json(new { success = false, message = "No account was found with that email address." });
+                // The app (OneTimeLoginPageModel) counts any answer with "success" in it as sent.
+                if (u == null) return Api.Json(new { message = "No account was found with that email address." }, 400);
                 lock (s.Gate) u.OneTimeToken = Random.Shared.Next(100000, 999999).ToString();
                 Console.WriteLine($"[server] one-time login token for {u.Email}: {u.OneTimeToken}");
                 return Api.Json(new { success = true, message = "A one-time login code has been sent to " + u.Email + "." });
@@ -270,7 +271,8 @@ namespace Server
         {
             if (string.IsNullOrWhiteSpace(email)) return Forgot(400, "Please enter your email address.");
             var u = s.UserByEmail(email);
-            if (u == null || (school ? !Kinds.IsSchoolUser(u.Kind) && u.Kind != Kinds.Health : !Kinds.IsPublicUser(u.Kind)))
+            // A health user's reset comes by either route: the app sends it to the public one (ForgotPasswordPageModel).
+            if (u == null || (school ? !Kinds.IsSchoolUser(u.Kind) : !Kinds.IsPublicUser(u.Kind)) && u.Kind != Kinds.Health)
                 return Forgot(404, "No account was found with that email address.");
             lock (s.Gate) u.ResetCode = Random.Shared.Next(100000, 999999).ToString();
             Console.WriteLine($"[server] password reset code for {u.Email}: {u.ResetCode}");

@@ -21,14 +21,7 @@ namespace RalriVio.Tests
             $"type EmailEntry {email}", "type PasswordEntry Sam#2025", "type DoneEntry Sam#2025", "tap RegisterButton", "answer OK",
             $"type UserNameEntry {email}", "type PasswordEntry Sam#2025", "tap LoginButton", "show").Concat(commands).ToArray();
 
-        /// <summary>A phone whose saved app mode is health (see the health login test), and the health user's login.</summary>
-        static string HealthData()
-        {
-            var data = Phone.NewData();
-            File.WriteAllText(Path.Combine(data, "preferences.json"), "{\"\": {\"AppMode\": \"2\"}}");
-            return data;
-        }
-
+        /// <summary>The health user's login (on a phone with the health app: Phone.RunHealth).</summary>
         static readonly string[] HealthLogin = { "type UserNameEntry health@clinic.example", "type PasswordEntry Health#2025", "tap LoginButton", "show" };
 
         [Fact]
@@ -55,13 +48,16 @@ namespace RalriVio.Tests
         }
 
         [Fact]
-        public void OneTimeLoginSendsTheCodeAndAWrongCodeIsRefused()
+        public void OneTimeLoginSendsTheCodeAndRefusesAnUnknownEmailAndAWrongCode()
         {
             var output = phone.Run(Phone.NewData(), Parent("tap OneTimeLoginButton", "type EmailEntry parent@family.example",
                 "tap \"Send one time login code\"", "show"));
             var sent = Phone.Last(output);
             Assert.Contains("alert: \"A one time login code has been sent to", sent);
             Assert.Contains("parent@family.example", sent);
+
+            output = phone.Run(Phone.NewData(), Parent("tap OneTimeLoginButton", "type EmailEntry nobody@family.example", "tap \"Send one time login code\"", "show"));
+            Assert.Contains("alert: \"An error occurred please try again or use a different email\"", Phone.Last(output));
 
             output = phone.Run(Phone.NewData(), Parent("tap OneTimeLoginButton", "type EmailEntry parent@family.example",
                 "tap \"Send one time login code\"", "answer OK", "type SixDigitCodeEntry 000000", "tap Continue", "show"));
@@ -103,17 +99,18 @@ namespace RalriVio.Tests
         }
 
         [Fact]
-        public void AHealthUserLogsInToTheHealthMessagesWithTheHealthMenu()
+        public void AHealthUserLogsInToTheHealthMessagesWithTheHealthMenuAndLogsOutToTheHealthLogin()
         {
-            // Nothing in the app sets health mode: the start reads the saved AppMode (2, health)
-            // and opens the health login (CoachPageType.HealthLogin).
+            // The health app's start reads its stored AppMode (health) and opens the health login.
             var data = Phone.NewData();
-            File.WriteAllText(Path.Combine(data, "preferences.json"), "{\"\": {\"AppMode\": \"2\"}}");
-            var output = phone.Run(data, "type UserNameEntry health@clinic.example", "type PasswordEntry Health#2025", "tap LoginButton", "show", "show");
-            var screen = Phone.Last(output);
+            var output = phone.RunHealth(data, "type UserNameEntry health@clinic.example", "type PasswordEntry Health#2025", "tap LoginButton", "show", "show",
+                "tap hamburgermenu.png", "tap Logout", "show");
+            var screen = output.Substring(0, output.IndexOf("> tap hamburgermenu.png", StringComparison.Ordinal));
             Assert.Contains("=== Hospital messenger (NewChatHistoryPage)", screen);
             Assert.Contains("label \"Health messenger\"", screen);
             Assert.Contains("label \"health@clinic.example\"", screen);
+            Assert.Contains("=== LoginPage (LoginPage)\n", Phone.Last(output).Replace("\r", ""));
+            Assert.Contains("=== LoginPage (LoginPage)\n", Phone.Last(phone.RunHealth(data, "show")).Replace("\r", ""));
         }
 
         [Fact]
@@ -168,6 +165,7 @@ namespace RalriVio.Tests
                 $"type NewEmailEntry {moved}", $"type VerifyEmailEntry {moved}", "tap Save", "show", "answer OK", "answer Cancel", "tap \"Update email\"", "show"));
             Assert.Contains("alert: \"New email not correct\"", output);
             Assert.Contains($"alert: \"Your email address has been updated to {moved}.\"", output);
+            Assert.Contains($"label \"Currently logged in as / {moved} /", output);
             Assert.Contains($"label \"Current email: {moved}\"", Phone.Last(output));
 
             output = phone.Run(Phone.NewData(), Parent($"type UserNameEntry {moved}", "type PasswordEntry Sam#2025", "tap LoginButton", "show"));
@@ -209,9 +207,52 @@ namespace RalriVio.Tests
         }
 
         [Fact]
+        public void AStaffMembersDeleteAccountNamesTheDistrictAndItsAthleticDirector()
+        {
+            var output = phone.Run(Phone.NewData(), "tap \"I work at a school\"", "type Email assistant@riverbend.example", "type Password Assist#2025", "tap Login", "show",
+                "tap hamburgermenu.png", "tap Settings", "tap \"Delete account\"", "show");
+            Assert.Contains("alert: \"This account is managed by Riverbend ISD. / Please forward your request to ad@riverbend.example.\"", Phone.Last(output));
+        }
+
+        [Fact]
+        public void AHealthUserResetsThePasswordWithTheEmailedCodeAndLogsIn()
+        {
+            // The seeded password is set again, so the other tests still log in with it.
+            var output = phone.RunHealth(Phone.NewData(), HealthReset());
+            Assert.Contains("label \"Password changed successfully\"", output);
+            Assert.Contains("=== Hospital messenger (NewChatHistoryPage)", Phone.Last(output));
+        }
+
+        /// <summary>Asks for the health user's reset code, waits until the server has sent it (its log), then resets with it and logs in.</summary>
+        IEnumerable<string> HealthReset()
+        {
+            var pattern = new System.Text.RegularExpressions.Regex("password reset code for health@clinic.example: (\\d+)");
+            int before = pattern.Matches(phone.ServerLog).Count;
+            foreach (var command in new[] { "tap \"Forgot password\"", "type EmailEntry health@clinic.example", "type ConfirmEmailEntry health@clinic.example", "tap \"Reset password\"" })
+            {
+                yield return command;
+            }
+            var deadline = DateTime.UtcNow.AddSeconds(60);
+            while (pattern.Matches(phone.ServerLog).Count == before && DateTime.UtcNow < deadline)
+            {
+                Thread.Sleep(200);
+            }
+            var matches = pattern.Matches(phone.ServerLog);
+            yield return "type CodeEntry " + (matches.Count > before ? matches[^1].Groups[1].Value : "none");
+            foreach (var command in new[] { "type NewPasswordEntry Health#2025", "type ConfirmPasswordEntry Health#2025", "tap Submit", "show", "tap \"Go back\"" })
+            {
+                yield return command;
+            }
+            foreach (var command in HealthLogin)
+            {
+                yield return command;
+            }
+        }
+
+        [Fact]
         public void TheHealthMenusAboutAndContactHandTheirAddressesToTheLauncher()
         {
-            var output = phone.Run(HealthData(), HealthLogin.Concat(new[] { "tap hamburgermenu.png", "tap About", "tap hamburgermenu.png", "tap \"Contact us\"" }).ToArray());
+            var output = phone.RunHealth(Phone.NewData(), HealthLogin.Concat(new[] { "tap hamburgermenu.png", "tap About", "tap hamburgermenu.png", "tap \"Contact us\"" }).ToArray());
             Assert.Contains("[launch] open https://www.healthapp.example/", output);
             Assert.Contains("[launch] open mailto:support@healthapp.example", output);
         }
@@ -220,7 +261,7 @@ namespace RalriVio.Tests
         public void AHealthMessageIsSavedAndListedForTheHealthUserAndTheTrainer()
         {
             var text = $"Ankle check {Guid.NewGuid():N}";
-            var output = phone.Run(HealthData(), HealthLogin.Concat(new[] { "tap NewChatButton", "show", "row RecipientsList 2", "tap ContinueButton",
+            var output = phone.RunHealth(Phone.NewData(), HealthLogin.Concat(new[] { "tap NewChatButton", "show", "row RecipientsList 2", "tap ContinueButton",
                 $"type MessageEntry {text}", "tap SendButton", "show", "tap BackButton", "show" }).ToArray());
             Assert.Contains($"Robin Hale, Pat Okafor | {text}", Phone.Last(output));
 
@@ -233,7 +274,7 @@ namespace RalriVio.Tests
         public void TheHealthRecipientsPageListsTheDistrictsUsersAndTheChosenOnesStartAndJoinTheChat()
         {
             var text = $"Knee check {Guid.NewGuid():N}";
-            var output = phone.Run(HealthData(), HealthLogin.Concat(new[] { "tap NewChatButton", "show", "row RecipientsList 2", "tap ContinueButton",
+            var output = phone.RunHealth(Phone.NewData(), HealthLogin.Concat(new[] { "tap NewChatButton", "show", "row RecipientsList 2", "tap ContinueButton",
                 $"type MessageEntry {text}", "tap SendButton", "show", "tap AddPeopleButton", "show", "row RecipientsList 0", "tap ContinueButton", "show",
                 "tap BackButton", "show" }).ToArray());
             Assert.Contains("[0] Chris Whitfield\n    [1] Dana Morales\n    [2] Pat Okafor", output);
@@ -247,12 +288,13 @@ namespace RalriVio.Tests
             var file = Path.Combine(Phone.NewData(), "scan.pdf");
             File.WriteAllText(file, "scan");
             // The seeded chat of the trainer and the health user about Jordan's ankle, found by its text.
-            var output = phone.Run(HealthData(), HealthLogin.Concat(new[] { "show", "type SearchEntry rolled", "enter SearchEntry", "row ChatHistoryLV 0", "show",
+            var output = phone.RunHealth(Phone.NewData(), HealthLogin.Concat(new[] { "show", "type SearchEntry rolled", "enter SearchEntry", "row ChatHistoryLV 0", "show",
                 "tap \"Jordan Parker\"", "show", "tap CloseInjuryButton", "tap UploadButton", "answer OK", "tap SelectFileButton", $"answer {file}",
                 $"type DocumentNameEntry {name}", "tap UploadButton", "show" }).ToArray());
             Assert.Contains("alert: \"Select files\"", output);
             var overview = Phone.Last(output);
             Assert.Contains("=== NewStudentOverviewPage", overview);
+            Assert.Contains("label \"/ 801\"", overview);
             Assert.Contains($"{name}.pdf", overview);
         }
     }
