@@ -31,6 +31,12 @@ namespace RalriVio.Models
         }
         public string LastName { get; set; }
 
+        /// <summary>
+        /// The row's name and its school year (the grade, as "10th"), as the athlete search rows show them.
+        /// </summary>
+        public string AthleteName => Name;
+        public string AthleteYear => GradeExtra;
+
         private string _Gender;
         public string Gender
         {
