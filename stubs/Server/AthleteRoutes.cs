@@ -35,6 +35,8 @@ namespace Server
             Add(12, new[] { "Practice", "Game", "Conditioning", "Other" });
             Add(13, new[] { "Grass", "Artificial turf", "Court", "Track" });
             Add(14, new[] { "Return to play", "Physician referral", "Rest and reassess", "Rehabilitation" });
+            Add(20, new[] { "Another player", "Ground", "Ball", "Equipment", "Other" });
+            Add(23, s.Data.Levels.Select(l => l.Name));
             return list;
         }
 
@@ -269,8 +271,8 @@ namespace Server
             {
                 var s = ctx.S(); var d = DistrictOf(s, ctx.Q("districtId"), ctx.Me());
                 var list = RefValues(s).Where(r => ProHeader.ContainsKey(r.Header)).Select((r, n) => RefDetail(d, ProHeader[r.Header], r.Id, r.Value, n)).ToList();
-                // Where the injury occurred and the special tests have no Pro header: the Pro pages read them under their own (12, 10).
-                list.AddRange(RefValues(s).Where(r => r.Header == 12 || r.Header == 10).Select(r => RefDetail(d, r.Header, r.Id, r.Value, list.Count)).ToList());
+                // Where the injury occurred, the special tests, the follow-up plans, the head contacts and the team levels have no Pro header: the Pro pages read them under their own (12, 10, 14, 20, 23).
+                list.AddRange(RefValues(s).Where(r => r.Header == 12 || r.Header == 10 || r.Header == 14 || r.Header == 20 || r.Header == 23).Select(r => RefDetail(d, r.Header, r.Id, r.Value, list.Count)).ToList());
                 // The sub-sites (39) hang under each site.
                 foreach (var site in RefValues(s).Where(r => r.Header == 1))
                 {
