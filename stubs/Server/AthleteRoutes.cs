@@ -522,6 +522,12 @@ namespace Server
                     o["DescriptiveStatus"] = i.Bool("IsOpen") ? "Injury Open" : "Injury Closed";
                     // An injury is edited in the software version (Pro or basic) it was recorded in.
                     o["IsAllowedToEdit"] = i.Bool("IsPro") == ctx.Me().SoftwareVersionPro;
+                    // The list's title (InjuryInfoMobile.ChiefComplaint) reads the site and side under their Pro headers: a basic injury's are answered there too.
+                    if (o["InjuryReferences"] is JArray refs && !refs.Children<JObject>().Any(r => r.Int("InjuryRefHeader") == 36))
+                        foreach (var r in refs.Children<JObject>().Where(r => r.Int("InjuryRefHeader") == 1 || r.Int("InjuryRefHeader") == 2).ToList())
+                        {
+                            var c = (JObject)r.DeepClone(); c["InjuryRefHeader"] = ProHeader[r.Int("InjuryRefHeader")]; refs.Add(c);
+                        }
                     return o;
                 }).ToList());
             });
