@@ -101,9 +101,11 @@ namespace Server
                     await hub.Clients.Groups(c.ParticipantIds.Where(i => i != me.Id).Select(MessageHub.Group).ToList()).SendAsync("NewMessage", MessageHub.Wire(c.Messages.Last()));
                 return Api.Json(shaped);
             });
+            // A medical note comes wrapped with its district ({ChatMessage: {...}, DistrictId}), a chat's message as it is.
             g.MapPost("/Chat/CreateChatMessage", async (HttpContext ctx) =>
             {
                 var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+                b = b.Get("ChatMessage") as JObject ?? b;
                 var c = FindChat(s, b.Guid("ChatId", "ChatID"));
                 if (!In(c, me)) return Api.Error("Chat not found.", 404);
                 if (!c.IsOpen) return Api.Error("This chat is closed.");
@@ -112,6 +114,7 @@ namespace Server
             g.MapMethods("/Chat/UpdateChatMessage", new[] { "POST", "PUT" }, async (HttpContext ctx) =>
             {
                 var s = ctx.S(); var b = await Api.Body(ctx); var me = ctx.Me();
+                b = b.Get("ChatMessage") as JObject ?? b;
                 var c = FindChat(s, b.Guid("ChatId", "ChatID"));
                 if (!In(c, me)) return Api.Error("Chat not found.", 404);
                 var id = b.Str("ChatMessageId");
