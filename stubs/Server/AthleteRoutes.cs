@@ -762,7 +762,7 @@ namespace Server
             var results = new List<object>();
             foreach (var f in files)
             {
-                var o = AddFile(s, f, me, x => { x["Kind"] = "injury"; x["InjuryId"] = inj.Int("InjuryID"); x["AthleteId"] = inj.Int("AthleteID"); x["FileType"] = type; });
+                var o = AddFile(s, f, me, x => { x["Kind"] = "injury"; x["InjuryId"] = inj.Int("InjuryID"); x["AthleteId"] = inj.Int("AthleteID"); x["FileType"] = type; x["ChatFileId"] = Guid.NewGuid(); });
                 var payloads = new List<object>();
                 if (chat != null)
                 {
@@ -770,7 +770,8 @@ namespace Server
                     {
                         ["ChatMessageId"] = Guid.NewGuid(), ["ChatId"] = chat.Id, ["MessageText"] = "Uploaded " + o.Str("fileName"), ["CreatedByRecipientId"] = me.Guid,
                         ["MessageCreatedByName"] = me.FullName, ["CreatedDate"] = DateTime.Now, ["MessageType"] = 0, ["DistrictGuid"] = s.District(chat.DistrictId)?.Guid,
-                        ["Files"] = new JArray { new JObject { ["FileId"] = o.Int("FileId"), ["FileName"] = o.Str("fileName"), ["FilePath"] = "Athlete/GetInjuryFile?fileId=" + o.Int("FileId"), ["ContentType"] = o.Str("contentType") } },
+                        // The chat reads a file as ChatFile: its id a Guid, fetched from Chat/File/{id}.
+                        ["Files"] = new JArray { new JObject { ["FileId"] = o["ChatFileId"], ["FileName"] = o.Str("fileName"), ["FilePath"] = "Chat/File/" + o.Str("ChatFileId"), ["ThumbnailFilePath"] = "Chat/File/" + o.Str("ChatFileId"), ["MimeType"] = o.Str("contentType") } },
                     };
                     lock (s.Gate) { chat.Messages.Add(msg); chat.ReadCount[me.Id] = chat.Messages.Count; }
                     payloads.Add(new { MessageId = msg.Guid("ChatMessageId"), ChatId = chat.Id, SenderId = me.Guid, DistrictGuid = s.District(chat.DistrictId)?.Guid ?? Guid.Empty });

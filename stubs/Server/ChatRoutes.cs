@@ -287,7 +287,7 @@ namespace Server
             });
             g.MapGet("/Chat/File/{id}/{**rest}", (HttpContext ctx, Guid id) =>
             {
-                var s = ctx.S(); JObject f; lock (s.Gate) f = s.Files.FirstOrDefault(x => x.Guid("FileId") == id);
+                var s = ctx.S(); JObject f; lock (s.Gate) f = s.Files.FirstOrDefault(x => x.Guid("FileId") == id || x.Guid("ChatFileId") == id);
                 return f == null ? Results.NotFound() : Results.File(Convert.FromBase64String((string)f["data"]), (string)f["contentType"] ?? "application/octet-stream", (string)f["fileName"]);
             });
         }
