@@ -48,6 +48,23 @@ namespace RalriVio.Tests
             Assert.Contains("SID: 100234", detail);
             Assert.Contains("Active injuries", detail);
             Assert.Matches(@"tap-area "".* \| Football \| \d+ \| \d+ \| TREATMENTS \| FILES""", detail);
+            // The seeded ankle injury is recorded in the basic version: titled by its site and side all the same.
+            Assert.Contains("tap-area \"Ankle,Left | ", detail);
+        }
+
+        [Fact]
+        public void TheMainPagesAddInjuryAndAddTreatmentFindTheAthleteAndRecordThem()
+        {
+            string[] jordan = { "pick SchoolPicker Riverbend High School", "type ? Jordan", "tap \"Jordan Parker\"" };
+            var output = phone.Run(Phone.NewData(), Steps(Trainer, new[] { "tap AddInjuryButton" }, jordan, new[]
+            {
+                "pick SportPicker Football", "pick SurfaceTypePicker Grass", "pick InjuryNaturePicker Acute", "pick WhereInjuryOccurredPicker Game",
+                "type MechanismEntry Tackled", "pick AnatomicalSitePicker Wrist", "tap InjuryTypesButton", "tap Sprain", "tap Continue",
+                "tap OptionalFieldsSwitch", "tap BodySidesButton", "tap Bilateral", "tap Continue", "tap SaveButton", "back", "tap AddTreatmentButton",
+            }, jordan, new[] { "pick SportPicker Football", "pick InjuryPicker Wrist,Bilateral", "type CurrentAssessmentEditor Grip weak", "tap SaveButton" }));
+            Assert.Contains("tap-area \"Jordan Parker | 100234 | - | 10th\"", output);
+            Assert.Contains("=== EMRNewInjuryPage", output);
+            Assert.Contains("alert: \"Saved successful\"", Phone.Last(output));
         }
 
         [Fact]

@@ -37,6 +37,34 @@ namespace RalriVio.Tests
         }
 
         [Fact]
+        public void TheEmrFormKeepsEachMultipleChoiceAndModifyShowsThem()
+        {
+            var output = phone.Run(Phone.NewData(), Steps(NewInjury("Ankle", "tap OptionalFieldsSwitch", "tap BodySidesButton", "tap Right", "tap Continue",
+                "tap ReferredToButton", "tap Neurologist", "tap Continue", "type MedicalNoteEditor Taped before practice")).Append("tap ModifyButton").ToArray());
+            Assert.Contains("list MedicalNotesList (1 rows)\n    [0] Taped before practice", output);
+            var screen = Phone.Last(output);
+            Assert.Contains("=== EMRNewInjuryPage", screen);
+            Assert.Contains("button \"Strain\" (InjuryTypesButton)", screen);
+            Assert.Contains("button \"Right\" (BodySidesButton)", screen);
+            Assert.Contains("button \"Neurologist\" (ReferredToButton)", screen);
+        }
+
+        [Fact]
+        public void ANoteAndACoachNoteAddedOnEitherOverviewAreListed()
+        {
+            string[] notes = { "tap AddNoteButton", "pick NoteTypePicker Medical note", "type NoteEditor Rest two days", "tap Save",
+                "tap AddNoteButton", "pick NoteTypePicker Coach note", "type NoteEditor No contact drills", "tap Save", "show" };
+            var director = JordansInjuries.Select(s => s.Replace("trainer@", "ad@").Replace("Trainer#2025", "Director#2025"));
+            var basic = Phone.Last(phone.Run(Phone.NewData(), director.Append("tap \"Ankle,Left |\"").Concat(notes).ToArray()));
+            Assert.Contains("=== NewStudentOverviewPage", basic);
+            Assert.Matches(@"list MedicalNotesList \(\d+ rows\)\n(    \[\d+\].*\n)*    \[\d+\] Rest two days\n", basic);
+            Assert.Matches(@"list CoachNotesList \(\d+ rows\)\n(    \[\d+\].*\n)*    \[\d+\] No contact drills\n", basic);
+
+            var emr = Phone.Last(phone.Run(Phone.NewData(), Steps(notes.Prepend("tap Hamstring").ToArray())));
+            Assert.Matches(@"list CoachNotesList \(\d+ rows\)\n(    \[\d+\].*\n)*    \[\d+\] No contact drills\n", emr);
+        }
+
+        [Fact]
         public void ANoteWithoutItsTypeIsRefused()
         {
             var output = phone.Run(Phone.NewData(), Steps("tap Hamstring", "tap AddNoteButton", "type NoteEditor Ice", "tap Save"));
@@ -79,9 +107,12 @@ namespace RalriVio.Tests
         {
             var photo = Path.Combine(Phone.NewData(), "photo.png");
             File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
-            var output = phone.Run(Phone.NewData(), Steps("tap Hamstring", "tap AddFileButton", "answer Choose from gallery", $"answer {photo}", "tap UPLOAD", "show"));
+            var output = phone.Run(Phone.NewData(), Steps("tap Hamstring", "tap AddFileButton", "answer Choose from gallery", $"answer {photo}", "tap UPLOAD", "show",
+                "row ChatsList 0"));
             Assert.Contains("=== NewInjuryFileUploadPage", output);
-            Assert.Contains("list InjuryFilesList (1 rows)", Phone.Last(output));
+            Assert.Contains("list InjuryFilesList (1 rows)", output);
+            // The upload is a message of the injury's chat, which still reads: its file is fetched as the chat's own.
+            Assert.Matches(@"list ChatLV \(\d+ rows\)\n(    \[\d+\].*\n)*    \[\d+\] Uploaded photopng\.jpg \| image/jpeg \|", Phone.Last(output));
         }
 
         [Fact]
@@ -95,11 +126,12 @@ namespace RalriVio.Tests
                 "tap \"Add injury\"", "pick SportPicker Football", "pick SurfaceTypePicker Court", "pick InjuryNaturePicker Acute",
                 "pick WhereInjuryOccurredPicker Game", "type MechanismEntry Collision", "tap InjuryTypesButton", "tap Contusion", "tap Continue",
                 "tap AnatomicalSitesButton", "tap Head", "tap Continue", "tap OptionalFieldsSwitch", "tap AddSpecialTestButton",
-                "pick SpecialTestPicker McMurray", "type ResultEditor Negative", "tap \"Add special test\"", "show", "tap SaveButton", "show",
-                $"tap \"N/A | {today} | Football | 0 | 0 | TREATMENTS | FILES\"", "tap AddTreatmentButton", "type CurrentAssessmentEditor Better", "tap SaveButton", "answer OK", "show",
+                "pick SpecialTestPicker McMurray", "type ResultEditor Negative", "tap \"Add special test\"", "show", "type MedicalNoteEditor Dizzy at first",
+                "tap SaveButton", "show", $"tap \"Head | {today} | Football | 0 | 0 | TREATMENTS | FILES\"", "tap AddTreatmentButton", "type CurrentAssessmentEditor Better", "tap SaveButton", "answer OK", "show",
             }).ToArray());
             Assert.Contains("=== NewInjuryPage", output);
             Assert.Contains("list SpecialTestsList (1 rows)", output);
+            Assert.Contains("list MedicalNotesList (1 rows)\n    [0] Dizzy at first", output);
             var screen = Phone.Last(output);
             Assert.Contains("label \"Head\"", screen);
             Assert.Contains("| Current assessment | Better |", screen);
