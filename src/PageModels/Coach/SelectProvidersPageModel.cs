@@ -651,9 +651,10 @@ namespace RalriVio.PageModels.Coach
                             await MainThread.InvokeOnMainThreadAsync(async () =>
                             {
                                 // The chat page is only updated, and this page only popped, when
-                                // ChatPage is the top page and the call returned the boolean true.
-                                // Otherwise the user stays here.
-                                if (Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault().GetType().Name == "ChatPage" && result is bool && (bool)result == true)
+                                // ChatPage is the page under this one and the call returned the
+                                // boolean true. Otherwise the user stays here.
+                                var stack = Application.Current.MainPage.Navigation.NavigationStack;
+                                if (stack.ElementAtOrDefault(stack.Count - 2)?.GetType().Name == "ChatPage" && result is bool && (bool)result == true)
                                 {
                                     var chatPageFromStack = Application.Current.MainPage.Navigation.NavigationStack.Where(x => x.GetType().Name == "ChatPage").LastOrDefault();
                                     if (chatPageFromStack != null)
