@@ -65,6 +65,15 @@ namespace RalriVio.Tests
         }
 
         [Fact]
+        public void APersonAddedToAnInjurysChatJoinsTheOpenChat()
+        {
+            var output = phone.Run(Phone.NewData(), Steps("tap Hamstring", "row ChatsList 0", "tap AddPeopleButton", "tap Staff", "tap SELECT", "tap ContinueButton"));
+            var screen = Phone.Last(output);
+            Assert.Contains("(ChatPage)", screen);
+            Assert.Matches(@"button ""[^""]*Chris Whitfield"" \(ParticipantsButton\)", screen);
+        }
+
+        [Fact]
         public void ANoteWithoutItsTypeIsRefused()
         {
             var output = phone.Run(Phone.NewData(), Steps("tap Hamstring", "tap AddNoteButton", "type NoteEditor Ice", "tap Save"));
