@@ -35,6 +35,8 @@ namespace Server
             Add(12, new[] { "Practice", "Game", "Conditioning", "Other" });
             Add(13, new[] { "Grass", "Artificial turf", "Court", "Track" });
             Add(14, new[] { "Return to play", "Physician referral", "Rest and reassess", "Rehabilitation" });
+            Add(20, new[] { "Another player", "Ground", "Ball", "Equipment", "Other" });
+            Add(23, s.Data.Levels.Select(l => l.Name));
             return list;
         }
 
@@ -269,8 +271,8 @@ namespace Server
             {
                 var s = ctx.S(); var d = DistrictOf(s, ctx.Q("districtId"), ctx.Me());
                 var list = RefValues(s).Where(r => ProHeader.ContainsKey(r.Header)).Select((r, n) => RefDetail(d, ProHeader[r.Header], r.Id, r.Value, n)).ToList();
-                // Where the injury occurred and the special tests have no Pro header: the Pro pages read them under their own (12, 10).
-                list.AddRange(RefValues(s).Where(r => r.Header == 12 || r.Header == 10).Select(r => RefDetail(d, r.Header, r.Id, r.Value, list.Count)).ToList());
+                // Where the injury occurred, the special tests, the follow-up plans, the head contacts and the team levels have no Pro header: the Pro pages read them under their own (12, 10, 14, 20, 23).
+                list.AddRange(RefValues(s).Where(r => r.Header == 12 || r.Header == 10 || r.Header == 14 || r.Header == 20 || r.Header == 23).Select(r => RefDetail(d, r.Header, r.Id, r.Value, list.Count)).ToList());
                 // The sub-sites (39) hang under each site.
                 foreach (var site in RefValues(s).Where(r => r.Header == 1))
                 {
@@ -534,6 +536,12 @@ namespace Server
                     o["DescriptiveStatus"] = i.Bool("IsOpen") ? "Injury Open" : "Injury Closed";
                     // An injury is edited in the software version (Pro or basic) it was recorded in.
                     o["IsAllowedToEdit"] = i.Bool("IsPro") == ctx.Me().SoftwareVersionPro;
+                    // The list's title (InjuryInfoMobile.ChiefComplaint) reads the site and side under their Pro headers: a basic injury's are answered there too.
+                    if (o["InjuryReferences"] is JArray refs && !refs.Children<JObject>().Any(r => r.Int("InjuryRefHeader") == 36))
+                        foreach (var r in refs.Children<JObject>().Where(r => r.Int("InjuryRefHeader") == 1 || r.Int("InjuryRefHeader") == 2).ToList())
+                        {
+                            var c = (JObject)r.DeepClone(); c["InjuryRefHeader"] = ProHeader[r.Int("InjuryRefHeader")]; refs.Add(c);
+                        }
                     return o;
                 }).ToList());
             });
@@ -756,7 +764,7 @@ namespace Server
             var results = new List<object>();
             foreach (var f in files)
             {
-                var o = AddFile(s, f, me, x => { x["Kind"] = "injury"; x["InjuryId"] = inj.Int("InjuryID"); x["AthleteId"] = inj.Int("AthleteID"); x["FileType"] = type; });
+                var o = AddFile(s, f, me, x => { x["Kind"] = "injury"; x["InjuryId"] = inj.Int("InjuryID"); x["AthleteId"] = inj.Int("AthleteID"); x["FileType"] = type; x["ChatFileId"] = Guid.NewGuid(); });
                 var payloads = new List<object>();
                 if (chat != null)
                 {
@@ -764,7 +772,8 @@ namespace Server
                     {
                         ["ChatMessageId"] = Guid.NewGuid(), ["ChatId"] = chat.Id, ["MessageText"] = "Uploaded " + o.Str("fileName"), ["CreatedByRecipientId"] = me.Guid,
                         ["MessageCreatedByName"] = me.FullName, ["CreatedDate"] = DateTime.Now, ["MessageType"] = 0, ["DistrictGuid"] = s.District(chat.DistrictId)?.Guid,
-                        ["Files"] = new JArray { new JObject { ["FileId"] = o.Int("FileId"), ["FileName"] = o.Str("fileName"), ["FilePath"] = "Athlete/GetInjuryFile?fileId=" + o.Int("FileId"), ["ContentType"] = o.Str("contentType") } },
+                        // The chat reads a file as ChatFile: its id a Guid, fetched from Chat/File/{id}.
+                        ["Files"] = new JArray { new JObject { ["FileId"] = o["ChatFileId"], ["FileName"] = o.Str("fileName"), ["FilePath"] = "Chat/File/" + o.Str("ChatFileId"), ["ThumbnailFilePath"] = "Chat/File/" + o.Str("ChatFileId"), ["MimeType"] = o.Str("contentType") } },
                     };
                     lock (s.Gate) { chat.Messages.Add(msg); chat.ReadCount[me.Id] = chat.Messages.Count; }
                     payloads.Add(new { MessageId = msg.Guid("ChatMessageId"), ChatId = chat.Id, SenderId = me.Guid, DistrictGuid = s.District(chat.DistrictId)?.Guid ?? Guid.Empty });
