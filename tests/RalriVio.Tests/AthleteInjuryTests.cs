@@ -242,8 +242,8 @@ namespace RalriVio.Tests
                 "tap \"Public treatment\"", "tap \"Use name and birth date\"", "pick DoBPicker 2008-11-30", "type LastNameEntry Lee",
                 "pick SportPickerNameAndDoB Football", "pick AnatomicalSitePickerPro Knee", "pick BodySidePickerPro Right", "tap SignInTreatmentButton",
             }));
-            Assert.Contains("Athlete \"Sam Lee\" Found please select sport", output);
-            Assert.Contains("alert: \"Sign in treatment success\"", Phone.Last(output));
+            Assert.Contains("Athlete \"Sam Lee\" found, please select a sport.", output);
+            Assert.Contains("alert: \"The treatment has been signed in.\"", Phone.Last(output));
 
             output = phone.Run(Phone.NewData(), Steps(Trainer, new[]
             {
@@ -289,7 +289,7 @@ namespace RalriVio.Tests
             }));
             // The Athlete option's items are the athletes' own, apart from the team's.
             Assert.Contains("items: Pick an item | Mile Run (min)\n", output);
-            Assert.Contains("alert: \"Save data success\"", output);
+            Assert.Contains("alert: \"The data has been saved.\"", output);
             Assert.Contains("[1] Sam Lee | entry=\"6:40\"", Phone.Last(output));
         }
 

@@ -46,7 +46,7 @@ namespace RalriVio.Tests
                 "row 0", "show", "pick ActionPicker Edit Event", "show", "type DetailsEditor Bring white jerseys", "tap SaveButton",
                 "show", "answer OK", "show", "row 0", "show",
             }).ToArray());
-            Assert.Contains("alert: \"Update success\"", output);
+            Assert.Contains("alert: \"Updated successfully.\"", output);
             var again = Phone.Last(output);
             Assert.Contains("=== EditEventPage", again);
             Assert.Contains("editor DetailsEditor = \"Bring white jerseys\"", again);
