@@ -55,9 +55,12 @@ namespace Server
                     Shapes.Pair((int)UserDetail.DistrictID, d.Id.ToString()),
                     Shapes.Pair((int)UserDetail.SchoolsAndSports, schoolsAndSports),
                     Shapes.Pair((int)UserDetail.HEALTH_PARTNER, Newtonsoft.Json.JsonConvert.SerializeObject(partner)),
-                    Shapes.Pair((int)UserDetail.MODE_TYPE, d.ModeType.ToString()),
-                    Shapes.Pair((int)UserDetail.DISTRICT_MODE_TYPE, "0"),
-                    Shapes.Pair((int)UserDetail.SHOW_FINE_ARTS_SWITCH, s.Data.Teams.Any(t => u.SchoolIds.Contains(t.SchoolId) && s.Sport(t.SportId).ModeType == 2 && (u.SportIds.Count == 0 || u.SportIds.Contains(t.SportId))) ? "true" : "false"),
+                    // The district's mode from its teams, in the app's ModeType (MODE_TYPE) and DistrictModeType (DISTRICT_MODE_TYPE).
+                    Shapes.Pair((int)UserDetail.MODE_TYPE, ((int)Shapes.DistrictMode(s, d)).ToString()),
+                    Shapes.Pair((int)UserDetail.DISTRICT_MODE_TYPE, ((int)Shapes.DistrictMode(s, d) + 1).ToString()),
+                    // The app reads "true" as a user of athletics (it then asks CheckUserFineArtsActive for the
+                    // switch) and "false" as a user of fine arts only (the fine arts mode).
+                    Shapes.Pair((int)UserDetail.SHOW_FINE_ARTS_SWITCH, s.TeamsOf(u).Any() && s.TeamsOf(u).All(t => s.Sport(t.SportId).ModeType == 2) ? "false" : "true"),
                 };
                 return Api.Json(items);
             });
@@ -99,8 +102,9 @@ namespace Server
             {
                 var s = ctx.S();
                 var sports = Teams(s, ctx.Me(), school).Select(t => t.SportId).Distinct().Select(s.Sport).OrderBy(x => x.Name);
-                // Each sport the user's teams play is active (the app keeps only active ones in its district mode).
-                return Api.Json(sports.Select(x => new LorvaRel.Objects.IDValuePair { ID = x.Id, Value = x.Name, Active = true }).ToList());
+                // Active marks a fine arts activity: in a district of both the app lists the active ones in
+                // the fine arts mode and the others in the athletics mode.
+                return Api.Json(sports.Select(x => new LorvaRel.Objects.IDValuePair { ID = x.Id, Value = x.Name, Active = x.ModeType == 2 }).ToList());
             });
             g.MapPost("/User/GetLevelsOfSelectedSchoolAndSport/{**rest}", async (HttpContext ctx) =>
             {

@@ -114,6 +114,16 @@ namespace Server
         public static LorvaRel.Objects.Enums.ModeType ModeOf(Sport sport) =>
             sport.ModeType == 2 ? LorvaRel.Objects.Enums.ModeType.FineArts : LorvaRel.Objects.Enums.ModeType.Sport;
 
+        /// <summary>
+        /// A district's mode from its schools' teams, as the app's ModeType: Traditional with athletics
+        /// only, FineArts with fine arts only, Hybrid with both. The app's DistrictModeType is one more.
+        /// </summary>
+        public static LorvaRel.Objects.Enums.ModeType DistrictMode(Store s, District d)
+        {
+            var modes = s.Data.Teams.Where(t => s.School(t.SchoolId)?.DistrictId == d.Id).Select(t => ModeOf(s.Sport(t.SportId))).Distinct().ToList();
+            return modes.Count > 1 ? LorvaRel.Objects.Enums.ModeType.Hybrid : modes.FirstOrDefault();
+        }
+
         public static string Record(Store s, Team t)
         {
             var played = s.Data.Games.Where(g => g.TeamId == t.Id && g.OwnScore.HasValue && g.OppScore.HasValue && !g.Canceled).ToList();

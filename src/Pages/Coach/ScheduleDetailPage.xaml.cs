@@ -11,6 +11,19 @@ public partial class ScheduleDetailPage : ContentPage
 		InitializeComponent();
 	}
 
+	bool loaded;
+
+	/// <summary>
+	/// The model loads the game (or a new one) when the page first appears.
+	/// </summary>
+	protected override async void OnAppearing()
+	{
+		base.OnAppearing();
+		if (loaded || BindingContext is not RalriVio.PageModels.Coach.ScheduleDetailPageModel model) return;
+		loaded = true;
+		await model.CallPageApis();
+	}
+
 	/// <summary>
 	/// An async void handler lets any exception escape to the UI thread and crash the app, so
 	/// everything is wrapped in try/catch.
