@@ -11,6 +11,8 @@ namespace LorvaRel.Objects
         public string StudentMiddleName { get; set; }
         public string StudentLastName { get; set; }
         public string Grade { get; set; }
+        /// <summary>"M", "F" or another code, as the attendance row shows it.</summary>
+        public string Gender { get; set; }
         public string AttendanceStatus { get; set; }
     }
 }

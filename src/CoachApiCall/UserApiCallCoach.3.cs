@@ -110,6 +110,7 @@ namespace RalriVio.CoachApiCall
                     // empty, leaving a trailing space.
                     athleteinfo.FullName = item.StudentLastName + " " + item.StudentFirstName + " " + item.StudentMiddleName;
                     athleteinfo.Grade = item.Grade;
+                    athleteinfo.Gender = item.Gender;
                     athleteinfo.AttendanceStatusForDate = item.AttendanceStatus;
                  
                     // Only the exact codes "P", "U" and "E" set a flag. Null or any other status

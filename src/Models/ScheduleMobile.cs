@@ -77,5 +77,16 @@ namespace RalriVio.Models
         public DateTime BusReturnTime_Date { get; set; }
         public DateTime FieldID_Date { get; set; }
         public DateTime OppFieldAwayID_Date { get; set; }
+
+        /// <summary>
+        /// A search result row's texts: the start's month, day and day name, the start and end times
+        /// ("TBA" where to be decided), the status and the sport.
+        /// </summary>
+        public string DisplayOnlyMonth => StartDate.ToString("MMM", System.Globalization.CultureInfo.CurrentCulture).ToUpper();
+        public string DisplayDay => StartDate.Day.ToString();
+        public string DisplayShortestDayName => System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetShortestDayName(StartDate.DayOfWeek);
+        public string DisplayTime => (StartTBD ? "TBA" : DateTime.Today.Add(StartTime).ToString("hh:mm tt")) + " - " + (EndTBD ? "TBA" : DateTime.Today.Add(EndTime).ToString("hh:mm tt"));
+        public string DisplayStatus => IsCanceledGame ? "Canceled" : Type;
+        public string DisplaySportname => SportName;
     }
 }

@@ -289,13 +289,13 @@ namespace Server
             g.MapGet("/User/GetFAEquipmentCount", (HttpContext ctx) =>
             {
                 var s = ctx.S(); var me = ctx.Me();
-                return Api.Json(EquipmentCounts(me.InventoryPermission ? s.Data.Equipment.Where(e => me.SchoolIds.Contains(e.SchoolId)) : Enumerable.Empty<EquipmentRecord>()));
+                return Api.Json(EquipmentCounts(me.InventoryPermission ? s.Data.Equipment.Where(e => me.SchoolIds.Contains(e.SchoolId) && (e.SportId == 0 || me.SportIds.Count == 0 || me.SportIds.Contains(e.SportId))) : Enumerable.Empty<EquipmentRecord>()));
             });
             g.MapGet("/User/GetFAEquipment", (HttpContext ctx) =>
             {
-                var s = ctx.S(); var me = ctx.Me(); int type = ctx.QInt("inventoryType"); int school = ctx.QInt("schoolId");
+                var s = ctx.S(); var me = ctx.Me(); int type = ctx.QInt("inventoryType"); int school = ctx.QInt("schoolId"); int activity = ctx.QInt("activityID");
                 if (!me.InventoryPermission) return Api.Json(new object[0]);
-                var eq = s.Data.Equipment.Where(e => me.SchoolIds.Contains(e.SchoolId) && (type <= 0 || e.InventoryType == type) && (school <= 0 || e.SchoolId == school));
+                var eq = s.Data.Equipment.Where(e => me.SchoolIds.Contains(e.SchoolId) && (type <= 0 || e.InventoryType == type) && (school <= 0 || e.SchoolId == school) && (activity <= 0 || e.SportId == 0 || e.SportId == activity));
                 return Api.Json(eq.Select(e => EquipmentCell(s, e)).ToList());
             });
             g.MapGet("/User/GetFAEquipmentItems", (HttpContext ctx) =>
@@ -517,7 +517,7 @@ namespace Server
                     return Api.Json(athletes.Select(a => new LorvaRel.Objects.StudentAttendanceInfoObject
                     {
                         StudentLinkId = a.Id, StudentFirstName = a.FirstName, StudentMiddleName = "", StudentLastName = a.LastName,
-                        Grade = a.Grade.ToString(), AttendanceStatus = Mark(s, a.Id, date, entry)?["Status"]?.ToString(),
+                        Grade = a.Grade.ToString(), Gender = a.Gender, AttendanceStatus = Mark(s, a.Id, date, entry)?["Status"]?.ToString(),
                     }).ToList());
             });
             // Body: the app's AttendanceRequestInfo { SchoolId, Sport, AttendanceDate, AttendanceLevelType,

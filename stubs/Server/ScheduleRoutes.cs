@@ -197,8 +197,10 @@ namespace Server
             g.MapGet("/Schedule/DeleteGameAttachment", (HttpContext ctx) =>
             {
                 var s = ctx.S(); int id = ctx.QInt("GameAttachmentId");
-                lock (s.Gate) foreach (var x in s.Data.Games) x.Attachments.RemoveAll(a => (int)a["GameAttachmentId"] == id);
-                return Api.Json(true);
+                int removed = 0;
+                lock (s.Gate) foreach (var x in s.Data.Games) removed += x.Attachments.RemoveAll(a => (int)a["GameAttachmentId"] == id);
+                // The event editors count only the answer "success" as deleted.
+                return removed > 0 ? Api.Json("success") : Api.Error("Attachment not found.", 404);
             });
             g.MapGet("/Schedule/GetTeamPrivacySettings/{**rest}", (HttpContext ctx) =>
             {
@@ -251,7 +253,9 @@ namespace Server
             var text = b.Str("SearchText", "Opponent") ?? "";
             return s.Data.Games.Where(x => teams.Contains(x.TeamId) && (from == null || x.Start.Date >= from.Value.Date) && (to == null || x.Start.Date <= to.Value.Date)
                     && (text.Length == 0 || x.Opponent.Contains(text, StringComparison.OrdinalIgnoreCase)))
-                .OrderBy(x => x.Start).Select(x => Shapes.Event(s, x, me)).ToList();
+                .OrderBy(x => x.Start).Select(x => Shapes.Event(s, x, me))
+                // The search page drops a title's last three characters: the title comes with three more.
+                .Select(d => { d["GameTitle"] += " - "; return d; }).ToList();
         }
 
         static DateTime? Bound(DateTime? d) => d.HasValue && d.Value.Year > 1900 ? d : null;

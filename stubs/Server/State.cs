@@ -235,6 +235,8 @@ namespace Server
         public int Id { get; set; }
         public int SchoolId { get; set; }
         public string Name { get; set; }
+        /// <summary>The sport or activity the equipment is for; 0 for any.</summary>
+        public int SportId { get; set; }
         public string Type { get; set; }
         public int InventoryType { get; set; }
         public List<EquipmentItem> Items { get; set; } = new List<EquipmentItem>();

@@ -86,9 +86,9 @@ namespace RalriVio.PageModels.Coach
 
 		public void Init()
 		{
-			TeamAndProgramPicker = (App.CoachAppMode == ModeType.District) ? Constants.SELECT_TEAM_OPTIONAL : Constants.SELECT_PROGRAM_OPTIONAL;
-			SportAndActivitiesPicker = (App.CoachAppMode == ModeType.District) ? Constants.SELECT_SPORT : Constants.SELECT_ACTIVITY;
-			TeamAndProgramPickerTitle = (App.CoachAppMode == ModeType.District) ? Constants.PICK_TEAM_OPTIONAL : Constants.PICK_PROGRAM_OPTIONAL;
+			TeamAndProgramPicker = (App.CoachAppMode == ModeType.Organization) ? Constants.SELECT_TEAM_OPTIONAL : Constants.SELECT_PROGRAM_OPTIONAL;
+			SportAndActivitiesPicker = (App.CoachAppMode == ModeType.Organization) ? Constants.SELECT_SPORT : Constants.SELECT_ACTIVITY;
+			TeamAndProgramPickerTitle = (App.CoachAppMode == ModeType.Organization) ? Constants.PICK_TEAM_OPTIONAL : Constants.PICK_PROGRAM_OPTIONAL;
 
 			SportsOfSchool = new Dictionary<IDValuePair, ObservableCollection<IDValuePair>>();
 			LevelsOfSport = new Dictionary<IDValuePair, ObservableCollection<IDValuePair>>();
@@ -348,22 +348,22 @@ namespace RalriVio.PageModels.Coach
 				if (res != null)
 				{
 					var SportListTemp = new ObservableCollection<IDValuePair>();
-					var tObj = new IDValuePair() { ID = -1, Value = App.CoachAppMode == ModeType.District ? Constants.PICK_A_SPORT : Constants.PICK_AN_ACTIVITY };
+					var tObj = new IDValuePair() { ID = -1, Value = App.CoachAppMode == ModeType.Organization ? Constants.PICK_A_SPORT : Constants.PICK_AN_ACTIVITY };
 					SportListTemp.Add(tObj);
 					// Filtering depends on CoachAppDistrictMode, while the placeholder text
-					// depends on CoachAppMode. In Individual mode, Organization keeps active items
+					// depends on CoachAppMode. In Individual mode, District keeps active items
 					// and any other mode keeps only inactive ones. Modes not listed here get only
 					// the placeholder.
 					switch (App.CoachAppDistrictMode)
 					{
-						case ModeType.District:
+						case ModeType.Organization:
 							foreach (var item in res) { SportListTemp.Add(item); }
 							break;
-						case ModeType.Organization:
+						case ModeType.District:
 							foreach (var item in res) { if (item.Active) SportListTemp.Add(item); }
 							break;
 						case ModeType.Individual:
-							if (App.CoachAppMode == ModeType.Organization)
+							if (App.CoachAppMode == ModeType.District)
 							{
 								foreach (var item in res) { if (item.Active) SportListTemp.Add(item); }
 							}
@@ -538,7 +538,7 @@ namespace RalriVio.PageModels.Coach
 					var TeamListTemp = new ObservableCollection<IDValuePair>();
 					if (res.Count >= 0)
 					{
-						var tObj = new IDValuePair() { ID = -1, Value = App.CoachAppMode == ModeType.District ? Constants.PICK_A_TEAM : Constants.PICK_A_PROGRAM };
+						var tObj = new IDValuePair() { ID = -1, Value = App.CoachAppMode == ModeType.Organization ? Constants.PICK_A_TEAM : Constants.PICK_A_PROGRAM };
 						TeamListTemp.Add(tObj);
 						foreach (var item in res)
 						{
