@@ -4,7 +4,8 @@ namespace RalriVio.Tests
 {
     /// <summary>
     /// The coach's schedules and events (issue 12), attendance and equipment (issue 13), through the
-    /// host and the backend stand-in, logged in as the seeded coach.
+    /// host and the backend stand-in, logged in as the seeded coach (athletics mode) or the band's
+    /// fine arts director (fine arts mode).
     /// </summary>
     [Collection("phone")]
     public class CoachScheduleAndInventoryTests
@@ -13,6 +14,18 @@ namespace RalriVio.Tests
         {
             "tap \"I work at a school\"", "type UserNameEntry coach@riverbend.example", "type PasswordEntry Coach#2025",
             "tap LoginButton", "show",
+        };
+
+        static readonly string[] BandLogin =
+        {
+            "tap \"I work at a school\"", "type UserNameEntry band@riverbend.example", "type PasswordEntry Band#2025",
+            "tap LoginButton", "show",
+        };
+
+        static readonly string[] SearchBand =
+        {
+            "tap Schedules", "pick SchoolPicker Riverbend High School", "pick SportPicker Band",
+            "pick LevelPicker Varsity", "tap SearchButton", "show",
         };
 
         static readonly string[] SearchVarsityFootball =
@@ -27,6 +40,8 @@ namespace RalriVio.Tests
 
         string Coach(params string[] commands) => phone.Run(Phone.NewData(), Login.Concat(commands).ToArray());
 
+        string Band(params string[] commands) => phone.Run(Phone.NewData(), BandLogin.Concat(commands).ToArray());
+
         [Fact]
         public void TheMenuOpensTheScheduleSearchAndItsResultsListTheTeamsGames()
         {
@@ -34,8 +49,11 @@ namespace RalriVio.Tests
             var results = Phone.Last(output);
             Assert.Contains("=== ScheduleSearchResultPage", results);
             Assert.Contains("3 Result found", results);
-            Assert.Contains("Pine Ridge Rams @ Riverbend High School", results);
-            Assert.Contains("Riverbend High School @ Lakeside Lions", results);
+            // Each row: month, day and day name of the start, the whole title, status, times and sport.
+            var start = DateTime.Today.AddDays(-5);
+            Assert.Contains($"[0] {start.ToString("MMM").ToUpper()} | {start.Day} | ", results);
+            Assert.Contains("| Pine Ridge Rams @ Riverbend High School (Varsity Football) | Game | 07:00 PM - 09:30 PM | Football | Otter Stadium", results);
+            Assert.Contains("| Riverbend High School @ Lakeside Lions (Varsity Football) | Postponed | 07:30 PM - 10:00 PM | Football | Hawk Field", results);
         }
 
         [Fact]
@@ -43,8 +61,8 @@ namespace RalriVio.Tests
         {
             var output = Coach(SearchVarsityFootball.Concat(new[] { "row 0", "show" }).ToArray());
             var detail = Phone.Last(output);
-            Assert.Contains("=== EditEventPage", detail);
-            Assert.Contains("label \"Pine Ridge Rams @ Riverbend High School", detail);
+            Assert.Contains("=== ScheduleDetailPage", detail);
+            Assert.Contains("label \"Pine Ridge Rams @ Riverbend High School (Varsity Football)\"", detail);
             Assert.Contains("picker VenuePicker = \"Otter Stadium\"", detail);
             Assert.Contains("time StartTimePicker = 19:00", detail);
         }
@@ -52,33 +70,67 @@ namespace RalriVio.Tests
         [Fact]
         public void AnEditedEventIsSavedAndReadBackFromTheServer()
         {
-            var output = Coach(SearchVarsityFootball.Concat(new[]
+            var output = Band(SearchBand.Concat(new[]
             {
-                "row 0", "show", "pick ActionPicker Edit Event", "show", "type DetailsEditor Bring white jerseys", "tap SaveButton",
+                "row 0", "show", "pick ActionPicker Edit Event", "show", "type DetailsEditor Bring the plumes", "tap SaveButton",
                 "show", "answer OK", "show", "row 0", "show",
             }).ToArray());
             Assert.Contains("alert: \"Update success\"", output);
             var again = Phone.Last(output);
             Assert.Contains("=== EditEventPage", again);
-            Assert.Contains("editor DetailsEditor = \"Bring white jerseys\"", again);
+            Assert.Contains("editor DetailsEditor = \"Bring the plumes\"", again);
+        }
+
+        [Fact]
+        public void AnEditedGameIsSavedInTheSportsEditorAndReadBackFromTheServer()
+        {
+            var output = Coach(SearchVarsityFootball.Concat(new[]
+            {
+                "row 0", "show", "pick ActionPicker Edit game", "type SpecialNotesEditor Bring white jerseys", "tap SaveButton",
+                "show", "answer OK", "answer Cancel", "row 0", "show",
+            }).ToArray());
+            Assert.Contains("alert: \"Update success\"", output);
+            var again = Phone.Last(output);
+            Assert.Contains("=== ScheduleDetailPage", again);
+            Assert.Contains("editor SpecialNotesEditor = \"Bring white jerseys\"", again);
         }
 
         [Fact]
         public void AnEndBeforeTheStartMovesTheStartBack()
         {
-            var output = Coach(SearchVarsityFootball.Concat(new[]
+            var output = Band(SearchBand.Concat(new[]
             {
-                "row 0", "show", "pick ActionPicker Edit Event", "show", "pick EndTimePicker 17:30", "show",
+                "row 0", "show", "pick ActionPicker Edit Event", "show", "pick EndTimePicker 08:30", "show",
             }).ToArray());
             var page = Phone.Last(output);
-            Assert.Contains("time StartTimePicker = 17:30", page);
-            Assert.Contains("time EndTimePicker = 17:30", page);
+            Assert.Contains("=== EditEventPage", page);
+            Assert.Contains("time StartTimePicker = 08:30", page);
+            Assert.Contains("time EndTimePicker = 08:30", page);
+
+            var game = Phone.Last(Coach(SearchVarsityFootball.Concat(new[] { "row 0", "pick ActionPicker Edit game", "pick EndTimePicker 17:30", "show" }).ToArray()));
+            Assert.Contains("=== ScheduleDetailPage", game);
+            Assert.Contains("time StartTimePicker = 17:30", game);
+            Assert.Contains("time EndTimePicker = 17:30", game);
+        }
+
+        [Fact]
+        public void AnEventsAttachmentIsDeletedAndGoneWhenSearchedAgain()
+        {
+            var output = Band(SearchBand.Concat(new[]
+            {
+                "row 0", "show", "tap DeleteAttachmentButton", "answer Confirm", "show", "answer OK", "back", "back", "tap SearchButton", "row 0", "show",
+            }).ToArray());
+            Assert.Contains("button \"Delete attachment\" (DeleteAttachmentButton)", output);
+            Assert.Contains("alert: \"PDF deleted\"", output);
+            var again = Phone.Last(output);
+            Assert.Contains("=== EditEventPage", again);
+            Assert.DoesNotContain("Attachment", again);
         }
 
         [Fact]
         public void AttendanceIsSavedAndTheSavedMarksShowWhenReopened()
         {
-            var output = Coach("tap AttendanceButton", "pick SchoolPicker Riverbend High School", "pick SportPicker_MS Football",
+            var output = Coach("tap hamburgermenu.png", "tap \"Take attendance\"", "pick SchoolPicker Riverbend High School", "pick SportPicker_MS Football",
                 "pick LevelPicker Varsity", "show", "tap TakeAttendanceButton", "show", "tap TakeAttendanceButton", "show",
                 "tap AllPresentCheckBox", "tap ExcusedCheckBox", "tap SaveButton", "show", "answer OK", "show", "tap TakeAttendanceButton", "show");
             Assert.Contains("alert: \"Data saved\"", output);
@@ -86,13 +138,13 @@ namespace RalriVio.Tests
             Assert.Contains("=== TakeAttendancePage", saved);
             Assert.Contains("button \"Edit\" (EditButton)", saved);
             Assert.Contains("checkbox ExcusedCheckBox = on [disabled]", saved);
-            Assert.Contains("Parker Jordan", saved);
+            Assert.Contains("label \"Parker Jordan\"\n  label \"1\"\n  label \"Male\"", saved);
         }
 
         [Fact]
         public void AnInstrumentIsCheckedOutAndInAgainAndTheCountsFollow()
         {
-            var output = Coach("tap PerformanceButton", "tap Instruments", "pick SchoolPicker Riverbend High School",
+            var output = Band("tap PerformanceButton", "tap Instruments", "pick SchoolPicker Riverbend High School",
                 "pick SportActivityPicker Band", "show", "row 0", "show", "tap Check Out", "type SearchEntry May", "show", "row 0",
                 "show", "tap CheckInOutButton", "show", "answer OK", "show", "answer Cancel", "back", "show",
                 "row 0", "show", "row 1", "show", "tap \"Check In\"", "tap CheckInOutButton", "show", "answer OK", "show");
@@ -109,15 +161,28 @@ namespace RalriVio.Tests
         }
 
         [Fact]
+        public void AJerseyIsCheckedOutInTheSportsEquipmentTracker()
+        {
+            var output = Coach("tap hamburgermenu.png", "tap Inventory", "tap Uniforms", "pick SchoolPicker Riverbend High School",
+                "pick SportActivityPicker Football", "show", "row 0", "tap Check Out", "type SearchEntry Par", "row 0",
+                "tap CheckInOutButton", "answer OK", "answer Cancel", "show");
+            Assert.Contains("picker SportActivityPicker = \"Football\" (Choose Activity)  items: Pick a sport | Football | Volleyball", output);
+            Assert.Contains("[0] Football Jersey | Riverbend High School - Uniform | Quantity | 2 | Available | 2", output);
+            Assert.Contains("alert: \"Equipment is checked out!\"", output);
+            Assert.Contains("[0] Size: M | Item #JR-07 | Vendor: | Jordan Parker | Check In", Phone.Last(output));
+        }
+
+        [Fact]
         public void EachMenuEntryOpensItsPageAndAboutAndContactGoToTheLauncher()
         {
             var output = Coach("pick TimeFramePicker Seven days", "show", "tap hamburgermenu.png", "tap Inventory", "show",
                 "tap hamburgermenu.png", "tap \"Take attendance\"", "show", "tap hamburgermenu.png", "tap About",
                 "tap hamburgermenu.png", "tap \"Contact us\"", "tap hamburgermenu.png", "tap Home", "show");
-            // The seed dates these games two and six days from today.
+            // The seed dates this game two days from today.
             string Weekday(int days) => DateTime.Today.AddDays(days).ToString("ddd", System.Globalization.CultureInfo.InvariantCulture);
-            Assert.Contains($"Cedar Valley Hawks @ Riverbend High School | {Weekday(2)}", output);
-            Assert.Contains($"Fall Marching Contest @ Riverbend High School | {Weekday(6)}", output);
+            Assert.Contains($"Cedar Valley Hawks @ Riverbend High School (Varsity Football) | {Weekday(2)}", output);
+            // The athletics mode lists the sports events only.
+            Assert.DoesNotContain("Fall Marching Contest", output);
             Assert.Contains("=== EquipmentTrackerPage", output);
             Assert.Contains("=== SearchRosterPage", output);
             Assert.Contains("[launch] open https://www.coachapp.example/", output);
@@ -147,24 +212,23 @@ namespace RalriVio.Tests
         }
 
         [Fact]
-        public void AGamesAttachmentIsDownloadedFromTheServerAndHandedToAViewer()
+        public void AGamesAttachmentIsDownloadedFromTheServerAndShownInThePdfViewer()
         {
-            var data = Phone.NewData();
-            var output = phone.Run(data, Login.Concat(SearchVarsityFootball).Concat(new[] { "row 1", "show", "tap OpenAttachmentButton", "show" }).ToArray());
-            Assert.Contains("[intent] android.intent.action.VIEW", output);
-            Assert.Contains("GameAttachment.pdf application/pdf", output);
-            var file = Directory.GetFiles(data, "GameAttachment.pdf", SearchOption.AllDirectories).Single();
+            var output = Coach(SearchVarsityFootball.Concat(new[] { "row 1", "show", "tap OpenAttachmentButton", "show" }).ToArray());
+            var viewer = Phone.Last(output);
+            Assert.Contains("=== GameAttachment.pdf (PDFViewerPage)", viewer);
+            var file = viewer.Substring(viewer.IndexOf("web file://", StringComparison.Ordinal) + "web file://".Length).Split(' ')[0];
             Assert.Contains("Bus leaves 4:30 PM", File.ReadAllText(file));
         }
 
         [Fact]
         public void AnItineraryItemIsSavedAndShownWhenTheEventIsReopened()
         {
-            var output = Coach(SearchVarsityFootball.Concat(new[]
+            var output = Band(SearchBand.Concat(new[]
             {
-                "row 1", "show", "pick ActionPicker Edit Event", "tap Itinerary", "tap AddItineraryButton", "pick XrefTimePicker 16:15",
+                "row 0", "show", "pick ActionPicker Edit Event", "tap Itinerary", "tap AddItineraryButton", "pick XrefTimePicker 16:15",
                 "type XrefDescriptionEditor Bus leaves the school", "tap Save", "tap SaveButton", "show", "answer Confirm", "show", "answer OK",
-                "show", "row 1", "show", "tap Itinerary", "show",
+                "show", "row 0", "show", "tap Itinerary", "show",
             }).ToArray());
             Assert.Contains("alert: \"Update success\"", output);
             var again = Phone.Last(output);

@@ -27,9 +27,27 @@ namespace RalriVio.Tests
             var home = Phone.Last(output);
             Assert.Contains("=== MainPage", home);
             Assert.Contains("Riverbend High School", home);
+            // The athletics home: the sports buttons and the public treatment button.
+            Assert.Contains("imagebutton \"schedule_button.png\" (ScheduleButton)", home);
+            Assert.Contains("imagebutton \"treatment_button.png\" (PublicTreatmentButton)", home);
+            Assert.Contains("imagebutton \"performancebutton.png\" (PerformanceButton)", home);
 
             var again = phone.Run(data, "show");
             Assert.Contains("=== MainPage", Phone.Last(again));
+        }
+
+        [Fact]
+        public void AFineArtsDirectorLogsInToTheFineArtsHome()
+        {
+            var output = phone.Run(Phone.NewData(), "tap \"I work at a school\"", "type UserNameEntry band@riverbend.example",
+                "type PasswordEntry Band#2025", "tap LoginButton", "pick TimeFramePicker Seven days", "show");
+            var home = Phone.Last(output);
+            Assert.Contains("imagebutton \"schedule_red.png\" (ScheduleButton)", home);
+            Assert.Contains("imagebutton \"attendance_button.png\" (AttendanceButton)", home);
+            Assert.Contains("imagebutton \"inventorybutton.png\" (PerformanceButton)", home);
+            Assert.DoesNotContain("PublicTreatmentButton", home);
+            // The fine arts mode shows an event's title without its level and activity.
+            Assert.Contains("[0] Fall Marching Contest @ Riverbend High School | ", home);
         }
 
         [Fact]
