@@ -186,8 +186,10 @@ namespace Server
             {
                 var s = ctx.S(); var schools = Ids(ctx.Q("schoolIdCsv")).ToHashSet(); int mode = ctx.QInt("ModeType");
                 var sports = s.Data.Teams.Where(t => (schools.Count == 0 ? ctx.Me().SchoolIds.Contains(t.SchoolId) : schools.Contains(t.SchoolId))).Select(t => s.Sport(t.SportId)).Distinct()
-                    .Where(x => mode <= 0 || (mode == 2) == (x.ModeType == 2)).OrderBy(x => x.Name);
-                return Api.Json(sports.Select(x => new { ID = x.Id, SportName = x.Name, Gender = x.Gender, SportAbrv = x.Name.Substring(0, Math.Min(3, x.Name.Length)).ToUpperInvariant(), Active = true, SortOrder = x.Id, NCSA_ID = (object)null }).ToList());
+                    .Where(x => (mode == (int)LorvaRel.Objects.Enums.ModeType.FineArts) == (x.ModeType == 2)).OrderBy(x => x.Name);
+                // The app's mode asks for its sports (0) or its fine arts activities (1); Active marks an activity,
+                // as the compose page tells them apart in a district of both.
+                return Api.Json(sports.Select(x => new { ID = x.Id, SportName = x.Name, Gender = x.Gender, SportAbrv = x.Name.Substring(0, Math.Min(3, x.Name.Length)).ToUpperInvariant(), Active = x.ModeType == 2, SortOrder = x.Id, NCSA_ID = (object)null }).ToList());
             });
             g.MapGet("/Notification/GetLevelList", (HttpContext ctx) =>
             {

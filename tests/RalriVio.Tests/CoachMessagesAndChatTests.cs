@@ -129,7 +129,7 @@ namespace RalriVio.Tests
             var subject = "Ankle check " + Guid.NewGuid().ToString("N").Substring(0, 6);
             var sent = phone.Run(Phone.NewData(), AsCoach(ComposeSearch.Take(1).Concat(new[] { "tap StaffOnlyRadio" }).Concat(ComposeSearch.Skip(1)).Concat(new[]
             {
-                "tap SearchButton", "row CheckBoxList 0", "row CheckBoxList 1", "tap Next", "pick SchoolPicker Direct Message", "tap Next",
+                "tap SearchButton", "row CheckBoxList 0", "row CheckBoxList 2", "tap Next", "pick SchoolPicker Direct Message", "tap Next",
                 $"type \"Enter subject\" {subject}", "type \"Start messaging\" Please look at Jordan today.", "tap Send",
             }).ToArray()));
             Assert.Contains("Pat Okafor(Staff)", sent);
