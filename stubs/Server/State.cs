@@ -238,6 +238,8 @@ namespace Server
         public int Id { get; set; }
         public int SchoolId { get; set; }
         public string Name { get; set; }
+        /// <summary>The sport or activity the equipment is for; 0 for any.</summary>
+        public int SportId { get; set; }
         public string Type { get; set; }
         public int InventoryType { get; set; }
         /// <summary>The equipment's picture (PNG, base64), shown on each of its items; none: the app's placeholder.</summary>
