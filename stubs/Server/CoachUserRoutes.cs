@@ -28,7 +28,7 @@ namespace Server
         public static object UserCell(Store s, UserRecord u) => new
         {
             ID = u.Id, UserID = u.Id, UserId = u.Id, UserGuid = u.Guid, UserGUID = u.Guid, Guid = u.Guid,
-            FirstName = u.FirstName, LastName = u.LastName, FullName = u.FullName, Name = u.FullName, SortName = u.SortName, Value = u.FullName,
+            FirstName = u.FirstName, LastName = u.LastName, FullName = u.FullName, DisplayFullName = u.FullName, Name = u.FullName, SortName = u.SortName, Value = u.FullName,
             Email = u.Email, EmailAddress = u.Email, Phone = u.Phone, UserType = u.UserType,
             UserTypeName = u.Kind == Kinds.Trainer ? "Athletic Trainer" : u.Kind == Kinds.AthleticDirector ? "Athletic Director" : u.Kind == Kinds.Coach ? (u.UserType == 15 ? "Head Coach" : "Assistant Coach") : u.Kind == Kinds.Health ? "Health Provider" : u.Kind == Kinds.Fan ? "Fan" : "Parent",
             SchoolName = string.Join(", ", u.SchoolIds.Select(i => s.School(i)?.Name)),

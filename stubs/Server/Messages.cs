@@ -259,7 +259,7 @@ namespace Server
                 ["DateCreated"] = m.Sent, ["IsRead"] = read, ["IsNew"] = !read, ["CreatedByUser"] = sender?.FullName, ["CreatedByEmail"] = sender?.Email,
                 ["DistrictGuid"] = s.District(m.DistrictId)?.Guid, ["EnableTwoWayCommunication"] = m.TwoWay, ["IsMessageThreadClosed"] = !m.ThreadOpen,
                 ["StudentID"] = athlete?.Guid.ToString() ?? "", ["AthleteMainItemID"] = athlete?.MainItemId ?? 0, ["ToAthlete"] = athlete?.FullName ?? "",
-                ["MessageType"] = m.IsAnnouncement ? 3 : m.IsGroup ? 2 : 1, ["NotificationDescription"] = m.Body, ["GameId"] = m.GameId ?? 0, ["PracticeId"] = 0,
+                ["MessageType"] = m.MessageType == TypeAthleticDepartment ? "Athletic Department" : "General", ["NotificationDescription"] = m.Body, ["GameId"] = m.GameId ?? 0, ["PracticeId"] = 0,
                 ["RecipientCount"] = m.Recipients.Count, ["ReadCount"] = m.Recipients.Count(r => r.Status == 1),
                 ["HasAttachment"] = AttachmentsOf(s, m.Id).Any(),
             };

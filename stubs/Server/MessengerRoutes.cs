@@ -38,7 +38,7 @@ namespace Server
             g.MapPost("/messenger/MessageLists", async Task<IResult> (HttpContext ctx) => Api.Json(Messages.List(ctx.S(), ctx.Me(), await Api.Body(ctx), false)));
             g.MapPost("/messenger/SentMessageLists", async Task<IResult> (HttpContext ctx) => Api.Json(Messages.List(ctx.S(), ctx.Me(), await Api.Body(ctx), true)));
             g.MapGet("/messenger/MessageCounts", (HttpContext ctx) => Api.Json(Messages.Counts(ctx.S(), ctx.Me())));
-            g.MapGet("/messenger/CheckMessengerVersionByUserGUID", () => Api.Json(2));
+            g.MapGet("/messenger/CheckMessengerVersionByUserGUID", (HttpContext ctx) => Api.Json(ctx.Me().MessengerVersion));
             g.MapGet("/messenger/MaxAttachmentFileSize", () => Api.Json(MaxAttachmentBytes));
             g.MapGet("/messenger/GetFileExtension", () => Api.Json(FileExtensions));
             g.MapGet("/messenger/MessageDetails", (HttpContext ctx) =>
@@ -137,7 +137,8 @@ namespace Server
                             d["NotificationID"] = x.r.Id; d["NotifID"] = x.r.Id; d["ID"] = x.r.Id; d["ParentNotificationID"] = x.m.Id;
                             d["Title"] = "RE: " + x.m.Subject; d["Details"] = x.r.Body; d["NotificationDescription"] = x.r.Body; d["DateCreated"] = x.r.Sent;
                             d["IsRead"] = true; d["IsNew"] = false; d["CreatedByUser"] = me.FullName; d["CreatedByEmail"] = me.Email;
-                            d["ToUser"] = s.UserById(x.r.ToUserId ?? x.m.SenderId)?.FullName;
+                            var to = s.UserById(x.r.ToUserId ?? x.m.SenderId);
+                            d["ToUser"] = to?.FullName; d["receiverName"] = to?.FullName; d["receiverEmail"] = to?.Email;
                             d["HasAttachment"] = Messages.AttachmentsOf(s, x.r.Id).Any();
                             return d;
                         }).Skip(offset).Take(size).ToList();

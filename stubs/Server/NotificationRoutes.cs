@@ -130,7 +130,7 @@ namespace Server
             g.MapGet("/Notification/GetRecipientAttachmentCount", (HttpContext ctx) => Api.Json(Messages.RecipientAttachmentCount(ctx.S(), ctx.Me(), ctx.QInt("NotificationId"))));
             g.MapGet("/Notification/MaxAttachmentFileSize", () => Api.Json(MaxAttachmentBytes));
             g.MapGet("/Notification/GetFileExtension", () => Api.Json(FileExtensions));
-            g.MapGet("/Notification/CheckMessengerVersionByUserGUID", (HttpContext ctx) => Api.Json(2));
+            g.MapGet("/Notification/CheckMessengerVersionByUserGUID", (HttpContext ctx) => Api.Json(ctx.Me().MessengerVersion));
 
             // Participants of a message.
             g.MapGet("/Notification/EditParticipantList", (HttpContext ctx) =>
@@ -272,9 +272,10 @@ namespace Server
             g.MapPost("/Notification/UpdateNotificationStatus/{**rest}", async (HttpContext ctx) =>
             {
                 var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
+                // The first messenger's pages (NotificationStatus): 1 read, 2 delete; they take "success".
                 int status = b.Int("Status");
-                if (status < 1 || status > 3) return Api.Error("Unknown status.");
-                return Api.Json(Messages.SetStatus(s, me, status, Messages.IdList(b.Get("NotificationIDs"))) > 0);
+                if (status < 1 || status > 2) return Api.Error("Unknown status.");
+                return Api.Json(Messages.SetStatus(s, me, status == 2 ? 3 : 1, Messages.IdList(b.Get("NotificationIDs"))) > 0 ? "success" : "error");
             });
 
             // Alert details (game and practice) as the messenger opens them.
@@ -322,8 +323,9 @@ namespace Server
             });
         }
 
+        /// <summary>The sent list of the first messenger (SentMessagePageModel): kind 1 one way, 2 two way.</summary>
         static List<Message> Sent(Store s, UserRecord me, int type, int kind) =>
-            Messages.ListFor(s, me, true).Where(m => (type <= 0 || m.MessageType == type) && (kind <= 0 || (kind == 3 ? m.IsAnnouncement : kind == 2 ? m.IsGroup && !m.IsAnnouncement : !m.IsGroup && !m.IsAnnouncement))).ToList();
+            Messages.ListFor(s, me, true).Where(m => (type <= 0 || m.MessageType == type) && (kind <= 0 || m.TwoWay == (kind == 2))).ToList();
 
         static async Task<IResult> SendV1(HttpContext ctx, bool roster)
         {

@@ -137,6 +137,8 @@ namespace Server
         /// <summary>The Pro (EMR) software version: the login answer's IsSoftwareVersionPRO.</summary>
         public bool SoftwareVersionPro { get; set; } = true;
         public bool Compliant { get; set; } = true;
+        /// <summary>The messenger the user has (MessengerVersionEnum in the app): 1 the first, 2 the new one.</summary>
+        public int MessengerVersion { get; set; } = 2;
         public Guid OrgGuid { get; set; }
         public List<int> StudentIds { get; set; } = new List<int>();
         public List<int> FavoriteTeamIds { get; set; } = new List<int>();

@@ -2427,7 +2427,7 @@ namespace RalriVio.PageModels.Coach
                     client.DefaultRequestHeaders.Add("Authorization", "bearer " + App.CurrentUser.AccessToken);
                     // BaseAddress ends in '/', so the relative RequestUrl is appended after the
                     // last segment. Without the slash, Uri resolution would replace that segment.
-                    client.BaseAddress = new Uri("https://api.messaging.example/mobileapiv41/");
+                    client.BaseAddress = new Uri(ServerSites.CoachApiSite);
                     // Example: notification 42 sent by user 7 posts to
                     // Notification/UploadAttachment/42/7 under the base address.
                     string RequestUrl = "Notification/UploadAttachment/" + NotificationId.ToString() + "/" + CommonHelper.ConvertToString((object)App.CurrentUser.UserId);

@@ -405,7 +405,7 @@ public class MessageDetailsAndReplyViewModel: BasePageModel
 
 
                     client.DefaultRequestHeaders.Add("Authorization", "bearer " + App.CurrentUser.AccessToken);
-                    client.BaseAddress = new Uri("https://api.lorvarel.example/lorvarelapiv31/");
+                    client.BaseAddress = new Uri(ServerSites.ParentApiSite);
                     Multi.Headers.Add("BasicAuth", "Basic <BASIC_AUTH_CREDENTIALS>");
                     string apiEndpoint = "messenger/UploadAttachment?NotificationID=" + NotificationId.ToString() + "&userId=" + App.CurrentUser.UserGuid.ToString();
                     var response = await client.PostAsync(apiEndpoint, Multi);
