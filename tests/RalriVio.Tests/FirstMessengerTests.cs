@@ -13,7 +13,7 @@ namespace RalriVio.Tests
             "type UserNameEntry gomez@family.example", "type PasswordEntry Gomez#2025", "tap LoginButton", "show", "show", "show",
         };
 
-        static readonly string[] Kim = { "tap \"I work at a school\"", "type UserNameEntry kim@riverbend.example", "type PasswordEntry Kim#2025", "tap LoginButton", "show", "show", "show" };
+        static readonly string[] Young = { "tap \"I work at a school\"", "type UserNameEntry young@riverbend.example", "type PasswordEntry Young#2025", "tap LoginButton", "show", "show", "show" };
 
         readonly Phone phone;
 
@@ -31,22 +31,22 @@ namespace RalriVio.Tests
 
             var output = phone.Run(Phone.NewData(), Gomez.Concat(new[] { "tap Messages", $"row MessageList {row}", "show", "tap Reply", "tap \"Send message\"", "show",
                 "answer OK", "back", "tap Sent", "row MessageList 0", "show" }));
-            Assert.Matches(@"=== MessageDetailPage[^=]*label ""Jesse Kim""\s+label ""Message type""\s+label ""General""", output);
+            Assert.Matches(@"=== MessageDetailPage[^=]*label ""Jesse Young""\s+label ""Message type""\s+label ""General""", output);
             Assert.Contains("alert: \"Please enter message\"", output);
             var sent = Phone.Last(output);
             Assert.Contains("RE: JV Football: bus times", sent);
-            Assert.Matches(@"label ""Receiver name""\s+label ""Jesse Kim""", sent);
+            Assert.Matches(@"label ""Receiver name""\s+label ""Jesse Young""", sent);
         }
 
         [Fact]
         public void TheCoachOnVersionOneGetsTheFirstMessengerItsAlertOpensAndItsSentMessageShows()
         {
-            var output = phone.Run(Phone.NewData(), Kim.Concat(new[] { "tap Messages", "show", "tap Alerts", "row NonMessageLV 0", "show", "back", "tap Sent", "row ? 0", "show" }));
+            var output = phone.Run(Phone.NewData(), Young.Concat(new[] { "tap Messages", "show", "tap Alerts", "row NonMessageLV 0", "show", "back", "tap Sent", "row ? 0", "show" }));
             Assert.Contains("=== SportMsgPage", output);
             Assert.Matches(@"label ""Total unread""\s+label ""[1-9]", output);
             Assert.Contains("stack: SportMsgPage > ", output);
             Assert.DoesNotContain("Error while updating alert status", output);
-            Assert.Matches(@"--- popup:\s+label ""Jesse Kim""", Phone.Last(output));
+            Assert.Matches(@"--- popup:\s+label ""Jesse Young""", Phone.Last(output));
         }
 
         [Fact]
@@ -55,7 +55,7 @@ namespace RalriVio.Tests
             var title = "Bus " + Guid.NewGuid().ToString("N").Substring(0, 8);
             var file = Path.Combine(Phone.NewData(), "busplan.pdf");
             File.WriteAllText(file, "bus plan");
-            var output = phone.Run(Phone.NewData(), Kim.Concat(new[] { "tap Messages", "tap Compose", "tap Roster", "row SchoolRosterList 0", "tap Sport", "row SportRosterList 1",
+            var output = phone.Run(Phone.NewData(), Young.Concat(new[] { "tap Messages", "tap Compose", "tap Roster", "row SchoolRosterList 0", "tap Sport", "row SportRosterList 1",
                 "tap Level", "row LevelRosterList 1", "tap Team", "row TeamRosterList 0", "tap Search", $"type RosterTitleEntry {title}", "type RosterBodyEditor Leaves at 4 PM.",
                 "tap AttachFilesButton", "answer \"Select files\"", $"answer {file}", "tap SendRosterButton", "show" }));
             Assert.Contains("[0] Riley Gomez", output);
@@ -71,7 +71,7 @@ namespace RalriVio.Tests
         public void TheFirstComposeRefusesNoRecipientAndSendsToOnePerson()
         {
             var title = "Film " + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var output = phone.Run(Phone.NewData(), Kim.Concat(new[] { "tap Messages", "tap Compose", "tap Employees", $"type MessageTitleEntry {title}",
+            var output = phone.Run(Phone.NewData(), Young.Concat(new[] { "tap Messages", "tap Compose", "tap Employees", $"type MessageTitleEntry {title}",
                 "type MessageBodyEditor Film at 3 PM.", "tap SendButton", "answer OK", "tap School", "row SchoolList 0", "tap \"Search by name\"",
                 "type EmployeeNameEntry Tran", "tap SearchUsersButton", "show", "tap SendButton", "show" }));
             Assert.Contains("alert: \"Recipient list cannot be empty\"", output);
