@@ -142,10 +142,15 @@ namespace StandIn.Host
 
         Screen Read() => Screen.Read(window);
 
-        /// <summary>The first target of these kinds whose name, then text, matches the key; popups' first.</summary>
+        /// <summary>The first target of these kinds whose name, then text, matches the key; popups' first.
+        /// `?2` is the second of those without a name (printed as `?`), in the screen's order.</summary>
         static Target Find(Screen screen, string key, params string[] kinds)
         {
             var targets = screen.Targets.Where(t => kinds.Contains(t.Kind)).ToList();
+            if (key.Length > 1 && key[0] == '?' && int.TryParse(key.Substring(1), out var place))
+            {
+                return targets.Where(t => string.IsNullOrEmpty(t.Name)).ElementAtOrDefault(place - 1);
+            }
             return targets.FirstOrDefault(t => string.Equals(t.Name, key, StringComparison.OrdinalIgnoreCase))
                 ?? targets.FirstOrDefault(t => string.Equals(t.Text?.Trim(), key, StringComparison.OrdinalIgnoreCase))
                 ?? targets.FirstOrDefault(t => StartsAWord(t.Name, key))
@@ -413,6 +418,17 @@ namespace StandIn.Host
             {
                 return $"the list has no row {n}";
             }
+            // A finger on the row: a tap gesture of the row as a whole takes the touch, as on Android,
+            // where it keeps the list from seeing the tap; else the list's tap and selection.
+            var rowView = row.Row is ValueTuple<Cell, int, int> cellRow ? (cellRow.Item1 as ViewCell)?.View : row.Row as View;
+            for (var whole = rowView; whole != null; whole = Within(whole))
+            {
+                if (whole.IsVisible && whole.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer rowTap)
+                {
+                    SendTapped(rowTap, whole);
+                    return null;
+                }
+            }
             switch (list)
             {
                 case ListView listView:
@@ -452,6 +468,14 @@ namespace StandIn.Host
             return $"row {n} is not tappable";
         }
 
+        /// <summary>The view that fills this one: a swipe view's content, or the one shown child of a frame or layout (a line beside it aside).</summary>
+        static View Within(View view) => view switch
+        {
+            SwipeView swipe => swipe.Content,
+            ContentView or Border or Layout => ((IVisualTreeElement)view).GetVisualChildren().OfType<View>().Where(c => c.IsVisible && c is not BoxView).ToList() is { Count: 1 } shown ? shown[0] : null,
+            _ => null,
+        };
+
         static string Answer(string answer)
         {
             var pending = Front.Pending;
@@ -462,6 +486,11 @@ namespace StandIn.Host
             var last = pending[pending.Count - 1];
             var text = answer.Trim('"');
             var button = last.Buttons.FirstOrDefault(b => string.Equals(b, text, StringComparison.OrdinalIgnoreCase));
+            // Only a prompt or a chooser takes typed text; a dialog's answer is one of its buttons, a popup's a tap on it.
+            if (answer.Length > 0 && button == null && (last.Buttons.Length > 0 && last.Kind != "prompt" || last.Content is Element))
+            {
+                return last.Buttons.Length > 0 ? $"no button {text}; buttons: {string.Join(" | ", last.Buttons)}" : $"the popup has no button {text}: tap on it, or answer with nothing to close it";
+            }
             Front.Answer(answer.Length == 0 ? null : button ?? text);
             return null;
         }

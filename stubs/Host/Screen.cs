@@ -32,6 +32,7 @@ namespace StandIn.Host
 
         readonly StringBuilder text = new StringBuilder();
         string indent = "  ";
+        bool covered;
 
         public List<Target> Targets { get; } = new List<Target>();
 
@@ -51,7 +52,13 @@ namespace StandIn.Host
                 return screen;
             }
             var modals = root.Navigation.ModalStack;
+            var onPopups = screen.Targets.Count;
             screen.ReadPage(modals.Count > 0 ? modals[modals.Count - 1] : root, modals.Count);
+            // An open popup covers the page: as on the phone, taps reach only the popup.
+            if (screen.covered)
+            {
+                screen.Targets.RemoveRange(onPopups, screen.Targets.Count - onPopups);
+            }
             return screen;
         }
 
@@ -99,7 +106,8 @@ namespace StandIn.Host
                         break;
                 }
             }
-            text.AppendLine("--- (answer <button or text> answers the newest)");
+            covered = pending.Any(p => p.Content is Element);
+            text.AppendLine(covered ? "--- (answer <button or text> answers the newest; the page below is covered)" : "--- (answer <button or text> answers the newest)");
         }
 
         void ReadPage(Page top, int modalCount)
@@ -448,7 +456,16 @@ namespace StandIn.Host
         string RowText(Element element, bool targets = false)
         {
             var parts = new List<string>();
+            var first = Targets.Count;
             Collect(element, parts, targets);
+            for (var i = first; i < Targets.Count; i++)
+            {
+                if (Targets[i] is { Kind: "switch", Text: null, Element: CheckBox check } box)
+                {
+                    var own = $"{box.Name ?? "checkbox"}={(check.IsChecked ? "on" : "off")}";
+                    Targets[i] = new Target { Kind = box.Kind, Element = check, Name = box.Name, Text = string.Join(" | ", parts.Where(p => p != own)) };
+                }
+            }
             return string.Join(" | ", parts);
         }
 
@@ -495,6 +512,11 @@ namespace StandIn.Host
                     break;
                 case CheckBox check:
                     parts.Add($"{name ?? "checkbox"}={(check.IsChecked ? "on" : "off")}");
+                    if (targets)
+                    {
+                        // A check box of a row: ticked by its name, or by the row's other words (RowText names it).
+                        Add("switch", check, name, null);
+                    }
                     break;
             }
             if (targets && element is View view && element is not Label && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
