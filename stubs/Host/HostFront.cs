@@ -25,7 +25,7 @@ namespace StandIn.Host
         /// <summary>Starts the app on the UI thread as the device does; set by AppStart.cs (or a test harness).</summary>
         public static Func<Launched> Launch { get; set; }
 
-        public const string Commands = "commands: tap <text|name> | type <name> <text> | enter <name> | pick <name> <item> | row <list> <n> | answer <button or text> (nothing = cancel) | back | notify <json> | show | quit";
+        public const string Commands = "commands: tap <text|name> | type <name> <text> | enter <name> | pick <name> <item> | row <list> <n> | ?<k>: the k-th view without name or words | answer <button or text> (nothing = cancel) | back | notify <json> | show | quit";
 
         static int started;
         readonly List<string> notes = new List<string>();
@@ -143,13 +143,13 @@ namespace StandIn.Host
         Screen Read() => Screen.Read(window);
 
         /// <summary>The first target of these kinds whose name, then text, matches the key; popups' first.
-        /// `?2` is the second of those without a name (printed as `?`), in the screen's order.</summary>
+        /// `?2` is the second of those without a name or words (printed as `?` or `""`), in the screen's order.</summary>
         static Target Find(Screen screen, string key, params string[] kinds)
         {
             var targets = screen.Targets.Where(t => kinds.Contains(t.Kind)).ToList();
             if (key.Length > 1 && key[0] == '?' && int.TryParse(key.Substring(1), out var place))
             {
-                return targets.Where(t => string.IsNullOrEmpty(t.Name)).ElementAtOrDefault(place - 1);
+                return targets.Where(t => string.IsNullOrEmpty(t.Name) && string.IsNullOrWhiteSpace(t.Text)).ElementAtOrDefault(place - 1);
             }
             return targets.FirstOrDefault(t => string.Equals(t.Name, key, StringComparison.OrdinalIgnoreCase))
                 ?? targets.FirstOrDefault(t => string.Equals(t.Text?.Trim(), key, StringComparison.OrdinalIgnoreCase))
@@ -186,10 +186,11 @@ namespace StandIn.Host
             {
                 return "tap what?";
             }
-            var target = Find(Read(), key.Trim('"'), "button", "tap", "toolbar", "tab", "flyout", "menu", "switch", "label");
+            var screen = Read();
+            var target = Find(screen, key.Trim('"'), "button", "tap", "toolbar", "tab", "flyout", "menu", "switch", "label");
             if (target == null)
             {
-                return $"nothing to tap called {key}";
+                return $"nothing to tap called {key}{Covering(screen)}";
             }
             switch (target.Element)
             {
@@ -319,10 +320,11 @@ namespace StandIn.Host
         string Type(string args)
         {
             var (name, value) = Split(args);
-            var target = Find(Read(), name, "entry");
+            var screen = Read();
+            var target = Find(screen, name, "entry");
             if (target == null)
             {
-                return $"no entry called {name}";
+                return $"no entry called {name}{Covering(screen)}";
             }
             switch (target.Element)
             {
@@ -411,7 +413,7 @@ namespace StandIn.Host
             var list = name.Length == 0 ? (lists.Count == 1 ? lists[0] : null) : Find(screen, name, "list")?.Element;
             if (list == null)
             {
-                return name.Length == 0 ? "which list? row <list> <n>" : $"no list called {name}";
+                return (name.Length == 0 ? "which list? row <list> <n>" : $"no list called {name}") + Covering(screen);
             }
             var row = rows.FirstOrDefault(t => t.Element == list && t.Index == n);
             if (row == null)
@@ -467,6 +469,8 @@ namespace StandIn.Host
             }
             return $"row {n} is not tappable";
         }
+
+        static string Covering(Screen screen) => screen.Covered ? " on the popup (it covers the page)" : "";
 
         /// <summary>The view that fills this one: a swipe view's content, or the one shown child of a frame or layout (a line beside it aside).</summary>
         static View Within(View view) => view switch

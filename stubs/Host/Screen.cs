@@ -32,7 +32,9 @@ namespace StandIn.Host
 
         readonly StringBuilder text = new StringBuilder();
         string indent = "  ";
-        bool covered;
+
+        /// <summary>A popup is open: the page below it takes no taps, and has no targets.</summary>
+        public bool Covered { get; private set; }
 
         public List<Target> Targets { get; } = new List<Target>();
 
@@ -55,7 +57,7 @@ namespace StandIn.Host
             var onPopups = screen.Targets.Count;
             screen.ReadPage(modals.Count > 0 ? modals[modals.Count - 1] : root, modals.Count);
             // An open popup covers the page: as on the phone, taps reach only the popup.
-            if (screen.covered)
+            if (screen.Covered)
             {
                 screen.Targets.RemoveRange(onPopups, screen.Targets.Count - onPopups);
             }
@@ -106,8 +108,8 @@ namespace StandIn.Host
                         break;
                 }
             }
-            covered = pending.Any(p => p.Content is Element);
-            text.AppendLine(covered ? "--- (answer <button or text> answers the newest; the page below is covered)" : "--- (answer <button or text> answers the newest)");
+            Covered = pending.Any(p => p.Content is Element);
+            text.AppendLine(Covered ? "--- (answer <button or text> answers the newest; the page below is covered)" : "--- (answer <button or text> answers the newest)");
         }
 
         void ReadPage(Page top, int modalCount)

@@ -109,9 +109,13 @@ namespace RalriVio.Tests
             {
                 "tap Athlete", "type AthleteNameOrSIDEntry Sam Lee", "tap SearchButton", "row 0", "tap Files", "tap \"Add a file\"",
                 "answer \"Choose from gallery\"", "answer " + picture, "type FileNameEntry Knee xray", "tap UPLOAD", "show", "tap VIEW",
+                // The row's delete icon has no name or words: the first such on the page.
+                "tap ?1", "answer Yes", "answer OK", "show",
             }));
             Assert.Contains("[0] Knee xray | VIEW", output);
             Assert.Matches(@"\[intent\] android.intent.action.VIEW \S+\.jpg image/jpeg", output);
+            Assert.Contains("alert: \"File deleted successfully\"", output);
+            Assert.Contains("list ? (0 rows)", Phone.Last(output));
         }
 
         [Fact]

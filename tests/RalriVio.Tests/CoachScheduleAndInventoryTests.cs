@@ -163,13 +163,14 @@ namespace RalriVio.Tests
             var output = Coach(SearchVarsityFootball.Concat(new[]
             {
                 "row 1", "show", "pick ActionPicker Edit Event", "tap Itinerary", "tap AddItineraryButton", "pick XrefTimePicker 16:15",
-                "type XrefDescriptionEditor Bus leaves the school", "tap Save", "tap SaveButton", "show", "answer Confirm", "show", "answer OK",
+                "type XrefDescriptionEditor Bus leaves the school", "tap \"Add address\"", "type ?1 12 Stadium Way", "type ?2 Lakeside",
+                "type ?3 TX", "type ?4 75002", "tap Save", "tap SaveButton", "show", "answer Confirm", "show", "answer OK",
                 "show", "row 1", "show", "tap Itinerary", "show",
             }).ToArray());
             Assert.Contains("alert: \"Update success\"", output);
             var again = Phone.Last(output);
             Assert.Contains("=== EditEventPage", again);
-            Assert.Contains("label \"Bus leaves the school\"\n  label \"16:15\"", again);
+            Assert.Contains("label \"Bus leaves the school\"\n  label \"16:15\"\n  label \"12 Stadium Way, Lakeside, TX, 75002\"", again);
         }
 
         [Fact]

@@ -46,12 +46,17 @@ namespace RalriVio.Tests
         }
 
         [Fact]
-        public void ATreatmentAddedOnTheOverviewIsListedThere()
+        public void ATreatmentAddedOnTheOverviewIsListedThereAndReopensWithItsModalities()
         {
-            var output = phone.Run(Phone.NewData(), Steps("tap Hamstring", "tap AddTreatmentButton", "type CurrentAssessmentEditor Tight when sprinting",
-                "tap SaveButton", "answer OK", "show"));
+            // The modalities come with the reference data that the page's first opening starts loading.
+            var output = phone.Run(Phone.NewData(), Steps("tap Hamstring", "tap AddTreatmentButton", "tap CancelButton", "tap AddTreatmentButton",
+                "type CurrentAssessmentEditor Tight when sprinting", "tap Ice", "tap Stretching", "tap SaveButton", "answer OK", "show",
+                "row TreatmentsList 0", "show"));
             Assert.Contains("alert: \"Saved successful\"", output);
-            Assert.Contains("list TreatmentsList (1 rows)", Phone.Last(output));
+            Assert.Contains("list TreatmentsList (1 rows)", output);
+            var again = Phone.Last(output);
+            Assert.Contains("=== Modify treatment", again);
+            Assert.Contains("[0] checkbox=on | Ice\n    [1] checkbox=off | Taping\n    [2] checkbox=on | Stretching", again);
         }
 
         [Fact]

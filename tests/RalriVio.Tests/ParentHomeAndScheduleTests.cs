@@ -173,6 +173,17 @@ namespace RalriVio.Tests
         }
 
         [Fact]
+        public void AParentsFavoriteOpensFromTheSecondListOfTheSchedulesPage()
+        {
+            var screen = Phone.Last(Run(AsParent, new[] { "tap Schedules" }.Concat(ToVarsityFootball).Concat(new[]
+            {
+                "tap \"Favorite schedule\"", "answer OK", "back", "back", "back", "back", "back", "back", "row ?2 0", "show",
+            }).ToArray()));
+            Assert.Contains("=== TeamSchedulePage (TeamSchedulePage)  stack: SchedulePage > TeamSchedulePage", screen);
+            Assert.Contains("Pine Ridge Rams @ Riverbend High School", screen);
+        }
+
+        [Fact]
         public void SyncCalendarGivesTheTeamsCalendarAddress()
         {
             var screen = Phone.Last(Run(AsFan, ToVarsityFootball.Concat(new[] { "tap \"Sync calendar\"", "tap Game", "tap OK", "show" }).ToArray()));

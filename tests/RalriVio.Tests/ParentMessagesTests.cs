@@ -55,6 +55,13 @@ namespace RalriVio.Tests
         }
 
         [Fact]
+        public void ARowOfTheInboxOpensItsMessageAsAFingerDoes()
+        {
+            var detail = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "show", "row MessagesList 0", "show")));
+            Assert.Contains("=== MessageDetailsAndReplyPage", detail);
+        }
+
+        [Fact]
         public void AReplyReachesTheCoachsThreadAndAnEmptyOneIsRefused()
         {
             var text = "Reply " + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -118,6 +125,22 @@ namespace RalriVio.Tests
             Assert.Contains("=== SettingNotificationDetailPage", again);
             Assert.Contains("switch GamesUpdateSwitch = off", again);
             Assert.Contains("switch ScoreSummaryUpdatesSwitch = on", again);
+        }
+
+        [Fact]
+        public void AFansFavoriteGameAlertTurnedOffInSettingsIsReadBackOff()
+        {
+            var data = Phone.NewData();
+            string[] asFan =
+            {
+                "tap \"I dont work at a school\"", "tap \"I am a fan\"", "tap Continue",
+                "type UserNameEntry fan@family.example", "type PasswordEntry Fan#2025", "tap LoginButton", "show", "show", "show",
+            };
+            Assert.Contains("switch GamesUpdateSwitch = off", Phone.Last(phone.Run(data, asFan.Concat(new[] { "tap Settings", "row 0", "tap GamesUpdateSwitch", "show" }))));
+            // The new start shows the rate-the-app popup, which covers the page until it is closed.
+            var again = Phone.Last(phone.Run(data, "show", "show", "show", "answer", "tap Settings", "row 0", "show"));
+            Assert.Contains("=== SettingNotificationDetailPage", again);
+            Assert.Contains("switch GamesUpdateSwitch = off", again);
         }
     }
 }
