@@ -480,7 +480,7 @@ namespace StandIn.Host
             _ => null,
         };
 
-        static string Answer(string answer)
+        string Answer(string answer)
         {
             var pending = Front.Pending;
             if (pending.Count == 0)
@@ -490,10 +490,16 @@ namespace StandIn.Host
             var last = pending[pending.Count - 1];
             var text = answer.Trim('"');
             var button = last.Buttons.FirstOrDefault(b => string.Equals(b, text, StringComparison.OrdinalIgnoreCase));
-            // Only a prompt or a chooser takes typed text; a dialog's answer is one of its buttons, a popup's a tap on it.
-            if (answer.Length > 0 && button == null && (last.Buttons.Length > 0 && last.Kind != "prompt" || last.Content is Element))
+            // A popup's buttons are in it: answering with one's words taps it, as a finger does.
+            if (answer.Length > 0 && last.Content is Element)
             {
-                return last.Buttons.Length > 0 ? $"no button {text}; buttons: {string.Join(" | ", last.Buttons)}" : $"the popup has no button {text}: tap on it, or answer with nothing to close it";
+                return ui.Invoke(() => Read().Targets.Any(t => t.Kind == "button" && string.Equals(t.Text?.Trim(), text, StringComparison.OrdinalIgnoreCase))
+                    ? Tap(text) : $"the popup has no button {text}: tap on it, or answer with nothing to close it");
+            }
+            // Only a prompt or a chooser takes typed text; a dialog's answer is one of its buttons.
+            if (answer.Length > 0 && button == null && last.Buttons.Length > 0 && last.Kind != "prompt")
+            {
+                return $"no button {text}; buttons: {string.Join(" | ", last.Buttons)}";
             }
             Front.Answer(answer.Length == 0 ? null : button ?? text);
             return null;

@@ -460,14 +460,18 @@ namespace StandIn.Host
             var parts = new List<string>();
             var first = Targets.Count;
             Collect(element, parts, targets);
-            for (var i = first; i < Targets.Count; i++)
+            // A check box of the row goes before the tap area around it: the row's words tick the box, `row` taps the row.
+            var boxes = new List<Target>();
+            for (var i = Targets.Count - 1; i >= first; i--)
             {
                 if (Targets[i] is { Kind: "switch", Text: null, Element: CheckBox check } box)
                 {
                     var own = $"{box.Name ?? "checkbox"}={(check.IsChecked ? "on" : "off")}";
-                    Targets[i] = new Target { Kind = box.Kind, Element = check, Name = box.Name, Text = string.Join(" | ", parts.Where(p => p != own)) };
+                    Targets.RemoveAt(i);
+                    boxes.Insert(0, new Target { Kind = box.Kind, Element = check, Name = box.Name, Text = string.Join(" | ", parts.Where(p => p != own)) });
                 }
             }
+            Targets.InsertRange(first, boxes);
             return string.Join(" | ", parts);
         }
 

@@ -80,7 +80,7 @@ namespace RalriVio.Tests
         {
             var output = Coach("tap AttendanceButton", "pick SchoolPicker Riverbend High School", "pick SportPicker_MS Football",
                 "pick LevelPicker Varsity", "show", "tap TakeAttendanceButton", "show", "tap TakeAttendanceButton", "show",
-                "tap AllPresentCheckBox", "tap ExcusedCheckBox", "tap SaveButton", "show", "answer OK", "show", "tap TakeAttendanceButton", "show");
+                "tap AllPresentCheckBox", "tap ExcusedCheckBox", "tap SaveButton", "show", "answer OK", "show", "answer Cancel", "tap TakeAttendanceButton", "show");
             Assert.Contains("alert: \"Data saved\"", output);
             var saved = Phone.Last(output);
             Assert.Contains("=== TakeAttendancePage", saved);

@@ -121,7 +121,8 @@ namespace RalriVio.Tests
             var data = Phone.NewData();
             var first = Phone.Last(phone.Run(data, AsParent("tap Settings", "show", "row 0", "show", "tap GamesUpdateSwitch", "show")));
             Assert.Contains("switch GamesUpdateSwitch = off", first);
-            var again = Phone.Last(phone.Run(data, "show", "show", "show", "tap Settings", "show", "row 0", "show"));
+            // The new start shows the rate-the-app popup, which covers the page until it is closed.
+            var again = Phone.Last(phone.Run(data, "show", "show", "show", "answer Cancel", "tap Settings", "show", "row 0", "show"));
             Assert.Contains("=== SettingNotificationDetailPage", again);
             Assert.Contains("switch GamesUpdateSwitch = off", again);
             Assert.Contains("switch ScoreSummaryUpdatesSwitch = on", again);
@@ -137,8 +138,7 @@ namespace RalriVio.Tests
                 "type UserNameEntry fan@family.example", "type PasswordEntry Fan#2025", "tap LoginButton", "show", "show", "show",
             };
             Assert.Contains("switch GamesUpdateSwitch = off", Phone.Last(phone.Run(data, asFan.Concat(new[] { "tap Settings", "row 0", "tap GamesUpdateSwitch", "show" }))));
-            // The new start shows the rate-the-app popup, which covers the page until it is closed.
-            var again = Phone.Last(phone.Run(data, "show", "show", "show", "answer", "tap Settings", "row 0", "show"));
+            var again = Phone.Last(phone.Run(data, "show", "show", "show", "answer Cancel", "tap Settings", "row 0", "show"));
             Assert.Contains("=== SettingNotificationDetailPage", again);
             Assert.Contains("switch GamesUpdateSwitch = off", again);
         }
