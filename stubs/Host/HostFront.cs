@@ -25,7 +25,7 @@ namespace StandIn.Host
         /// <summary>Starts the app on the UI thread as the device does; set by AppStart.cs (or a test harness).</summary>
         public static Func<Launched> Launch { get; set; }
 
-        public const string Commands = "commands: tap <text|name> | type <name> <text> | enter <name> | pick <name> <item> | row <list> <n> | answer <button or text> (nothing = cancel) | back | notify <json> | show | quit";
+        public const string Commands = "commands: tap <text|name> | type <name> <text> | enter <name> | pick <name> <item> | row <list> <n> | ?<k>: the k-th view without name or words | answer <button or text> (nothing = cancel) | back | notify <json> | show | quit";
 
         static int started;
         readonly List<string> notes = new List<string>();
@@ -142,10 +142,15 @@ namespace StandIn.Host
 
         Screen Read() => Screen.Read(window);
 
-        /// <summary>The first target of these kinds whose name, then text, matches the key; popups' first.</summary>
+        /// <summary>The first target of these kinds whose name, then text, matches the key; popups' first.
+        /// `?2` is the second of those without a name or words (printed as `?` or `""`), in the screen's order.</summary>
         static Target Find(Screen screen, string key, params string[] kinds)
         {
             var targets = screen.Targets.Where(t => kinds.Contains(t.Kind)).ToList();
+            if (key.Length > 1 && key[0] == '?' && int.TryParse(key.Substring(1), out var place))
+            {
+                return targets.Where(t => string.IsNullOrEmpty(t.Name) && string.IsNullOrWhiteSpace(t.Text)).ElementAtOrDefault(place - 1);
+            }
             return targets.FirstOrDefault(t => string.Equals(t.Name, key, StringComparison.OrdinalIgnoreCase))
                 ?? targets.FirstOrDefault(t => string.Equals(t.Text?.Trim(), key, StringComparison.OrdinalIgnoreCase))
                 ?? targets.FirstOrDefault(t => StartsAWord(t.Name, key))
@@ -181,10 +186,11 @@ namespace StandIn.Host
             {
                 return "tap what?";
             }
-            var target = Find(Read(), key.Trim('"'), "button", "tap", "toolbar", "tab", "flyout", "menu", "switch", "label");
+            var screen = Read();
+            var target = Find(screen, key.Trim('"'), "button", "tap", "toolbar", "tab", "flyout", "menu", "switch", "label");
             if (target == null)
             {
-                return $"nothing to tap called {key}";
+                return $"nothing to tap called {key}{Covering(screen)}";
             }
             switch (target.Element)
             {
@@ -314,10 +320,11 @@ namespace StandIn.Host
         string Type(string args)
         {
             var (name, value) = Split(args);
-            var target = Find(Read(), name, "entry");
+            var screen = Read();
+            var target = Find(screen, name, "entry");
             if (target == null)
             {
-                return $"no entry called {name}";
+                return $"no entry called {name}{Covering(screen)}";
             }
             switch (target.Element)
             {
@@ -406,12 +413,23 @@ namespace StandIn.Host
             var list = name.Length == 0 ? (lists.Count == 1 ? lists[0] : null) : Find(screen, name, "list")?.Element;
             if (list == null)
             {
-                return name.Length == 0 ? "which list? row <list> <n>" : $"no list called {name}";
+                return (name.Length == 0 ? "which list? row <list> <n>" : $"no list called {name}") + Covering(screen);
             }
             var row = rows.FirstOrDefault(t => t.Element == list && t.Index == n);
             if (row == null)
             {
                 return $"the list has no row {n}";
+            }
+            // A finger on the row: a tap gesture of the row as a whole takes the touch, as on Android,
+            // where it keeps the list from seeing the tap; else the list's tap and selection.
+            var rowView = row.Row is ValueTuple<Cell, int, int> cellRow ? (cellRow.Item1 as ViewCell)?.View : row.Row as View;
+            for (var whole = rowView; whole != null; whole = Within(whole))
+            {
+                if (whole.IsVisible && whole.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer rowTap)
+                {
+                    SendTapped(rowTap, whole);
+                    return null;
+                }
             }
             switch (list)
             {
@@ -452,7 +470,17 @@ namespace StandIn.Host
             return $"row {n} is not tappable";
         }
 
-        static string Answer(string answer)
+        static string Covering(Screen screen) => screen.Covered ? " on the popup (it covers the page)" : "";
+
+        /// <summary>The view that fills this one: a swipe view's content, or the one shown child of a frame or layout (a line beside it aside).</summary>
+        static View Within(View view) => view switch
+        {
+            SwipeView swipe => swipe.Content,
+            ContentView or Border or Layout => ((IVisualTreeElement)view).GetVisualChildren().OfType<View>().Where(c => c.IsVisible && c is not BoxView).ToList() is { Count: 1 } shown ? shown[0] : null,
+            _ => null,
+        };
+
+        string Answer(string answer)
         {
             var pending = Front.Pending;
             if (pending.Count == 0)
@@ -462,6 +490,17 @@ namespace StandIn.Host
             var last = pending[pending.Count - 1];
             var text = answer.Trim('"');
             var button = last.Buttons.FirstOrDefault(b => string.Equals(b, text, StringComparison.OrdinalIgnoreCase));
+            // A popup's buttons are in it: answering with one's words taps it, as a finger does.
+            if (answer.Length > 0 && last.Content is Element)
+            {
+                return ui.Invoke(() => Read().Targets.Any(t => t.Kind == "button" && string.Equals(t.Text?.Trim(), text, StringComparison.OrdinalIgnoreCase))
+                    ? Tap(text) : $"the popup has no button {text}: tap on it, or answer with nothing to close it");
+            }
+            // Only a prompt or a chooser takes typed text; a dialog's answer is one of its buttons.
+            if (answer.Length > 0 && button == null && last.Buttons.Length > 0 && last.Kind != "prompt")
+            {
+                return $"no button {text}; buttons: {string.Join(" | ", last.Buttons)}";
+            }
             Front.Answer(answer.Length == 0 ? null : button ?? text);
             return null;
         }

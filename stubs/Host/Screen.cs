@@ -33,6 +33,9 @@ namespace StandIn.Host
         readonly StringBuilder text = new StringBuilder();
         string indent = "  ";
 
+        /// <summary>A popup is open: the page below it takes no taps, and has no targets.</summary>
+        public bool Covered { get; private set; }
+
         public List<Target> Targets { get; } = new List<Target>();
 
         /// <summary>The page that is shown: the top modal page, else the window's page, down through its containers.</summary>
@@ -51,7 +54,13 @@ namespace StandIn.Host
                 return screen;
             }
             var modals = root.Navigation.ModalStack;
+            var onPopups = screen.Targets.Count;
             screen.ReadPage(modals.Count > 0 ? modals[modals.Count - 1] : root, modals.Count);
+            // An open popup covers the page: as on the phone, taps reach only the popup.
+            if (screen.Covered)
+            {
+                screen.Targets.RemoveRange(onPopups, screen.Targets.Count - onPopups);
+            }
             return screen;
         }
 
@@ -99,7 +108,8 @@ namespace StandIn.Host
                         break;
                 }
             }
-            text.AppendLine("--- (answer <button or text> answers the newest)");
+            Covered = pending.Any(p => p.Content is Element);
+            text.AppendLine(Covered ? "--- (answer <button or text> answers the newest; the page below is covered)" : "--- (answer <button or text> answers the newest)");
         }
 
         void ReadPage(Page top, int modalCount)
@@ -448,7 +458,20 @@ namespace StandIn.Host
         string RowText(Element element, bool targets = false)
         {
             var parts = new List<string>();
+            var first = Targets.Count;
             Collect(element, parts, targets);
+            // A check box of the row goes before the tap area around it: the row's words tick the box, `row` taps the row.
+            var boxes = new List<Target>();
+            for (var i = Targets.Count - 1; i >= first; i--)
+            {
+                if (Targets[i] is { Kind: "switch", Text: null, Element: CheckBox check } box)
+                {
+                    var own = $"{box.Name ?? "checkbox"}={(check.IsChecked ? "on" : "off")}";
+                    Targets.RemoveAt(i);
+                    boxes.Insert(0, new Target { Kind = box.Kind, Element = check, Name = box.Name, Text = string.Join(" | ", parts.Where(p => p != own)) });
+                }
+            }
+            Targets.InsertRange(first, boxes);
             return string.Join(" | ", parts);
         }
 
@@ -495,6 +518,11 @@ namespace StandIn.Host
                     break;
                 case CheckBox check:
                     parts.Add($"{name ?? "checkbox"}={(check.IsChecked ? "on" : "off")}");
+                    if (targets)
+                    {
+                        // A check box of a row: ticked by its name, or by the row's other words (RowText names it).
+                        Add("switch", check, name, null);
+                    }
                     break;
             }
             if (targets && element is View view && element is not Label && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())

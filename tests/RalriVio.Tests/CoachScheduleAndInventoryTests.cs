@@ -121,7 +121,7 @@ namespace RalriVio.Tests
         {
             var output = Coach("tap hamburgermenu.png", "tap \"Take attendance\"", "pick SchoolPicker Riverbend High School", "pick SportPicker_MS Football",
                 "pick LevelPicker Varsity", "show", "tap TakeAttendanceButton", "show", "tap TakeAttendanceButton", "show",
-                "tap AllPresentCheckBox", "tap ExcusedCheckBox", "tap SaveButton", "show", "answer OK", "show", "tap TakeAttendanceButton", "show");
+                "tap AllPresentCheckBox", "tap ExcusedCheckBox", "tap SaveButton", "show", "answer OK", "show", "answer Cancel", "tap TakeAttendanceButton", "show");
             Assert.Contains("alert: \"Data saved\"", output);
             var saved = Phone.Last(output);
             Assert.Contains("=== TakeAttendancePage", saved);
@@ -207,13 +207,14 @@ namespace RalriVio.Tests
             var output = Band(SearchBand.Concat(new[]
             {
                 "row 0", "show", "pick ActionPicker Edit Event", "tap Itinerary", "tap AddItineraryButton", "pick XrefTimePicker 16:15",
-                "type XrefDescriptionEditor Bus leaves the school", "tap Save", "tap SaveButton", "show", "answer Confirm", "show", "answer OK",
+                "type XrefDescriptionEditor Bus leaves the school", "tap \"Add address\"", "type ?1 12 Stadium Way", "type ?2 Lakeside",
+                "type ?3 TX", "type ?4 75002", "tap Save", "tap SaveButton", "show", "answer Confirm", "show", "answer OK",
                 "show", "row 0", "show", "tap Itinerary", "show",
             }).ToArray());
             Assert.Contains("alert: \"Updated successfully.\"", output);
             var again = Phone.Last(output);
             Assert.Contains("=== EditEventPage", again);
-            Assert.Contains("label \"Bus leaves the school\"\n  label \"16:15\"", again);
+            Assert.Contains("label \"Bus leaves the school\"\n  label \"16:15\"\n  label \"12 Stadium Way, Lakeside, TX, 75002\"", again);
         }
 
         [Fact]

@@ -58,6 +58,13 @@ namespace RalriVio.Tests
         }
 
         [Fact]
+        public void ARowOfTheInboxOpensItsMessageAsAFingerDoes()
+        {
+            var detail = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "show", "row MessagesList 0", "show")));
+            Assert.Contains("=== MessageDetailsAndReplyPage", detail);
+        }
+
+        [Fact]
         public void AReplyReachesTheCoachsThreadAndAnEmptyOneIsRefused()
         {
             var text = "Reply " + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -124,7 +131,8 @@ namespace RalriVio.Tests
             var data = Phone.NewData();
             var first = Phone.Last(phone.Run(data, AsParent("tap Settings", "show", "row 0", "show", "tap GamesUpdateSwitch", "show")));
             Assert.Contains("switch GamesUpdateSwitch = off", first);
-            var again = Phone.Last(phone.Run(data, "show", "show", "show", "tap Settings", "show", "row 0", "show"));
+            // The new start shows the rate-the-app popup, which covers the page until it is closed.
+            var again = Phone.Last(phone.Run(data, "show", "show", "show", "answer Cancel", "tap Settings", "show", "row 0", "show"));
             Assert.Contains("=== SettingNotificationDetailPage", again);
             Assert.Contains("label \"100 River Rd, Riverbend, TX 75001\"", again);
             Assert.Contains("label \"Varsity Football\"", again);
@@ -156,6 +164,21 @@ namespace RalriVio.Tests
             var second = output.Substring(output.LastIndexOf("> back", StringComparison.Ordinal));
             Assert.Contains("=== SettingPage", second);
             Assert.DoesNotContain("--- popup:", second);
+        }
+
+        [Fact]
+        public void AFansFavoriteGameAlertTurnedOffInSettingsIsReadBackOff()
+        {
+            var data = Phone.NewData();
+            string[] asFan =
+            {
+                "tap \"I dont work at a school\"", "tap \"I am a fan\"", "tap Continue",
+                "type UserNameEntry fan@family.example", "type PasswordEntry Fan#2025", "tap LoginButton", "show", "show", "show",
+            };
+            Assert.Contains("switch GamesUpdateSwitch = off", Phone.Last(phone.Run(data, asFan.Concat(new[] { "tap Settings", "row 0", "tap GamesUpdateSwitch", "show" }))));
+            var again = Phone.Last(phone.Run(data, "show", "show", "show", "answer Cancel", "tap Settings", "row 0", "show"));
+            Assert.Contains("=== SettingNotificationDetailPage", again);
+            Assert.Contains("switch GamesUpdateSwitch = off", again);
         }
     }
 }
