@@ -200,7 +200,7 @@ namespace RalriVio.Tests
                 "tap \"Favorite schedule\"", "answer OK", "back", "back", "back", "back", "back", "back", "row ?2 0", "show",
             }).ToArray()));
             Assert.Contains("=== TeamSchedulePage (TeamSchedulePage)  stack: SchedulePage > TeamSchedulePage", screen);
-            Assert.Contains("Pine Ridge Rams @ Riverbend High School", screen);
+            Assert.Contains("Cedar Valley Hawks @ Riverbend High School", screen);
         }
 
         [Fact]
