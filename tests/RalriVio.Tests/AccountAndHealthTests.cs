@@ -287,8 +287,10 @@ namespace RalriVio.Tests
             var name = $"Xray{Guid.NewGuid():N}";
             var file = Path.Combine(Phone.NewData(), "scan.pdf");
             File.WriteAllText(file, "scan");
-            // The seeded chat of the trainer and the health user about Jordan's ankle, found by its text.
-            var output = phone.RunHealth(Phone.NewData(), HealthLogin.Concat(new[] { "show", "type SearchEntry rolled", "enter SearchEntry", "row ChatHistoryLV 0", "show",
+            // The seeded chat of the trainer and the health user about Jordan's ankle, found by its text, on a server of
+            // its own: the app names no injury for an injury chat, so the server takes the user's latest one about the athlete.
+            using var fresh = new Phone();
+            var output = fresh.RunHealth(Phone.NewData(), HealthLogin.Concat(new[] { "show", "type SearchEntry rolled", "enter SearchEntry", "row ChatHistoryLV 0", "show",
                 "tap \"Jordan Parker\"", "show", "tap CloseInjuryButton", "tap UploadButton", "answer OK", "tap SelectFileButton", $"answer {file}",
                 $"type DocumentNameEntry {name}", "tap UploadButton", "show" }).ToArray());
             Assert.Contains("alert: \"Select files\"", output);

@@ -60,7 +60,7 @@ namespace RalriVio.Tests
             {
                 "pick SportPicker Football", "pick SurfaceTypePicker Grass", "pick InjuryNaturePicker Acute", "pick WhereInjuryOccurredPicker Game",
                 "type MechanismEntry Tackled", "pick AnatomicalSitePicker Wrist", "tap InjuryTypesButton", "tap Sprain", "tap Continue",
-                "tap OptionalFieldsSwitch", "tap BodySidesButton", "tap Bilateral", "tap Continue", "tap SaveButton", "back", "tap AddTreatmentButton",
+                "tap OptionalFieldsSwitch", "tap BodySidesButton", "tap Bilateral", "tap Continue", "tap SaveButton", "back", "answer Cancel", "tap AddTreatmentButton",
             }, jordan, new[] { "pick SportPicker Football", "pick InjuryPicker Wrist,Bilateral", "type CurrentAssessmentEditor Grip weak", "tap SaveButton" }));
             Assert.Contains("tap-area \"Jordan Parker | 100234 | - | 10th\"", output);
             Assert.Contains("=== EMRNewInjuryPage", output);

@@ -30,9 +30,10 @@ namespace RalriVio.Tests
             var row = RowOf(inbox, "JV Football: bus times");
 
             var output = phone.Run(Phone.NewData(), Gomez.Concat(new[] { "tap Messages", $"row MessageList {row}", "show", "tap Reply", "tap \"Send message\"", "show",
-                "answer OK", "back", "tap Sent", "row MessageList 0", "show" }));
+                "answer OK", "tap Reply", "type \"Enter your message\" Riley rides the bus", "tap \"Send message\"", "show", "answer OK", "back", "tap Sent", "row MessageList 0", "show" }));
             Assert.Matches(@"=== MessageDetailPage[^=]*label ""Jesse Young""\s+label ""Message type""\s+label ""General""", output);
             Assert.Contains("alert: \"Please enter message\"", output);
+            Assert.Contains("alert: \"Success\" \"Your reply has been sent.\"", output);
             var sent = Phone.Last(output);
             Assert.Contains("RE: JV Football: bus times", sent);
             Assert.Matches(@"label ""Receiver name""\s+label ""Jesse Young""", sent);
