@@ -57,7 +57,7 @@ namespace RalriVio.Tests
             var file = Path.Combine(Phone.NewData(), "busplan.pdf");
             File.WriteAllText(file, "bus plan");
             var output = phone.Run(Phone.NewData(), Young.Concat(new[] { "tap Messages", "tap Compose", "tap Roster", "row SchoolRosterList 0", "tap Sport", "row SportRosterList 1",
-                "tap Level", "row LevelRosterList 1", "tap Team", "row TeamRosterList 0", "tap Search", $"type RosterTitleEntry {title}", "type RosterBodyEditor Leaves at 4 PM.",
+                "tap Level", "row LevelRosterList 1", "tap Team", "row TeamRosterList 0", "show", "tap Search", "show", $"type RosterTitleEntry {title}", "type RosterBodyEditor Leaves at 4 PM.",
                 "tap AttachFilesButton", "answer \"Select files\"", $"answer {file}", "tap SendRosterButton", "show" }));
             Assert.Contains("[0] Riley Gomez", output);
             Assert.Contains("alert: \"Message sent\"", Phone.Last(output));
