@@ -483,6 +483,19 @@ namespace StandIn.Host
         string Answer(string answer)
         {
             var pending = Front.Pending;
+            // A dialog that the app opens once its background work is done may come a moment
+            // after the screen settled: wait for it as a user does.
+            if (!pending.Any(p => p.Kind != "loading"))
+            {
+                for (var waited = 0; !pending.Any(p => p.Kind != "loading") && waited < 3000; waited += 50)
+                {
+                    Thread.Sleep(50);
+                    ui.Invoke(FlushPending);
+                    pending = Front.Pending;
+                }
+                ui.WaitIdle(300, SettleCap, FlushPending, () => true);
+                pending = Front.Pending;
+            }
             if (pending.Count == 0)
             {
                 return "nothing to answer";
