@@ -394,7 +394,8 @@ namespace RalriVio.PageModels.Parent
                         Next5EventsFooterHeight = FooterHeight;
                         Next5EventsFooterText = AppResources.NoUpcoming;
                     }
-                    AddOrRemoveHeight();
+                    // The events may come before the page has appeared and subscribed.
+                    AddOrRemoveHeight?.Invoke();
                 }
                 // The frame height adds 40 to the list height. For example, 3 events give 270 + 40
                 // = 310. With no events the frame collapses to 0.
