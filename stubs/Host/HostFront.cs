@@ -485,14 +485,15 @@ namespace StandIn.Host
             var pending = Front.Pending;
             // A dialog that the app opens once its background work is done may come a moment
             // after the screen settled: wait for it as a user does.
-            if (!pending.Any(p => p.Kind != "loading"))
+            var waited = 0;
+            for (; !pending.Any(p => p.Kind != "loading") && waited < 3000; waited += 50)
             {
-                for (var waited = 0; !pending.Any(p => p.Kind != "loading") && waited < 3000; waited += 50)
-                {
-                    Thread.Sleep(50);
-                    ui.Invoke(FlushPending);
-                    pending = Front.Pending;
-                }
+                Thread.Sleep(50);
+                ui.Invoke(FlushPending);
+                pending = Front.Pending;
+            }
+            if (waited > 0)
+            {
                 ui.WaitIdle(300, SettleCap, FlushPending, () => true);
                 pending = Front.Pending;
             }
