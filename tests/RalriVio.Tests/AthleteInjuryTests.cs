@@ -136,12 +136,15 @@ namespace RalriVio.Tests
         {
             string[] Files(string email, string password) =>
                 new[] { "tap \"I work at a school\"", $"type UserNameEntry {email}", $"type PasswordEntry {password}", "tap LoginButton", "show" }
-                    .Concat(JordanParker).Concat(new[] { "row 0", "tap Files", "show" }).ToArray();
+                    .Concat(JordanParker).Concat(new[] { "row 0", "tap Files", "tap VIEW" }).ToArray();
             var coach = Phone.Last(phone.Run(Phone.NewData(), Files("coach@riverbend.example", "Coach#2025")));
             Assert.Contains("[0] Cardiology clearance | VIEW (black_files.png) (delete_icon.png)", coach);
+            // The seeded PDF is read (resized to A4) and handed to the viewer.
+            Assert.Matches(@"\[intent\] android.intent.action.VIEW \S+871\.pdf application/pdf", coach);
             var assistant = Phone.Last(phone.Run(Phone.NewData(), Files("assistant@riverbend.example", "Assist#2025")));
             Assert.Contains("[0] Cardiology clearance (black_files.png)\n", assistant);
             Assert.Contains("[1] Sports physical | VIEW (black_files.png)", assistant);
+            Assert.Matches(@"\[intent\] android.intent.action.VIEW \S+872\.pdf application/pdf", assistant);
         }
 
         [Fact]
@@ -279,6 +282,7 @@ namespace RalriVio.Tests
             Assert.Contains("alert: \"The data has been saved.\"", output);
             var history = Phone.Last(output);
             Assert.Contains("=== PublicPerformanceTrackerDetailPage", history);
+            Assert.Contains("label \"Item: Bench Press (lbs)\"", history);
             Assert.Matches(@"\[\d\] Sam Lee\n\s+\[\d\] \d\d/\d\d/\d{4} \| entry=""215""", history);
         }
 
@@ -295,6 +299,7 @@ namespace RalriVio.Tests
             Assert.Contains("items: Pick an item | Mile Run (min)\n", output);
             Assert.Contains("alert: \"The data has been saved.\"", output);
             Assert.Contains("[1] Sam Lee | entry=\"6:40\"", Phone.Last(output));
+            Assert.Contains("label \"Item: Mile Run (min)\"", Phone.Last(output));
         }
 
         [Fact]

@@ -450,6 +450,10 @@ namespace RalriVio.PageModels.Coach
             PageTitle = AppResources.Result;
             ShowLogo = true;
             ShowTitle = false;
+            Header2ndColumn = string.Empty;
+            DatePickerEnabled = true;
+            DatePickerBGC = AppColors.PICKER_ENABLE_COLOR;
+            TrackedItemLabel = string.Empty;
 
             if (arg != null)
             {
@@ -464,10 +468,6 @@ namespace RalriVio.PageModels.Coach
 
             PerfTrackerRawList = new Dictionary<int, PerformanceTrackerListItemMobile>();
             EntryDate = DateTime.Now.Date;
-            Header2ndColumn = string.Empty;
-            DatePickerEnabled = true;
-            DatePickerBGC = AppColors.PICKER_ENABLE_COLOR;
-            TrackedItemLabel = string.Empty;
 
 
             // Add-new mode locks the date picker to today and greys it out. Otherwise the full
