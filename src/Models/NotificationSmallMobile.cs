@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using RalriVio.Helpers;
+using RalriVio.LanguageResource;
 
 namespace RalriVio.Models
 {
@@ -40,14 +41,23 @@ namespace RalriVio.Models
         public bool IsRead
         {
             get => _isRead;
-            set { _isRead = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsRead))); }
+            set { _isRead = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsRead))); PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ReadStatus))); }
         }
 
         public bool IsNew
         {
             get => _isNew;
-            set { _isNew = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsNew))); }
+            set { _isNew = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsNew))); PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Tag))); }
         }
+
+        /// <summary>
+        /// What the alerts and inbox rows show: the date, a New tag until the item is opened or
+        /// marked read, its read state, and the name of its type.
+        /// </summary>
+        public DateTime CreatedOn => DateCreated;
+        public string Tag => IsNew ? AppResources.New : string.Empty;
+        public string ReadStatus => IsRead ? AppResources.Read : AppResources.Unread;
+        public string NonMsgTypeName => Type;
 
         public string DisplayTitle => Title;
 

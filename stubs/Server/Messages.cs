@@ -245,7 +245,9 @@ namespace Server
             };
         }
 
-        /// <summary>An item of the version one lists (NotificationSmall, NotificationSmallMobile, NotificationMini in the app).</summary>
+        /// <summary>An item of the version one lists (NotificationSmall, NotificationSmallMobile, NotificationMini in the app). A message has
+        /// no description of its own (an alert's tells its game's or practice's change, AlertItem): its words are Details, and the app shows
+        /// a NotificationDescription only where one is given.</summary>
         public static Dictionary<string, object> Small(Store s, Message m, UserRecord u)
         {
             var sender = s.UserById(m.SenderId);
@@ -259,7 +261,7 @@ namespace Server
                 ["DateCreated"] = m.Sent, ["IsRead"] = read, ["IsNew"] = !read, ["CreatedByUser"] = sender?.FullName, ["CreatedByEmail"] = sender?.Email,
                 ["DistrictGuid"] = s.District(m.DistrictId)?.Guid, ["EnableTwoWayCommunication"] = m.TwoWay, ["IsMessageThreadClosed"] = !m.ThreadOpen,
                 ["StudentID"] = athlete?.Guid.ToString() ?? "", ["AthleteMainItemID"] = athlete?.MainItemId ?? 0, ["ToAthlete"] = athlete?.FullName ?? "",
-                ["MessageType"] = m.MessageType == TypeAthleticDepartment ? "Athletic Department" : "General", ["NotificationDescription"] = m.Body, ["GameId"] = m.GameId ?? 0, ["PracticeId"] = 0,
+                ["MessageType"] = m.MessageType == TypeAthleticDepartment ? "Athletic Department" : "General", ["NotificationDescription"] = "", ["GameId"] = m.GameId ?? 0, ["PracticeId"] = 0,
                 ["RecipientCount"] = m.Recipients.Count, ["ReadCount"] = m.Recipients.Count(r => r.Status == 1),
                 ["HasAttachment"] = AttachmentsOf(s, m.Id).Any(),
             };

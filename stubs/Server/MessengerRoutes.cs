@@ -137,7 +137,7 @@ namespace Server
                         {
                             var d = Messages.Small(s, x.m, me);
                             d["NotificationID"] = x.r.Id; d["NotifID"] = x.r.Id; d["ID"] = x.r.Id; d["ParentNotificationID"] = x.m.Id;
-                            d["Title"] = "RE: " + x.m.Subject; d["Details"] = x.r.Body; d["NotificationDescription"] = x.r.Body; d["DateCreated"] = x.r.Sent;
+                            d["Title"] = "RE: " + x.m.Subject; d["Details"] = x.r.Body; d["DateCreated"] = x.r.Sent;
                             d["IsRead"] = true; d["IsNew"] = false; d["CreatedByUser"] = me.FullName; d["CreatedByEmail"] = me.Email;
                             var to = s.UserById(x.r.ToUserId ?? x.m.SenderId);
                             d["ToUser"] = to?.FullName; d["receiverName"] = to?.FullName; d["receiverEmail"] = to?.Email;

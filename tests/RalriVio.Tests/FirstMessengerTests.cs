@@ -27,27 +27,32 @@ namespace RalriVio.Tests
         {
             var inbox = Phone.Last(phone.Run(Phone.NewData(), Gomez.Append("tap Messages").Append("show")));
             Assert.Contains("=== MessagePage", inbox);
+            Assert.Contains("label \"Edit message\" [tap]", inbox);
             var row = RowOf(inbox, "JV Football: bus times");
 
             var output = phone.Run(Phone.NewData(), Gomez.Concat(new[] { "tap Messages", $"row MessageList {row}", "show", "tap Reply", "tap \"Send message\"", "show",
                 "answer OK", "tap Reply", "type \"Enter your message\" Riley rides the bus", "tap \"Send message\"", "show", "answer OK", "back", "tap Sent", "row MessageList 0", "show" }));
-            Assert.Matches(@"=== MessageDetailPage[^=]*label ""Jesse Young""\s+label ""Message type""\s+label ""General""", output);
+            // The body shows once, with no description of its own above it.
+            Assert.Matches(@"=== MessageDetailPage[^=]*label ""Jesse Young""\s+label ""Message type""\s+label ""General""\s+label ""The JV bus leaves[^""]*""\s+label ""Attachments""", output);
             Assert.Contains("alert: \"Please enter message\"", output);
             Assert.Contains("alert: \"Success\" \"Your reply has been sent.\"", output);
             var sent = Phone.Last(output);
             Assert.Contains("RE: JV Football: bus times", sent);
-            Assert.Matches(@"label ""Receiver name""\s+label ""Jesse Young""", sent);
+            Assert.Matches(@"label ""Receiver name""\s+label ""Jesse Young""\s+label ""Message type""\s+label ""General""\s+label ""Riley rides the bus""\s+label ""Attachments""", sent);
         }
 
         [Fact]
         public void TheCoachOnVersionOneGetsTheFirstMessengerItsAlertOpensAndItsSentMessageShows()
         {
-            var output = phone.Run(Phone.NewData(), Young.Concat(new[] { "tap Messages", "show", "tap Alerts", "row NonMessageLV 0", "show", "back", "tap Sent", "row ? 0", "show" }));
+            var output = phone.Run(Phone.NewData(), Young.Concat(new[] { "tap Messages", "show", "row ? 0", "show", "back", "tap Alerts", "show", "row NonMessageLV 0", "show", "back", "tap Sent", "row ? 0", "show" }));
             Assert.Contains("=== SportMsgPage", output);
             Assert.Matches(@"label ""Total unread""\s+label ""[1-9]", output);
+            Assert.Contains("[0] Field schedule | Chris Whitfield | ", output);
+            Assert.Matches(@"=== MessagePage[^=]*label ""General""\s+label ""Body""\s+label ""The stadium is yours[^""]*""\s+list", output);
+            Assert.Matches(@"\[0\] Title \| Game Postponed: [^|]+\| CreatedOn \| \d{4}-\d\d-\d\d \| Tag \| (New \| )?ReadStatus \| (Unread|Read) \| NonMsgTypeName \| Game Alert", output);
             Assert.Contains("stack: SportMsgPage > ", output);
             Assert.DoesNotContain("Error while updating alert status", output);
-            Assert.Matches(@"--- popup:\s+label ""Jesse Young""", Phone.Last(output));
+            Assert.Matches(@"--- popup:\s+label ""Jesse Young""\s+label ""JV Football: bus times""\s+label ""General""\s+label ""The JV bus leaves[^""]*""\s+label """"", Phone.Last(output));
         }
 
         [Fact]
