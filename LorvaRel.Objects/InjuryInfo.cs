@@ -19,7 +19,7 @@ namespace LorvaRel.Objects
         public int ModeType { get; set; }
         public string Status { get; set; }
         public string DescriptiveStatus { get; set; }
-        public string ChiefComplaint { get; set; }
+        public virtual string ChiefComplaint { get; set; }
         public string Mechanism { get; set; }
         public string NoteToCoach { get; set; }
 

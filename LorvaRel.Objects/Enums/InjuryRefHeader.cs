@@ -38,7 +38,7 @@ namespace LorvaRel.Objects.Enums
         WHERE_INJURY_OCCURED = InjuryOccurred,
         SurfaceType = 13,
         FollowUpPlan = 14,
-        BodySite = 15,
+        BodySite = BodySide,
         Brain_Location = 16,
         Conc_Loc = Brain_Location,
         Loss_of_Consciousness = 17,

@@ -70,7 +70,7 @@ namespace RalriVio.Models
         /// alone, then site alone. A plain chief complaint or a body side on its own yields an
         /// empty string.
         /// </summary>
-        public string ChiefComplaint
+        public override string ChiefComplaint
         {
             get
             {

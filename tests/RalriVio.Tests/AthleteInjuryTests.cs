@@ -207,12 +207,14 @@ namespace RalriVio.Tests
             }));
             Assert.Contains("alert: \"Saved successful\"", Phone.Last(output));
 
-            output = phone.Run(Phone.NewData(), Steps(Trainer, JordanParker, new[] { "row 0", "tap Treatments", "show" }));
+            output = phone.Run(Phone.NewData(), Steps(Trainer, JordanParker, new[] { "row 0", "tap Treatments", "show", "tap \"Mild swelling\"" }));
+            Assert.Contains("=== NewStudentOverviewPage", output);
+            Assert.Contains("Walking without a limp | Wrapped the ankle", output);
+            // The seeded treatment's modalities and exercise; tapped, it opens.
+            Assert.Contains("Ice, Taping | Range of motion | Mild swelling, improving.", output);
             var screen = Phone.Last(output);
-            Assert.Contains("=== NewStudentOverviewPage", screen);
-            Assert.Contains("Walking without a limp | Wrapped the ankle", screen);
-            // The seeded treatment's modalities and exercise.
-            Assert.Contains("Ice, Taping | Range of motion | Mild swelling, improving.", screen);
+            Assert.Contains("=== Modify treatment", screen);
+            Assert.Contains("editor CurrentAssessmentEditor = \"Mild swelling, improving.\"", screen);
         }
 
         /// <summary>A treatment of today (US Central, as the app dates it) whose assessment and notes are empty, as the treatments tab shows it.</summary>

@@ -57,11 +57,14 @@ namespace RalriVio.Tests
             var director = JordansInjuries.Select(s => s.Replace("trainer@", "ad@").Replace("Trainer#2025", "Director#2025"));
             var basic = Phone.Last(phone.Run(Phone.NewData(), director.Append("tap \"Ankle,Left |\"").Concat(notes).ToArray()));
             Assert.Contains("=== NewStudentOverviewPage", basic);
+            // Either overview is headed by the injury's site and side, as the injuries tab titles it.
+            Assert.Contains("label \"Ankle,Left\"\n  label \"/ 801\"", basic);
             Assert.Matches(@"list MedicalNotesList \(\d+ rows\)\n(    \[\d+\].*\n)*    \[\d+\] Rest two days\n", basic);
             Assert.Matches(@"list CoachNotesList \(\d+ rows\)\n(    \[\d+\].*\n)*    \[\d+\] No contact drills\n", basic);
 
             var emr = Phone.Last(phone.Run(Phone.NewData(), Steps(notes.Prepend("tap Hamstring").ToArray())));
             Assert.Matches(@"list CoachNotesList \(\d+ rows\)\n(    \[\d+\].*\n)*    \[\d+\] No contact drills\n", emr);
+            Assert.Contains("label \"Hamstring,Right\"\n  label \"/ 802\"", emr);
         }
 
         [Fact]
@@ -85,8 +88,7 @@ namespace RalriVio.Tests
         [Fact]
         public void ATreatmentAddedOnTheOverviewIsListedThereAndReopensWithItsModalities()
         {
-            // The modalities come with the reference data that the page's first opening starts loading.
-            var output = phone.Run(Phone.NewData(), Steps("tap Hamstring", "tap AddTreatmentButton", "tap CancelButton", "tap AddTreatmentButton",
+            var output = phone.Run(Phone.NewData(), Steps("tap Hamstring", "tap AddTreatmentButton",
                 "type CurrentAssessmentEditor Tight when sprinting", "tap Ice", "tap Stretching", "tap SaveButton", "answer OK", "show",
                 "row TreatmentsList 0", "show"));
             Assert.Contains("alert: \"Saved successful\"", output);
@@ -139,15 +141,17 @@ namespace RalriVio.Tests
             {
                 "tap \"Add injury\"", "pick SportPicker Football", "pick SurfaceTypePicker Court", "pick InjuryNaturePicker Acute",
                 "pick WhereInjuryOccurredPicker Game", "type MechanismEntry Collision", "tap InjuryTypesButton", "tap Contusion", "tap Continue",
-                "tap AnatomicalSitesButton", "tap Head", "tap Continue", "tap OptionalFieldsSwitch", "tap AddSpecialTestButton",
+                "tap AnatomicalSitesButton", "tap Head", "tap Continue", "tap OptionalFieldsSwitch", "tap BodySidesButton", "tap Left", "tap Continue",
+                "tap AddSpecialTestButton",
                 "pick SpecialTestPicker McMurray", "type ResultEditor Negative", "tap \"Add special test\"", "show", "type MedicalNoteEditor Dizzy at first",
-                "tap SaveButton", "show", $"tap \"Head | {today} | Football | 0 | 0 | TREATMENTS | FILES\"", "tap AddTreatmentButton", "type CurrentAssessmentEditor Better", "tap SaveButton", "answer OK", "show",
+                "tap SaveButton", "show", $"tap \"Head,Left | {today} | Football | 0 | 0 | TREATMENTS | FILES\"", "tap AddTreatmentButton", "type CurrentAssessmentEditor Better", "tap SaveButton", "answer OK", "show",
             }).ToArray());
             Assert.Contains("=== NewInjuryPage", output);
             Assert.Contains("list SpecialTestsList (1 rows)", output);
             Assert.Contains("list MedicalNotesList (1 rows)\n    [0] Dizzy at first", output);
             var screen = Phone.Last(output);
-            Assert.Contains("label \"Head\"", screen);
+            Assert.Contains("label \"Head,Left\"", screen);
+            Assert.Contains("label \"Left\"\n  label \"Head\"", screen);
             Assert.Contains("| Current assessment | Better |", screen);
         }
 

@@ -63,7 +63,7 @@ namespace RalriVio.PageModels.Coach
         {
             IsPublicTreatment = isPublicTreatment;
 
-            App.GetInjuryRefDetails();
+            var injuryRefLoad = App.GetInjuryRefDetails();
 
             PickerTitle =
                 App.CoachAppMode == ModeType.School ? AppResources.Sport : AppResources.Activity;
@@ -173,10 +173,9 @@ namespace RalriVio.PageModels.Coach
             }
             else
             {
-                init();
+                InitAfter(injuryRefLoad);
                 Title = AppResources.AddTreatment;
-                // Set after init has already built the lists. The list builders treat null and
-                // empty alike and select nothing.
+                // The list builders treat null and empty alike and select nothing.
                 _treatmentXrefs = new List<InjuryTreatmentRefXref>();
                 // The date also carries the current time of day, but SaveTreatment uses only its
                 // Date part plus AddTreatmentTime.
@@ -191,6 +190,15 @@ namespace RalriVio.PageModels.Coach
             NotifyToGuardian = false;
             EnableGuardian = true;
             IsNoChecked = true;
+        }
+
+        /// <summary>
+        /// Runs init once the reference lists that its builders read have loaded.
+        /// </summary>
+        async void InitAfter(Task injuryRefLoad)
+        {
+            await injuryRefLoad;
+            init();
         }
 
         /// <summary>
