@@ -22,5 +22,15 @@ namespace RalriVio.Models
         public int TeamId { get; set; }
         public string TeamName { get; set; }
         public bool HaveSaveAccess { get; set; }
+
+        /// <summary>
+        /// A search result row's texts, as ScheduleMobile's for a game: the start's month, day and
+        /// day name, the start and end times ("TBA" where to be decided) and the sport.
+        /// </summary>
+        public string DisplayOnlyMonth => StartDate.ToString("MMM", System.Globalization.CultureInfo.CurrentCulture).ToUpper();
+        public string DisplayDay => StartDate.Day.ToString();
+        public string DisplayShortestDayName => System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetShortestDayName(StartDate.DayOfWeek);
+        public string DisplayTime => (StartTBD ? "TBA" : StartDate.ToString("hh:mm tt")) + " - " + (EndTBD ? "TBA" : EndDate.ToString("hh:mm tt"));
+        public string DisplaySportname => SportName;
     }
 }

@@ -75,13 +75,17 @@ namespace RalriVio.Tests
         {
             var output = Coach(SearchVarsityFootball.Concat(new[]
             {
-                "row 0", "show", "pick ActionPicker Edit game", "type SpecialNotesEditor Bring white jerseys", "tap SaveButton",
-                "show", "answer OK", "answer Cancel", "row 0", "show",
+                "row 0", "show", "pick ActionPicker Edit game", "type SpecialNotesEditor Bring white jerseys", "tap Travel",
+                "pick BusReturnTimePicker 22:15", "tap SaveButton", "show", "answer OK", "answer Cancel", "row 0", "tap Travel", "show",
             }).ToArray());
+            Assert.DoesNotContain("\n! ", output); // no command threw (the Travel header's tap)
             Assert.Contains("alert: \"Updated successfully.\"", output);
             var again = Phone.Last(output);
             Assert.Contains("=== ScheduleDetailPage", again);
             Assert.Contains("editor SpecialNotesEditor = \"Bring white jerseys\"", again);
+            // A game with a bus time keeps its start and end time pickers.
+            Assert.Contains("time StartTimePicker = 19:00", again);
+            Assert.Contains("time BusReturnTimePicker = 22:15", again);
         }
 
         [Fact]
@@ -186,6 +190,9 @@ namespace RalriVio.Tests
         {
             var output = Coach("tap Schedules", "tap PracticeRadio", "pick SchoolPicker Riverbend High School", "pick SportPicker Football",
                 "pick LevelPicker Varsity", "tap SearchButton", "show", "row 0", "show");
+            var start = DateTime.Today.AddDays(1);
+            Assert.Contains($"[0] {start.ToString("MMM").ToUpper()} | {start.Day} | ", output);
+            Assert.Contains("| Varsity Football Practice (Varsity Football) | 03:30 PM - 05:30 PM | Football | Otter Stadium", output);
             var page = Phone.Last(output);
             Assert.Contains("=== PracticePage", page);
             Assert.Contains("editor SpecialNotesEditor = \"Full pads\"", page);
@@ -211,6 +218,7 @@ namespace RalriVio.Tests
                 "type ?3 TX", "type ?4 75002", "tap Save", "tap SaveButton", "show", "answer Confirm", "show", "answer OK",
                 "show", "row 0", "show", "tap Itinerary", "show",
             }).ToArray());
+            Assert.Contains("label \"City\"\n  editor ? = \"Lakeside\"", output);
             Assert.Contains("alert: \"Updated successfully.\"", output);
             var again = Phone.Last(output);
             Assert.Contains("=== EditEventPage", again);

@@ -423,22 +423,22 @@ namespace RalriVio.PageModels.Coach
                     case "NOTES":
                         ShowNotes = !ShowNotes;
                         NotesArrowRotation = NotesArrowRotation == 0 ? 90 : 0;
-                        AddOrRemoveHeight(ShowNotes);
+                        AddOrRemoveHeight?.Invoke(ShowNotes);
                         break;
                     case "TRAVEL":
                         ShowTravel = !ShowTravel;
                         TravelArrowRotation = TravelArrowRotation == 0 ? 90 : 0;
-                        AddOrRemoveHeight(ShowTravel);
+                        AddOrRemoveHeight?.Invoke(ShowTravel);
                         break;
                     case "SUMMARY":
                         ShowSummary = !ShowSummary;
                         SummaryArrowRotation = SummaryArrowRotation == 0 ? 90 : 0;
-                        AddOrRemoveHeight(ShowSummary);
+                        AddOrRemoveHeight?.Invoke(ShowSummary);
                         break;
                     case "PRIVACY":
                         ShowPrivacy = !ShowPrivacy;
                         PrivacyArrowRotation = PrivacyArrowRotation == 0 ? 90 : 0;
-                        AddOrRemoveHeight(ShowPrivacy);
+                        AddOrRemoveHeight?.Invoke(ShowPrivacy);
                         break;
                 }
             }));
