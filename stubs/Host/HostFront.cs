@@ -25,7 +25,7 @@ namespace StandIn.Host
         /// <summary>Starts the app on the UI thread as the device does; set by AppStart.cs (or a test harness).</summary>
         public static Func<Launched> Launch { get; set; }
 
-        public const string Commands = "commands: tap <text|name> | type <name> <text> | enter <name> | pick <name> <item> | row <list> <n> | ?<k>: the k-th view without name or words | answer <button or text> (nothing = cancel) | back | notify <json> | show | quit";
+        public const string Commands = "commands: tap <text|name> | type <name> <text> | enter <name> | pick <name> <item> | row <list> <n> | ?<k>: the k-th view without name or words, <name>?<k> the k-th that the name finds | answer <button or text> (nothing = cancel) | back | notify <json> | show | quit";
 
         static int started;
         readonly List<string> notes = new List<string>();
@@ -143,19 +143,41 @@ namespace StandIn.Host
         Screen Read() => Screen.Read(window);
 
         /// <summary>The first target of these kinds whose name, then text, matches the key; popups' first.
-        /// `?2` is the second of those without a name or words (printed as `?` or `""`), in the screen's order.</summary>
+        /// `?2` is the second of those without a name or words (printed as `?` or `""`), in the screen's order;
+        /// `key?2` the second that the key finds (a later row's named check box).</summary>
         static Target Find(Screen screen, string key, params string[] kinds)
         {
             var targets = screen.Targets.Where(t => kinds.Contains(t.Kind)).ToList();
-            if (key.Length > 1 && key[0] == '?' && int.TryParse(key.Substring(1), out var place))
+            var nth = System.Text.RegularExpressions.Regex.Match(key, @"^(.*)\?(\d+)$");
+            var place = nth.Success ? int.Parse(nth.Groups[2].Value) : 1;
+            key = nth.Success ? nth.Groups[1].Value : key;
+            if (nth.Success && key.Length == 0)
             {
                 return targets.Where(t => string.IsNullOrEmpty(t.Name) && string.IsNullOrWhiteSpace(t.Text)).ElementAtOrDefault(place - 1);
             }
-            return targets.FirstOrDefault(t => string.Equals(t.Name, key, StringComparison.OrdinalIgnoreCase))
-                ?? targets.FirstOrDefault(t => string.Equals(t.Text?.Trim(), key, StringComparison.OrdinalIgnoreCase))
-                ?? targets.FirstOrDefault(t => StartsAWord(t.Name, key))
-                ?? targets.FirstOrDefault(t => StartsAWord(t.Text, key))
+            var found = new Func<Target, bool>[]
+                {
+                    t => string.Equals(t.Name, key, StringComparison.OrdinalIgnoreCase),
+                    t => string.Equals(t.Text?.Trim(), key, StringComparison.OrdinalIgnoreCase),
+                    t => StartsAWord(t.Name, key),
+                    t => StartsAWord(t.Text, key),
+                }.Select(matches => targets.Where(matches).ToList()).FirstOrDefault(matched => matched.Count > 0);
+            // A place counts once: a label inside a tap area that the key found before it is that tap area.
+            return found?.Where((t, i) => !found.Take(i).Any(o => Holds(o.Element, t.Element))).ElementAtOrDefault(place - 1)
                 ?? (key == "?" ? targets.FirstOrDefault(t => string.IsNullOrEmpty(t.Name)) : null);
+        }
+
+        /// <summary>The inner element lies inside the outer one (a label in its tap area).</summary>
+        static bool Holds(object outer, object inner)
+        {
+            for (var element = (inner as Element)?.Parent; element != null; element = element.Parent)
+            {
+                if (element == outer)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>The key begins one of the words of the text ("pass" finds "Forgot password?", "go" doesn't).</summary>
@@ -192,20 +214,17 @@ namespace StandIn.Host
             {
                 return $"nothing to tap called {key}{Covering(screen)}";
             }
+            // A disabled view, or one in a disabled layout (MAUI's IsEnabled takes the parent's), takes no tap.
+            if (target.Element is VisualElement { IsEnabled: false } disabled)
+            {
+                return $"{disabled.GetType().Name.ToLowerInvariant()} {key} is disabled";
+            }
             switch (target.Element)
             {
                 case Button button:
-                    if (!button.IsEnabled)
-                    {
-                        return $"button {key} is disabled";
-                    }
                     button.SendClicked();
                     return null;
                 case ImageButton imageButton:
-                    if (!imageButton.IsEnabled)
-                    {
-                        return $"imagebutton {key} is disabled";
-                    }
                     imageButton.SendClicked();
                     return null;
                 case MenuItem item:

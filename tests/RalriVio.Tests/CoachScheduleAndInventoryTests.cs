@@ -121,12 +121,16 @@ namespace RalriVio.Tests
         {
             var output = Coach("tap hamburgermenu.png", "tap \"Take attendance\"", "pick SchoolPicker Riverbend High School", "pick SportPicker_MS Football",
                 "pick LevelPicker Varsity", "show", "tap TakeAttendanceButton", "show", "tap TakeAttendanceButton", "show",
-                "tap AllPresentCheckBox", "tap ExcusedCheckBox", "tap SaveButton", "show", "answer OK", "show", "answer Cancel", "tap TakeAttendanceButton", "show");
+                "tap AllPresentCheckBox", "tap ExcusedCheckBox?3", "tap SaveButton", "show", "answer OK", "show", "answer Cancel", "tap TakeAttendanceButton", "show",
+                "tap PresentCheckBox?3");
             Assert.Contains("alert: \"Data saved\"", output);
             var saved = Phone.Last(output);
             Assert.Contains("=== TakeAttendancePage", saved);
             Assert.Contains("button \"Edit\" (EditButton)", saved);
-            Assert.Contains("checkbox ExcusedCheckBox = on [disabled]", saved);
+            // The third row's mark is kept, and its locked box takes no tap.
+            Assert.Contains("checkbox PresentCheckBox = on [disabled]\n  checkbox ExcusedCheckBox = off [disabled]\n  checkbox UnexcusedCheckBox = off [disabled]\n  label \"Gomez Riley\"", saved);
+            Assert.Contains("checkbox PresentCheckBox = off [disabled]\n  checkbox ExcusedCheckBox = on [disabled]\n  checkbox UnexcusedCheckBox = off [disabled]\n  label \"Parker Jordan\"", saved);
+            Assert.Contains("checkbox PresentCheckBox?3 is disabled", saved);
             Assert.Contains("label \"Parker Jordan\"\n  label \"1\"\n  label \"Male\"", saved);
         }
 
