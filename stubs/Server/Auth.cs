@@ -67,6 +67,8 @@ namespace Server
             path.StartsWith("/parent/account/getdistricstbystate/", StringComparison.OrdinalIgnoreCase)
             || path.StartsWith("/parent/account/getdistrictrequirements/", StringComparison.OrdinalIgnoreCase)
             || path.StartsWith("/coach/auth/validateuser/", StringComparison.OrdinalIgnoreCase)
-            || path.StartsWith("/coach/auth/healthvalidateuser/", StringComparison.OrdinalIgnoreCase);
+            || path.StartsWith("/coach/auth/healthvalidateuser/", StringComparison.OrdinalIgnoreCase)
+            // A chat file by its id, as a file service's address: an image loads it without the API's token.
+            || path.StartsWith("/coach/chat/file/", StringComparison.OrdinalIgnoreCase);
     }
 }

@@ -262,6 +262,8 @@ namespace Server
                 lock (s.Gate)
                 {
                     var m = s.Chats.SelectMany(c => c.Messages).FirstOrDefault(x => string.Equals((string)x["ChatMessageId"], msgId, StringComparison.OrdinalIgnoreCase));
+                    // The picture's address as a file service gives it: whole, under this server's coach API, where the app fetches a file (ChatApiCallCoach.File).
+                    var site = $"{ctx.Request.Scheme}://{ctx.Request.Host}{ctx.Request.PathBase}/coach/";
                     foreach (var f in uploaded)
                     {
                         var id = Guid.NewGuid(); f["FileId"] = id; s.Files.Add(f);
@@ -269,7 +271,7 @@ namespace Server
                         if (m != null)
                         {
                             if (!(m["Files"] is JArray mf)) m["Files"] = mf = new JArray();
-                            mf.Add(new JObject { ["FileId"] = id, ["FilePath"] = "Chat/File/" + id, ["ThumbnailFilePath"] = "Chat/File/" + id, ["MimeType"] = f["contentType"] });
+                            mf.Add(new JObject { ["FileId"] = id, ["FilePath"] = "Chat/File/" + id, ["ThumbnailFilePath"] = site + "Chat/File/" + id, ["MimeType"] = f["contentType"] });
                         }
                     }
                 }

@@ -313,8 +313,20 @@ namespace RalriVio.Tests
             var photo = Path.Combine(Phone.NewData(), "knee.png");
             File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEUlEQVR42mM4oKCAFTEMLQkAKj9AAQUJSn0AAAAASUVORK5CYII="));
             var text = "Knee photo " + Guid.NewGuid().ToString("N").Substring(0, 6);
-            Assert.Contains($"[1] {text} | Today", Phone.Last(phone.Run(Phone.NewData(), NewChatWithTheTrainer("Knee check").Concat(new[] {
-                "tap AttachFileButton", "answer \"Choose from library\"", $"answer {photo}", $"type MessageEntry {text}", "tap SendButton", "show" }).ToArray())));
+            var first = "Knee check " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            using var coach = new OpenHost(phone);
+            coach.Send(NewChatWithTheTrainer(first));
+            coach.WaitFor($"[0] {first} | Today");
+
+            // The trainer has the chat open when the photo comes: its picture is the file's whole address on the server.
+            using var trainer = new OpenHost(phone);
+            trainer.Send(TrainerLogin.Concat(new[] { "tap HealthMessengerButton", "show", "row ChatHistoryLV 0", "show" }).ToArray());
+            trainer.WaitFor($"Dana Morales | {first}");
+            coach.Send("tap AttachFileButton", "answer \"Choose from library\"", $"answer {photo}", $"type MessageEntry {text}", "tap SendButton", "show");
+            Assert.Contains($"[1] {text} | Today", Phone.Last(coach.WaitFor($"[1] {text} | Today")));
+            var live = Phone.Last(trainer.WaitFor($"Dana Morales | {text}", "show"));
+            Assert.Contains($"[1] Dana Morales | {text} | image/jpeg | Today", live);
+            Assert.Contains($"({phone.ServerUrl}coach/Chat/File/", live);
 
             var seen = Phone.Last(phone.Run(Phone.NewData(), TrainerLogin.Concat(new[] { "tap HealthMessengerButton", "row ChatHistoryLV 0", "show" }).ToArray()));
             Assert.Contains($"[1] Dana Morales | {text} | image/jpeg | Today", seen);

@@ -89,6 +89,7 @@ namespace RalriVio.Tests
             Assert.Contains("list EligibilityList (1 rows)\n    [0] Football - Varsity", screen);
             Assert.Contains("Pre-participation Physical | Approved", screen);
             Assert.Contains("Concussion Acknowledgement | Missing", screen);
+            Assert.DoesNotContain("Cedar Valley Athletic Participation", screen);
         }
 
         [Fact]

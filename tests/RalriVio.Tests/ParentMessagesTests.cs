@@ -47,10 +47,16 @@ namespace RalriVio.Tests
             Assert.Contains("Varsity Football: senior night", inbox);
             Assert.Matches(@"Dana Morales \| \d\d/\d\d/\d{4} \d{1,2}:\d\d [AP]M \|", inbox);
 
-            var detail = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "tap \"Varsity Football: senior night\"", "show")));
+            var output = phone.Run(Phone.NewData(), AsParent("tap Messages", "tap \"Varsity Football: senior night\"", "show", "back", "show"));
+            var detail = Phone.Last(output.Substring(0, output.LastIndexOf("\n> back", StringComparison.Ordinal)));
             Assert.Contains("=== MessageDetailsAndReplyPage", detail);
             Assert.Contains("Senior night is this week.", detail);
             Assert.Matches(@"in game uniform\. \| \d\d/\d\d/\d{4} \d{1,2}:\d\d [AP]M\n", detail);
+            // The back arrow: the list again, read, its loading ended.
+            var back = Phone.Last(output);
+            Assert.Contains("=== NewMessengerPage", back);
+            Assert.DoesNotContain("--- loading", back);
+            Assert.DoesNotContain("| ● |", back.Split('\n').First(line => line.Contains("Varsity Football: senior night")));
 
             var again = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "show")));
             var row = again.Split('\n').First(line => line.Contains("Varsity Football: senior night"));

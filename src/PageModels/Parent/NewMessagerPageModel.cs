@@ -148,6 +148,20 @@ namespace RalriVio.PageModels.Parent
 
         }
 
+        /// <summary>
+        /// The list shows again after a row it opened (ItemTapped stopped the polling): it is
+        /// cleared and reloaded, as the coach's list does, so the opened row shows read, and the
+        /// reload ends the loading that a thread's back arrow left up.
+        /// </summary>
+        public override async void OnAppearing(params object[] o)
+        {
+            if (!StartApi)
+            {
+                Messages = null;
+                await CallMessageListApi();
+            }
+        }
+
 
         /// <summary>
         /// Maps the restored tab label back to the handler that built it. The Announcements label
