@@ -285,6 +285,7 @@ namespace RalriVio.Tests
             var history = Phone.Last(output);
             Assert.Contains("=== PublicPerformanceTrackerDetailPage", history);
             Assert.Contains("label \"Item: Bench Press (lbs)\"", history);
+            Assert.Matches(@"label ""Athlete name""\s+label ""Result""", history);
             Assert.Matches(@"\[\d\] Sam Lee\n\s+\[\d\] \d\d/\d\d/\d{4} \| entry=""215""", history);
         }
 

@@ -217,6 +217,15 @@ namespace RalriVio.Pages.Coach
             Grid.SetRow(athleteNameLabel, 0);
             Grid.SetColumn(athleteNameLabel, 0);
             SetTranslatedValue(athleteNameLabel, Label.TextProperty, "AthleteName");
+            var secondColumnLabel = new Label
+            {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = ByIdiom(12d, 18d),
+                TextColor = Colors.White,
+                VerticalTextAlignment = TextAlignment.Center
+            };
+            Grid.SetColumn(secondColumnLabel, 1);
+            secondColumnLabel.SetBinding(Label.TextProperty, "Header2ndColumn");
 
             var headerGrid = new Grid
             {
@@ -228,7 +237,7 @@ namespace RalriVio.Pages.Coach
                     new ColumnDefinition(new GridLength(3, GridUnitType.Star)),
                     new ColumnDefinition(new GridLength(1, GridUnitType.Star))
                 },
-                Children = { athleteNameLabel }
+                Children = { athleteNameLabel, secondColumnLabel }
             };
             Grid.SetRow(headerGrid, 2);
             Grid.SetColumn(headerGrid, 0);
