@@ -370,7 +370,7 @@ namespace Server
             {
                 var s = ctx.S(); var d = DistrictOf(s, ctx.Q("districtGuid") ?? ctx.Q("districtId"), ctx.Me());
                 var user = s.UserByIdOrGuid(ctx.Q("UserId")) ?? ctx.Me(); bool fineArts = ctx.QInt("ModeType") == 1;
-                var forms = user.DistrictId != d.Id ? new List<JObject>() : s.Data.Forms.Where(f => (f.Int("DistrictId") == 0 || f.Int("DistrictId") == d.Id) && (f["ModeType"] == null || (f.Int("ModeType") == 2) == fineArts)).ToList();
+                var forms = user.DistrictId != d.Id ? new List<JObject>() : s.FormsOf(d.Id).Where(f => f["ModeType"] == null || (f.Int("ModeType") == 2) == fineArts).ToList();
                 return Api.Json(forms.Select(f => new { ID = f.Int("Id"), FormName = f.Str("Name") }).ToList());
             });
             g.MapGet("/Athlete/GetAthleteFormMobile/{user}/{athlete}/{**mode}", (HttpContext ctx, string athlete) =>
@@ -381,7 +381,7 @@ namespace Server
                 var season = s.Data.Seasons.OrderByDescending(x => x.Year).FirstOrDefault();
                 int district = s.School(a.SchoolId)?.DistrictId ?? 0;
                 lock (s.Gate)
-                    return Api.Json(s.Data.Forms.Where(f => f.Int("DistrictId") == 0 || f.Int("DistrictId") == district).Select(f =>
+                    return Api.Json(s.FormsOf(district).Select(f =>
                     {
                         var saved = (a.Activities.FirstOrDefault(x => x.Str("Kind") == "form" && x.Int("FormId") == f.Int("Id")));
                         bool active = saved != null ? saved.Bool("Active") : f.Bool("Required");

@@ -300,7 +300,7 @@ namespace Server
                 if (a == null) return Results.NotFound();
                 var d = s.District(s.School(a.SchoolId).DistrictId);
                 lock (s.Gate)
-                    return Api.Json(s.Data.Forms.Where(f => f.Int("DistrictId") == 0 || f.Int("DistrictId") == d.Id).Select(f =>
+                    return Api.Json(s.FormsOf(d.Id).Select(f =>
                     {
                         var saved = a.Activities.FirstOrDefault(x => x.Str("Kind") == "form" && x.Int("FormId") == f.Int("Id"));
                         bool done = saved != null ? saved.Bool("Active") : f.Bool("Required");

@@ -411,6 +411,8 @@ namespace Server
         public District District(int id) => Data.Districts.FirstOrDefault(d => d.Id == id);
         public District DistrictOf(UserRecord u) => District(u.DistrictId);
         public School School(int id) => Data.Schools.FirstOrDefault(s => s.Id == id);
+        /// <summary>A district's forms: its own and those of every district (DistrictId 0).</summary>
+        public IEnumerable<JObject> FormsOf(int district) => Data.Forms.Where(f => f.Int("DistrictId") == 0 || f.Int("DistrictId") == district);
         public Sport Sport(int id) => Data.Sports.FirstOrDefault(s => s.Id == id);
         public Level Level(int id) => Data.Levels.FirstOrDefault(s => s.Id == id);
         public Team Team(int id) => Data.Teams.FirstOrDefault(s => s.Id == id);
