@@ -371,8 +371,9 @@ namespace StandIn.Host
             for (var n = 0; n < rows.Count && n < MaxRows; n++)
             {
                 var (cell, item, group, inGroup) = rows[n];
-                Targets.Add(new Target { Kind = "row", Element = list, Name = name, Index = n, Item = item, Row = (cell, group, inGroup), Text = CellText(cell) });
-                Line($"  [{n}] {CellText(cell)}");
+                var text = CellText(cell);
+                Targets.Add(new Target { Kind = "row", Element = list, Name = name, Index = n, Item = item, Row = (cell, group, inGroup), Text = text });
+                Line($"  [{n}] {text}");
             }
         }
 

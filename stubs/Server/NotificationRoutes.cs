@@ -274,10 +274,12 @@ namespace Server
             g.MapPost("/Notification/UpdateNotificationStatus/{**rest}", async (HttpContext ctx) =>
             {
                 var s = ctx.S(); var me = ctx.Me(); var b = await Api.Body(ctx);
-                // The first messenger's pages (NotificationStatus): 1 read, 2 delete; they take "success".
+                // The first messenger's pages (NotificationStatus): 1 read, 2 delete; they take "success",
+                // also when nothing was left to change (rows already read).
                 int status = b.Int("Status");
                 if (status < 1 || status > 2) return Api.Error("Unknown status.");
-                return Api.Json(Messages.SetStatus(s, me, status == 2 ? 3 : 1, Messages.IdList(b.Get("NotificationIDs"))) > 0 ? "success" : "error");
+                Messages.SetStatus(s, me, status == 2 ? 3 : 1, Messages.IdList(b.Get("NotificationIDs")));
+                return Api.Json("success");
             });
 
             // Alert details (game and practice) as the messenger opens them.

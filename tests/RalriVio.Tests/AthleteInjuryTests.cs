@@ -134,13 +134,14 @@ namespace RalriVio.Tests
         [Fact]
         public void AConfidentialFileOpensAndDeletesOnlyForAUserAllowedConfidentialForms()
         {
-            string[] Files(string email, string password) =>
+            string[] Files(string email, string password, params string[] more) =>
                 new[] { "tap \"I work at a school\"", $"type UserNameEntry {email}", $"type PasswordEntry {password}", "tap LoginButton", "show" }
-                    .Concat(JordanParker).Concat(new[] { "row 0", "tap Files", "tap VIEW" }).ToArray();
-            var coach = Phone.Last(phone.Run(Phone.NewData(), Files("coach@riverbend.example", "Coach#2025")));
+                    .Concat(JordanParker).Concat(new[] { "row 0", "tap Files", "tap VIEW" }).Concat(more).ToArray();
+            var coach = phone.Run(Phone.NewData(), Files("coach@riverbend.example", "Coach#2025", "tap VIEW?2"));
             Assert.Contains("[0] Cardiology clearance | VIEW (black_files.png) (delete_icon.png)", coach);
-            // The seeded PDF is read (resized to A4) and handed to the viewer.
+            // The seeded PDF is read (resized to A4) and handed to the viewer; the second row's VIEW opens the second file.
             Assert.Matches(@"\[intent\] android.intent.action.VIEW \S+871\.pdf application/pdf", coach);
+            Assert.Matches(@"\[intent\] android.intent.action.VIEW \S+872\.pdf application/pdf", Phone.Last(coach));
             var assistant = Phone.Last(phone.Run(Phone.NewData(), Files("assistant@riverbend.example", "Assist#2025")));
             Assert.Contains("[0] Cardiology clearance (black_files.png)\n", assistant);
             Assert.Contains("[1] Sports physical | VIEW (black_files.png)", assistant);

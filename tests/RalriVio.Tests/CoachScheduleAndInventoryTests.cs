@@ -75,7 +75,7 @@ namespace RalriVio.Tests
         {
             var output = Coach(SearchVarsityFootball.Concat(new[]
             {
-                "row 0", "show", "pick ActionPicker Edit game", "type SpecialNotesEditor Bring white jerseys", "tap Travel",
+                "row 0", "show", "pick ActionPicker Edit game", "type SpecialNotesEditor Bring white jerseys", "tap TelevisedSwitch", "tap Travel",
                 "pick BusReturnTimePicker 22:15", "tap SaveButton", "show", "answer OK", "answer Cancel", "row 0", "tap Travel", "show",
             }).ToArray());
             Assert.DoesNotContain("\n! ", output); // no command threw (the Travel header's tap)
@@ -83,6 +83,7 @@ namespace RalriVio.Tests
             var again = Phone.Last(output);
             Assert.Contains("=== ScheduleDetailPage", again);
             Assert.Contains("editor SpecialNotesEditor = \"Bring white jerseys\"", again);
+            Assert.Contains("switch TelevisedSwitch = on", again);
             // A game with a bus time keeps its start and end time pickers.
             Assert.Contains("time StartTimePicker = 19:00", again);
             Assert.Contains("time BusReturnTimePicker = 22:15", again);
@@ -176,7 +177,8 @@ namespace RalriVio.Tests
         {
             var output = Coach("pick TimeFramePicker Seven days", "show", "tap hamburgermenu.png", "tap Inventory", "show",
                 "tap hamburgermenu.png", "tap \"Take attendance\"", "show", "tap hamburgermenu.png", "tap About",
-                "tap hamburgermenu.png", "tap \"Contact us\"", "tap hamburgermenu.png", "tap Home", "show");
+                "tap hamburgermenu.png", "tap \"Contact us\"", "tap hamburgermenu.png", "tap \"Public treatment\"", "answer OK",
+                "tap hamburgermenu.png", "tap Home", "show");
             // The seed dates this game two days from today.
             string Weekday(int days) => DateTime.Today.AddDays(days).ToString("ddd", System.Globalization.CultureInfo.InvariantCulture);
             Assert.Contains($"Cedar Valley Hawks @ Riverbend High School (Varsity Football) | {Weekday(2)}", output);
@@ -186,6 +188,9 @@ namespace RalriVio.Tests
             Assert.Contains("=== SearchRosterPage", output);
             Assert.Contains("[launch] open https://www.coachapp.example/", output);
             Assert.Contains("[launch] open mailto:support@coachapp.example", output);
+            // The menu's Public treatment makes the home button's access check.
+            Assert.Contains("alert: \"You do not have access to this feature\"", output);
+            Assert.DoesNotContain("=== PublicTreatmentModePage", output);
             Assert.Contains("=== MainPage", Phone.Last(output));
         }
 

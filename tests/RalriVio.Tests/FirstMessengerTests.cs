@@ -48,6 +48,9 @@ namespace RalriVio.Tests
             Assert.Contains("=== SportMsgPage", output);
             Assert.Matches(@"label ""Total unread""\s+label ""[1-9]", output);
             Assert.Contains("[0] Field schedule | Chris Whitfield | ", output);
+            // Back from the message, its row reads Read.
+            var back = output.Substring(output.IndexOf("\n> back", StringComparison.Ordinal));
+            Assert.Matches(@"\[0\] Field schedule \|[^\n]*\| Read\n", back.Substring(0, back.IndexOf("\n> tap Alerts", StringComparison.Ordinal)));
             Assert.Matches(@"=== MessagePage[^=]*label ""General""\s+label ""Body""\s+label ""The stadium is yours[^""]*""\s+list", output);
             Assert.Matches(@"\[0\] Title \| Game Postponed: [^|]+\| CreatedOn \| \d{4}-\d\d-\d\d \| Tag \| (New \| )?ReadStatus \| (Unread|Read) \| NonMsgTypeName \| Game Alert", output);
             Assert.Contains("stack: SportMsgPage > ", output);

@@ -47,16 +47,18 @@ namespace RalriVio.Tests
             Assert.Contains("Varsity Football: senior night", inbox);
             Assert.Matches(@"Dana Morales \| \d\d/\d\d/\d{4} \d{1,2}:\d\d [AP]M \|", inbox);
 
-            var output = phone.Run(Phone.NewData(), AsParent("tap Messages", "tap \"Varsity Football: senior night\"", "show", "back", "show"));
+            var output = phone.Run(Phone.NewData(), AsParent("tap Messages", "tap \"Varsity Football: senior night\"", "show", "back", "show", "tap Home", "tap Messages", "show"));
             var detail = Phone.Last(output.Substring(0, output.LastIndexOf("\n> back", StringComparison.Ordinal)));
             Assert.Contains("=== MessageDetailsAndReplyPage", detail);
             Assert.Contains("Senior night is this week.", detail);
             Assert.Matches(@"in game uniform\. \| \d\d/\d\d/\d{4} \d{1,2}:\d\d [AP]M\n", detail);
             // The back arrow: the list again, read, its loading ended.
-            var back = Phone.Last(output);
+            var back = Phone.Last(output.Substring(0, output.LastIndexOf("\n> tap Home", StringComparison.Ordinal)));
             Assert.Contains("=== NewMessengerPage", back);
             Assert.DoesNotContain("--- loading", back);
             Assert.DoesNotContain("| ● |", back.Split('\n').First(line => line.Contains("Varsity Football: senior night")));
+            // Messages opened again after the thread: the same tab, loaded.
+            Assert.Contains("Varsity Football: senior night", Phone.Last(output));
 
             var again = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "show")));
             var row = again.Split('\n').First(line => line.Contains("Varsity Football: senior night"));
@@ -91,7 +93,10 @@ namespace RalriVio.Tests
         public void TheParentsRepliesAreInTheSentMessages()
         {
             var text = "Sent " + Guid.NewGuid().ToString("N").Substring(0, 8);
-            phone.Run(Phone.NewData(), AsParent("tap Messages", "tap \"Varsity Football: senior night\"", "type messageContent " + text, "tap send_white.png", "show"));
+            var afterThread = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "tap \"Varsity Football: senior night\"", "type messageContent " + text,
+                "tap send_white.png", "back", "tap Messages", "tap \"Sent messages\"", "show")));
+            // The Sent view after a thread: its rows have no Archive swipe.
+            Assert.DoesNotContain("Archive", afterThread.Split('\n').First(line => line.Contains(text)));
 
             var sent = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "tap Messages", "tap \"Sent messages\"", "show")));
             Assert.Contains("tap-area \"Sent messages\"", sent);
@@ -103,9 +108,12 @@ namespace RalriVio.Tests
         {
             // A server of its own: the messages read here stay unread for the other tests.
             using var fresh = new Phone();
-            var output = fresh.Run(Phone.NewData(), AsParent("tap Messages", "show", "tap \"Varsity Football: senior night\"", "back",
-                "tap \"Messages | 1\"", "tap Announcements", "show", "tap \"Physical forms due\"", "show"));
+            var output = fresh.Run(Phone.NewData(), AsParent("tap Messages", "show", "tap \"Varsity Football: senior night\"", "back", "show",
+                "tap Messages", "tap Announcements", "show", "tap \"Physical forms due\"", "show"));
             Assert.Contains("tap-area \"Messages | 1\"", output);
+            // Back from the thread, the badge is recounted.
+            var back = output.Substring(0, output.IndexOf("\n> tap Messages", output.IndexOf("\n> back", StringComparison.Ordinal), StringComparison.Ordinal));
+            Assert.Contains("tap-area \"Messages\"\n", Phone.Last(back));
             Assert.Contains("label \"Starred announcements\" [tap]", output);
             // One unread announcement and the two unread alerts of the parent's teams.
             Assert.Contains("tap-area \"Announcements | 3\"", output);
@@ -135,14 +143,16 @@ namespace RalriVio.Tests
         public void ATurnedOffGameUpdateIsReadBackOffAfterANewStart()
         {
             var data = Phone.NewData();
-            var first = Phone.Last(phone.Run(data, AsParent("tap Settings", "show", "row 0", "show", "tap GamesUpdateSwitch", "show")));
+            var first = Phone.Last(phone.Run(data, AsParent("tap Settings", "show", "row 0", "show", "tap GamesUpdateSwitch", "back", "answer Cancel", "row 0", "show")));
+            // Opened again from the list, the page shows the change.
+            Assert.Contains("=== SettingNotificationDetailPage", first);
             Assert.Contains("switch GamesUpdateSwitch = off", first);
             // The new start shows the rate-the-app popup, which covers the page until it is closed.
             var again = Phone.Last(phone.Run(data, "show", "show", "show", "answer Cancel", "tap Settings", "show", "row 0", "show"));
             Assert.Contains("=== SettingNotificationDetailPage", again);
             Assert.Contains("label \"100 River Rd, Riverbend, TX 75001\"", again);
             Assert.Contains("label \"Varsity Football\"", again);
-            Assert.Contains("switch GamesUpdateSwitch = off", again);
+            Assert.Contains("label \"OFF\"\n  label \"On\"\n  switch GamesUpdateSwitch = off", again);
             Assert.Contains("switch ScoreSummaryUpdatesSwitch = on", again);
         }
 
@@ -181,7 +191,9 @@ namespace RalriVio.Tests
                 "tap \"I dont work at a school\"", "tap \"I am a fan\"", "tap Continue",
                 "type UserNameEntry fan@family.example", "type PasswordEntry Fan#2025", "tap LoginButton", "show", "show", "show",
             };
-            Assert.Contains("switch GamesUpdateSwitch = off", Phone.Last(phone.Run(data, asFan.Concat(new[] { "tap Settings", "row 0", "tap GamesUpdateSwitch", "show" }))));
+            var first = Phone.Last(phone.Run(data, asFan.Concat(new[] { "tap Settings", "row 0", "tap GamesUpdateSwitch", "back", "answer Cancel", "row 0", "show" })));
+            Assert.Contains("=== SettingNotificationDetailPage", first);
+            Assert.Contains("switch GamesUpdateSwitch = off", first);
             var again = Phone.Last(phone.Run(data, "show", "show", "show", "answer Cancel", "tap Settings", "row 0", "show"));
             Assert.Contains("=== SettingNotificationDetailPage", again);
             Assert.Contains("switch GamesUpdateSwitch = off", again);

@@ -752,13 +752,13 @@ namespace RalriVio.PageModels.Coach
                         {
                             SelectedMessage = null;
                             var selected = (NotificationSmallMobile)e;
-                            // The row is marked read locally first so it updates at once. The
-                            // server update runs without being awaited.
+                            // The row is marked read locally first so it updates at once; the
+                            // server has the change before page 1 is reloaded below.
                             if (selected.IsRead is false)
                             {
                                 selected.IsRead = true;
                                 selected.IsNew = false;                                
-                                UpdateMessageStatus(1, new List<int> { CommonHelper.ConvertToInteger(selected.NotificationID) });
+                                await UpdateMessageStatus(1, new List<int> { CommonHelper.ConvertToInteger(selected.NotificationID) });
                             }
 
                             ShowLoading();

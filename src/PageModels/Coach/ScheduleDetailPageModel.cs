@@ -1106,6 +1106,7 @@ namespace RalriVio.PageModels.Coach
                     GameTitle = _SelectedSchedule.GameTitle;
                     SpecialNotes = _SelectedSchedule.SpecialNotes;
                     GameNotes = _SelectedSchedule.GameNotes;
+                    Televised = _SelectedSchedule.Televised;
 
                     OwnScore = _SelectedSchedule.OwnScore;
                     OppScore = _SelectedSchedule.OppScore;

@@ -159,6 +159,7 @@ namespace RalriVio.PageModels.Parent
             {
                 Messages = null;
                 await CallMessageListApi();
+                await GetMessagesCount();
             }
         }
 
@@ -2653,6 +2654,7 @@ namespace RalriVio.PageModels.Parent
             messageInformation.AthleteNameOrSID = AthleteNameOrSID;
             messageInformation.StartSelectedDate = StartSelectedDate;
             messageInformation.EndSelectedDate = EndSelectedDate;
+            messageInformation.SelectedMessagesTypeText = SelectedMessagesTypeText;
 
             // For message type ID 9, replies are enabled only while the thread is not closed.
             if (Item.MesssageTypeID == CommonHelper.ConvertToInteger("9"))
@@ -3189,7 +3191,7 @@ namespace RalriVio.PageModels.Parent
 
                     if (TabIndex != -1)
                     {
-                        MyEvent.Invoke("Execute");
+                        MyEvent?.Invoke("Execute");
                     }
 
                     // An empty first page clears the list, since a zero-count response skipped

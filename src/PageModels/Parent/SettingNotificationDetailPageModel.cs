@@ -76,7 +76,7 @@ namespace RalriVio.PageModels.Parent
         public string TeamName { get; set; }
         public bool ShowScoreSummaryUpdatesSwitchButton { get; set; }
 
-        private string _gamesUpdateSwitchLabel;
+        private string _gamesUpdateSwitchLabel = AppResources.OFF;
 
         public string GamesUpdateSwitchLabel
         {
@@ -88,7 +88,7 @@ namespace RalriVio.PageModels.Parent
             }
         }
 
-        private string _scoreSummaryUpdatesSwitchLabel;
+        private string _scoreSummaryUpdatesSwitchLabel = AppResources.OFF;
 
         public string ScoreSummaryUpdatesSwitchLabel
         {

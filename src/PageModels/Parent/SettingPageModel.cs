@@ -202,6 +202,7 @@ namespace RalriVio.PageModels.Parent
                 _first = false;
                 return;
             }
+            if (ShowParentSetting) GetNotificationList(); else GetFavoriteSchedules();
         }
 
         private Command _selectedNotification;

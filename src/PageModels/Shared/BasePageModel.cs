@@ -393,6 +393,10 @@ namespace RalriVio.PageModels.Shared
                 {
                     AlertAsync(AppResources.YouDoNotHaveAccessToHealthMessenger);
                 }
+                else if (page == CoachPageType.PublicTreatment && Constants.CheckPublicTreatmentAccess(App.UserType))
+                {
+                    AlertAsync(AppResources.YouDoNotHaveAccessToThisFeature);
+                }
                 else
                 {
                     App.SwitchCoachMainPage(page);
