@@ -93,14 +93,15 @@ namespace RalriVio.Tests
         public void TheParentsRepliesAreInTheSentMessages()
         {
             var text = "Sent " + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var afterThread = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "tap \"Varsity Football: senior night\"", "type messageContent " + text,
-                "tap send_white.png", "back", "tap Messages", "tap \"Sent messages\"", "show")));
-            // The Sent view after a thread: its rows have no Archive swipe.
-            Assert.DoesNotContain("Archive", afterThread.Split('\n').First(line => line.Contains(text)));
+            phone.Run(Phone.NewData(), AsParent("tap Messages", "tap \"Varsity Football: senior night\"", "type messageContent " + text, "tap send_white.png", "show"));
 
-            var sent = Phone.Last(phone.Run(Phone.NewData(), AsParent("tap Messages", "tap Messages", "tap \"Sent messages\"", "show")));
+            var output = phone.Run(Phone.NewData(), AsParent("tap Messages", "tap Messages", "tap \"Sent messages\"", "show", "tap \"Varsity Football: senior night\"", "back", "show"));
+            var sent = Phone.Last(output.Substring(0, output.IndexOf("\n> tap \"Varsity", StringComparison.Ordinal)));
             Assert.Contains("tap-area \"Sent messages\"", sent);
             Assert.Contains("Varsity Football: senior night | " + text, sent);
+            // Back from a sent thread, the Sent rows still have no Archive swipe.
+            Assert.Contains("tap-area \"Sent messages\"", Phone.Last(output));
+            Assert.DoesNotContain("Archive", Phone.Last(output).Split('\n').First(line => line.Contains(text)));
         }
 
         [Fact]
