@@ -98,7 +98,7 @@ public partial class App : Application
                             FileLocalLocation = Utility.GetFilePathFromFolderPathAndFileName(storePath, CommonHelper.ConvertToString(item.NotificationAttachmentId) + ".xlsm");
                             break;
                         case "application/rtf":
-                            FileLocalLocation = Utility.GetFilePathFromFolderPathAndFileName(storePath, CommonHelper.ConvertToString(item.NotificationAttachmentId) + ".docx");
+                            FileLocalLocation = Utility.GetFilePathFromFolderPathAndFileName(storePath, CommonHelper.ConvertToString(item.NotificationAttachmentId) + ".rtf");
                             break;
                         case "application/vnd.ms-excel":
                             FileLocalLocation = Utility.GetFilePathFromFolderPathAndFileName(storePath, CommonHelper.ConvertToString(item.NotificationAttachmentId) + ".xls");

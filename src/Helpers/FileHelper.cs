@@ -190,9 +190,8 @@ public static class FileHelper
                 AttachmentLocalPath = App.Utility.GetFilePathFromFolderPathAndFileName(attachmentPath, NotificationAttachmentId + ".xlsm");
                 break;
 
-            // RTF is stored with a .docx extension.
             case "application/rtf":
-                AttachmentLocalPath = App.Utility.GetFilePathFromFolderPathAndFileName(attachmentPath, NotificationAttachmentId + ".docx");
+                AttachmentLocalPath = App.Utility.GetFilePathFromFolderPathAndFileName(attachmentPath, NotificationAttachmentId + ".rtf");
                 break;
 
             case "application/vnd.ms-excel":
