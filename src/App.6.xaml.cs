@@ -186,8 +186,10 @@ public partial class App : Application
 
      
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            App.HideLoading();
+            GlobalLog(ex, "App.Xaml.cs.ShowMessengerVersionOneGameAlertDetailScreenParent");
         }
     }
 
