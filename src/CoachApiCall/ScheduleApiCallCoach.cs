@@ -199,12 +199,11 @@ namespace RalriVio.CoachApiCall
         }
         /// <summary>
         /// Sends only the game id and the new date, not the user name the other overload sends.
-        /// ToShortDateString follows the device's current culture, so the same day can reach the
-        /// service month-first on one phone and day-first on another.
+        /// The date is written with the invariant culture, so every device sends it month-first.
         /// </summary>
         public async Task<object> UnpostponeScheduleByID(int selectedScheduleId, DateTime StartDate)
         {
-            var result = await DataService.postDataToService(ScheduleEndPointCoach.SCHEDULE_RESCHEDULE_BYID + CoachAttribute.QUESTION_MARK + CoachAttribute.GAME_ID + selectedScheduleId.ToString() + CoachAttribute.AMPERSAND + CoachAttribute.DATE + StartDate.ToShortDateString()).ConfigureAwait(true);
+            var result = await DataService.postDataToService(ScheduleEndPointCoach.SCHEDULE_RESCHEDULE_BYID + CoachAttribute.QUESTION_MARK + CoachAttribute.GAME_ID + selectedScheduleId.ToString() + CoachAttribute.AMPERSAND + CoachAttribute.DATE + StartDate.ToString("d", System.Globalization.CultureInfo.InvariantCulture)).ConfigureAwait(true);
             return result;
         }
 
