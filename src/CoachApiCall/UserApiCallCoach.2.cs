@@ -79,7 +79,15 @@ namespace RalriVio.CoachApiCall
                         // Every row with a result must have its AthleteID as a key here, or the
                         // indexer throws KeyNotFoundException.
                         var ptlm_item = PerfTrackerRawList[item.AthleteID];
-                        object addTrackerEntry = null;
+                        object addTrackerEntry = new
+                        {
+                            AthleteID = ptlm_item.ID,
+                            TeamID = pptSearchInfo.TeamID,
+                            TrackedItemID = pptSearchInfo.TrackedItemID,
+                            RecordDate = EntryDate.ToString("yyyy-MM-dd"),
+                            RecordResult = item.RecordResult,
+                            UpdateExisting = false
+                        };
                         // Each pass overwrites the entry until a same-day match breaks out, so
                         // UpdateExisting ends true only when some stored entry falls on
                         // EntryDate's calendar day.
