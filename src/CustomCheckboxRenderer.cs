@@ -64,6 +64,9 @@ public class CustomCheckboxRenderer : Microsoft.Maui.Controls.Handlers.Compatibi
             // Attach the native control on Android L and newer
             if (CommonHelper.ConvertToInteger(Android.OS.Build.VERSION.Sdk) >= 21)
             {
+                // Apply the state colours as the check box tint
+                checkBox.ButtonTintList = new Android.Content.Res.ColorStateList(states, colors);
+
                 // Only this call makes the new check box the renderer's Control, which the state
                 // copy below relies on.
                 SetNativeControl(checkBox);
