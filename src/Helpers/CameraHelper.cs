@@ -108,8 +108,8 @@ namespace RalriVio.Helpers
                 if (!App.TempPhotoFiles.Contains(file.Path))
                 {
                     App.TempPhotoFiles.Add(file.Path);
-					_videoURI = file.Path;
 				}
+				_videoURI = file.Path;
 
 				return true;
             }
@@ -446,6 +446,8 @@ namespace RalriVio.Helpers
 
                 App.MediaSelectedType = MediaSelected.SelectedFile;
                 UploadEnabled = true;
+                file = null;
+                DisplayImage = null;
                 App.SelectedPickedFile = result;
                 SelectedFileName = result.FileName;
                 if (!App.TempPhotoFiles.Contains(localFilePath))
@@ -492,8 +494,8 @@ namespace RalriVio.Helpers
                     byte[] fileBytes = null;
 
                     // A camera or gallery file in the field takes precedence over PickedFile, and
-                    // SelectFile does not clear the field, so a photo taken earlier wins over a
-                    // file picked afterwards. If neither is set, fileBytes stays null and the
+                    // SelectFile clears the field, so a file picked after a photo is the one
+                    // sent. If neither is set, fileBytes stays null and the
                     // ByteArrayContent constructor throws, which ends in the catch and returns
                     // false.
                     if (file != null)
@@ -548,13 +550,13 @@ namespace RalriVio.Helpers
                     var endPoint = AthleteEndPointCoach.ATHLETE_UPLOAD_NOTE + CoachAttribute.QUESTION_MARK
                         + CoachAttribute.ATHLETE_ID + AthleteID + CoachAttribute.AMPERSAND
                         + CoachAttribute.MAIN_ITEM_ID + MainItemId + CoachAttribute.AMPERSAND
-                        + CoachAttribute.NOTE_NAME + FormName + CoachAttribute.AMPERSAND
-                        + CoachAttribute.IS_CONFIDENTIAL + Confidential + CoachAttribute.AMPERSAND
-                        + CoachAttribute.FORM_ID + FormId + CoachAttribute.AMPERSAND
+                        + CoachAttribute.NOTE_NAME + Uri.EscapeDataString(FormName ?? string.Empty) + CoachAttribute.AMPERSAND
+                        + CoachAttribute.IS_CONFIDENTIAL + Uri.EscapeDataString(Confidential ?? string.Empty) + CoachAttribute.AMPERSAND
+                        + CoachAttribute.FORM_ID + Uri.EscapeDataString(FormId ?? string.Empty) + CoachAttribute.AMPERSAND
                         + CoachAttribute.ONLINE_FORM_YEAR + OnlineFormYear + CoachAttribute.AMPERSAND
                         + CoachAttribute.USER_LOGIN_ID + App.CurrentUser.UserId + CoachAttribute.AMPERSAND
                         + CoachAttribute.DISTRICT_GUID + App.DistrictGuid + CoachAttribute.AMPERSAND
-                        + CoachAttribute.FORM_START_DATE + FormStart;
+                        + CoachAttribute.FORM_START_DATE + Uri.EscapeDataString(FormStart ?? string.Empty);
 
                     var response = await client.PostAsync(endPoint, multi);
                     multi.Dispose();
