@@ -504,10 +504,11 @@ namespace RalriVio.Helpers
 			model.IsNavDrawerVisible = !model.IsNavDrawerVisible;
 
 			var pageGrid = page.Content as Grid;
-			// Relies on the grid's child order: body first, top bar second, menu third.
-			View menu = pageGrid.Children[2] as ContentView;
-			View navBar = pageGrid.Children[1] as ContentView;
-			View body = pageGrid.Children[0] as StackLayout;
+			var pageChildren = pageGrid != null ? pageGrid.Children.Cast<View>().ToList() : ((RelativeLayout)page.Content).Children.ToList();
+			// Relies on the layout's child order: body first, top bar second, menu third.
+			View menu = pageChildren[2] as ContentView;
+			View navBar = pageChildren[1] as ContentView;
+			View body = pageChildren[0] as StackLayout;
 
 			if (model.IsNavDrawerVisible)
 			{
