@@ -231,7 +231,7 @@ namespace RalriVio
             base.OnActivityResult(requestCode, resultCode, data);
 
             // Only file chooser results that still have a pending callback are delivered.
-            if (data != null && requestCode == RalriVio.Platforms.Android.Helpers.MyWebChromeClient.fileChooser && RalriVio.Platforms.Android.Helpers.MyWebChromeClient.message != null)
+            if (requestCode == RalriVio.Platforms.Android.Helpers.MyWebChromeClient.fileChooser && RalriVio.Platforms.Android.Helpers.MyWebChromeClient.message != null)
             {
                 Android.Net.Uri[] communicatorResult = Android.Webkit.WebChromeClient.FileChooserParams.ParseResult((int)resultCode, data);
                 RalriVio.Platforms.Android.Helpers.MyWebChromeClient.message.OnReceiveValue(communicatorResult);
