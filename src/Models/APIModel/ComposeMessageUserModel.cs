@@ -79,7 +79,7 @@ namespace RalriVio.Models.APIModel
                 // The match is case-insensitive through ToLower. An unlisted status leaves both
                 // images as they were. Only "no_notification" fills the second image; the other
                 // cases clear it.
-                switch (_notificationStatus.ToLower())
+                switch (_notificationStatus?.ToLower())
                 {
                     case "mobile":
                         MessageStatusImage = "phone_icon.png";
