@@ -81,14 +81,14 @@ namespace RalriVio.Models.APIModel
         public string? ScheduleYearText { get; set; }
 
         /// <summary>
-        /// Gender is nullable, yet ToUpper is called on it directly, so a team without Gender
-        /// throws here. Example: Soccer, "g", Varsity, Eagles gives "Soccer (G) - Varsity -
+        /// Gender is nullable, so a team without Gender shows empty parentheses. Example: Soccer,
+        /// "g", Varsity, Eagles gives "Soccer (G) - Varsity -
         /// Eagles".
         /// </summary>
-        public string DisplayTitle => $"{SportName} ({Gender.ToUpper()}) - {LevelName} - {TeamName}";
+        public string DisplayTitle => $"{SportName} ({Gender?.ToUpper()}) - {LevelName} - {TeamName}";
 
         /// <summary>
-        /// Recomputed on every read, so it throws in the same cases DisplayTitle does.
+        /// Recomputed on every read from DisplayTitle.
         /// </summary>
         public string DisplayTitleCap => DisplayTitle.ToUpper();
     }
