@@ -9,7 +9,7 @@ namespace RalriVio.Models
     /// Mobile view of an injury summary. The bound setters raise PropertyChanged with the property
     /// name.
     /// </summary>
-    public class InjuryInfoMobile : LorvaRel.Objects.InjuryInfo
+    public class InjuryInfoMobile : LorvaRel.Objects.InjuryInfo, INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
         public void onPropChange(string propName)
