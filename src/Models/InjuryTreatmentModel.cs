@@ -13,7 +13,7 @@ namespace RalriVio.Models
     /// Treatment payload with guardian-notification fields, plus a bound edit flag that is not
     /// marked JsonIgnore.
     /// </summary>
-    public class InjuryTreatmentModel : LorvaRel.Objects.InjuryTreatment
+    public class InjuryTreatmentModel : LorvaRel.Objects.InjuryTreatment, INotifyPropertyChanged
     {
         [JsonProperty("email")]
         public string Email { get; set; }
