@@ -1122,6 +1122,7 @@ namespace RalriVio.PageModels.Coach
 
         public async Task GetInjuriesTask(object e)
         {
+            InjuryHistoryList = new ObservableCollection<InjuryInfoMobile>();
             try
             {
                 App.SelectedInjuryInfo = new InjuryInfo();
@@ -1139,8 +1140,8 @@ namespace RalriVio.PageModels.Coach
 
                 // The cast exposes MainItem_ID, which keys the summary call.
                 GETAthleteListInjuryHistoryResult = await AthleteApiCallCoach.Get().GetInjuryListSummary(CommonHelper.ConvertToString(((AthleteMini)athleteAndInjuryMini).MainItem_ID), CommonHelper.ConvertToString(_districtIdOfChat));
-                // When the call returns null, InjuryHistoryList keeps its previous value, and
-                // AddNewTreatment then reads that value.
+                // When the call returns null, InjuryHistoryList stays empty, and
+                // AddNewTreatment then reads that empty list.
                 if (GETAthleteListInjuryHistoryResult != null)
                 {
                     // run in background
