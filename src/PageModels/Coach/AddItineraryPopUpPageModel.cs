@@ -222,12 +222,11 @@ namespace RalriVio.PageModels.Coach
                             // the full displayed list.
                             editEventPageModel.NewGameXrefs.Add(gameXref);
 
-                            // The list height grows by 50 per item beyond two, added to the
-                            // current height on every save; e.g. 4 items adds 100.
+                            // The list height grows by 50 for each item saved beyond two, added
+                            // to the current height on every save; e.g. 4 items adds 100 in all.
                             if (editEventPageModel.GameXrefs.Count > 2)
                             {
-                                var updatedCount = editEventPageModel.GameXrefs.Count - 2;
-                                editEventPageModel.ListHeight += updatedCount * 50;
+                                editEventPageModel.ListHeight += 50;
 
                             }
 
@@ -245,8 +244,7 @@ namespace RalriVio.PageModels.Coach
 
                             if (viewEventPageModel.GameXrefs.Count > 2)
                             {
-                                var updatedCount = viewEventPageModel.GameXrefs.Count - 2;
-                                viewEventPageModel.ListHeight += updatedCount * 50;
+                                viewEventPageModel.ListHeight += 50;
 
                             }
 
