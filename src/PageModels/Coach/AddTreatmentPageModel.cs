@@ -710,9 +710,9 @@ namespace RalriVio.PageModels.Coach
                     onPropChange("AddTreatmentDate");
                     AddTreatmentTime = injuryTreatment.TreatmentDate.LocalDateTime.TimeOfDay;
                     onPropChange("AddTreatmentTime");
-                    // The setter reads value.Length, so a null assessment throws and lands in the
-                    // catch below.
-                    CurrentAssessmentEntry = injuryTreatment.CurrentAssessment;
+                    // The setter reads value.Length, so a null assessment is replaced with an
+                    // empty string.
+                    CurrentAssessmentEntry = injuryTreatment.CurrentAssessment ?? string.Empty;
                     onPropChange("CurrentAssessmentEntry ");
                     _treatmentXrefs = injuryTreatment.TreatmentReferences;
 
@@ -1335,6 +1335,10 @@ namespace RalriVio.PageModels.Coach
                     HideLoading();
 
                     await Navigation.PopAsync();
+                }
+                else
+                {
+                    HideLoading();
                 }
             }
             catch (Exception ex)
