@@ -1457,12 +1457,12 @@ public class ChatPageModel : BasePageModel
 
 				if (Media.Count > 0)
 				{
-					ObservableCollection<MediaFile> files = new ObservableCollection<MediaFile>();
-					files.Add(Media.LastOrDefault());
+					ObservableCollection<MediaFile> files = new ObservableCollection<MediaFile>(Media);
 					if (await camera.uploadMultipleToHealth(tosend.ChatMessageId, files))
 					{
 						ShowAttachment = false;
-						tosend.Files.Add(new ChatFile() { FilePath = Media.LastOrDefault().Path, ThumbnailFilePath = Media.LastOrDefault().PreviewPath });
+						foreach (var file in files)
+							tosend.Files.Add(new ChatFile() { FilePath = file.Path, ThumbnailFilePath = file.PreviewPath });
 					}
 					ChatMessageCellsource.Add(tosend);
 					onPropChange(nameof(ChatMessageCellsource));
@@ -2085,6 +2085,7 @@ public class ChatPageModel : BasePageModel
 					}
 					catch (Exception ex)
 					{
+						HideLoading();
 						App.GlobalLog(ex, "LorvaRel.PageModels.Coach.ChatPageModel.ArrowClicked");
 					}
 				}));
@@ -2261,6 +2262,7 @@ public class ChatPageModel : BasePageModel
 			if (CommonHelper.AreStringsEqual(result, "success"))
 			{
 				_haveParentalConsent = parentConsent;
+				_studentGuid = studentid;
 				await GetStudentData(studentid);
 				RefreshStudentBubleThing();
 				return true;
