@@ -127,6 +127,8 @@ namespace RalriVio.PageModels.Coach
             }
             else
             {
+                if (SelectedSchoolStudentSearchResultList != null && EnteredText != CommonHelper.ConvertToTrimString(SelectedSchoolStudentSearchResultList.FullNameSID))
+                    SelectedSchoolStudentSearchResultList = null;
                 // Search failures are logged and shown to the user inside GetSchoolStudentName.
                 GetSchoolStudentName();
             }
