@@ -877,6 +877,7 @@ namespace RalriVio.PageModels.Coach
                             }
                             else
                             {
+                                HideLoading();
                                 this.SimpleAlert(AppResources.ErrorWhileTryingToUploadAttachments);
                             }
                         }
@@ -892,6 +893,11 @@ namespace RalriVio.PageModels.Coach
                         HideLoading();
                         this.SimpleAlert(AppResources.ErrorWhileTryingToSendMessage);
                     }
+                }
+                else
+                {
+                    HideLoading();
+                    this.SimpleAlert(AppResources.ErrorWhileTryingToSendMessage);
                 }
             }
             catch (Exception ex)
@@ -2194,6 +2200,7 @@ namespace RalriVio.PageModels.Coach
                             }
                             else
                             {
+                                HideLoading();
                                 this.SimpleAlert(AppResources.ErrorWhileTryingToUploadAttachments);
                             }
                         }
@@ -2209,6 +2216,11 @@ namespace RalriVio.PageModels.Coach
                         HideLoading();
                         this.SimpleAlert(AppResources.ErrorWhileTryingToSendMessage);
                     }
+                }
+                else
+                {
+                    HideLoading();
+                    this.SimpleAlert(AppResources.ErrorWhileTryingToSendMessage);
                 }
             }
             catch (Exception ex)
