@@ -202,20 +202,20 @@ namespace RalriVio.PageModels.Coach
                 {
                     return;
                 }
-                // This matches fixed English text, not the MessageTypeList entries. A value that
-                // matches no case keeps 0, the same code as a direct message.
+                // This matches the MessageTypeList entries. A value that
+                // matches no entry keeps 0, the same code as a direct message.
                 int _selectedMessageType = 0;
-                switch (SelectedMessageType)
+                if (SelectedMessageType == MessageTypeList[0])
                 {
-                    case "Direct Message":
-                        _selectedMessageType = 0;
-                        break;
-                    case "Group Message":
-                        _selectedMessageType = 1;
-                        break;
-                    case "Announcement":
-                        _selectedMessageType = 2;
-                        break;
+                    _selectedMessageType = 0;
+                }
+                else if (SelectedMessageType == MessageTypeList[1])
+                {
+                    _selectedMessageType = 1;
+                }
+                else if (SelectedMessageType == MessageTypeList[2])
+                {
+                    _selectedMessageType = 2;
                 }
 
                 // Parent and player labels are chosen by TabbedType and the staff label by
