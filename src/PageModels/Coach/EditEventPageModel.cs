@@ -401,6 +401,7 @@ namespace RalriVio.PageModels.Coach
                         // is now "Reschedule", the cascade setters run in full even in edit mode.
                         PageTitle = "Reschedule Event";
                         EditEnable = true;
+                        StartTBD = StartTBD;
                         InitNew();
                         EventTitle = _SelectedSchedule.GameTitle;
                         Details = _SelectedSchedule.Details;
@@ -745,9 +746,9 @@ namespace RalriVio.PageModels.Coach
             {
                 _StartTBD = value;
                 // While the start is TBD, the start date picker is disabled and greyed out;
-                // turning TBD off enables it again.
-                StartDatePickerEnabled = !value;
-                SDP_BGColor = !value ? AppColors.PICKER_ENABLE_COLOR : AppColors.DISABLE_GRAY_COLOR;
+                // turning TBD off enables it again while editing is enabled.
+                StartDatePickerEnabled = !value && EditEnable;
+                SDP_BGColor = !value && EditEnable ? AppColors.PICKER_ENABLE_COLOR : AppColors.DISABLE_GRAY_COLOR;
                 onPropChange("StartTBD");
             }
         }
@@ -1082,8 +1083,8 @@ namespace RalriVio.PageModels.Coach
                     CreatorID = App.EditMode_Schedule == true ? _SelectedSchedule.CreatorID : -1,
                     AdminID = App.EditMode_Schedule == true ? App.SelectedSchedule.AdminID : App.AthleticDirectorID,
                     StartDate = StartDate + StartTime,
-                    StartTBD = false,
-                    EndDate = StartDate + new TimeSpan(23, 59, 59),
+                    StartTBD = StartTBD,
+                    EndDate = EndDate + EndTime,
                     EndTBD = false,
                     DateType_ID = 37,
 
@@ -1222,7 +1223,12 @@ namespace RalriVio.PageModels.Coach
                         // adding them returned no reply.
                         HideLoading();
 
+                        SaveTeamPrivacySettings();
                         await UserDialogs.Instance.AlertAsync(AppResources.UpdateSuccess);
+                        if (CommonHelper.AreStringsEqual(SelectedAction, "Reschedule"))
+                        {
+                            Reschedule();
+                        }
 
                         await Navigation.PopAsync();
 
@@ -1553,7 +1559,7 @@ namespace RalriVio.PageModels.Coach
                             {
                                 ShowLoading();
 
-                                var res = await ScheduleApiCallCoach.Get().CancelScheduleByID(_SelectedSchedule.ID);
+                                var res = await ScheduleApiCallCoach.Get().DeleteGameById(_SelectedSchedule.ID);
                                 HideLoading();
 
                                 if (res != null)
@@ -2420,6 +2426,7 @@ namespace RalriVio.PageModels.Coach
 
         private async Task getSportsOfSelectedSchool()
         {
+            var school = SelectedSchool;
             if (await IsInternetAvailableAsync() == false)
             {
                 return;
@@ -2428,8 +2435,8 @@ namespace RalriVio.PageModels.Coach
             ShowActivity = true;
             try
             {
-                var receive = await UserApiCallCoach.Get().GetSports(SelectedSchool.ID);
-                if (receive != null)
+                var receive = await UserApiCallCoach.Get().GetSports(school.ID);
+                if (receive != null && SelectedSchool == school)
                 {
 
                     ObservableCollection<IDValuePair> tempActivityList = new ObservableCollection<IDValuePair>();
@@ -2452,7 +2459,7 @@ namespace RalriVio.PageModels.Coach
                     ActivityList_MS = tempActivityList;
                     // The fetched list is cached under the selected school, so picking that school
                     // again reuses it without another request.
-                    ActivityOfSchool[SelectedSchool] = ActivityList_MS;
+                    ActivityOfSchool[school] = ActivityList_MS;
                     if (App.SchedulePreSelectedValues == null)
                     {
                         if (_SelectedSchedule != null)
@@ -2616,6 +2623,7 @@ namespace RalriVio.PageModels.Coach
 
         private async Task getLevelsOfSelectedSchoolAndSport()
         {
+            var activity = SelectedActivity_MS;
             if (await IsInternetAvailableAsync() == false)
             {
                 return;
@@ -2624,8 +2632,8 @@ namespace RalriVio.PageModels.Coach
             ShowActivity = true;
             try
             {
-                var receive = await UserApiCallCoach.Get().GetLevels(SelectedSchool.ID, SelectedActivity_MS.ID);
-                if (receive != null)
+                var receive = await UserApiCallCoach.Get().GetLevels(SelectedSchool.ID, activity.ID);
+                if (receive != null && SelectedActivity_MS == activity)
                 {
                     ObservableCollection<IDValuePair> tempLevelList = new ObservableCollection<IDValuePair>();
                     if (receive.Count >= 0)
@@ -2639,9 +2647,9 @@ namespace RalriVio.PageModels.Coach
                         }
 
                         LevelList_MS = tempLevelList;
-                        // Levels are cached under the current activity, so picking that activity
-                        // again reuses them.
-                        LevelsOfActivity[SelectedActivity_MS] = LevelList_MS;
+                        // Levels are cached under the activity they were fetched for, so picking
+                        // that activity again reuses them.
+                        LevelsOfActivity[activity] = LevelList_MS;
                         if (App.SchedulePreSelectedValues == null)
                         {
                             if (_SelectedSchedule != null)
@@ -2699,6 +2707,7 @@ namespace RalriVio.PageModels.Coach
 
         private async Task getTeamsOfSelectedSchoolAndSportAndLevel()
         {
+            var level = SelectedLevel;
             if (await IsInternetAvailableAsync() == false)
             {
                 return;
@@ -2708,8 +2717,8 @@ namespace RalriVio.PageModels.Coach
             ShowActivity = true;
             try
             {
-                var receive = await UserApiCallCoach.Get().GetTeams(SelectedSchool.ID, SelectedActivity_MS.ID, SelectedLevel.ID);
-                if (receive != null)
+                var receive = await UserApiCallCoach.Get().GetTeams(SelectedSchool.ID, SelectedActivity_MS.ID, level.ID);
+                if (receive != null && SelectedLevel == level)
                 {
                     ObservableCollection<IDValuePair> tempProgrammList = new ObservableCollection<IDValuePair>();
                     if (receive.Count >= 0)
@@ -2723,7 +2732,7 @@ namespace RalriVio.PageModels.Coach
                         ProgramsList_MS = tempProgrammList;
                         // Programs are cached under the current level, so picking that level again
                         // reuses them.
-                        ProgramsOfLevel[SelectedLevel] = ProgramsList_MS;
+                        ProgramsOfLevel[level] = ProgramsList_MS;
                         if (App.SchedulePreSelectedValues == null)
                         {
                             if (_SelectedSchedule != null)
