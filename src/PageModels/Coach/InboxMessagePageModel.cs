@@ -643,10 +643,12 @@ namespace RalriVio.PageModels.Coach
             try
             {
                 await GetMessagesTotalCount();
-                // CurrentPageNum is kept as is. If deletes shrink the total so MaxPageNum falls
-                // below it, this still requests that page.
+                // CurrentPageNum is kept unless deletes shrink the total so MaxPageNum falls
+                // below it, in which case the last page is requested.
                 if (totalCount > 0)
                 {
+                    if (CurrentPageNum > MaxPageNum)
+                        CurrentPageNum = MaxPageNum;
                     await GetMessages(CurrentPageNum);
                 }
                 else
@@ -777,9 +779,9 @@ namespace RalriVio.PageModels.Coach
                                 NotificationDescription = selected.NotificationDescription
                             };
 
-                            // Reloads page 1 regardless of the page the coach was on, then opens
+                            // Reloads the page the coach was on, then opens
                             // the message by its ID and the app's district.
-                            await GetMessages(1);
+                            await GetMessages(CurrentPageNum);
                             selected.DistrictGuid = new Guid(App.DistrictGuid);
                             App.OpenMessage(CommonHelper.ConvertUInt64ToInt(selected.NotificationID), selected.DistrictGuid);
                             if(IsHamburgerMenuVisible)

@@ -510,7 +510,11 @@ namespace RalriVio.PageModels.Coach
             {
                 await GetNonMessagesTotalCount();
                 if (totalCount > 0)
-                    await GetNonMessages(CurrentPageNum); // refresh updated item            
+                {
+                    if (CurrentPageNum > MaxPageNum)
+                        CurrentPageNum = MaxPageNum;
+                    await GetNonMessages(CurrentPageNum); // refresh updated item
+                }            
                 else
                 {
                     MainThread.InvokeOnMainThreadAsync(() =>
