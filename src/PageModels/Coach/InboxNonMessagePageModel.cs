@@ -475,6 +475,7 @@ namespace RalriVio.PageModels.Coach
             {
                 ShowLoading();
                 bool isUpdated = await UpdateNonMessageStatusBase(status, idList);
+                HideLoading();
                 if (isUpdated)
                 {
                     if (status == (int)NotificationStatus.delete)
