@@ -357,7 +357,7 @@ namespace RalriVio.PageModels.Coach
 
             // Stops when either selection is the placeholder (-1) or unset. A null selection
             // compares false here, so only a positive or non-positive ID is filtered.
-            if (SelectedSchool?.ID <= 0 || SelectedSportActivity?.ID <= 0) { return; }
+            if (SelectedSchool?.ID <= 0 || SelectedSportActivity?.ID <= 0) { InventoryList = new ObservableCollection<FAEquipmentCell>(); FooterVisible = false; return; }
 
             try
             {
