@@ -365,12 +365,11 @@ namespace RalriVio.PageModels.Coach
             set
             {
                 _selectedTimeFrame = value;
-                // The picker shows only when the option's text equals "Today". That is compared
-                // against the localized resource text, so under another locale the picker may stay
-                // hidden and the date may not reset.
-                PickerVisible = (CommonHelper.AreStringsEqual(value.Value, "Today"));
+                // The picker shows only when the option's text equals the localized "Today"
+                // resource text.
+                PickerVisible = (CommonHelper.AreStringsEqual(value.Value, AppResources.Today));
 
-                if (CommonHelper.AreStringsEqual(value.Value, "Today"))
+                if (CommonHelper.AreStringsEqual(value.Value, AppResources.Today))
                 {
                     this.Date = DateTime.Now;
                 }
@@ -533,8 +532,8 @@ namespace RalriVio.PageModels.Coach
                 var TodaysEvents = await ScheduleApiCallCoach.Get().GetTodaysEventsMobile(Search_EventInfo);
 
 
-                // When the call returns null, the old lists stay and the loading indicator is not
-                // hidden here.
+                // When the call returns null, the old lists stay and only the loading indicator is
+                // hidden.
                 if (TodaysEvents != null)
                 {
                     // The response is turned back into a string and parsed as JSON. A null parse
@@ -563,7 +562,7 @@ namespace RalriVio.PageModels.Coach
                             FullAddress = item.Address + ", " + item.City + " " + item.State + " " + item.Zip,
                             SportName = item.SportName,
                             SportID = item.SportID,
-                            GameTitle = App.CoachAppMode == ModeType.Sport ? item.GameTitle : item.GameTitle.Substring(0, item.GameTitle.IndexOf(" (")),
+                            GameTitle = App.CoachAppMode == ModeType.Sport || item.GameTitle.IndexOf(" (") < 0 ? item.GameTitle : item.GameTitle.Substring(0, item.GameTitle.IndexOf(" (")),
                             TeamID = item.TeamID,
                             TeamName = item.TeamName,
                             OppTeamName = item.OppTeamName,
@@ -629,6 +628,10 @@ namespace RalriVio.PageModels.Coach
                     // height is 140 when visible and 0 when hidden.
                     SetFooter(EventListItemSource.Count == 0);
 
+                    HideLoading();
+                }
+                else
+                {
                     HideLoading();
                 }
             }
