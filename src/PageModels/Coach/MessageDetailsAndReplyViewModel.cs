@@ -522,8 +522,8 @@ namespace RalriVio.PageModels.Coach
 
                 // Polling stops before a reply that carries attachments, so a refresh cannot show
                 // the new message before its files are uploaded. It starts again only after the
-                // upload path or the catch below.
-                if (Attachments.Count > 0)
+                // upload path, a failed reply or the catch below.
+                if (Attachments.Count > 0 && !string.IsNullOrEmpty(MessageText))
                 {
                     StartApi = false;
                 }
@@ -565,6 +565,10 @@ namespace RalriVio.PageModels.Coach
                             MessageText = string.Empty;
                             Attachments.Clear();
                         }
+                    }
+                    else if (Attachments.Count > 0)
+                    {
+                        StartApiLoop();
                     }
 
                     HideLoading();
@@ -669,9 +673,10 @@ namespace RalriVio.PageModels.Coach
         }
 
         //Method to run Api GetMessgae method
+        private int _loopGeneration;
         public async void ApiThreadLoop()
         {
-           
+            int generation = ++_loopGeneration;
             try
             {
                 // Announcement threads are fetched once and never polled. Other threads repeat
@@ -681,9 +686,8 @@ namespace RalriVio.PageModels.Coach
                     while (IsScreenShowing)
                     {
                         // Clearing StartApi ends this loop at its next check. A new loop starts
-                        // only through StartApiLoop, so calling that while a loop still runs
-                        // leaves two loops polling.
-                        if (StartApi)
+                        // only through StartApiLoop, and it ends an older loop at that check.
+                        if (StartApi && generation == _loopGeneration)
                         {
                             await GetMessagesDetail();
                             // The delay comes after the fetch, so each cycle is one request plus
