@@ -281,6 +281,10 @@ namespace RalriVio.PageModels.Coach
             {
                 ExecuteArchivedMessageTapped();
             }
+            else if (CommonHelper.AreStringsEqual(SelectedMessagesTypeText, AppResources.ArchivedAnnouncements))
+            {
+                ExecuteArchivedAnnouncementsTapped();
+            }
             else if (CommonHelper.AreStringsEqual(SelectedMessagesTypeText, AppResources.StarredAnnouncements))
             {
                 ExecuteStarredAnnouncementsTapped();
@@ -2343,6 +2347,7 @@ namespace RalriVio.PageModels.Coach
                 if (Result == null)
                 {
                     Alert(AppResources.ErrorWhileLoadingPracticeInfo);
+                    HideLoading();
                     return;
                 }
                 var AppSettings = App.Settings;
@@ -2372,6 +2377,7 @@ namespace RalriVio.PageModels.Coach
                 if (Result == null)
                 {
                     Alert(AppResources.ErrorWhileLoadingGameInfo);
+                    HideLoading();
                     return;
                 }
                 // The event flag depends on the subject containing "Event" with exactly that case.
