@@ -540,8 +540,16 @@ namespace RalriVio.PageModels.Coach
 
                         return;
                     }
-                    // The fetch reads the per-tab static counter, not the value typed into the
-                    // box. A page typed here is only checked against the limits.
+                    // The fetch reads the per-tab static counter, so the checked page is stored
+                    // in the counter of the active tab first.
+                    if (IsCheckedOpen)
+                    {
+                        OpenMessagesPageNumber = page;
+                    }
+                    else
+                    {
+                        CloseMessagesPageNumber = page;
+                    }
                     GetChatHistory(IsCheckedOpen,"");
                 }));
             }
@@ -776,9 +784,8 @@ namespace RalriVio.PageModels.Coach
                             var result = JsonConvert.DeserializeObject<ChatInjuryStatusResponse>(response.ToString());
                             if (result != null && result.success)
                             {
-                                // ShowLoading is called a second time here, and a failed or null
-                                // response skips HideLoading, so the loading indicator can stay on
-                                // screen.
+                                // ShowLoading is called a second time here; HideLoading also runs
+                                // after the response check and when an exception is caught.
                                 ShowLoading();
 
                                 await this.GetChatHistory(IsCheckedOpen,"");
@@ -786,10 +793,12 @@ namespace RalriVio.PageModels.Coach
                                 HideLoading();
                             }
                         }
+                        HideLoading();
                         
                     }
                     catch (Exception ex)
                     {
+                        HideLoading();
                         App.GlobalLog(ex, NewRelicConstant.NEW_CHAT_HISTORY_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.CONFIRM_POPUP_BTN_CLICKED);
                     }
                 }));
@@ -1016,9 +1025,17 @@ namespace RalriVio.PageModels.Coach
             {
                 return _entryTextChangedCommand ?? (_entryTextChangedCommand = new Command(async () =>
                 {
-                        // A new search starts at page 1 on screen, but the fetch uses the static
-                        // counter of the tab, which is not reset here.
+                        // A new search starts at page 1 on screen, and the static counter of the
+                        // tab is reset too because the fetch reads it.
                         CurrentPageNum = FirstPage;
+                        if (IsCheckedOpen)
+                        {
+                            OpenMessagesPageNumber = FirstPage;
+                        }
+                        else
+                        {
+                            CloseMessagesPageNumber = FirstPage;
+                        }
                         await GetChatHistory(IsCheckedOpen, CommonHelper.ConvertStringToLower(EntryText));
                 }));
             }
