@@ -434,8 +434,8 @@ namespace RalriVio.PageModels.Coach
         /// Notification/UploadAttachment/{notificationId}/{userId}, resolved against
         /// Constants.BaseApiUrl. For example, notification 42 and user 7 post to
         /// "Notification/UploadAttachment/42/7". Returns false after an alert on a non-success
-        /// status. Returns false without an alert when anything throws, including a file whose path
-        /// can no longer be read.
+        /// status. Also returns false after an alert when anything throws, including a file whose
+        /// path can no longer be read.
         /// </summary>
         public async Task<bool> UploadAttachments(int NotificationId, ObservableCollection<ChatAttachment> files)
         {
@@ -498,6 +498,7 @@ namespace RalriVio.PageModels.Coach
             catch (Exception exception)
             {
                 App.GlobalLog(exception, "CameraService.UploadAttachments");
+                UserDialogs.Instance.Alert(AppResources.ErrorWhileUploadingFiles);
                 return false;
             }
             return true;
