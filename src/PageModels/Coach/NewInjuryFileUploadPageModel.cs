@@ -241,7 +241,7 @@ namespace RalriVio.PageModels.Coach
                 {
                     ShowLoading();
                     // ID 0 is sent when the placeholder entry is selected.
-                    bool isSuccess = await CamService.upload(SelectedInjury.ID, _athleteID, MediaLabel);
+                    bool isSuccess = await CamService.upload(SelectedInjury?.ID ?? _injuryId, _athleteID, MediaLabel);
                     HideLoading();
                     if (!isSuccess)
                     {
