@@ -1049,9 +1049,16 @@ namespace RalriVio.PageModels.Coach
                             }
                         }
                     }
+                    else
+                    {
+                        ShowActivity = false;
+                        SimpleAlert(AppResources.ErrorUpdatingPractice);
+                    }
                 }
                 catch (Exception ex)
                 {
+                    ShowActivity = false;
+                    SimpleAlert(AppResources.ErrorUpdatingPractice);
                     App.GlobalLog(ex, NewRelicConstant.PRACTICE_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.FACILITY_CHECK);
                 }
             }
@@ -1386,6 +1393,7 @@ namespace RalriVio.PageModels.Coach
         /// </summary>
         private async Task getSportsOfSelectedSchool()
         {
+            var school = SelectedSchool;
             if (!await IsInternetAvailableAsync())
             {
                 return;
@@ -1394,8 +1402,8 @@ namespace RalriVio.PageModels.Coach
             ShowActivity = true;
             try
             {
-                var resp = await UserApiCallCoach.Get().GetSports(SelectedSchool.ID);
-                if (resp != null)
+                var resp = await UserApiCallCoach.Get().GetSports(school.ID);
+                if (resp != null && SelectedSchool == school)
                 {
                     ObservableCollection<IDValuePair> SportInstances = new ObservableCollection<IDValuePair>();
 
@@ -1457,7 +1465,7 @@ namespace RalriVio.PageModels.Coach
                     // Caching the filled list under the selected school lets a later reselection
                     // reuse it without a server call. The map and the picker share the same
                     // collection instance.
-                    SportsOfSchool[SelectedSchool] = SportList_MS;
+                    SportsOfSchool[school] = SportList_MS;
 
                     SportEnabled = true;
                     SportPickerColor = AppColors.PICKER_ENABLE_COLOR;
@@ -1523,6 +1531,7 @@ namespace RalriVio.PageModels.Coach
         /// </summary>
         private async Task getLevelsOfSelectedSchoolAndSport()
         {
+            var sport = SelectedSport_MS;
             if (!await IsInternetAvailableAsync())
             {
                 return;
@@ -1531,8 +1540,8 @@ namespace RalriVio.PageModels.Coach
             ShowActivity = true;
             try
             {
-                var resp = await UserApiCallCoach.Get().GetLevels(SelectedSchool.ID, SelectedSport_MS.ID);
-                if (resp != null)
+                var resp = await UserApiCallCoach.Get().GetLevels(SelectedSchool.ID, sport.ID);
+                if (resp != null && SelectedSport_MS == sport)
                 {
                     ObservableCollection<IDValuePair> LevelInstances = new ObservableCollection<IDValuePair>();
                     // A collection count is never negative, so an empty response still yields a
@@ -1551,7 +1560,7 @@ namespace RalriVio.PageModels.Coach
                         }
                         LevelList_MS = LevelInstances;
 
-                        LevelsOfSport[SelectedSport_MS] = LevelList_MS;
+                        LevelsOfSport[sport] = LevelList_MS;
 
                         LevelEnabled = true;
                         LevelPickerColor = AppColors.PICKER_ENABLE_COLOR;
@@ -1613,6 +1622,7 @@ namespace RalriVio.PageModels.Coach
         /// </summary>
         private async Task getTeamsOfSelectedSchoolAndSportAndLevel()
         {
+            var level = SelectedLevel;
             if (!await IsInternetAvailableAsync())
             {
                 return;
@@ -1621,8 +1631,8 @@ namespace RalriVio.PageModels.Coach
             ShowActivity = true;
             try
             {
-                var resp = await UserApiCallCoach.Get().GetTeams(SelectedSchool.ID, SelectedSport_MS.ID, SelectedLevel.ID);
-                if (resp != null)
+                var resp = await UserApiCallCoach.Get().GetTeams(SelectedSchool.ID, SelectedSport_MS.ID, level.ID);
+                if (resp != null && SelectedLevel == level)
                 {
                     ObservableCollection<IDValuePair> TeamInstances = new ObservableCollection<IDValuePair>();
                     if (resp.Count >= 0)
@@ -1638,7 +1648,7 @@ namespace RalriVio.PageModels.Coach
 
                         // Caching under the selected level lets a later reselection reuse the team
                         // list without a server call.
-                        TeamsOfLevel[SelectedLevel] = TeamList_MS;
+                        TeamsOfLevel[level] = TeamList_MS;
 
                         TeamEnabled = true;
                         TeamPickerColor = AppColors.PICKER_ENABLE_COLOR;
