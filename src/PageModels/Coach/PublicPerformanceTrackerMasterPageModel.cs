@@ -379,10 +379,9 @@ namespace RalriVio.PageModels.Coach
                 TrackedItemList = new ObservableCollection<IDValuePair>();
                 if (value == null)
                     return;
-                // The sport placeholder keeps level, team and tracked item disabled. Only
-                // PICK_A_SPORT is compared here, although the list may start with PICK_AN_ACTIVITY
-                // in Activity mode.
-                if (CommonHelper.AreStringsEqual(value.Value, Constants.PICK_A_SPORT))
+                // The sport placeholder keeps level, team and tracked item disabled. Both
+                // PICK_A_SPORT and the Activity-mode PICK_AN_ACTIVITY are compared here.
+                if (CommonHelper.AreStringsEqual(value.Value, Constants.PICK_A_SPORT) || CommonHelper.AreStringsEqual(value.Value, Constants.PICK_AN_ACTIVITY))
                 {
                     LevelEnabled = false;
                     LevelPickerColor = AppColors.DISABLE_GRAY_COLOR;
@@ -502,9 +501,9 @@ namespace RalriVio.PageModels.Coach
                 TrackedItemList = new ObservableCollection<IDValuePair>();
                 if (value == null)
                     return;
-                // Only PICK_A_TEAM is compared here. The Activity-mode PICK_A_PROGRAM placeholder
-                // does not match it.
-                if (CommonHelper.AreStringsEqual(value.Value, Constants.PICK_A_TEAM))
+                // Both PICK_A_TEAM and the Activity-mode PICK_A_PROGRAM placeholder are compared
+                // here.
+                if (CommonHelper.AreStringsEqual(value.Value, Constants.PICK_A_TEAM) || CommonHelper.AreStringsEqual(value.Value, Constants.PICK_A_PROGRAM))
                 {
                     TrackedItemEnabled = false;
                     TrackedItemPickerColor = AppColors.DISABLE_GRAY_COLOR;
@@ -611,9 +610,8 @@ namespace RalriVio.PageModels.Coach
         }
 
         /// <summary>
-        /// Reads SelectedSchool when called. Lists are cached under that same school when the
-        /// response arrives, so a school change during the request would store the list under the
-        /// new school.
+        /// Reads SelectedSchool when called. Lists are cached under the school captured at the
+        /// start of the request.
         /// </summary>
         async Task getSportsOfSelectedSchool()
         {
@@ -622,7 +620,8 @@ namespace RalriVio.PageModels.Coach
             ShowActivity = true;
             try
             {
-                List<LorvaRel.Objects.IDValuePair> lstIdps = await UserApiCallCoach.Get().GetSports(SelectedSchool.ID);
+                IDValuePair school = SelectedSchool;
+                List<LorvaRel.Objects.IDValuePair> lstIdps = await UserApiCallCoach.Get().GetSports(school.ID);
                 if (lstIdps != null)
                 {
                     ObservableCollection<IDValuePair> lstIdps1 = new ObservableCollection<IDValuePair>();
@@ -673,7 +672,7 @@ namespace RalriVio.PageModels.Coach
                     SelectedSport = SportList.Count == 2 ? SportList.Last() : pickASport;
                     // Storing the list in the cache makes the next visit to this school skip the
                     // request.
-                    SportsOfSchool[SelectedSchool] = SportList;
+                    SportsOfSchool[school] = lstIdps1;
                     SportEnabled = true;
                     SportPickerColor = AppColors.PICKER_ENABLE_COLOR;
                 }
@@ -693,13 +692,14 @@ namespace RalriVio.PageModels.Coach
         /// </summary>
         async Task getLevelsOfSelectedSchoolAndSport()
         {
+            IDValuePair sport = SelectedSport;
             if (!await IsInternetAvailableAsync())
                 return;
             ShowActivity = true;
             try
             {
-                List<LorvaRel.Objects.IDValuePair> lstIdps = await UserApiCallCoach.Get().GetLevels(SelectedSchool.ID, SelectedSport.ID);
-                if (lstIdps != null)
+                List<LorvaRel.Objects.IDValuePair> lstIdps = await UserApiCallCoach.Get().GetLevels(SelectedSchool.ID, sport.ID);
+                if (lstIdps != null && SelectedSport == sport)
                 {
                     ObservableCollection<IDValuePair> lstIdps1 = new ObservableCollection<IDValuePair>();
                     // Count is never negative, so the placeholder list is always built. An empty
@@ -715,7 +715,7 @@ namespace RalriVio.PageModels.Coach
 
                         LevelList = lstIdps1;
                         SelectedLevel = LevelList.Count == 2 ? LevelList.Last() : pickALevel;
-                        LevelsOfSport[SelectedSport] = LevelList;
+                        LevelsOfSport[sport] = LevelList;
                         LevelEnabled = true;
                         LevelPickerColor = AppColors.PICKER_ENABLE_COLOR;
                     }
@@ -736,13 +736,14 @@ namespace RalriVio.PageModels.Coach
         /// </summary>
         async Task getTeamsOfSelectedSchoolAndSportAndLevel()
         {
+            IDValuePair level = SelectedLevel;
             if (!await IsInternetAvailableAsync())
                 return;
             ShowActivity = true;
             try
             {
-                List<LorvaRel.Objects.IDValuePair> lstIdps = await UserApiCallCoach.Get().GetTeams(SelectedSchool.ID, SelectedSport.ID, SelectedLevel.ID);
-                if (lstIdps != null)
+                List<LorvaRel.Objects.IDValuePair> lstIdps = await UserApiCallCoach.Get().GetTeams(SelectedSchool.ID, SelectedSport.ID, level.ID);
+                if (lstIdps != null && SelectedLevel == level)
                 {
                     ObservableCollection<IDValuePair> lstIdps1 = new ObservableCollection<IDValuePair>();
                     if (lstIdps.Count >= 0)
@@ -756,7 +757,7 @@ namespace RalriVio.PageModels.Coach
 
                         TeamList = lstIdps1;
                         SelectedTeam = TeamList.Count == 2 ? TeamList.Last() : pickATeam;
-                        TeamsOfLevel[SelectedLevel] = TeamList;
+                        TeamsOfLevel[level] = TeamList;
                         TeamEnabled = true;
                         TeamPickerColor = AppColors.PICKER_ENABLE_COLOR;
                     }
@@ -777,13 +778,14 @@ namespace RalriVio.PageModels.Coach
         /// </summary>
         async Task getTrackedItemsOfSelectedSchoolAndSportAndLevelAndTeam()
         {
+            IDValuePair team = SelectedTeam;
             if (!await IsInternetAvailableAsync())
                 return;
             ShowActivity = true;
             try
             {
-                List<LorvaRel.Objects.IDValuePair> lstIdps = await UserApiCallCoach.Get().GetPerformanceTrackedItems(CommonHelper.ConvertToString(SelectedTeam.ID), SelectedIndex == 1 ? "true" : "false");
-                if (lstIdps != null)
+                List<LorvaRel.Objects.IDValuePair> lstIdps = await UserApiCallCoach.Get().GetPerformanceTrackedItems(CommonHelper.ConvertToString(team.ID), SelectedIndex == 1 ? "true" : "false");
+                if (lstIdps != null && SelectedTeam == team)
                 {
                     ObservableCollection<IDValuePair> lstIdps1 = new ObservableCollection<IDValuePair>();
                     if (lstIdps.Count >= 0)
@@ -796,9 +798,9 @@ namespace RalriVio.PageModels.Coach
                         }
                         TrackedItemList = lstIdps1;
                         SelectedTrackedItem = TrackedItemList.Count == 2 ? TrackedItemList.Last() : selectTrackedItem;
-                        // The list is cached under SelectedTeam as it stands after the
-                        // auto-selection above.
-                        TrackedItemsOfTeam[SelectedTeam] = TrackedItemList;
+                        // The list is cached under the team captured before the request. If
+                        // SelectedTeam changed during the await, the result is not used.
+                        TrackedItemsOfTeam[team] = TrackedItemList;
                         TrackedItemEnabled = true;
                         TrackedItemPickerColor = AppColors.PICKER_ENABLE_COLOR;
                     }
