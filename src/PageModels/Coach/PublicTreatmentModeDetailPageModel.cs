@@ -725,6 +725,7 @@ public class PublicTreatmentModeDetailPageModel : BasePageModel
                 }
 
                 this.SelectedAnaSubSites = CLICK_TO_SELECT;
+                this.SelectedSubAnatomicalSitesIds = String.Empty;
 
                 this.SelectedAnaSitesTextColor = AppColors.DISABLE_GRAY_COLOR;
 
