@@ -914,6 +914,7 @@ namespace RalriVio.PageModels.Coach
             {
                 App.GlobalLog(ex, NewRelicConstant.EDIT_EVENT_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.FACILITY_CHECK);
             }
+            ShowActivity = false;
 
         }
         /// <summary>
@@ -1911,19 +1912,17 @@ namespace RalriVio.PageModels.Coach
                 {
                     return;
                 }
-                // In edit mode the chosen location code is written back onto App.SelectedSchedule,
-                // and no venue is picked here. GetSchedulePickerOptions selects the stored venue
-                // by ID right after setting the location.
+                // In edit mode only the venue list is swapped, and no venue is picked here.
+                // GetSchedulePickerOptions selects the stored venue by ID right after setting the
+                // location.
                 if (App.EditMode_Schedule)
                 {
                     if (CommonHelper.AreStringsEqual(value, "Home"))
                     {
-                        App.SelectedSchedule.Location = CommonHelper.ConvertToString(GameTypeEnum.H);
                         VenueItemSource = _HomeVenues;
                     }
                     else
                     {
-                        App.SelectedSchedule.Location = CommonHelper.ConvertToString(GameTypeEnum.A);
                         VenueItemSource = _AwayVenues;
                     }
                 }

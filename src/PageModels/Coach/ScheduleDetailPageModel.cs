@@ -731,17 +731,14 @@ namespace RalriVio.PageModels.Coach
                 ShowToastMessage("Location Value: " + value);
                 if (App.EditMode_Schedule)
                 {
-                    // In edit mode the choice is written straight into the schedule as "H" or "A",
-                    // and the venue list is swapped. The current venue is kept so the caller can
-                    // select the stored one.
+                    // In edit mode only the venue list is swapped. The current venue is kept so
+                    // the caller can select the stored one.
                     if (CommonHelper.AreStringsEqual(value, "Home"))
                     {
-                        _SelectedSchedule.Location = "H";
                         VenueItemSource = _HomeVenues;
                     }
                     else
                     {
-                        _SelectedSchedule.Location = "A";
                         VenueItemSource = _AwayVenues;
                     }
                 }
@@ -1307,15 +1304,15 @@ namespace RalriVio.PageModels.Coach
         {
             get => _UpdateCommand ?? (_UpdateCommand = new Command(() =>
             {
-                if (CommonHelper.AreStringsEqual(SelectedAction, "Cancel"))
+                if (CommonHelper.AreStringsEqual(SelectedAction, AppResources.Cancel))
                 {
                     CancelSchedule();
                 }
-                else if (CommonHelper.AreStringsEqual(SelectedAction, "Delete"))
+                else if (CommonHelper.AreStringsEqual(SelectedAction, AppResources.Delete))
                 {
                     DeleteSchedule();
                 }
-                else if (CommonHelper.AreStringsEqual(SelectedAction, "Postpone"))
+                else if (CommonHelper.AreStringsEqual(SelectedAction, AppResources.Postpone))
                 {
                     PostponeSchedule();
                 }
@@ -1434,6 +1431,7 @@ namespace RalriVio.PageModels.Coach
             {
                 App.GlobalLog(ex, NewRelicConstant.SCHEDULE_DETAIL_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.FACILITY_CHECK);
             }
+            ShowActivity = false;
         }
 
         private bool GameInfoIsDirty()
@@ -1441,8 +1439,8 @@ namespace RalriVio.PageModels.Coach
             try
             {
                 // SelectedLocation's first letter ("Home" gives "H", "Away" gives "A") is compared
-                // with the stored location code, the same codes the SelectedLocation setter
-                // writes. The venue counts as changed only if its ID matches neither the stored
+                // with the stored location code, which uses the same "H" and "A" codes. The
+                // venue counts as changed only if its ID matches neither the stored
                 // home nor the stored away venue ID. The stored GameTitle is trimmed and loses its
                 // last three characters before it is compared with the current trimmed title. A
                 // stored title shorter than three characters makes Substring throw, and the catch
@@ -1679,6 +1677,10 @@ namespace RalriVio.PageModels.Coach
                     }
                     HideLoading();
                     await Acr.UserDialogs.UserDialogs.Instance.AlertAsync(AppResources.ErrorUpdatingSchedule);
+                }
+                else
+                {
+                    HideLoading();
                 }
             }
             catch (Exception ex)
@@ -1921,6 +1923,16 @@ namespace RalriVio.PageModels.Coach
                         }
                         HideLoading();
                     }
+                    else
+                    {
+                        HideLoading();
+                        SimpleAlert(AppResources.UndoPostponingScheduleError);
+                    }
+                }
+                else
+                {
+                    HideLoading();
+                    SimpleAlert(AppResources.UndoPostponingScheduleError);
                 }
             }
             catch (Exception ex)
@@ -2606,12 +2618,13 @@ namespace RalriVio.PageModels.Coach
         async Task getSportsOfSelectedSchool()
         {
 
+            var school = SelectedSchool;
             if (!await IsInternetAvailableAsync()) return;
             ShowActivity = true;
             try
             {
-                var sports = await UserApiCallCoach.Get().GetSports(this.SelectedSchool.ID);
-                if (sports != null)
+                var sports = await UserApiCallCoach.Get().GetSports(school.ID);
+                if (sports != null && SelectedSchool == school)
                 {
                     var _SportList = new ObservableCollection<IDValuePair>();
                     var _DefaultSport = new IDValuePair { ID = -1, Value = AppResources.PickASport };
@@ -2667,7 +2680,7 @@ namespace RalriVio.PageModels.Coach
                     }
 
                     SportList_MS = _SportList;
-                    SportsOfSchool[SelectedSchool] = SportList_MS;
+                    SportsOfSchool[school] = SportList_MS;
                     if (App.SchedulePreSelectedValues == null)
                     {
                         if (_SelectedSchedule != null)
@@ -2746,12 +2759,13 @@ namespace RalriVio.PageModels.Coach
         async Task getLevelsOfSelectedSchoolAndSport()
         {
 
+            var sport = SelectedSport_MS;
             if (!await IsInternetAvailableAsync()) return;
             ShowActivity = true;
             try
             {
-                var levels = await UserApiCallCoach.Get().GetLevels(SelectedSchool.ID, SelectedSport_MS.ID);
-                if (levels != null)
+                var levels = await UserApiCallCoach.Get().GetLevels(SelectedSchool.ID, sport.ID);
+                if (levels != null && SelectedSport_MS == sport)
                 {
                     // The venue and location lists are loaded as soon as the sport's levels
                     // arrive. Both depend only on the school and the sport.
@@ -2770,7 +2784,7 @@ namespace RalriVio.PageModels.Coach
                             TeamsOfLevel.Add(level, new ObservableCollection<IDValuePair>());
                         }
                         LevelList_MS = _LevelList;
-                        LevelsOfSport[SelectedSport_MS] = LevelList_MS;
+                        LevelsOfSport[sport] = LevelList_MS;
 
                         if (App.SchedulePreSelectedValues == null)
                         {
@@ -2845,12 +2859,13 @@ namespace RalriVio.PageModels.Coach
         async Task getTeamsOfSelectedSchoolAndSportAndLevel()
         {
 
+            var level = SelectedLevel;
             if (!await IsInternetAvailableAsync()) return;
             ShowActivity = true;
             try
             {
-                var teams = await UserApiCallCoach.Get().GetTeams(SelectedSchool.ID, SelectedSport_MS.ID, SelectedLevel.ID);
-                if (teams != null)
+                var teams = await UserApiCallCoach.Get().GetTeams(SelectedSchool.ID, SelectedSport_MS.ID, level.ID);
+                if (teams != null && SelectedLevel == level)
                 {
                     var _TeamList = new ObservableCollection<IDValuePair>();
 
@@ -2865,7 +2880,7 @@ namespace RalriVio.PageModels.Coach
                             _TeamList.Add(team);
                         }
                         TeamList_MS = _TeamList;
-                        TeamsOfLevel[SelectedLevel] = TeamList_MS;
+                        TeamsOfLevel[level] = TeamList_MS;
 
                         if (App.SchedulePreSelectedValues == null)
                         {
