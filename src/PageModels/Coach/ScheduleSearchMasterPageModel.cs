@@ -703,7 +703,8 @@ namespace RalriVio.PageModels.Coach
             ShowActivity = true;
             try
             {
-                var res = await UserApiCallCoach.Get().GetSports(SelectedSchool.ID);
+                var school = SelectedSchool;
+                var res = await UserApiCallCoach.Get().GetSports(school.ID);
                 if (res != null)
                 {
                     ObservableCollection<IDValuePair> sportsList = new ObservableCollection<IDValuePair>();
@@ -755,15 +756,18 @@ namespace RalriVio.PageModels.Coach
                             break;
                     }
 
-                    SportList_MS = sportsList;
-                    // Assigning the placeholder runs the SelectedSport_MS setter through its
-                    // placeholder branch, which disables and clears the level and team pickers.
-                    SelectedSport_MS = pickASport;
-                    // SelectedSchool is read after the await, so the list is stored under whatever
-                    // school is selected when the call returns.
-                    SportsOfSchool[SelectedSchool] = SportList_MS;
-                    SportEnabled = true;
-                    SportPickerColor = AppColors.PICKER_ENABLE_COLOR;
+                    // The list is stored under the school the call was made for. The pickers are
+                    // only updated if that school is still selected.
+                    SportsOfSchool[school] = sportsList;
+                    if (SelectedSchool == school)
+                    {
+                        SportList_MS = sportsList;
+                        // Assigning the placeholder runs the SelectedSport_MS setter through its
+                        // placeholder branch, which disables and clears the level and team pickers.
+                        SelectedSport_MS = pickASport;
+                        SportEnabled = true;
+                        SportPickerColor = AppColors.PICKER_ENABLE_COLOR;
+                    }
                 }
             }
             catch (Exception ex)
@@ -780,14 +784,15 @@ namespace RalriVio.PageModels.Coach
         /// </summary>
         private async Task getLevelsOfSelectedSchoolAndSport_MS()
         {
+            var sport = SelectedSport_MS;
             if (!await IsInternetAvailableAsync())
                 return;
 
             ShowActivity = true;
             try
             {
-                var res = await UserApiCallCoach.Get().GetLevels(SelectedSchool.ID, SelectedSport_MS.ID);
-                if (res != null)
+                var res = await UserApiCallCoach.Get().GetLevels(SelectedSchool.ID, sport.ID);
+                if (res != null && SelectedSport_MS == sport)
                 {
                     ObservableCollection<IDValuePair> levelsList = new ObservableCollection<IDValuePair>();
 
@@ -804,7 +809,7 @@ namespace RalriVio.PageModels.Coach
                         // otherwise the placeholder stays selected and the team picker remains
                         // disabled.
                         SelectedLevel = (LevelList_MS.Count == 2) ? LevelList_MS.Last() : pickALevel;
-                        LevelsOfSport[SelectedSport_MS] = LevelList_MS;
+                        LevelsOfSport[sport] = LevelList_MS;
                         LevelEnabled = true;
                         LevelPickerColor = AppColors.PICKER_ENABLE_COLOR;
                     }
@@ -824,14 +829,15 @@ namespace RalriVio.PageModels.Coach
         /// </summary>
         private async Task getTeamsOfSelectedSchoolAndSportAndLevel_MS()
         {
+            var level = SelectedLevel;
             if (!await IsInternetAvailableAsync())
                 return;
 
             ShowActivity = true;
             try
             {
-                var res = await UserApiCallCoach.Get().GetTeams(SelectedSchool.ID, SelectedSport_MS.ID, SelectedLevel.ID);
-                if (res != null)
+                var res = await UserApiCallCoach.Get().GetTeams(SelectedSchool.ID, SelectedSport_MS.ID, level.ID);
+                if (res != null && SelectedLevel == level)
                 {
                     ObservableCollection<IDValuePair> TeamsList = new ObservableCollection<IDValuePair>();
 
@@ -847,7 +853,7 @@ namespace RalriVio.PageModels.Coach
                         // A single real team is preselected, so the search can run without the
                         // user touching the team picker.
                         SelectedTeam = (TeamList_MS.Count == 2) ? TeamList_MS.Last() : pickATeam;
-                        TeamsOfLevel[SelectedLevel] = TeamList_MS;
+                        TeamsOfLevel[level] = TeamList_MS;
                         TeamEnabled = true;
                         TeamPickerColor = AppColors.PICKER_ENABLE_COLOR;
                     }
@@ -902,7 +908,7 @@ namespace RalriVio.PageModels.Coach
                         SchoolName = (SelectedSchoolName_AS == null) ? string.Empty : (CommonHelper.AreStringsEqual(SelectedSchoolName_AS.Value, Constants.PICK_A_SCHOOL) ? string.Empty : SelectedSchoolName_AS.Value),
                         DistrictID = (SelectedDistrict_AS == null) ? 0 : (CommonHelper.AreStringsEqual(SelectedDistrict_AS.Value, "All") ? 0 : SelectedDistrict_AS.ID),
                         SportID = (SelectedSport_AS == null) ? 0 : (SelectedSport_AS.Value == (App.CoachAppMode == ModeType.School ? Constants.PICK_A_SPORT : Constants.PICK_AN_ACTIVITY) ? 0 : SelectedSport_AS.ID),
-                        TeamName = (SelectedTeamName_AS == null) ? string.Empty : (SelectedTeamName_AS.Value == (App.CoachAppMode == ModeType.School ? Constants.PICK_A_TEAM : Constants.PICK_A_PROGRAM) ? string.Empty : SelectedTeamName_AS.Value),
+                        TeamName = (SelectedTeamName_AS == null) ? string.Empty : (CommonHelper.AreStringsEqual(SelectedTeamName_AS.Value, AppResources.PickATeam) ? string.Empty : SelectedTeamName_AS.Value),
                         TeamID = (SelectedTeamName_AS == null) ? 0 : (SelectedTeamName_AS.Value == (App.CoachAppMode == ModeType.School ? Constants.PICK_A_TEAM : Constants.PICK_A_PROGRAM) ? 0 : SelectedTeamName_AS.ID),
                         AllSchoolSearch = true
                     };
@@ -1012,13 +1018,15 @@ namespace RalriVio.PageModels.Coach
             if (SelectedIndex.ID == 0)
             {
                 // SchoolList_MS picker
-                SelectedSchool = SchoolList_MS.First();
+                if (SchoolList_MS != null)
+                    SelectedSchool = SchoolList_MS.First();
             }
             else
             {
                 // The first state is "All". If it is already selected, the equality check in the
                 // setter makes this a no-op.
-                SelectedState_AS = StateList_AS.First();
+                if (StateList_AS != null)
+                    SelectedState_AS = StateList_AS.First();
             }
         }));
 
@@ -1088,6 +1096,14 @@ namespace RalriVio.PageModels.Coach
                 SchoolsOfDistrict_AS = new Dictionary<IDValuePair, ObservableCollection<IDValuePair>>();
                 SportsOfSchool_AS = new Dictionary<IDValuePair, ObservableCollection<IDValuePair>>();
                 TeamsOfSport_AS = new Dictionary<IDValuePair, ObservableCollection<IDValuePair>>();
+                _SelectedDistrict_AS = null;
+                _SelectedSchoolName_AS = null;
+                _SelectedSport_AS = null;
+                _SelectedTeamName_AS = null;
+                onPropChange("SelectedDistrict_AS");
+                onPropChange("SelectedSchoolName_AS");
+                onPropChange("SelectedSport_AS");
+                onPropChange("SelectedTeamName_AS");
                 AdjustAllSchoolPicker(true, false, false, false, false);
 
                 // "All" states: the district, school, sport and team pickers stay empty and
@@ -1332,14 +1348,15 @@ namespace RalriVio.PageModels.Coach
 
         private async Task GetDistrictsOfState_AS()
         {
+            var state = SelectedState_AS;
             if (!await IsInternetAvailableAsync())
                 return;
 
             ShowActivity = true;
             try
             {
-                var res = await UserApiCallCoach.Get().GetDistrictsOfState(SelectedState_AS);
-                if (res != null)
+                var res = await UserApiCallCoach.Get().GetDistrictsOfState(state);
+                if (res != null && SelectedState_AS == state)
                 {
                     // Adding "All" as the first option
                     var ActiveList = new ObservableCollection<IDValuePair>();
@@ -1354,7 +1371,7 @@ namespace RalriVio.PageModels.Coach
                     // Selecting "All" loads the schools of the whole state through the
                     // SelectedDistrict_AS setter.
                     SelectedDistrict_AS = DistrictList_AS.First(); // Select All as First district any way
-                    DistrictsOfState_AS[SelectedState_AS] = ActiveList; // Adding District List to DistrictsOfState Dictionary
+                    DistrictsOfState_AS[state] = ActiveList; // Adding District List to DistrictsOfState Dictionary
                 }
             }
             catch (Exception ex)
@@ -1367,14 +1384,15 @@ namespace RalriVio.PageModels.Coach
 
         private async Task GetSchoolsOfDistrict_AS()
         {
+            var district = SelectedDistrict_AS;
             if (!await IsInternetAvailableAsync())
                 return;
 
             ShowActivity = true;
             try
             {
-                var res = await UserApiCallCoach.Get().GetSchoolsOfDistrict(SelectedDistrict_AS.ID);
-                if (res != null)
+                var res = await UserApiCallCoach.Get().GetSchoolsOfDistrict(district.ID);
+                if (res != null && SelectedDistrict_AS == district)
                 {
                     // Adding "Pick A School" as the first option
                     var ActiveList = new ObservableCollection<IDValuePair>();
@@ -1388,7 +1406,7 @@ namespace RalriVio.PageModels.Coach
                     }
                     SchoolNameList_AS = ActiveList;
                     SelectedSchoolName_AS = SchoolNameList_AS.First(); // Select Pick a School as First school any way
-                    SchoolsOfDistrict_AS[SelectedDistrict_AS] = ActiveList; // Adding School List to SchoolsOfDistrict Dictionary
+                    SchoolsOfDistrict_AS[district] = ActiveList; // Adding School List to SchoolsOfDistrict Dictionary
                 }
             }
             catch (Exception ex)
@@ -1401,6 +1419,7 @@ namespace RalriVio.PageModels.Coach
 
         private async Task GetSchoolsOfState_AS()
         {
+            var district = SelectedDistrict_AS;
             if (!await IsInternetAvailableAsync())
                 return;
 
@@ -1408,7 +1427,7 @@ namespace RalriVio.PageModels.Coach
             try
             {
                 var res = await UserApiCallCoach.Get().GetSchoolsOfState(SelectedState_AS);
-                if (res != null)
+                if (res != null && SelectedDistrict_AS == district)
                 {
                     // Adding "Pick A School" as the first option
                     var ActiveList = new ObservableCollection<IDValuePair>();
@@ -1422,7 +1441,7 @@ namespace RalriVio.PageModels.Coach
                     SelectedSchoolName_AS = SchoolNameList_AS.First(); // Select Pick a School as First school any way
                     // The state-wide list is stored under the "All" district item, so choosing
                     // "All" again in the same state reuses it.
-                    SchoolsOfDistrict_AS[SelectedDistrict_AS] = ActiveList; // Adding School List to SchoolsOfDistrict Dictionary
+                    SchoolsOfDistrict_AS[district] = ActiveList; // Adding School List to SchoolsOfDistrict Dictionary
                 }
             }
             catch (Exception ex)
@@ -1435,14 +1454,15 @@ namespace RalriVio.PageModels.Coach
 
         private async Task GetSportsOfSchool_AS()
         {
+            var school = SelectedSchoolName_AS;
             if (!await IsInternetAvailableAsync())
                 return;
 
             ShowActivity = true;
             try
             {
-                var res = await UserApiCallCoach.Get().GetAllSportsInSchool(SelectedSchoolName_AS.ID);
-                if (res != null)
+                var res = await UserApiCallCoach.Get().GetAllSportsInSchool(school.ID);
+                if (res != null && SelectedSchoolName_AS == school)
                 {
                     // Adding "Pick A Sport" as the first option
                     var ActiveList = new ObservableCollection<IDValuePair>();
@@ -1456,7 +1476,7 @@ namespace RalriVio.PageModels.Coach
                     // Selecting the placeholder runs the setter without fetching teams, so the
                     // team picker stays empty.
                     SelectedSport_AS = SportList_AS.First(); // Select Pick a Sport as First sport any way
-                    SportsOfSchool_AS[SelectedSchoolName_AS] = ActiveList; // Adding Sport List to SportsOfSchool Dictionary
+                    SportsOfSchool_AS[school] = ActiveList; // Adding Sport List to SportsOfSchool Dictionary
                 }
             }
             catch (Exception ex)
@@ -1469,14 +1489,15 @@ namespace RalriVio.PageModels.Coach
 
         private async Task GetTeamsOfSport_AS()
         {
+            var sport = SelectedSport_AS;
             if (!await IsInternetAvailableAsync())
                 return;
 
             ShowActivity = true;
             try
             {
-                var res = await UserApiCallCoach.Get().GetTeamsBySchoolSport(SelectedSchoolName_AS.ID, SelectedSport_AS.ID);
-                if (res != null)
+                var res = await UserApiCallCoach.Get().GetTeamsBySchoolSport(SelectedSchoolName_AS.ID, sport.ID);
+                if (res != null && SelectedSport_AS == sport)
                 {
                     // Adding "Pick A Team" as the first option
                     var ActiveList = new ObservableCollection<IDValuePair>();
@@ -1488,7 +1509,7 @@ namespace RalriVio.PageModels.Coach
                     }
                     TeamNameList_AS = ActiveList;
                     SelectedTeamName_AS = TeamNameList_AS.First(); // Select Pick a Team as First Team any way
-                    TeamsOfSport_AS[SelectedSport_AS] = ActiveList; // Adding Team List to TeamsOfSport Dictionary
+                    TeamsOfSport_AS[sport] = ActiveList; // Adding Team List to TeamsOfSport Dictionary
                 }
             }
             catch (Exception ex)
