@@ -338,14 +338,15 @@ namespace RalriVio.PageModels.Coach
 
 		private async Task getSportsOfSelectedSchool_MS()
 		{
+			var school = SelectedSchool;
 			if (!await IsInternetAvailableAsync())
 				return;
 			ShowActivity = true;
 			
 			try
 			{
-				var res = await UserApiCallCoach.Get().GetSports(SelectedSchool.ID);
-				if (res != null)
+				var res = await UserApiCallCoach.Get().GetSports(school.ID);
+				if (res != null && SelectedSchool == school)
 				{
 					var SportListTemp = new ObservableCollection<IDValuePair>();
 					var tObj = new IDValuePair() { ID = -1, Value = App.CoachAppMode == ModeType.Organization ? Constants.PICK_A_SPORT : Constants.PICK_AN_ACTIVITY };
@@ -383,9 +384,8 @@ namespace RalriVio.PageModels.Coach
 					SelectedSport_MS = SportList_MS.Count == 2 ? SportList_MS.Last() : tObj;
 
 					// The indexer overwrites the empty entry added by the setter. If
-					// SelectedSchool changed during the await, the list is stored under the newer
-					// school.
-					SportsOfSchool[SelectedSchool] = SportList_MS;
+					// SelectedSchool changed during the await, the result is not used.
+					SportsOfSchool[school] = SportList_MS;
 
 					SportEnabled = true;
 					SportPickerColor = AppColors.PICKER_ENABLE_COLOR;
@@ -401,13 +401,14 @@ namespace RalriVio.PageModels.Coach
 
 		private async Task getLevelsOfSelectedSchoolAndSport_MS()
 		{
+			var sport = SelectedSport_MS;
 			if (!await IsInternetAvailableAsync())
 				return;
 			ShowActivity = true;
 			try
 			{
-				var res = await UserApiCallCoach.Get().GetLevels(SelectedSchool.ID, SelectedSport_MS.ID);
-				if (res != null)
+				var res = await UserApiCallCoach.Get().GetLevels(SelectedSchool.ID, sport.ID);
+				if (res != null && SelectedSport_MS == sport)
 				{
 					var LevelListTemp = new ObservableCollection<IDValuePair>();
 					// Count is never negative, so this always passes; an empty response still
@@ -422,9 +423,9 @@ namespace RalriVio.PageModels.Coach
 						}
 						LevelList_MS = LevelListTemp;
 						SelectedLevel = LevelList_MS.Count == 2 ? LevelList_MS.Last() : tObj;
-						// The cache key is read after the await, so a sport changed mid-request
-						// gets this sport's levels.
-						LevelsOfSport[SelectedSport_MS] = LevelList_MS;
+						// The cache key is captured before the await, and a sport changed
+						// mid-request does not receive these levels.
+						LevelsOfSport[sport] = LevelList_MS;
 						LevelEnabled = true;
 						LevelPickerColor = AppColors.PICKER_ENABLE_COLOR;
 					}
@@ -527,13 +528,14 @@ namespace RalriVio.PageModels.Coach
 
 		private async Task getTeamsOfSelectedSchoolAndSportAndLevel_MS()
 		{
+			var level = SelectedLevel;
 			if (!await IsInternetAvailableAsync())
 				return;
 			ShowActivity = true;
 			try
 			{
-				var res = await UserApiCallCoach.Get().GetTeams(SelectedSchool.ID, SelectedSport_MS.ID, SelectedLevel.ID);
-				if (res != null)
+				var res = await UserApiCallCoach.Get().GetTeams(SelectedSchool.ID, SelectedSport_MS.ID, level.ID);
+				if (res != null && SelectedLevel == level)
 				{
 					var TeamListTemp = new ObservableCollection<IDValuePair>();
 					if (res.Count >= 0)
@@ -548,7 +550,7 @@ namespace RalriVio.PageModels.Coach
 						SelectedTeam = TeamList_MS.Count == 2 ? TeamList_MS.Last() : tObj;
 						// After teams load, search is turned on and the team may remain the
 						// placeholder; SearchCommand then passes the placeholder item as Team.
-						TeamsOfLevel[SelectedLevel] = TeamList_MS;
+						TeamsOfLevel[level] = TeamList_MS;
 						TeamEnabled = true;
 						TeamPickerColor = AppColors.PICKER_ENABLE_COLOR;
 						SearchEnable = AppColors.SAVE_BUTTON_GREEN_COLOR;

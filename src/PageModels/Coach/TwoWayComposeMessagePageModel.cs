@@ -1467,14 +1467,15 @@ public class TwoWayComposeMessagePageModel : BasePageModel
     /// </summary>
     private async Task getLevelsOfSelectedSchoolAndSport()
     {
+        var sport = SelectedSport;
         if (!await IsInternetAvailableAsync())
             return;
 
         ShowActivity = true;
         try
         {
-            List<LevelModel> levelList = await NotificationApiCallCoach.Get().GetLevelList(SelectedSchoolIDs, Convert.ToInt32(SelectedSport.ID));
-            if (levelList is not null)
+            List<LevelModel> levelList = await NotificationApiCallCoach.Get().GetLevelList(SelectedSchoolIDs, Convert.ToInt32(sport.ID));
+            if (levelList is not null && SelectedSport == sport)
             {
                 ObservableCollection<LevelModel> levelObserList = new ObservableCollection<LevelModel>();
                 // Count is never negative, so this branch always runs. An empty result still gives
@@ -1492,7 +1493,7 @@ public class TwoWayComposeMessagePageModel : BasePageModel
                     // A single real level is selected automatically. This assignment fetches its
                     // teams through the SelectedLevel setter.
                     SelectedLevel = ObservableLevelList.Count == 2 ? ObservableLevelList.Last() : pickAlevel;
-                    LevelsOfSport[SelectedSport] = ObservableLevelList;
+                    LevelsOfSport[sport] = ObservableLevelList;
                     LevelEnabled = true;
                     LevelPickerColor = AppColors.PICKER_ENABLE_COLOR;
                 }
