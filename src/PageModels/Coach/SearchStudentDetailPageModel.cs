@@ -299,7 +299,7 @@ namespace RalriVio.PageModels.Coach
             if (!await IsInternetAvailableAsync())
                 return;
 
-            // Nothing in this method ever resets ShowActivity to false.
+            // ShowActivity is reset to false in the finally block below.
             ShowActivity = true;
 
             try
@@ -334,6 +334,10 @@ namespace RalriVio.PageModels.Coach
             catch (Exception ex)
             {
                 App.GlobalLog(ex, NewRelicConstant.SEARCH_STUDENT_DETAIL_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.GET_MY_SCHOOLS);
+            }
+            finally
+            {
+                ShowActivity = false;
             }
         }
 
