@@ -9,6 +9,7 @@ using RalriVio.Models;
 using RalriVio.Models.APIModel;
 using RalriVio.PageModels.Shared;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Text.Json;
 using static RalriVio.Helpers.Constants;
 
@@ -326,10 +327,10 @@ namespace RalriVio.PageModels.Coach
                         var formId = CommonHelper.ConvertToString(item.ID);
                         var isActive = item.Active;
                         // A date is sent only when the form has that bound. Otherwise it goes as
-                        // null even if the picker holds a value, and "MM/dd/yyyy" formats with the
-                        // current culture's date separator.
-                        var fromDate = item.HasDateStart ? item.FromDateTimeForDatePicker?.ToString("MM/dd/yyyy") : null;
-                        var toDate = item.HasDateEnd ? item.ToDateTimeForDatePicker?.ToString("MM/dd/yyyy") : null;
+                        // null even if the picker holds a value, and "MM/dd/yyyy" is formatted with
+                        // the invariant culture, so the separator is always a slash.
+                        var fromDate = item.HasDateStart ? item.FromDateTimeForDatePicker?.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : null;
+                        var toDate = item.HasDateEnd ? item.ToDateTimeForDatePicker?.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : null;
                         var seasonId = item.SeasonId;
                         var faId = item.FAID;
                         // Compares with the snapshot by position, which assumes RequiredFormsList
@@ -365,8 +366,8 @@ namespace RalriVio.PageModels.Coach
                         var schoolID = App.SelectedAthlete.ID;
                         var formId = CommonHelper.ConvertToString(item.ID);
                         var isActive = item.Active;
-                        var fromDate = item.HasDateStart ? item.FromDateTimeForDatePicker?.ToString("MM/dd/yyyy") : null;
-                        var toDate = item.HasDateEnd ? item.ToDateTimeForDatePicker?.ToString("MM/dd/yyyy") : null;
+                        var fromDate = item.HasDateStart ? item.FromDateTimeForDatePicker?.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : null;
+                        var toDate = item.HasDateEnd ? item.ToDateTimeForDatePicker?.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : null;
                         var seasonId = item.SeasonId;
                         var faId = item.FAID;
                         // Same positional comparison as for the required forms, against the
