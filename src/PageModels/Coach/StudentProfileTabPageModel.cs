@@ -744,15 +744,14 @@ public class StudentProfileTabPageModel : BasePageModel
                     break;
 
                 case "TEL":
-                    // On Android the user confirms before dialing and the number gets a "tel:"
-                    // prefix. On other platforms the stripped number is opened directly, without a
-                    // prompt.
+                    // On Android the user confirms before dialing. On other platforms the stripped
+                    // number is opened directly, without a prompt.
                     if (DeviceInfo.Platform == DevicePlatform.Android)
                     {
                         bool isConfirm = await Confirm(AppResources.AreYouSureYouWantToMakeThisCall + " " + Constants.RemoveTelFromObject(e) + "?" ,string.Empty , AppResources.Yes , AppResources.Cancel);
                         if (isConfirm)
                         {
-                            link = "tel:" + Constants.RemoveTelFromObject(e);
+                            link = Constants.RemoveTelFromObject(e);
                             if (PhoneDialer.Default.IsSupported)
                                 PhoneDialer.Default.Open(link);
                         }
