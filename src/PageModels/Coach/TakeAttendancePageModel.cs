@@ -120,6 +120,7 @@ namespace RalriVio.PageModels.Coach
                 {
                     UserDialogs.Instance.AlertAsync(AppResources.CanNotChooseFutureDate);
                     value = DateTime.Now;
+                    _attendaceDate = value;
                 }
 
                 // Only the date part is sent to the server; the time of day is dropped.
