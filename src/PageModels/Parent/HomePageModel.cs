@@ -48,7 +48,8 @@ namespace RalriVio.PageModels.Parent
         int _taskCount = 0;
         /// <summary>
         /// Loading is counted down rather than flagged. The constructor sets this to 2, one for
-        /// each parent loader, and each loader subtracts 1 only at the end of its try block. Only
+        /// each parent loader, and each loader subtracts 1 at the end of its try block or when it
+        /// returns early while offline. Only
         /// the transition to zero clears IsLoading and sets the middle gap: 0 when the student
         /// footer is showing, otherwise 20.
         /// </summary>
@@ -180,7 +181,10 @@ namespace RalriVio.PageModels.Parent
             try
             {
                 if (!await IsInternetAvailableAsync())
+                {
+                    TaskCount = TaskCount - 1;
                     return;
+                }
                 string str_students = await StudentApiCallPublic.Get().GetStudentMiniByParentID();
                 // An empty or whitespace response is treated the same as no claimed students.
                 if (!String.IsNullOrWhiteSpace(str_students))
@@ -345,7 +349,10 @@ namespace RalriVio.PageModels.Parent
             try
             {
                 if (!await IsInternetAvailableAsync())
+                {
+                    TaskCount = TaskCount - 1;
                     return;
+                }
                 if (App.CurrentUser == null)
                     App.CurrentUser = App.PopulateCurrentUser();
                 // Loading is switched off as soon as the response arrives, before parsing. The
