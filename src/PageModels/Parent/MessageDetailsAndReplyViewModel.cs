@@ -441,8 +441,10 @@ public class MessageDetailsAndReplyViewModel: BasePageModel
 
         CancellationToken cancellationToken;
         public CancellationTokenSource cancellationTokenSource;
+        private int _loopGeneration;
         public async void ApiThreadLoop()
         {
+            int generation = ++_loopGeneration;
             try
             {
                 // Announced messages are fetched once and never polled.
@@ -456,7 +458,7 @@ public class MessageDetailsAndReplyViewModel: BasePageModel
                     // takes effect within one 3-second interval after the current request returns.
                     while (IsScreenShowing)
                     {
-                        if (!StartApi)
+                        if (!StartApi || generation != _loopGeneration)
                             return;
                         await GetMessagesDetail();
                         await Task.Delay(3000);
