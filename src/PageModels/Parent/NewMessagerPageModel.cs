@@ -191,6 +191,10 @@ namespace RalriVio.PageModels.Parent
             {
                 ExecuteStarredAnnouncementsTapped();
             }
+            else if (CommonHelper.AreStringsEqual(SelectedMessagesTypeText, LanguageResource.AppResources.ArchivedAnnouncements))
+            {
+                ExecuteArchivedAnnouncementsTapped();
+            }
             else if (CommonHelper.AreStringsEqual(SelectedMessagesTypeText, LanguageResource.AppResources.StarredMessages))
             {
                 ExecuteStarredMessageTapped();
