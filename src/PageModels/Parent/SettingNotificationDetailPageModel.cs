@@ -121,6 +121,12 @@ namespace RalriVio.PageModels.Parent
 
         private async void HandleGamesUpdateSwitchChangeAsync(bool newValue)
         {
+            // Changes made while the page is being filled only update the UI.
+            if (isloading)
+            {
+                return;
+            }
+
             // Check internet availability
             if (!await IsInternetAvailableAsync())
             {
@@ -200,6 +206,12 @@ namespace RalriVio.PageModels.Parent
 
         private async void HandleScoreSummarySwitchChangeAsync(bool newValue)
         {
+            // Changes made while the page is being filled only update the UI.
+            if (isloading)
+            {
+                return;
+            }
+
             // Check internet availability
             if (!await IsInternetAvailableAsync())
             {
