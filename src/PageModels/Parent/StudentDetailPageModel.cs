@@ -619,7 +619,9 @@ namespace RalriVio.PageModels.Parent
             SelectedTeam = e as TeamModel;
             // The tapped team object is changed in place, so the gender suffix stays on the
             // instance that is held in TMlist.
-            SelectedTeam.SportName = SelectedTeam.SportName + " (" + SelectedTeam.Gender.ToUpper() + ")";
+            string genderSuffix = " (" + SelectedTeam.Gender.ToUpper() + ")";
+            if (!SelectedTeam.SportName.EndsWith(genderSuffix))
+                SelectedTeam.SportName = SelectedTeam.SportName + genderSuffix;
             Push(".Parent.TeamSchedulePageModel", true, new object[] { StudentMini.Name, StudentMini.SchoolName, SelectedTeam, false }, null, true, true);
 
         }));
@@ -934,6 +936,7 @@ namespace RalriVio.PageModels.Parent
                 }
                 else
                 {
+                    StudentOnlineFormsList = new ObservableCollection<StudentFormMiniCell>();
                     var districtGuid = await
                         StudentApiCallPublic.Get()
                             .GetStudentDistrictGuidByID(CommonHelper.ConvertToString(StudentMini.DistrictID));
