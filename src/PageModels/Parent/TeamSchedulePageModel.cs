@@ -456,6 +456,7 @@ namespace RalriVio.PageModels.Parent
                 {
                     // A failure in either call shows a generic error and is logged with the page
                     // and command names.
+                    HideLoading();
                     AlertAsync(AppResources.Error);
                     App.GlobalLog(ex, $"{NewRelicConstant.TEAM_SCHEDULE_PAGEMODEL}{NewRelicConstant.DOT}{NewRelicConstant.FAVORITE_COMMAND}");
                 }
@@ -534,6 +535,7 @@ namespace RalriVio.PageModels.Parent
             else if (!IsPracticeAvailable && IsGameAvailable)
             {
                 GameScheduleCheckboxImage = "radio_checked.png";
+                PracticeScheduleCheckboxImage = "radio_unchecked.png";
                 WarningMessage = AppResources.NoPracticeScheduleAvailableToSync;
                 IsWarningMessageVisible = true;
             }
