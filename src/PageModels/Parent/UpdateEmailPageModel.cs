@@ -13,7 +13,7 @@ namespace RalriVio.PageModels.Parent
 {
     public class UpdateEmailPageModel : BasePageModel
     {
-        private const string EmailRegix = @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$";
+        private const string EmailRegix = @"^([\w\.\-\+]+)@([\w\-]+)((\.(\w){2,})+)$";
         private bool _redCircleVisible;
         private string _newEmail;
         private string _verifyEmail;
@@ -159,6 +159,7 @@ namespace RalriVio.PageModels.Parent
                             }
                             catch (Exception error)
                             {
+                                HideLoading();
                                 Crashes.TrackError(error);
                                 App.GlobalLog(error, NewRelicConstant.UPDATE_EMAIL_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.UPDATE_EMAIL_COMMAND);
                             }
