@@ -326,7 +326,7 @@ public class LoginPageModel : BasePageModel, IDisposable
 
                             App.CurrentUser.AllowHealthMessenger = loginResponse.AllowHealthMessenger;
 
-                            MainThread.InvokeOnMainThreadAsync(async () =>
+                            await MainThread.InvokeOnMainThreadAsync(async () =>
                             {
                                 App.Settings.SetUserTypeIdAthletics(LocalUser.UserTypeIdAthletics);
                                 App.Settings.SetUserTypeIdFA(LocalUser.UserTypeIdFA);
@@ -524,7 +524,7 @@ public class LoginPageModel : BasePageModel, IDisposable
                 App.Settings.SetLoginType(LoginType.Google);
 
                 var loginResponse = JsonConvert.DeserializeObject<GoogleLoginResponse>(await response.Content.ReadAsStringAsync());
-                ExternalLoginGoogle(loginResponse.AccessToken);
+                await ExternalLoginGoogle(loginResponse.AccessToken);
 
                
 
@@ -533,6 +533,7 @@ public class LoginPageModel : BasePageModel, IDisposable
         }
         catch(Exception ex)
         {
+            HideLoading();
             App.GlobalLog(ex, NewRelicConstant.LOGIN_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.LOGIN_GOOGLE_ASYNC);
             Alert(ex.Message);
         }
