@@ -122,8 +122,6 @@ namespace RalriVio.Pages.Coach
 					break;
 				case 2:
 					TwoTabViewGrid.IsVisible = true;
-					// The second tab starts selected so that its group's checkboxes are shown.
-					SelectedTab(TwoTabsSecondStack);
 					if (App.ShowParentTab)
 					{
 						ShowTwoTabSeondItem.Text = LanguageResource.AppResources.Parents;
@@ -136,6 +134,8 @@ namespace RalriVio.Pages.Coach
 					{
 						ShowTwoTabSeondItem.Text = LanguageResource.AppResources.Staff;
 					}
+					// The second tab starts selected so that its group's checkboxes are shown.
+					SelectedTab(TwoTabsSecondStack);
 					break;
 				case 3:
 					ThreeTabViewGrid.IsVisible = true;
@@ -171,6 +171,7 @@ namespace RalriVio.Pages.Coach
 				// chosen tab.
 				viewModel.IsAllCheckboxVisible = true;
 				SetTabViews();
+				viewModel.SetTabEvent -= ViewModel_SetTabEvent;
 				viewModel.SetTabEvent += ViewModel_SetTabEvent;
 			}
 			catch (Exception ex)

@@ -62,7 +62,6 @@ namespace RalriVio.Pages.Coach
                 TwoTabViewGrid.IsVisible = true;
                 // The second stack sits in the same cell as the hidden "All" stack. Selecting it
                 // also sets PreviousSelectedTab, which later taps rely on.
-                SelectedTab(TwoTabsSecondStack);
                 if (App.ShowParentTab)
                 {
                     ShowTwoTabSeondItem.Text = AppResources.Parents;
@@ -75,6 +74,7 @@ namespace RalriVio.Pages.Coach
                 {
                     ShowTwoTabSeondItem.Text = AppResources.Staff;
                 }
+                SelectedTab(TwoTabsSecondStack);
             }
             if (selectedTabCount == 3)
             {
@@ -114,6 +114,7 @@ namespace RalriVio.Pages.Coach
                 var viewModel = (BindingContext as ComposeMessageSearchResultPageModel);
                 viewModel.IsAllCheckboxVisible = true;
                 SetTabViews();
+                viewModel.SetTabEvent -= ViewModel_SetTabEvent;
                 viewModel.SetTabEvent += ViewModel_SetTabEvent;
 
             }
