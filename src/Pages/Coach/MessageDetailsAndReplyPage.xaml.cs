@@ -388,7 +388,7 @@ public partial class MessageDetailsAndReplyPage : ContentPage
         else
         {
             Navigation.PopAsync();
-            return false;
+            return true;
         }
     }
     private async  void GoToPreviousScreen()
