@@ -63,6 +63,7 @@ namespace RalriVio.Pages.Coach
             GoBackCommand = new Command(GoBack);
             BindingContext = this;
             Message = new RankMessage();
+            Message.FromUserId = App.currentUser.Id;
 
             Message.Attachments = new List<MessageAttachment>();
             Heading = "New Message";
