@@ -86,6 +86,7 @@ public partial class WebViewPage : ContentPage
         if (!string.IsNullOrEmpty(_currentUrl) && _currentUrl.Contains("CloseBrowser.aspx"))
         {
             _ = await Navigation.PopAsync();
+            return;
         }
         // Handlers are registered on every appearance and removed in OnDisappearing. Only the
         // visible page reacts to messages, and the pairing avoids registering the same recipient
