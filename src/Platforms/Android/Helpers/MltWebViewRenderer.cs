@@ -40,6 +40,8 @@ public class MltWebViewRenderer : WebViewRenderer
         Control.Settings.SetSupportMultipleWindows(true);
         Control.Settings.JavaScriptCanOpenWindowsAutomatically = true;
         Control.Settings.JavaScriptEnabled = true;
+#if DEBUG
         global::Android.Webkit.WebView.SetWebContentsDebuggingEnabled(true);
+#endif
     }
 }
