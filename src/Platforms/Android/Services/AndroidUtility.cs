@@ -582,7 +582,7 @@ public class AndroidUtility : IUtility
     public void Clean()
     {
         var documentsPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), TemporalDirectoryName);
-        if (System.IO.Directory.Exists(documentsPath))
+        if (System.IO.Directory.Exists(documentsPath) && System.IO.Directory.GetFileSystemEntries(documentsPath).Length == 0)
         {
             System.IO.Directory.Delete(documentsPath);
         }
@@ -632,12 +632,15 @@ public class AndroidUtility : IUtility
 
             // Customize the appearance by setting a background color
             var view = toast.View;
-            view.Background.SetColorFilter(new global::Android.Graphics.Color(0, 45, 98), PorterDuff.Mode.SrcIn);
+            if (view != null)
+            {
+                view.Background.SetColorFilter(new global::Android.Graphics.Color(0, 45, 98), PorterDuff.Mode.SrcIn);
             
-            // Customize the text appearance (e.g., change text color)
-            global::Android.Widget.TextView textView = view.FindViewById<global::Android.Widget.TextView>(global::Android.Resource.Id.Message);
-            textView.SetTextColor(new global::Android.Graphics.Color(237, 242, 238)); // Set text color to white
-            textView.SetTextSize(global::Android.Util.ComplexUnitType.Dip, 12);
+                // Customize the text appearance (e.g., change text color)
+                global::Android.Widget.TextView textView = view.FindViewById<global::Android.Widget.TextView>(global::Android.Resource.Id.Message);
+                textView.SetTextColor(new global::Android.Graphics.Color(237, 242, 238)); // Set text color to white
+                textView.SetTextSize(global::Android.Util.ComplexUnitType.Dip, 12);
+            }
             // Show the toast
             toast.Show();
         });
