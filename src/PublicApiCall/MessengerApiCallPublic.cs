@@ -69,8 +69,8 @@ namespace RalriVio.PublicApiCall
         public async Task<bool> GetAttachments(AttachmentList Item, string FileLocalLocation)
         {
             // Builds "?NotificationId=<id>&fileName=<name>&userId=<guid>"; the file name is
-            // appended as is, so spaces, '&' or '#' in it reach the query unescaped.
-            return await RalriVio.Helpers.RestService.DownloadFile(MessengerEndpointPublic.MESSENGER_GET_ATTACHMENTS + PublicAttribute.QUESTION_MARK + PublicAttribute.NOTIFICATION_ID + CommonHelper.ConvertToString(Item.NotificationID) + PublicAttribute.AMPERSAND + PublicAttribute.FILE_NAME + Item.FileName + PublicAttribute.AMPERSAND + PublicAttribute.USER_ID + App.CurrentUser.UserGuid.ToString(), FileLocalLocation);
+            // escaped before it is appended, so spaces, '&' or '#' in it stay part of the value.
+            return await RalriVio.Helpers.RestService.DownloadFile(MessengerEndpointPublic.MESSENGER_GET_ATTACHMENTS + PublicAttribute.QUESTION_MARK + PublicAttribute.NOTIFICATION_ID + CommonHelper.ConvertToString(Item.NotificationID) + PublicAttribute.AMPERSAND + PublicAttribute.FILE_NAME + Uri.EscapeDataString(Item.FileName ?? string.Empty) + PublicAttribute.AMPERSAND + PublicAttribute.USER_ID + App.CurrentUser.UserGuid.ToString(), FileLocalLocation);
 
         }
         

@@ -78,7 +78,7 @@ namespace RalriVio.CoachApiCall.CoachEndpoints
         {
             string Message = NotificationEndPointCoach.NOTIFICATION_GET_ATTACHMENTS +
               CoachAttribute.QUESTION_MARK + CoachAttribute.NOTIFICATION_ID + NotificationID +
-              CoachAttribute.AMPERSAND + CoachAttribute.FILE_NAME + FileName +
+              CoachAttribute.AMPERSAND + CoachAttribute.FILE_NAME + Uri.EscapeDataString(FileName ?? string.Empty) +
               CoachAttribute.AMPERSAND + CoachAttribute.DISTRICT_ID + App.DistrictGuid;
             dynamic result = await DataService.getFileFromService(Message, FileLocalLocation).ConfigureAwait(true);
             return result;
