@@ -161,7 +161,8 @@ public partial class GuardianNoteView : ContentView
     public GuardianNoteView()
 	{
 		InitializeComponent();
-        EditorControl.TextChangedCommand = GuardianTextChangedCommand;
+        if (GuardianTextChangedCommand != null)
+            EditorControl.TextChangedCommand = GuardianTextChangedCommand;
         ThreadCloseCheckedChangeCommand = new Command<CheckedChangedEventArgs>(ThreadCloseChecked);
         NotifyToGuardianCommand = new Command<string>(OnNotifyToGuardianCheckedChange);
         EnableTwoWayCheckedChangeCommand = new Command<string>(OnEnableTwoWayCheckedChange);
@@ -215,7 +216,7 @@ public partial class GuardianNoteView : ContentView
         }
     }
     /// <summary>
-    /// Only clears the flag of the opposite option and never sets the chosen one. Any parameter
+    /// Sets the flag of the chosen option and clears the flag of the opposite one. Any parameter
     /// other than "OneWayMessage" counts as two-way and clears the one-way flag. A null parameter
     /// throws.
     /// </summary>
@@ -223,10 +224,12 @@ public partial class GuardianNoteView : ContentView
     {
         if (parameter.Equals("OneWayMessage"))
         {
+            IsOneWayMessagesChecked = true;
             IsTwoWayMessagesChecked = false;
         }
         else
         {
+            IsTwoWayMessagesChecked = true;
             IsOneWayMessagesChecked = false;
         }
     }
