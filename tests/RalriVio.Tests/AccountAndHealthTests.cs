@@ -159,7 +159,7 @@ namespace RalriVio.Tests
         public void AParentUpdatesTheEmailAndAMalformedOneIsRefused()
         {
             var email = $"move{Guid.NewGuid():N}@family.example";
-            var moved = $"moved{Guid.NewGuid():N}@family.org";
+            var moved = $"moved{Guid.NewGuid():N}@family.example";
             var output = phone.Run(Phone.NewData(), NewParent(email, "tap hamburgermenu.png", "tap Settings", "show", "tap \"Update email\"",
                 "type NewEmailEntry bad@@family.org", "type VerifyEmailEntry bad@@family.org", "tap Save", "answer OK",
                 $"type NewEmailEntry {moved}", $"type VerifyEmailEntry {moved}", "tap Save", "show", "answer OK", "answer Cancel", "tap \"Update email\"", "show"));

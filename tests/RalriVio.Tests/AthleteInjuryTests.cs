@@ -153,19 +153,25 @@ namespace RalriVio.Tests
         {
             var picture = Path.Combine(Phone.NewData(), "knee.png");
             File.WriteAllBytes(picture, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC"));
+            var document = Path.Combine(Phone.NewData(), "plan.png");
+            File.Copy(picture, document);
             var output = phone.Run(Phone.NewData(), Steps(Coach, new[]
             {
                 "tap Athlete", "type AthleteNameOrSIDEntry Sam Lee", "tap SearchButton", "row 0", "tap Files", "tap \"Add a file\"",
                 "answer \"Choose from gallery\"", "answer " + picture, "type FileNameEntry Knee xray", "tap UPLOAD", "show", "tap VIEW",
                 // The row's delete icon has no name or words: the first such on the page.
                 "tap ?1", "answer Yes", "answer OK", "show",
+                // A photo picked and left, then a document picked: the document is uploaded.
+                "tap \"Add a file\"", "answer \"Choose from gallery\"", "answer " + picture, "back",
+                "tap \"Add a file\"", "answer \"Choose from files\"", "answer " + document, "type FileNameEntry Plan", "tap UPLOAD", "tap VIEW",
             }));
             // The form picker lists the district's forms, not another district's.
             Assert.Contains("items: Pre-participation Physical | Concussion Acknowledgement | Emergency Contact Form\n", output);
             Assert.Contains("[0] Knee xray | VIEW", output);
             Assert.Matches(@"\[intent\] android.intent.action.VIEW \S+\.jpg image/jpeg", output);
             Assert.Contains("alert: \"File deleted successfully\"", output);
-            Assert.Contains("list ? (0 rows)", Phone.Last(output));
+            Assert.Contains("list ? (0 rows)\n> tap \"Add a file\"", output);
+            Assert.Matches(@"\[intent\] android.intent.action.VIEW \S+\.png image/", Phone.Last(output));
         }
 
         [Fact]

@@ -54,6 +54,10 @@ namespace RalriVio.Tests
             Assert.Contains($"[0] {start.ToString("MMM").ToUpper()} | {start.Day} | ", results);
             Assert.Contains("| Pine Ridge Rams @ Riverbend High School (Varsity Football) | Game | 07:00 PM - 09:30 PM | Football | Otter Stadium", results);
             Assert.Contains("| Riverbend High School @ Lakeside Lions (Varsity Football) | Postponed | 07:30 PM - 10:00 PM | Football | Hawk Field", results);
+
+            // Other districts: a state picked again after All lists its districts again.
+            output = Coach("tap Schedules", "pick DistrictTabPicker Other districts", "pick StatePicker TX", "pick StatePicker All", "pick StatePicker TX", "show");
+            Assert.Contains("picker DistrictPicker = \"All\" (District)  items: All | Riverbend ISD | Cedar Valley ISD\n", Phone.Last(output));
         }
 
         [Fact]
@@ -75,6 +79,8 @@ namespace RalriVio.Tests
         {
             var output = Coach(SearchVarsityFootball.Concat(new[]
             {
+                // A location changed and left unsaved is not kept.
+                "row 0", "pick ActionPicker Edit game", "pick LocationPicker Away", "back",
                 "row 0", "show", "pick ActionPicker Edit game", "type SpecialNotesEditor Bring white jerseys", "tap TelevisedSwitch", "tap Travel",
                 "pick BusReturnTimePicker 22:15", "tap SaveButton", "show", "answer OK", "answer Cancel", "row 0", "tap Travel", "show",
             }).ToArray());
@@ -84,6 +90,7 @@ namespace RalriVio.Tests
             Assert.Contains("=== ScheduleDetailPage", again);
             Assert.Contains("editor SpecialNotesEditor = \"Bring white jerseys\"", again);
             Assert.Contains("switch TelevisedSwitch = on", again);
+            Assert.Contains("picker LocationPicker = \"Home\"", again);
             // A game with a bus time keeps its start and end time pickers.
             Assert.Contains("time StartTimePicker = 19:00", again);
             Assert.Contains("time BusReturnTimePicker = 22:15", again);
@@ -165,7 +172,10 @@ namespace RalriVio.Tests
         {
             var output = Coach("tap hamburgermenu.png", "tap Inventory", "tap Uniforms", "pick SchoolPicker Riverbend High School",
                 "pick SportActivityPicker Football", "show", "row 0", "tap Check Out", "type SearchEntry Par", "row 0",
+                // Another name typed after the pick is not checked out to the picked student.
+                "type SearchEntry Sam Lee", "tap CheckInOutButton", "answer OK", "type SearchEntry Par", "row 0",
                 "tap CheckInOutButton", "answer OK", "answer Cancel", "show");
+            Assert.Contains("alert: \"Please enter a valid school or student\"", output);
             Assert.Contains("picker SportActivityPicker = \"Football\" (Choose Activity)  items: Pick a sport | Football | Volleyball", output);
             Assert.Contains("[0] Football Jersey | Riverbend High School - Uniform | Quantity | 2 | Available | 2", output);
             Assert.Contains("alert: \"Equipment is checked out!\"", output);

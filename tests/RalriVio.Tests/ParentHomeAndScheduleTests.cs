@@ -80,7 +80,8 @@ namespace RalriVio.Tests
         [Fact]
         public void AStudentsDetailShowsTheTeamAndTheNextEvents()
         {
-            var screen = Phone.Last(Run(AsParent, "row StudentListView 0", "show"));
+            var output = Run(AsParent, "row StudentListView 0", "show", "row TeamList 0", "back", "row TeamList 0", "show");
+            var screen = Phone.Last(output.Substring(0, output.IndexOf("> row TeamList 0", StringComparison.Ordinal)));
             Assert.Contains("=== StudentDetailPage", screen);
             Assert.Contains("Jordan Parker", screen);
             Assert.Contains("Varsity Football | Football - Varsity", screen);
@@ -90,6 +91,8 @@ namespace RalriVio.Tests
             Assert.Contains("Pre-participation Physical | Approved", screen);
             Assert.Contains("Concussion Acknowledgement | Missing", screen);
             Assert.DoesNotContain("Cedar Valley Athletic Participation", screen);
+            // The team's schedule opened a second time names the gender once.
+            Assert.Contains("label \"Football (BOYS) - V\"", Phone.Last(output));
         }
 
         [Fact]
