@@ -1,6 +1,0 @@
-namespace RalriVio.CoachApiCall
-{
-    public partial class UserApiCallCoach
-    {
-    }
-}
