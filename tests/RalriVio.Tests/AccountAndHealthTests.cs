@@ -2,7 +2,7 @@ using Xunit;
 
 namespace RalriVio.Tests
 {
-    /// <summary>The account jobs (issue 8) and the health users (issue 20) through the host and the backend stand-in.</summary>
+    /// <summary>The account jobs and the health users through the host and the backend stand-in.</summary>
     [Collection("phone")]
     public class AccountAndHealthTests
     {

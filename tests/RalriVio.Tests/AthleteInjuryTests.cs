@@ -2,7 +2,7 @@ using Xunit;
 
 namespace RalriVio.Tests
 {
-    /// <summary>Athletes and their detail (issue 14), injuries and treatments (issue 15), the public treatment mode and performance tracker (issue 16).</summary>
+    /// <summary>Athletes and their detail, injuries and treatments, the public treatment mode and performance tracker.</summary>
     [Collection("phone")]
     public class AthleteInjuryTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace RalriVio.Tests
 {
-    /// <summary>The coach's messages (issue 17) and chat (issue 18), through the host and the backend stand-in.</summary>
+    /// <summary>The coach's messages and chat, through the host and the backend stand-in.</summary>
     [Collection("phone")]
     public class CoachMessagesAndChatTests
     {

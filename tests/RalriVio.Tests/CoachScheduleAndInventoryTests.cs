@@ -3,7 +3,7 @@ using Xunit;
 namespace RalriVio.Tests
 {
     /// <summary>
-    /// The coach's schedules and events (issue 12), attendance and equipment (issue 13), through the
+    /// The coach's schedules and events, attendance and equipment, through the
     /// host and the backend stand-in, logged in as the seeded coach (athletics mode) or the band's
     /// fine arts director (fine arts mode).
     /// </summary>

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace RalriVio.Tests
 {
-    /// <summary>The first messenger (messenger version 1) of a parent and a coach, and the files sent with messages (issue 27, items 12 and 13).</summary>
+    /// <summary>The first messenger (messenger version 1) of a parent and a coach, and the files sent with messages.</summary>
     [Collection("phone")]
     public class FirstMessengerTests
     {

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace RalriVio.Tests
 {
-    /// <summary>The trainer's injury overview (EMR pages): notes, treatments, special tests, files, closing (issue 15).</summary>
+    /// <summary>The trainer's injury overview (EMR pages): notes, treatments, special tests, files, closing.</summary>
     [Collection("phone")]
     public class InjuryTests
     {

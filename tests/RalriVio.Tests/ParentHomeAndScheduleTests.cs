@@ -3,7 +3,7 @@ using Xunit;
 namespace RalriVio.Tests
 {
     /// <summary>
-    /// The parent's and the fan's pages (issues 9 and 10): students, claiming a student, sport
+    /// The parent's and the fan's pages: students, claiming a student, sport
     /// activities, the fan's favorite schedules, the team search, the team schedule and the game and
     /// practice details, through the host and the backend stand-in.
     /// </summary>

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace RalriVio.Tests
 {
-    /// <summary>The parent's alerts, messages, replies and message settings (issue 11), through the host and the backend stand-in.</summary>
+    /// <summary>The parent's alerts, messages, replies and message settings, through the host and the backend stand-in.</summary>
     [Collection("phone")]
     public class ParentMessagesTests
     {

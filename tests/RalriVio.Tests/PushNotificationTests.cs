@@ -6,7 +6,7 @@ using Xunit;
 namespace RalriVio.Tests
 {
     /// <summary>
-    /// Push notifications (issue 19): the host's `notify` hands a tapped notification's data to the
+    /// Push notifications: the host's `notify` hands a tapped notification's data to the
     /// app as MainActivity's new intent and the messaging stand-in's tapped event do; the device
     /// token is registered on login and removed on logout.
     /// </summary>

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace RalriVio.Tests
 {
-    /// <summary>The start (issue 6) and logging in (issue 7), through the host and the backend stand-in.</summary>
+    /// <summary>The start and logging in, through the host and the backend stand-in.</summary>
     [Collection("phone")]
     public class StartAndLoginTests
     {
