@@ -139,11 +139,7 @@ namespace RalriVio.PageModels.Parent
                 return;
             }
 
-            // Changes made while isloading is true only update the UI and are never sent.
-            if (!isloading)
-            {
-                Update_SendGameUpdate();
-            }
+            Update_SendGameUpdate();
         }
 
         private async Task Update_SendGameUpdate()
@@ -224,10 +220,7 @@ namespace RalriVio.PageModels.Parent
                 return;
             }
 
-            if (!isloading)
-            {
-                Update_SendGameUpdate();
-            }
+            Update_SendGameUpdate();
         }
     }
 }
