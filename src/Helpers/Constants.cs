@@ -1857,11 +1857,12 @@ namespace RalriVio.Helpers
 
 
         // Used For Unified App Only
-        public static string GoogleAuthUrl()
+        public static string GoogleAuthUrl(string state)
         {
             // Values are inserted without URL encoding. CallBackUrl must stay in step with
-            // GoogleDataScheme, which routes the redirect back into the app.
-            return $"{Constants.Google.auth_uri}?response_type=code&redirect_uri={CallBackUrl}&client_id={Google.client_id}&scope={GoogleScope}&include_granted_scopes=true&state=state_parameter_passthrough_value";
+            // GoogleDataScheme, which routes the redirect back into the app. The state is the
+            // caller's own value for this request, which the redirect must bring back.
+            return $"{Constants.Google.auth_uri}?response_type=code&redirect_uri={CallBackUrl}&client_id={Google.client_id}&scope={GoogleScope}&include_granted_scopes=true&state={state}";
         }
 
         /// <summary>
