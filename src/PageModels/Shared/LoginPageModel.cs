@@ -510,13 +510,18 @@ public class LoginPageModel : BasePageModel, IDisposable
                 return;
             }
 
+            // A new state for each request: a code whose redirect does not bring it back is not
+            // the answer to this request, and signs nobody in.
+            var state = Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(16));
             var authResult = await WebAuthenticator.AuthenticateAsync(
               new WebAuthenticatorOptions()
               {
-                  Url = new Uri(Constants.GoogleAuthUrl()),
+                  Url = new Uri(Constants.GoogleAuthUrl(state)),
                   CallbackUrl = new Uri("com.lorvarel.r1://")
               });
             var code = authResult.Properties["code"];
+            if (!authResult.Properties.TryGetValue("state", out var returnedState) || returnedState != state)
+                return;
             var httpClient = new HttpClient();
             var response = await httpClient.PostAsync("https://oauth2.googleapis.com/token",Constants.GooglePropertise(code));
             if (response.IsSuccessStatusCode)
