@@ -720,8 +720,8 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                     // and two sections shown, this gives 3 × 40 plus AdjustInjuryRowRowHeight.
                     Injuryheigt = tabHeight * InjurySingleRowHeight + AdjustInjuryRowRowHeight;
                     InjuryDetailsHeight = Injuryheigt;
-                    HideLoading();
                 }
+                HideLoading();
             }
             catch (Exception ex) { App.GlobalLog(ex, NewRelicConstant.NEW_INJURY_OVERVIEW_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.GET_INJURY_INFO); HideLoading(); }
         }
@@ -1541,6 +1541,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                 // Only reached after a successful load; on failure the spinner is cleared in the
                 // catch instead.
                 RecalculateMedNoteLVHeight();
+                ShowActivity = false;
             }
             catch (Exception ex)
             {
@@ -1807,10 +1808,8 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                     {
                         str = str + item1.RecipientName + ", ";
                     }
-                    // The trailing ", " is two characters but str.Length - 3 drops three, so the
-                    // last recipient name also loses its final letter; an empty Recipients list
-                    // leaves str empty and Substring then throws, which the catch logs.
-                    str = str.Length <= TruncateThreshold ? str.Substring(StartIndex, str.Length - 3) : str.Substring(StartIndex, MaxDisplayLength) + "...";
+                    // Drops the trailing ", "; an empty Recipients list leaves str empty, as it is.
+                    str = str.Length <= TruncateThreshold ? (str.Length >= TrimEndLength ? str.Substring(StartIndex, str.Length - TrimEndLength) : str) : str.Substring(StartIndex, MaxDisplayLength) + "...";
                     item.DisplayMessageRecipients = str;
                     // The server sends "No Injury Attached" as the link text for threads with no
                     // injury, so only the name is shown; otherwise the header reads as "Name:
