@@ -686,8 +686,8 @@ namespace RalriVio.PageModels.Emr.Injury
 
                     ShowRatePopup();
                     ShowAddFileOption();
-                    HideLoading();
                 }
+                HideLoading();
             }
             catch (Exception e)
             {
@@ -841,8 +841,9 @@ namespace RalriVio.PageModels.Emr.Injury
                         bodyText = bodyText + sub.PrimaryValue + ", ";
                 }
                 // Removes the trailing ", " added after the last label. For example, "Left, "
-                // (length 6) becomes Substring(0, 4), which is "Left".
-                bodyText = bodyText.Substring(0, bodyText.Length - 2);
+                // (length 6) becomes Substring(0, 4), which is "Left". With no label found in the
+                // table, the text stays empty.
+                bodyText = bodyText.Length > 0 ? bodyText.Substring(0, bodyText.Length - 2) : bodyText;
                 BodySites = bodyText;
             }
         }
@@ -1428,10 +1429,10 @@ namespace RalriVio.PageModels.Emr.Injury
             // items; the assignment on the line above is replaced at once.
             MedicalNotesItemSource = JsonConvert.DeserializeObject<ObservableCollection<MedNote>>(JsonConvert.SerializeObject(returnResult.Messages));
             RecalculateMedNoteLVHeight();
+            ShowActivity = false;
         }
         catch (Exception e)
         {
-            // The activity flag is cleared only on failure; the success path leaves it set.
             ShowActivity = false;
             HideLoading();
             App.GlobalLog(e, NewRelicConstant.EMR_NEW_INJURY_OVERVIEW_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.GET_MEDICAL_NOTES);
@@ -2149,9 +2150,6 @@ namespace RalriVio.PageModels.Emr.Injury
                 catch (Exception ex)
                 {
                     App.GlobalLog(ex, $"{NewRelicConstant.EMR_NEW_INJURY_OVERVIEW_PAGEMODEL}{NewRelicConstant.DOT}{NewRelicConstant.ADD_INJURY_FILE_COMMAND}");
-                    // The exception is logged and then rethrown, so it also propagates out of the
-                    // command.
-                    throw;
                 }
             }));
         }
