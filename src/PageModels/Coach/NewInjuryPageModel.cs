@@ -1250,9 +1250,9 @@ public partial class NewInjuryPageModel : BasePageModel
             get => _firstEvaluatedDateByPhys;
             set
             {
-                // This check applies whether or not InjuryDateUnknown is set. A rejected value is
-                // not stored.
-                if (value.Date < InjuryDate.Date)
+                // As with the trainer's date, the check applies only while the injury date is
+                // known. A rejected value is not stored.
+                if (InjuryDateUnknown is false && value.Date < InjuryDate.Date)
                 {
                     SimpleAlert(AppResources.DateFirstEvaluatedByPhysicianMUSTBeOnOrAfterDateOfInjury);
                     return;
@@ -3840,13 +3840,13 @@ public partial class NewInjuryPageModel : BasePageModel
             lastChatPageVM.StudentInfoFrameHeight = lastChatPageVM.ShowStudentInfo ? 420 : 40;
             lastChatPageVM.StudentInfoGridHeight  = 315;
             
-            // HideLoading is not reached when an exception is thrown after ShowLoading.
             HideLoading();
             
             await Pop();
         }
         catch (Exception e)
         {
+            HideLoading();
             App.GlobalLog(e, NewRelicConstant.NEW_INJURY_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.ATTACH_INJURY_TO_CHAT_AND_NAVIGATE_BACK_TO_CHAT_SCREEN);
         }
     }
