@@ -1179,9 +1179,9 @@ public partial class EMRNewInjuryPageModel : BasePageModel
             get { return this._firstEvaluatedDateByPhys; }
             set
             {
-                // A date before the injury date shows the alert and leaves the stored value and
-                // its notification untouched.
-                if (value.Date < InjuryDate.Date)
+                // While the injury date is known, a date before it shows the alert and leaves the
+                // stored value and its notification untouched.
+                if (!InjuryDateUnknown && value.Date < InjuryDate.Date)
                 {
                     SimpleAlert(AppResources.DateFirstEvaluatedByPhysicianMUSTBeOnOrAfterDateOfInjury);
                     return;
