@@ -306,11 +306,11 @@ namespace RalriVio.PageModels.Coach
                         if (App.CurrentAppMode == AppMode.Coach)
                         {
                             Participants.Where(o => o.ID != CommonHelper.ConvertToString((App.CurrentUser.UserGuid))
-                                || o.ParentId != CommonHelper.ConvertToString((App.CurrentUser.UserGuid))).ToList().AsParallel().ForAll(o => o.IsDeleteVisible = true);
+                                && o.ParentId != CommonHelper.ConvertToString((App.CurrentUser.UserGuid))).ToList().ForEach(o => o.IsDeleteVisible = true);
                         }
                         else
                         {
-                            Participants.AsParallel().ForAll(o => o.IsDeleteVisible = false);
+                            Participants.ToList().ForEach(o => o.IsDeleteVisible = false);
                         }
                     }
                 }
