@@ -590,21 +590,21 @@ namespace RalriVio.PageModels.Coach
         async Task ExecuteApplyFilterCommand()
         {
             // Apply re-queries with the StartDate and EndDate currently bound to the pickers.
-            getPerfTrackerRawListByDate(_pptsi);
+            getPerfTrackerRawListByDate(_pptsi ?? pptSearchInfo);
         }
 
         async Task ExcuteResetFilterCommand()
         {
-            ResetFilter(_pptsi);
+            ResetFilter(_pptsi ?? pptSearchInfo);
             // Reset restores the full season range and then fetches again for it.
-            getPerfTrackerRawListByDate(_pptsi);
+            getPerfTrackerRawListByDate(_pptsi ?? pptSearchInfo);
         }
 
 
         void ResetFilter(PublicPerformanceTrackerSearchInfo pptsi)
         {
             // pptsi must not be null. Reset and Apply pass _pptsi, which is set only once a fetch
-            // has got past the internet check.
+            // has got past the internet check, or else the page's own search info.
             MinDate = new DateTime(pptsi.Year, MONTH_JULY, DAY_FIRST);
             // The season runs from 1 July of Year to 30 June of the next year, so Year 2024 gives
             // a range of 2024-07-01 to 2025-06-30. The same bounds are set both as the picker
