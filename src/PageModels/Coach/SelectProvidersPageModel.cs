@@ -263,13 +263,14 @@ namespace RalriVio.PageModels.Coach
                 // Offline: staff results are left as they were.
                 if (!await IsInternetAvailableAsync()) return;
 
-                var sportEmployees = await UserApiCallCoach.Get().SearchByName(_student.School_ID, SearchText.ConvertToTrimString());
+                // With no student (a chat without one), the staff of every school are searched.
+                var sportEmployees = await UserApiCallCoach.Get().SearchByName(_student?.School_ID ?? 0, SearchText.ConvertToTrimString());
 
                 if (sportEmployees != null)
                 {
-                    // Only when adding to an existing chat are already-selected people removed
-                    // from the search results, so they cannot be picked twice.
-                    if (_currentFlow == NewInjuryViewModelFlow.FromChatScreen)
+                    // Already-selected people (an existing chat's participants, or those picked
+                    // here) are removed from the search results, so they cannot be picked twice.
+                    if (SelectedPeople.Count > 0)
                     {
                         // eliminate selected user from search result
                         foreach (var item in SelectedPeople)
