@@ -343,11 +343,10 @@ public partial class ScheduleSearchResultPage : ContentPage
             Source = ImageSource.FromFile("red_icon.png"),
             HeightRequest = 20,
             WidthRequest = 20,
-            IsVisible = false
+            IsVisible = true
         };
-        // This trigger only ever sets IsVisible to false, and the icon already starts hidden, so
-        // with the shown code the icon never becomes visible. The "#FFFFFFFF" form differs from
-        // the six-digit values the other triggers test.
+        // The icon shows unless the trigger hides it. The "#FFFFFFFF" form differs from the
+        // six-digit values the other triggers test.
         var iconTrigger = new DataTrigger(typeof(Image)) { Binding = new Binding("TypeColor"), Value = "#FFFFFFFF" };
         iconTrigger.Setters.Add(new Setter { Property = VisualElement.IsVisibleProperty, Value = false });
         typeIcon.Triggers.Add(iconTrigger);
@@ -657,7 +656,7 @@ public partial class ScheduleSearchResultPage : ContentPage
 			Source = ImageSource.FromFile("red_icon.png"),
 			HeightRequest = 20,
 			WidthRequest = 20,
-			IsVisible = false
+			IsVisible = true
 		};
 		var iconTrigger = new DataTrigger(typeof(Image))
 		{
