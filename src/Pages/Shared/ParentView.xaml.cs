@@ -28,18 +28,18 @@ public partial class ParentView : ContentPage
 
                 vm.BGImage = vm.entryTopWhite;
                 OnPropertyChanged("viewModel");
-                return false;
+                return true;
             }
             else
             {
-                return true;
+                return false;
             }
         }
         else
 
         {
 
-            return true;
+            return false;
 
         }
 
