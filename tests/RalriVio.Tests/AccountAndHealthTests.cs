@@ -149,6 +149,8 @@ namespace RalriVio.Tests
             // The Apple button shows on iOS only (IsAppleSignInVisible), so an Android phone has Google and Facebook.
             var output = phone.Run(Phone.NewData(), Parent("tap GoogleButton", "show"));
             Assert.Contains("[launch] sign-in https://accounts.google.com/", output);
+            // The request's own random state, which the redirect must bring back.
+            Assert.Matches("&state=[0-9A-F]{32}\n", output);
             var screen = Phone.Last(output);
             Assert.Contains("=== LoginPage", screen);
             Assert.Contains("--- alert:", screen);

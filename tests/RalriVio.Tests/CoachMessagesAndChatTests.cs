@@ -251,6 +251,11 @@ namespace RalriVio.Tests
             var list = trainer.WaitFor("=== ChatPage");
             Assert.Contains($"[0] Jordan Parker: No Injury Attached | Dana Morales, Pat Okafor | {first}", list);
 
+            // The trainer picked and searched for again is not offered a second time.
+            var again = phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "tap NewChatButton", "type Student Jordan", "tap SEARCH", "row 0",
+                "tap SkipButton", "tap StaffRadio", "type SearchEntry Okafor", "tap SELECT", "type SearchEntry Okafo", "show"));
+            Assert.Contains("list RecipientsList (0 rows)", Phone.Last(again));
+
             var second = "Ice it for 20 minutes " + Guid.NewGuid().ToString("N").Substring(0, 6);
             var sent = Phone.Last(phone.Run(Phone.NewData(), AsCoach("tap HealthMessengerButton", "row ChatHistoryLV 0", "show",
                 $"type MessageEntry {second}", "tap SendButton", "show")));

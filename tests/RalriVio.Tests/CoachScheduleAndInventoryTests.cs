@@ -54,6 +54,8 @@ namespace RalriVio.Tests
             Assert.Contains($"[0] {start.ToString("MMM").ToUpper()} | {start.Day} | ", results);
             Assert.Contains("| Pine Ridge Rams @ Riverbend High School (Varsity Football) | Game | 07:00 PM - 09:30 PM | Football | Otter Stadium", results);
             Assert.Contains("| Riverbend High School @ Lakeside Lions (Varsity Football) | Postponed | 07:30 PM - 10:00 PM | Football | Hawk Field", results);
+            // The type icon, tinted in the row's type colour.
+            Assert.Contains("| Otter Stadium | Details (red_icon.png)", results);
 
             // Other districts: a state picked again after All lists its districts again.
             output = Coach("tap Schedules", "pick DistrictTabPicker Other districts", "pick StatePicker TX", "pick StatePicker All", "pick StatePicker TX", "show");

@@ -175,6 +175,10 @@ namespace RalriVio.Tests
             trainer.Send(JordansInjuries.Take(5).Concat(generalChat).Append("show").ToArray());
             Assert.DoesNotContain("Jordan Parker", Phone.Last(trainer.WaitFor("=== ChatPage")));
 
+            // Add People on a chat without an athlete searches the staff.
+            var staff = phone.Run(Phone.NewData(), coach.Concat(generalChat).Concat(new[] { "tap AddPeopleButton", "tap StaffRadio", "type SearchEntry Tran", "show" }));
+            Assert.Contains("LT | Lee Tran / Assistant Coach | SELECT", Phone.Last(staff));
+
             var athlete = phone.Run(Phone.NewData(), coach.Concat(generalChat).Concat(new[] { "tap AttachStudentButton", "type StudentNameOrIDEntry Parker",
                 "tap SearchButton", "row StudentsLV 0", "answer Yes", "show" }));
             Assert.Contains("confirm: \"Attach Athlete\" \"Does Jordan Parker have parental consent?\"", athlete);
