@@ -270,27 +270,24 @@ namespace RalriVio.PageModels.Coach
                 {
                     // Already-selected people (an existing chat's participants, or those picked
                     // here) are removed from the search results, so they cannot be picked twice.
-                    if (SelectedPeople.Count > 0)
+                    // eliminate selected user from search result
+                    foreach (var item in SelectedPeople)
                     {
-                        // eliminate selected user from search result
-                        foreach (var item in SelectedPeople)
+                        bool found = false;
+                        Models.UserFullNameSearchResultCell selectedItem = null;
+                        foreach (var user in sportEmployees)
                         {
-                            bool found = false;
-                            Models.UserFullNameSearchResultCell selectedItem = null;
-                            foreach (var user in sportEmployees)
+                            if (item.Id == user.UserId)
                             {
-                                if (item.Id == user.UserId)
-                                {
-                                    found = true;
-                                    selectedItem = user;
-                                    break;
-                                }
+                                found = true;
+                                selectedItem = user;
+                                break;
                             }
-
-                            // Removed after the inner loop ends, because sportEmployees cannot
-                            // change while it is being enumerated.
-                            if (found) sportEmployees.Remove(selectedItem);
                         }
+
+                        // Removed after the inner loop ends, because sportEmployees cannot
+                        // change while it is being enumerated.
+                        if (found) sportEmployees.Remove(selectedItem);
                     }
 
                     // The signed-in user is never offered as a recipient.
