@@ -182,8 +182,11 @@ namespace RalriVio.Tests
         public void AFanFollowsATeamAndTheHomePageListsIt()
         {
             var data = Phone.NewData();
-            var output = phone.Run(data, AsFan.Concat(ToVarsityFootball).Append("tap \"Favorite schedule\"").ToArray());
+            // Followed, removed on the same page, and followed again.
+            var output = phone.Run(data, AsFan.Concat(ToVarsityFootball).Concat(new[] { "tap \"Favorite schedule\"", "answer OK",
+                "tap \"Remove favorite\"", "answer OK", "tap \"Favorite schedule\"" }).ToArray());
             Assert.Contains("alert: \"Schedule has been favorited\"", output);
+            Assert.Contains("alert: \"Favorite schedule has been removed\"", output);
             // The app started again keeps the session and opens on the home page.
             var home = Phone.Last(phone.Run(data, "show", "show"));
             Assert.Contains("=== HomePage", home);

@@ -396,7 +396,7 @@ namespace RalriVio.PageModels.Parent
 
         /// <summary>
         /// Server id of this team's favorite record, required by the delete call. The constructor
-        /// sets it from the previous page's favorite list.
+        /// sets it from the previous page's favorite list, and adding a favorite from the answer.
         /// </summary>
         private int FavoriteScheduleId { get; set; } = 0;
 
@@ -446,6 +446,7 @@ namespace RalriVio.PageModels.Parent
                         {
                             AlertAsync(AppResources.ScheduleHasBeenFavorited);
                             IsFavorite = true;
+                            FavoriteScheduleId = Newtonsoft.Json.JsonConvert.DeserializeObject<LorvaRel.Objects.FavoriteSchedule>(ret).FavoriteScheduleId; // THE NEW RECORD'S ID, FOR A REMOVE ON THIS PAGE
                             // REFRESH HomePage and SchedulePage FAVORITE SHEDULE LIST
                             refreshFavoriteScheduleListFromPreviousPages();
                         }
