@@ -769,8 +769,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                     anatomicalSites.Add(new InjuryRefDetailSelected(item));
                 }
                 string sites = String.Empty;
-                // When the injury has no anatomical-site references, AnatomicalSites is left as it
-                // was, not cleared.
+                // When the injury has no anatomical-site references, AnatomicalSites is cleared.
                 if (_injuryInfo.InjuryReferences.Count(x => x.InjuryRefHeader == InjuryRefHeader.AnatomicalSite) > 0)
                 {
                     var selectedAnatomicalSites = _injuryInfo.InjuryReferences.Where(x => x.InjuryRefHeader == InjuryRefHeader.AnatomicalSite).ToList();
@@ -791,6 +790,10 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                     // value.
                     sites = sites.Substring(StartIndex, sites.Length - TrimEndLength);
                     AnatomicalSites = sites;
+                }
+                else
+                {
+                    AnatomicalSites = string.Empty;
                 }
             }
             catch (Exception ex) { App.GlobalLog(ex, NewRelicConstant.NEW_INJURY_OVERVIEW_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.GET_ANATOMICAL_SITES); }
@@ -826,8 +829,8 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
         }
 
         /// <summary>
-        /// Same rules as GetAnatomicalSites for body-site references: reference-list order, no
-        /// clearing when none are selected, failures only logged.
+        /// Same rules as GetAnatomicalSites for body-site references: reference-list order,
+        /// cleared when none are selected, failures only logged.
         /// </summary>
         private void GetBodySites()
         {
@@ -854,6 +857,10 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                     // when nothing matches.
                     sites = sites.Substring(StartIndex, sites.Length - TrimEndLength);
                     BodySites = sites;
+                }
+                else
+                {
+                    BodySites = string.Empty;
                 }
             }
             catch (Exception ex) { App.GlobalLog(ex, NewRelicConstant.NEW_INJURY_OVERVIEW_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.GET_BODY_SITES); }
@@ -916,6 +923,10 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                     types = types.Substring(StartIndex, types.Length - TrimEndLength);
                     InjuryTypes = types;
                 }
+                else
+                {
+                    InjuryTypes = string.Empty;
+                }
             }
             catch (Exception ex) { App.GlobalLog(ex, NewRelicConstant.NEW_INJURY_OVERVIEW_PAGEMODEL + NewRelicConstant.DOT + NewRelicConstant.GET_INJURY_TYPES); }
         }
@@ -967,8 +978,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                 foreach (var item in App.InjuryRefDetails.Where(x => x.InjuryRefHeader == LorvaRel.Objects.Enums.InjuryRefHeader.CC_Observation))
                     AllInjuryRefDetailList.Add(new InjuryRefDetailSelected(item));
                 var _ccobsStr = string.Empty;
-                // With no CC_Observation reference on the injury, Obseration is not assigned, so
-                // it keeps whatever value it already had.
+                // With no CC_Observation reference on the injury, Obseration is cleared.
                 if (_injuryInfo.InjuryReferences.Count(x => x.InjuryRefHeader == LorvaRel.Objects.Enums.InjuryRefHeader.CC_Observation) > 0)
                 {
                     var injuryRfMapRef = _injuryInfo.InjuryReferences.Where(x => x.InjuryRefHeader == LorvaRel.Objects.Enums.InjuryRefHeader.CC_Observation).ToList();
@@ -982,6 +992,10 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                     // name.
                     _ccobsStr = _ccobsStr.Substring(StartIndex, _ccobsStr.Length - TrimEndLength);
                     Obseration = _ccobsStr;
+                }
+                else
+                {
+                    Obseration = string.Empty;
                 }
             }
             catch (Exception ex)
@@ -1013,7 +1027,7 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
 
         /// <summary>
         /// Same pattern as GetObseration, for Sites_Palpated. Names follow App.InjuryRefDetails
-        /// order, and Palpations stays unchanged when the injury has no such reference.
+        /// order, and Palpations is cleared when the injury has no such reference.
         /// </summary>
         private void GetPalpations()
         {
@@ -1036,6 +1050,10 @@ public partial class NewInjuryOverviewPageModel : BasePageModel
                     // and TrimEndLength cut as the observation text.
                     _palsStr = _palsStr.Substring(StartIndex, _palsStr.Length - TrimEndLength);
                     Palpations = _palsStr;
+                }
+                else
+                {
+                    Palpations = string.Empty;
                 }
             }
             catch (Exception ex)

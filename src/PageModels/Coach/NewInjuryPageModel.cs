@@ -3785,7 +3785,8 @@ public partial class NewInjuryPageModel : BasePageModel
 
                 // ChatID is parsed with new Guid, so a value that is not a Guid throws here, after
                 // the injury has already been attached on the server.
-                await App.SignalR?.InvokeAsync(SignalRMessageHubEvent.BroadcastInjuryAttachedToChat,
+                // With no hub yet, nothing is broadcast.
+                await (App.SignalR?.InvokeAsync(SignalRMessageHubEvent.BroadcastInjuryAttachedToChat,
                                                new BroadcastInjuryAttachedPayload
                                                {
                                                    ChatId            = new Guid(lastChatPageVM.ChatID),
@@ -3793,7 +3794,7 @@ public partial class NewInjuryPageModel : BasePageModel
                                                    AthleteGuid       = _student.AthleteGuid,
                                                    DistrictGuid      = lastChatPageVM._districtIdOfChat,
                                                    HaveParentalConsent = HaveParentalConsent
-                                               });
+                                               }) ?? Task.CompletedTask);
             }
             else
                 info = new AthleteAndInjuryMini();

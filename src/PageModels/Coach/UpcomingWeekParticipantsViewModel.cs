@@ -223,9 +223,8 @@ namespace RalriVio.PageModels.Coach
                     // Non-participant parameters skip the removal call but still hide the loader.
                     if (obj is ComposeMessageUserModel composeMessageModel)
                     {
-                        // The call is not awaited, so result is the task itself, and the list
-                        // reloads without waiting for the removal to finish.
-                        var result = RalriVio.CoachApiCall.CoachEndpoints.NotificationApiCallCoach.Get().RemoveParticipantFromGroup(SelectedMessage, CreateRecepientList(composeMessageModel));
+                        // The list reloads only after the server answered the removal.
+                        var result = await RalriVio.CoachApiCall.CoachEndpoints.NotificationApiCallCoach.Get().RemoveParticipantFromGroup(SelectedMessage, CreateRecepientList(composeMessageModel));
                         if (result != null)
                         {
                             // GetParticipantList shows and hides the loader itself, so the

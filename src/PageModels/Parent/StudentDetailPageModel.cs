@@ -1131,9 +1131,9 @@ namespace RalriVio.PageModels.Parent
             {
                 if (!await IsInternetAvailableAsync()) return;
 
-                // Taps are ignored unless at least one online form is listed, whichever list the
-                // tapped form came from.
-                if (StudentOnlineFormsList.Count == 0)
+                // Taps are ignored unless at least one online or health form is listed, whichever
+                // list the tapped form came from.
+                if (StudentOnlineFormsList.Count == 0 && StudentHealthFormsList.Count == 0)
                     return;
 
                 if (e == null) return;

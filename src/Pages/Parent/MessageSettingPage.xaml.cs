@@ -171,10 +171,10 @@ public partial class MessageSettingPage : ContentPage
         }
         
         ViewModel.ShowLoading();
-        // Loading is shown before this check, so returning here leaves the indicator showing.
         // Opening participants is skipped while an AttachmentPage is already on the stack.
         if (Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault(p => CommonHelper.AreStringsEqual(p.GetType().Name, nameof(AttachmentPage))) is { } page)
         {
+            ViewModel.HideLoading();
             return;
         }
 
