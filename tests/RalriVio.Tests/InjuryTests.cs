@@ -144,14 +144,18 @@ namespace RalriVio.Tests
                 "tap AnatomicalSitesButton", "tap Head", "tap Continue", "tap OptionalFieldsSwitch", "tap BodySidesButton", "tap Left", "tap Continue",
                 "tap AddSpecialTestButton",
                 "pick SpecialTestPicker McMurray", "type ResultEditor Negative", "tap \"Add special test\"", "show", "type MedicalNoteEditor Dizzy at first",
-                "tap SaveButton", "show", $"tap \"Head,Left | {today} | Football | 0 | 0 | TREATMENTS | FILES\"", "tap AddTreatmentButton", "type CurrentAssessmentEditor Better", "tap SaveButton", "answer OK", "show",
+                "tap SaveButton", "show", $"tap \"Head,Left | {today} | Football | 0 | 0 | TREATMENTS | FILES\"", "show",
+                // Modified to no body side: the reloaded overview drops it.
+                "tap ModifyButton", "tap BodySidesButton", "tap Left", "tap Continue", "tap SaveButton",
+                "tap AddTreatmentButton", "type CurrentAssessmentEditor Better", "tap SaveButton", "answer OK", "show",
             }).ToArray());
             Assert.Contains("=== NewInjuryPage", output);
             Assert.Contains("list SpecialTestsList (1 rows)", output);
             Assert.Contains("list MedicalNotesList (1 rows)\n    [0] Dizzy at first", output);
+            Assert.Contains("label \"Contusion\"\n  label \"Left\"\n  label \"Head\"", output);
             var screen = Phone.Last(output);
             Assert.Contains("label \"Head,Left\"", screen);
-            Assert.Contains("label \"Left\"\n  label \"Head\"", screen);
+            Assert.Contains("label \"Contusion\"\n  label \"Head\"", screen);
             Assert.Contains("| Current assessment | Better |", screen);
         }
 
